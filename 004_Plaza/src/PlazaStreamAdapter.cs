@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+
+using Ecng.Common;
+
+using P2ClientGateMTA32;
+
+using StockSharp.Plaza;
+using StockSharp.Plaza.Metadata;
+
+/// <summary>
+/// Обертка для потока P2ClientGateMTA32.CP2DataStream.
+/// </summary>
+sealed class PlazaStreamAdapter : Disposable, IPlazaTableStream
+{
+	private readonly CP2ConnectionClass _connection;
+	private readonly CP2DataStream _stream;
+	private readonly PlazaStream _listenerHelper;
+	private readonly IEnumerable<PlazaTable> _tables;
+
+	private Action _open;
+	private Action _close;
+	private Action<PlazaTable, long> _deleteRecord;
+	private Action<ConnectionState2> _stateChanged;
+	private Action<PlazaTable, IValueLookup> _recordRead;
+	private Action<int> _lifeNumberChanged;
+	private Action _eob;
+
+	public PlazaStreamAdapter(CP2ConnectionClass connection, PlazaStream plazaStream, IEnumerable<PlazaTable> tables)
+	{
+		if (connection == null)
+			throw new ArgumentNullException("connection");
+
+		_connection = connection;
+		_stream = new CP2DataStreamClass();
+		_listenerHelper = plazaStream;
+		_tables = tables;
+	}
+
+	public ConnectionState2 GetReplicationState()
+	{
+		return ConnectionStateConverter.ToConnectionState(GetRawState());
+	}
+
+	public void ResumeReplication()
+	{
+		_stream.Close();
+	}
+
+	public void StartReplication()
+	{
+		_stream.TableSet.LifeNum = _listenerHelper.GetRevision();
+
+		foreach (var plazaTable in _tables)
+			_stream.TableSet.set_rev(plazaTable.Name, plazaTable.GetNextRevision());
+
+		_stream.Open((CP2Connection)_connection);
+	}
+
+	public PlazaStreamReplicationTypes GetReplicationType()
+	{
+		return _stream.type;
+	}
+
+	public void SetReplicationType(PlazaStreamReplicationTypes value)
+	{
+		_stream.type = value;
+	}
+
+	public ReplicationState GetRawState()
+	{
+		return _stream.State.To<ReplicationState>();
+	}
+
+	public void AddOpenedHandler(Action value)
+	{
+		_open += value;
+	}
+
+	public void RemoveOpenedHandler(Action value)
+	{
+		_open -= value;
+	}
+
+	public void AddClosedHandler(Action value)
+	{
+		_close += value;
+	}
+
+	public void RemoveClosedHandler(Action value)
+	{
+		_close -= value;
+	}
+
+	public void AddTableUpdateHandler(Action<PlazaTable, long> value)
+	{
+		_deleteRecord += value;
+	}
+
+	public void RemoveTableUpdateHandler(Action<PlazaTable, long> value)
+	{
+		_deleteRecord -= value;
+	}
+
+	public void AddStateChangedHandler(Action<ConnectionState2> value)
+	{
+		_stateChanged += value;
+	}
+
+	public void RemoveStateChangedHandler(Action<ConnectionState2> value)
+	{
+		_stateChanged -= value;
+	}
+
+	public void AddTableRecordHandler(Action<PlazaTable, IValueLookup> value)
+	{
+		_recordRead += value;
+	}
+
+	public void RemoveTableRecordHandler(Action<PlazaTable, IValueLookup> value)
+	{
+		_recordRead -= value;
+	}
+
+	public void AddErrorCodeHandler(Action<int> value)
+	{
+		_lifeNumberChanged += value;
+	}
+
+	public void RemoveErrorCodeHandler(Action<int> value)
+	{
+		_lifeNumberChanged -= value;
+	}
+
+	public void AddFinishedHandler(Action value)
+	{
+		_eob += value;
+	}
+
+	public void RemoveFinishedHandler(Action value)
+	{
+		_eob -= value;
+	}
+
+	protected override void DisposeManaged()
+	{
+		ResumeReplication();
+		base.DisposeManaged();
+	}
+
+	private void OnOpen(CP2DataStream input)
+	{
+		_open();
+	}
+
+	private void OnClose(CP2DataStream input)
+	{
+		_close();
+	}
+
+	private void OnInfo(CP2DataStream input, TDataStreamState infoCode)
+	{
+		if (infoCode == TDataStreamState.DS_STATE_ONLINE)
+			_eob();
+		else
+			_stateChanged(ConnectionStateConverter.ToConnectionState(infoCode));
+	}
+
+	private void OnLifeNumChanged(CP2DataStream input, int value)
+	{
+		_lifeNumberChanged(value);
+	}
+
+	private sealed class TableEventRelay
+	{
+		public PlazaStreamAdapter owner;
+		public PlazaStream stream;
+
+		public void OnTableUpdated(CP2DataStream input, string tableName, long replID)
+		{
+			owner._deleteRecord(stream.Tables[tableName], replID == long.MaxValue ? 0 : replID - 1);
+		}
+
+		public void OnRecordReceived(CP2DataStream input, string tableName, CP2Record rec)
+		{
+			owner._recordRead(stream.Tables[tableName], new PlazaRecordAdapter(rec));
+		}
+	}
+}

@@ -1,0 +1,1848 @@
+namespace StockSharp.Plaza.Metadata
+{
+	using System;
+
+	/// <summary>
+	/// Time of Plaza McxTeSys market.
+	/// </summary>
+	public abstract class PlazaMcxTeSysTimeColumns : PlazaColumns
+	{
+		/// <summary>
+		/// Время.
+		/// </summary>
+		public readonly
+			PlazaColumn Time;
+
+		/// <summary>
+		/// Дата.
+		/// </summary>
+		public readonly
+			PlazaColumn Date;
+
+		/// <summary>
+		/// Микросекунды.
+		/// </summary>
+		public readonly
+			PlazaColumn Microseconds;
+
+		/// <summary>
+		/// Дата торгов следующего дня.
+		/// </summary>
+		public readonly
+			PlazaColumn TomorrowDate;
+
+		/// <summary>
+		/// Shared by TimeChangedCurr and TimeChangedSpot. The two subclasses add nothing and only
+		/// pass their stream name. All four columns are required.
+		/// </summary>
+		internal PlazaMcxTeSysTimeColumns(String n)
+			: base(n)
+		{
+			// Each column gets the object returned by GetStream(), which is called after base(n)
+			// has run with the stream name. The cast (PlazaType)typeof(...) relies on an explicit
+			// conversion that PlazaType itself must declare, since System.Type declares none to
+			// it. The empty initializer sets nothing, so the name, type and required flag come
+			// only from the constructor arguments.
+			Time = new PlazaColumn(GetStream(), "Время", (PlazaType)typeof(System.DateTime), true) 
+			{
+			};
+			Date = new PlazaColumn(GetStream(), "Дата", (PlazaType)typeof(System.DateTime), true) 
+			{
+			};
+			// Time, Date and Microseconds are three distinct columns, and the date of the next
+			// trading day is a fourth DateTime.
+			Microseconds = new PlazaColumn(GetStream(), "Микросекунды", (PlazaType)typeof(int), true) 
+			{
+			};
+			TomorrowDate = new PlazaColumn(GetStream(), "Дата торгов следующего дня", (PlazaType)typeof(System.DateTime), true) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;TimeChangedCurr&quot;.
+	/// </summary>
+	public class PlazaMcxTeSysTimeCurrencyColumns : PlazaMcxTeSysTimeColumns
+	{
+		/// <summary>
+		/// Passes only its stream name. Every column comes from PlazaMcxTimeColumns, so the
+		/// currency and spot time streams have identical layouts.
+		/// </summary>
+		internal PlazaMcxTeSysTimeCurrencyColumns()
+			: base("TimeChangedCurr")
+		{
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;TimeChangedSpot&quot;.
+	/// </summary>
+	public class PlazaMcxTeSysTimeSpotColumns : PlazaMcxTeSysTimeColumns
+	{
+		internal PlazaMcxTeSysTimeSpotColumns()
+			: base("TimeChangedSpot")
+		{
+		}
+	}
+
+	/// <summary>
+	/// Характеристики параметров инструментов биржи срочного рынка.
+	/// </summary>
+	public abstract class PlazaMcxTradesColumns : PlazaColumns
+	{
+		/// <summary>
+		/// Номер или код сделки.
+		/// </summary>
+		public readonly
+			PlazaColumn TradeId;
+
+		/// <summary>
+		/// Время заключения.
+		/// </summary>
+		public readonly
+			PlazaColumn TradeTime;
+
+		/// <summary>
+		/// Код режима торгов.
+		/// </summary>
+		public readonly
+			PlazaColumn SecBoard;
+
+		/// <summary>
+		/// Код финансового инструмента.
+		/// </summary>
+		public readonly
+			PlazaColumn SecCode;
+
+		/// <summary>
+		/// Цена.
+		/// </summary>
+		public readonly
+			PlazaColumn Price;
+
+		/// <summary>
+		/// Количество.
+		/// </summary>
+		public readonly
+			PlazaColumn Quantity;
+
+		/// <summary>
+		/// Код периода обращения.
+		/// </summary>
+		public readonly
+			PlazaColumn Period;
+
+		/// <summary>
+		/// Код расчета по сделке.
+		/// </summary>
+		public readonly
+			PlazaColumn SettleCode;
+
+		/// <summary>
+		/// Микросекунды.
+		/// </summary>
+		public readonly
+			PlazaColumn Microseconds;
+
+		/// <summary>
+		/// Знак сделки (B-покупка, S-продажа).
+		/// </summary>
+		public readonly
+			PlazaColumn BuySell;
+
+		/// <summary>
+		/// Сумма.
+		/// </summary>
+		public readonly
+			PlazaColumn Value;
+
+		/// <summary>
+		/// Shared by the CurrTrades and SpotTrades streams. The base constructor runs before a
+		/// subclass adds its own columns, so these eleven are always created first.
+		/// </summary>
+		internal PlazaMcxTradesColumns(String n)
+			: base(n)
+		{
+			TradeId = new PlazaColumn(GetStream(), "Номер или код сделки", (PlazaType)typeof(System.Int64), true) 
+			{
+			};
+			TradeTime = new PlazaColumn(GetStream(), "Время заключения", (PlazaType)typeof(System.DateTime), true) 
+			{
+			};
+			SecBoard = new PlazaColumn(GetStream(), "Код режима торгов", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			SecCode = new PlazaColumn(GetStream(), "Код финансового инструмента", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			Price = new PlazaColumn(GetStream(), "Цена", (PlazaType)typeof(System.Double), true) 
+			{
+			};
+			// Quantity here is Int64, while the derivative streams carry their Amount columns as
+			// int.
+			Quantity = new PlazaColumn(GetStream(), "Количество", (PlazaType)typeof(System.Int64), true) 
+			{
+			};
+			// Period, SettleCode and Value are the only columns in the shared trade set marked not
+			// required.
+			Period = new PlazaColumn(GetStream(), "Код периода обращения", (PlazaType)typeof(System.String), false) 
+			{
+			};
+			SettleCode = new PlazaColumn(GetStream(), "Код расчета по сделке", (PlazaType)typeof(System.String), false) 
+			{
+			};
+			// Sub-second precision lives in this separate int column rather than inside TradeTime.
+			Microseconds = new PlazaColumn(GetStream(), "Микросекунды", (PlazaType)typeof(int), true) 
+			{
+			};
+			BuySell = new PlazaColumn(GetStream(), "Знак сделки (B-покупка, S-продажа)", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			Value = new PlazaColumn(GetStream(), "Сумма", (PlazaType)typeof(System.Double), false) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;CurrTrades&quot;.
+	/// </summary>
+	public class PlazaMcxTradesCurrencyColumns : PlazaMcxTradesColumns
+	{
+		/// <summary>
+		/// Накопленный купонный доход.
+		/// </summary>
+		public readonly
+			PlazaColumn Accruedint;
+
+		/// <summary>
+		/// Passes CurrTrades to the base, then adds one optional column after the shared trade
+		/// columns.
+		/// </summary>
+		internal PlazaMcxTradesCurrencyColumns()
+			: base("CurrTrades")
+		{
+			// Accruedint is declared separately in each trades subclass rather than in
+			// PlazaMcxTradesColumns. Code that holds only the base type cannot reach it.
+			Accruedint = new PlazaColumn(GetStream(), "Накопленный купонный доход", (PlazaType)typeof(System.Double), false) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;SpotTrades&quot;.
+	/// </summary>
+	public class PlazaMcxTradesSpotColumns : PlazaMcxTradesColumns
+	{
+		/// <summary>
+		/// Накопленный купонный доход.
+		/// </summary>
+		public readonly
+			PlazaColumn Accruedint;
+
+		/// <summary>
+		/// Доходность.
+		/// </summary>
+		public readonly
+			PlazaColumn Yield;
+
+		/// <summary>
+		/// Зафиксированная плавающая процентная ставка.
+		/// </summary>
+		public readonly
+			PlazaColumn RepoRate;
+
+		/// <summary>
+		/// Полная дисконтированная стоимость обеспечения первой части РЕПО.
+		/// </summary>
+		public readonly
+			PlazaColumn RepoValue;
+
+		/// <summary>
+		/// Полная дисконтированная стоимость обеспечения второй части РЕПО.
+		/// </summary>
+		public readonly
+			PlazaColumn Repo2Value;
+
+		/// <summary>
+		/// Срок РЕПО в календарных днях.
+		/// </summary>
+		public readonly
+			PlazaColumn RepoTerm;
+
+		/// <summary>
+		/// Дата расчетов.
+		/// </summary>
+		public readonly
+			PlazaColumn SettleDate;
+
+		/// <summary>
+		/// Цена открытия.
+		/// </summary>
+		public readonly
+			PlazaColumn Open;
+
+		/// <summary>
+		/// Passes SpotTrades to the base, then adds eight optional columns after the shared trade
+		/// columns.
+		/// </summary>
+		internal PlazaMcxTradesSpotColumns()
+			: base("SpotTrades")
+		{
+			// Every column the spot stream adds beyond the shared trade set is marked not
+			// required, as is Accruedint in the currency stream.
+			Accruedint = new PlazaColumn(GetStream(), "Накопленный купонный доход", (PlazaType)typeof(System.Double), false) 
+			{
+			};
+			Yield = new PlazaColumn(GetStream(), "Доходность", (PlazaType)typeof(System.Double), false) 
+			{
+			};
+			RepoRate = new PlazaColumn(GetStream(), "Зафиксированная плавающая процентная ставка", (PlazaType)typeof(System.Double), false) 
+			{
+			};
+			RepoValue = new PlazaColumn(GetStream(), "Полная дисконтированная стоимость обеспечения первой части РЕПО", (PlazaType)typeof(System.Double), false) 
+			{
+			};
+			Repo2Value = new PlazaColumn(GetStream(), "Полная дисконтированная стоимость обеспечения второй части РЕПО", (PlazaType)typeof(System.Double), false) 
+			{
+			};
+			RepoTerm = new PlazaColumn(GetStream(), "Срок РЕПО в календарных днях", (PlazaType)typeof(int), false) 
+			{
+			};
+			SettleDate = new PlazaColumn(GetStream(), "Дата расчетов", (PlazaType)typeof(System.DateTime), false) 
+			{
+			};
+			Open = new PlazaColumn(GetStream(), "Цена открытия", (PlazaType)typeof(System.Double), false) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Time of Plaza McxTeSys market.
+	/// </summary>
+	public abstract class PlazaMcxTradeTimeColumns : PlazaColumns
+	{
+		/// <summary>
+		/// Время.
+		/// </summary>
+		public readonly
+			PlazaColumn Time;
+
+		/// <summary>
+		/// Числовой код торгуемого финансового инструмента.
+		/// </summary>
+		public readonly
+			PlazaColumn InstrId;
+
+		/// <summary>
+		/// Числовой код режима торгов.
+		/// </summary>
+		public readonly
+			PlazaColumn BoardId;
+
+		/// <summary>
+		/// Тип режима торгов.
+		/// </summary>
+		public readonly
+			PlazaColumn Type;
+
+		/// <summary>
+		/// Состояние режима торгов.
+		/// </summary>
+		public readonly
+			PlazaColumn Status;
+
+		/// <summary>
+		/// Код финансового инструмента.
+		/// </summary>
+		public readonly
+			PlazaColumn SecCode;
+
+		/// <summary>
+		/// Числовой код рынка.
+		/// </summary>
+		public readonly
+			PlazaColumn MarketId;
+
+		/// <summary>
+		/// Shared by CurrTradeTime and SpotTradeTime. All seven columns are required, and all but
+		/// Time are declared as strings.
+		/// </summary>
+		internal PlazaMcxTradeTimeColumns(String n)
+			: base(n)
+		{
+			Time = new PlazaColumn(GetStream(), "Время", (PlazaType)typeof(System.DateTime), true) 
+			{
+			};
+			InstrId = new PlazaColumn(GetStream(), "Числовой код торгуемого финансового инструмента", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			BoardId = new PlazaColumn(GetStream(), "Числовой код режима торгов", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			Type = new PlazaColumn(GetStream(), "Тип режима торгов", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			Status = new PlazaColumn(GetStream(), "Состояние режима торгов", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			SecCode = new PlazaColumn(GetStream(), "Код финансового инструмента", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			MarketId = new PlazaColumn(GetStream(), "Числовой код рынка", (PlazaType)typeof(System.String), true) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;CurrTradeTime&quot;.
+	/// </summary>
+	public class PlazaMcxTradeTimeCurrencyColumns : PlazaMcxTradeTimeColumns
+	{
+		internal PlazaMcxTradeTimeCurrencyColumns()
+			: base("CurrTradeTime")
+		{
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;SpotTradeTime&quot;.
+	/// </summary>
+	public class PlazaMcxTradeTimeSpotColumns : PlazaMcxTradeTimeColumns
+	{
+		internal PlazaMcxTradeTimeSpotColumns()
+			: base("SpotTradeTime")
+		{
+		}
+	}
+
+	/// <summary>
+	/// Игровые дни, режимы торгов и их признаки.
+	/// </summary>
+	public abstract class PlazaMcxTrdTimeTypesColumns : PlazaColumns
+	{
+		/// <summary>
+		/// Тип режима торгов.
+		/// </summary>
+		public readonly
+			PlazaColumn Type;
+
+		/// <summary>
+		/// Описание режима торгов.
+		/// </summary>
+		public readonly
+			PlazaColumn Description;
+
+		/// <summary>
+		/// Shared by CurrTrdTimeTypes and SpotTrdTimeTypes. Both columns are required strings.
+		/// </summary>
+		internal PlazaMcxTrdTimeTypesColumns(String n)
+			: base(n)
+		{
+			Type = new PlazaColumn(GetStream(), "Тип режима торгов", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			Description = new PlazaColumn(GetStream(), "Описание режима торгов", (PlazaType)typeof(System.String), true) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;CurrTrdTimeTypes&quot;.
+	/// </summary>
+	public class PlazaMcxTrdTimeTypesCurrencyColumns : PlazaMcxTrdTimeTypesColumns
+	{
+		internal PlazaMcxTrdTimeTypesCurrencyColumns()
+			: base("CurrTrdTimeTypes")
+		{
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;SpotTrdTimeTypes&quot;.
+	/// </summary>
+	public class PlazaMcxTrdTimeTypesSpotColumns : PlazaMcxTrdTimeTypesColumns
+	{
+		internal PlazaMcxTrdTimeTypesSpotColumns()
+			: base("SpotTrdTimeTypes")
+		{
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;MultiLegDealFuture&quot;.
+	/// </summary>
+	public class PlazaMultiLegDealFutureColumns : PlazaColumns
+	{
+		/// <summary>
+		/// Номер сделки.
+		/// </summary>
+		public readonly
+			PlazaColumn DealId;
+
+		/// <summary>
+		/// Номер торговой сессии.
+		/// </summary>
+		public readonly
+			PlazaColumn SessionId;
+
+		/// <summary>
+		/// Идентификатор инструмента.
+		/// </summary>
+		public readonly
+			PlazaColumn IsinId;
+
+		/// <summary>
+		/// Цена.
+		/// </summary>
+		public readonly
+			PlazaColumn Price;
+
+		/// <summary>
+		/// Количество.
+		/// </summary>
+		public readonly
+			PlazaColumn Amount;
+
+		/// <summary>
+		/// Время сделки (UTC).
+		/// </summary>
+		public readonly
+			PlazaColumn Moment;
+
+		/// <summary>
+		/// Код клиента продавца.
+		/// </summary>
+		public readonly
+			PlazaColumn SellCode;
+
+		/// <summary>
+		/// Код клиента покупателя.
+		/// </summary>
+		public readonly
+			PlazaColumn BuyCode;
+
+		/// <summary>
+		/// Номер заявки на второй стадии.
+		/// </summary>
+		public readonly
+			PlazaColumn SellOrderId;
+
+		/// <summary>
+		/// Внутренний код участника продавца.
+		/// </summary>
+		public readonly
+			PlazaColumn SellExternalId;
+
+		/// <summary>
+		/// Содержимое поля Comment заявки продавца.
+		/// </summary>
+		public readonly
+			PlazaColumn SellComment;
+
+		/// <summary>
+		/// Признак передачи заявки продавца в торговую систему через внутреннюю систему участника.
+		/// </summary>
+		public readonly
+			PlazaColumn SellTrust;
+
+		/// <summary>
+		/// Статус заявки продавца.
+		/// </summary>
+		public readonly
+			PlazaColumn SellStatus;
+
+		/// <summary>
+		/// Номер заявки на первой стадии.
+		/// </summary>
+		public readonly
+			PlazaColumn BuyOrderId;
+
+		/// <summary>
+		/// Внутренний код участника покупателя.
+		/// </summary>
+		public readonly
+			PlazaColumn BuyExternalId;
+
+		/// <summary>
+		/// Содержимое поля Comment заявки покупателя.
+		/// </summary>
+		public readonly
+			PlazaColumn BuyComment;
+
+		/// <summary>
+		/// Признак передачи заявки покупателя в торговую систему через внутреннюю систему участника.
+		/// </summary>
+		public readonly
+			PlazaColumn BuyTrust;
+
+		/// <summary>
+		/// Статус заявки покупателя.
+		/// </summary>
+		public readonly
+			PlazaColumn BuyStatus;
+
+		/// <summary>
+		/// Признак сделки, совершенной  вне торгово-клиринговой системы.
+		/// </summary>
+		public readonly
+			PlazaColumn NoSystem;
+
+		/// <summary>
+		/// Ставка для расчета доходности.
+		/// </summary>
+		public readonly
+			PlazaColumn RatePrice;
+
+		/// <summary>
+		/// Своп-ставка.
+		/// </summary>
+		public readonly
+			PlazaColumn SwapPrice;
+
+		/// <summary>
+		/// Признак клиринга по хеджирующим позициям продавца.
+		/// </summary>
+		public readonly
+			PlazaColumn HedgeSell;
+
+		/// <summary>
+		/// Признак клиринга по хеджирующим позициям покупателя.
+		/// </summary>
+		public readonly
+			PlazaColumn HedgeBuy;
+
+		/// <summary>
+		/// Код клиента продавца в RTS_STANDARD и MICEX_INET_STAR.
+		/// </summary>
+		public readonly
+			PlazaColumn SellCodeRts;
+
+		/// <summary>
+		/// Код клиента покупателя в RTS_STANDARD и MICEX_INET_STAR.
+		/// </summary>
+		public readonly
+			PlazaColumn BuyCodeRts;
+
+		/// <summary>
+		/// A flat stream with no intermediate base class. Seller and buyer fields come in matching
+		/// pairs: code, order id, external id, comment, trust, status, hedge and RTS code. Each
+		/// pair shares one type, and every column in the stream is marked required.
+		/// </summary>
+		internal PlazaMultiLegDealFutureColumns()
+			: base("MultiLegDealFuture")
+		{
+			// Deal and order ids in this stream are Int64, while the session, instrument and
+			// amount columns are int.
+			DealId = new PlazaColumn(GetStream(), "Номер сделки", (PlazaType)typeof(System.Int64), true) 
+			{
+			};
+			SessionId = new PlazaColumn(GetStream(), "Номер торговой сессии", (PlazaType)typeof(int), true) 
+			{
+			};
+			IsinId = new PlazaColumn(GetStream(), "Идентификатор инструмента", (PlazaType)typeof(int), true) 
+			{
+			};
+			Price = new PlazaColumn(GetStream(), "Цена", (PlazaType)typeof(System.Double), true) 
+			{
+			};
+			Amount = new PlazaColumn(GetStream(), "Количество", (PlazaType)typeof(int), true) 
+			{
+			};
+			Moment = new PlazaColumn(GetStream(), "Время сделки (UTC)", (PlazaType)typeof(System.DateTime), true) 
+			{
+			};
+			SellCode = new PlazaColumn(GetStream(), "Код клиента продавца", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			BuyCode = new PlazaColumn(GetStream(), "Код клиента покупателя", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			SellOrderId = new PlazaColumn(GetStream(), "Номер заявки на второй стадии", (PlazaType)typeof(System.Int64), true) 
+			{
+			};
+			SellExternalId = new PlazaColumn(GetStream(), "Внутренний код участника продавца", (PlazaType)typeof(int), true) 
+			{
+			};
+			// The comment is declared Byte[], not String as in the order streams, so the value is
+			// typed as bytes rather than text. BuyComment follows the same rule.
+			SellComment = new PlazaColumn(GetStream(), "Содержимое поля Comment заявки продавца", (PlazaType)typeof(System.Byte[]), true) 
+			{
+			};
+			SellTrust = new PlazaColumn(GetStream(), "Признак передачи заявки продавца в торговую систему через внутреннюю систему участника", (PlazaType)typeof(bool), true) 
+			{
+			};
+			SellStatus = new PlazaColumn(GetStream(), "Статус заявки продавца", (PlazaType)typeof(int), true) 
+			{
+			};
+			BuyOrderId = new PlazaColumn(GetStream(), "Номер заявки на первой стадии", (PlazaType)typeof(System.Int64), true) 
+			{
+			};
+			BuyExternalId = new PlazaColumn(GetStream(), "Внутренний код участника покупателя", (PlazaType)typeof(int), true) 
+			{
+			};
+			BuyComment = new PlazaColumn(GetStream(), "Содержимое поля Comment заявки покупателя", (PlazaType)typeof(System.Byte[]), true) 
+			{
+			};
+			BuyTrust = new PlazaColumn(GetStream(), "Признак передачи заявки покупателя в торговую систему через внутреннюю систему участника", (PlazaType)typeof(bool), true) 
+			{
+			};
+			BuyStatus = new PlazaColumn(GetStream(), "Статус заявки покупателя", (PlazaType)typeof(int), true) 
+			{
+			};
+			NoSystem = new PlazaColumn(GetStream(), "Признак сделки, совершенной  вне торгово-клиринговой системы", (PlazaType)typeof(bool), true) 
+			{
+			};
+			RatePrice = new PlazaColumn(GetStream(), "Ставка для расчета доходности", (PlazaType)typeof(System.Double), true) 
+			{
+			};
+			SwapPrice = new PlazaColumn(GetStream(), "Своп-ставка", (PlazaType)typeof(System.Double), true) 
+			{
+			};
+			HedgeSell = new PlazaColumn(GetStream(), "Признак клиринга по хеджирующим позициям продавца", (PlazaType)typeof(bool), true) 
+			{
+			};
+			HedgeBuy = new PlazaColumn(GetStream(), "Признак клиринга по хеджирующим позициям покупателя", (PlazaType)typeof(bool), true) 
+			{
+			};
+			SellCodeRts = new PlazaColumn(GetStream(), "Код клиента продавца в RTS_STANDARD и MICEX_INET_STAR", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			BuyCodeRts = new PlazaColumn(GetStream(), "Код клиента покупателя в RTS_STANDARD и MICEX_INET_STAR", (PlazaType)typeof(System.String), true) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;MultiLegFuture&quot;.
+	/// </summary>
+	public class PlazaMultiLegFutureColumns : PlazaColumns
+	{
+		/// <summary>
+		/// Номер торговой сессии.
+		/// </summary>
+		public readonly
+			PlazaColumn SessionId;
+
+		/// <summary>
+		/// Идентификатор инструмента.
+		/// </summary>
+		public readonly
+			PlazaColumn IsinId;
+
+		/// <summary>
+		/// Идентификатор связанного инструмента.
+		/// </summary>
+		public readonly
+			PlazaColumn IsinIdLeg;
+
+		/// <summary>
+		/// Отношение количества контрактов в данной ноге к количеству контрактов в ноге по базовому активу.
+		/// </summary>
+		public readonly
+			PlazaColumn QtyRatio;
+
+		/// <summary>
+		/// Every column, including QtyRatio, is an int, so only whole-number ratios can be held.
+		/// </summary>
+		internal PlazaMultiLegFutureColumns()
+			: base("MultiLegFuture")
+		{
+			SessionId = new PlazaColumn(GetStream(), "Номер торговой сессии", (PlazaType)typeof(int), true) 
+			{
+			};
+			IsinId = new PlazaColumn(GetStream(), "Идентификатор инструмента", (PlazaType)typeof(int), true) 
+			{
+			};
+			IsinIdLeg = new PlazaColumn(GetStream(), "Идентификатор связанного инструмента", (PlazaType)typeof(int), true) 
+			{
+			};
+			QtyRatio = new PlazaColumn(GetStream(), "Отношение количества контрактов в данной ноге к количеству контрактов в ноге по базовому активу", (PlazaType)typeof(int), true) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;MultiLegOrdersLogFuture&quot;.
+	/// </summary>
+	public class PlazaMultiLegOrdersLogFutureColumns : PlazaOrdersDerivativeColumns
+	{
+		/// <summary>
+		/// Ставка для расчета доходности.
+		/// </summary>
+		public readonly
+			PlazaColumn RatePrice;
+
+		/// <summary>
+		/// Своп-ставка.
+		/// </summary>
+		public readonly
+			PlazaColumn SwapPrice;
+
+		/// <summary>
+		/// Derives from PlazaOrdersDerivativeColumns, not from PlazaOrdersLogDerivativeColumns, so
+		/// DealId and DealPrice are not among its columns even though the stream is an order log.
+		/// RatePrice and SwapPrice are added instead, and both are marked required.
+		/// </summary>
+		internal PlazaMultiLegOrdersLogFutureColumns()
+			: base("MultiLegOrdersLogFuture")
+		{
+			RatePrice = new PlazaColumn(GetStream(), "Ставка для расчета доходности", (PlazaType)typeof(System.Double), true) 
+			{
+			};
+			SwapPrice = new PlazaColumn(GetStream(), "Своп-ставка", (PlazaType)typeof(System.Double), true) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;OptionsParams&quot;.
+	/// </summary>
+	public class PlazaOptionsParamsColumns : PlazaColumns
+	{
+		/// <summary>
+		/// Код срочного контракта.
+		/// </summary>
+		public readonly
+			PlazaColumn Isin;
+
+		/// <summary>
+		/// Идентификатор инструмента.
+		/// </summary>
+		public readonly
+			PlazaColumn IsinId;
+
+		/// <summary>
+		/// Код базового актива.
+		/// </summary>
+		public readonly
+			PlazaColumn IsinBase;
+
+		/// <summary>
+		/// Цена исполнения.
+		/// </summary>
+		public readonly
+			PlazaColumn Strike;
+
+		/// <summary>
+		/// Тип опциона.
+		/// </summary>
+		public readonly
+			PlazaColumn OptType;
+
+		/// <summary>
+		/// Расчетная цена.
+		/// </summary>
+		public readonly
+			PlazaColumn SettlPrice;
+
+		/// <summary>
+		/// ГО 1/2.
+		/// </summary>
+		public readonly
+			PlazaColumn BaseGOSell;
+
+		/// <summary>
+		/// ГО 3/4.
+		/// </summary>
+		public readonly
+			PlazaColumn SynthBaseGO;
+
+		/// <summary>
+		/// ГО 5/6.
+		/// </summary>
+		public readonly
+			PlazaColumn BaseGOBuy;
+
+		/// <summary>
+		/// All nine columns are required. Instrument codes are strings, IsinId is an int and
+		/// OptType is a single byte.
+		/// </summary>
+		internal PlazaOptionsParamsColumns()
+			: base("OptionsParams")
+		{
+			Isin = new PlazaColumn(GetStream(), "Код срочного контракта", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			IsinId = new PlazaColumn(GetStream(), "Идентификатор инструмента", (PlazaType)typeof(int), true) 
+			{
+			};
+			IsinBase = new PlazaColumn(GetStream(), "Код базового актива", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			Strike = new PlazaColumn(GetStream(), "Цена исполнения", (PlazaType)typeof(System.Double), true) 
+			{
+			};
+			OptType = new PlazaColumn(GetStream(), "Тип опциона", (PlazaType)typeof(System.Byte), true) 
+			{
+			};
+			SettlPrice = new PlazaColumn(GetStream(), "Расчетная цена", (PlazaType)typeof(System.Double), true) 
+			{
+			};
+			// The three ГО columns are decimal, while Strike and SettlPrice are double. Arithmetic
+			// that mixes them needs an explicit conversion.
+			BaseGOSell = new PlazaColumn(GetStream(), "ГО 1/2", (PlazaType)typeof(System.Decimal), true) 
+			{
+			};
+			SynthBaseGO = new PlazaColumn(GetStream(), "ГО 3/4", (PlazaType)typeof(System.Decimal), true) 
+			{
+			};
+			BaseGOBuy = new PlazaColumn(GetStream(), "ГО 5/6", (PlazaType)typeof(System.Decimal), true) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Order book info.
+	/// </summary>
+	public abstract class PlazaOrderBookInfoDerivativeColumns : PlazaColumns
+	{
+		/// <summary>
+		/// Инкрементный номер информационного кадра в потоке.
+		/// </summary>
+		public readonly
+			PlazaColumn InfoId;
+
+		/// <summary>
+		/// Ревизия в последней транзакции перед моментом формирования кадра.
+		/// </summary>
+		public readonly
+			PlazaColumn LogRevision;
+
+		/// <summary>
+		/// Время обновления кадра (UTC).
+		/// </summary>
+		public readonly
+			PlazaColumn Moment;
+
+		/// <summary>
+		/// Shared by OrderBookInfoFuture and OrderBookInfoOption. InfoId and LogRevision are Int64,
+		/// and all three columns are required.
+		/// </summary>
+		internal PlazaOrderBookInfoDerivativeColumns(String n)
+			: base(n)
+		{
+			InfoId = new PlazaColumn(GetStream(), "Инкрементный номер информационного кадра в потоке", (PlazaType)typeof(System.Int64), true) 
+			{
+			};
+			LogRevision = new PlazaColumn(GetStream(), "Ревизия в последней транзакции перед моментом формирования кадра", (PlazaType)typeof(System.Int64), true) 
+			{
+			};
+			Moment = new PlazaColumn(GetStream(), "Время обновления кадра (UTC)", (PlazaType)typeof(System.DateTime), true) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;OrderBookInfoFuture&quot;.
+	/// </summary>
+	public class PlazaOrderBookInfoFutureColumns : PlazaOrderBookInfoDerivativeColumns
+	{
+		/// <summary>
+		/// Adds nothing to the base; the option counterpart has the same three columns under
+		/// another stream name.
+		/// </summary>
+		internal PlazaOrderBookInfoFutureColumns()
+			: base("OrderBookInfoFuture")
+		{
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;OrderBookInfoOption&quot;.
+	/// </summary>
+	public class PlazaOrderBookInfoOptionColumns : PlazaOrderBookInfoDerivativeColumns
+	{
+		internal PlazaOrderBookInfoOptionColumns()
+			: base("OrderBookInfoOption")
+		{
+		}
+	}
+
+	/// <summary>
+	/// Get the current state of the order book.
+	/// </summary>
+	public abstract class PlazaOrderBookOrdersDerivativeColumns : PlazaOrdersDerivativeColumns
+	{
+		/// <summary>
+		/// Время размещения заявки (UTC).
+		/// </summary>
+		public readonly
+			PlazaColumn InitMoment;
+
+		/// <summary>
+		/// Начальное количество контрактов в котировке.
+		/// </summary>
+		public readonly
+			PlazaColumn InitAmount;
+
+		/// <summary>
+		/// Adds two columns on top of the full order set inherited through
+		/// PlazaOrdersDerivativeColumns. The Future and Option subclasses differ only by the stream
+		/// name they pass in.
+		/// </summary>
+		internal PlazaOrderBookOrdersDerivativeColumns(String n)
+			: base(n)
+		{
+			InitMoment = new PlazaColumn(GetStream(), "Время размещения заявки (UTC)", (PlazaType)typeof(System.DateTime), true) 
+			{
+			};
+			InitAmount = new PlazaColumn(GetStream(), "Начальное количество контрактов в котировке", (PlazaType)typeof(int), true) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;OrderBookOrdersFuture&quot;.
+	/// </summary>
+	public class PlazaOrderBookOrdersFutureColumns : PlazaOrderBookOrdersDerivativeColumns
+	{
+		/// <summary>
+		/// Adds nothing; the order columns and InitMoment and InitAmount all come from the base
+		/// classes.
+		/// </summary>
+		internal PlazaOrderBookOrdersFutureColumns()
+			: base("OrderBookOrdersFuture")
+		{
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;OrderBookOrdersOption&quot;.
+	/// </summary>
+	public class PlazaOrderBookOrdersOptionColumns : PlazaOrderBookOrdersDerivativeColumns
+	{
+		internal PlazaOrderBookOrdersOptionColumns()
+			: base("OrderBookOrdersOption")
+		{
+		}
+	}
+
+	/// <summary>
+	/// Available columns of derivative orders streams.
+	/// </summary>
+	public abstract class PlazaOrdersDerivativeColumns : PlazaBaseOrdersColumns
+	{
+		/// <summary>
+		/// Код клиента.
+		/// </summary>
+		public readonly
+			PlazaColumn ClientCode;
+
+		/// <summary>
+		/// Заполняемое клиентом поле комментария.
+		/// </summary>
+		public readonly
+			PlazaColumn Comment;
+
+		/// <summary>
+		/// Признак передачи заявки в торговую систему для хеджирования. В случае отсутствия биты заявка не передается в торговую систему.
+		/// </summary>
+		public readonly
+			PlazaColumn Hedge;
+
+		/// <summary>
+		/// Флаг признак использования.
+		/// </summary>
+		public readonly
+			PlazaColumn Trust;
+
+		/// <summary>
+		/// Внутренний код участника.
+		/// </summary>
+		public readonly
+			PlazaColumn ExtId;
+
+		/// <summary>
+		/// Логин, с которым была отправлена транзакция 
+		/// .
+		/// </summary>
+		public readonly
+			PlazaColumn LoginFrom;
+
+		/// <summary>
+		/// Идентификатор брокера, в интересах которого отправлена транзакция.
+		/// </summary>
+		public readonly
+			PlazaColumn BrokerTo;
+
+		/// <summary>
+		/// Идентификатор брокера, в интересах которого отправлена транзакция.
+		/// </summary>
+		public readonly
+			PlazaColumn BrokerToRts;
+
+		/// <summary>
+		/// Дата окончания жизни заявки.
+		/// </summary>
+		public readonly
+			PlazaColumn DateOrderExpiration;
+
+		/// <summary>
+		/// Номер первичной заявки.
+		/// </summary>
+		public readonly
+			PlazaColumn OrderId1;
+
+		/// <summary>
+		/// Идентификатор брокера, с которого была отправлена транзакция.
+		/// </summary>
+		public readonly
+			PlazaColumn BrokerFromRts;
+
+		/// <summary>
+		/// Runs after the PlazaBaseOrdersColumns constructor has finished, so those columns exist
+		/// before any created here. Every order stream subclass inherits these eleven columns:
+		/// order book, order log and multi-leg order log.
+		/// </summary>
+		internal PlazaOrdersDerivativeColumns(String n)
+			: base(n)
+		{
+			// ClientCode and Comment are required strings. Hedge and Trust, created next, are
+			// optional bools.
+			ClientCode = new PlazaColumn(GetStream(), "Код клиента", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			Comment = new PlazaColumn(GetStream(), "Заполняемое клиентом поле комментария", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			Hedge = new PlazaColumn(GetStream(), "Признак передачи заявки в торговую систему для хеджирования", (PlazaType)typeof(bool), false) 
+			{
+			};
+			Trust = new PlazaColumn(GetStream(), "Флаг признак использования", (PlazaType)typeof(bool), false) 
+			{
+			};
+			ExtId = new PlazaColumn(GetStream(), "Внутренний код участника", (PlazaType)typeof(int), true) 
+			{
+			};
+			LoginFrom = new PlazaColumn(GetStream(), "Логин, с которым была отправлена транзакция", (PlazaType)typeof(System.String), false) 
+			{
+			};
+			BrokerTo = new PlazaColumn(GetStream(), "Идентификатор брокера, в интересах которого отправлена транзакция", (PlazaType)typeof(System.String), false) 
+			{
+			};
+			BrokerToRts = new PlazaColumn(GetStream(), "Идентификатор брокера, в интересах которого отправлена транзакция", (PlazaType)typeof(System.String), false) 
+			{
+			};
+			// DateOrderExpiration is required, while the login and broker columns around it are
+			// not.
+			DateOrderExpiration = new PlazaColumn(GetStream(), "Дата окончания жизни заявки", (PlazaType)typeof(System.DateTime), true) 
+			{
+			};
+			// OrderId1 is Int64, like the order ids elsewhere, and is marked not required.
+			OrderId1 = new PlazaColumn(GetStream(), "Номер первичной заявки", (PlazaType)typeof(System.Int64), false) 
+			{
+			};
+			BrokerFromRts = new PlazaColumn(GetStream(), "Идентификатор брокера, с которого была отправлена транзакция", (PlazaType)typeof(System.String), false) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Available columns of order log streams.
+	/// </summary>
+	public abstract class PlazaOrdersLogDerivativeColumns : PlazaOrdersDerivativeColumns
+	{
+		/// <summary>
+		/// Идентификатор сделки, список которых был получен в ответ на транзакцию. Присутствует только в ответных транзакциях.
+		/// </summary>
+		public readonly
+			PlazaColumn DealId;
+
+		/// <summary>
+		/// Цена последней сделки, список которых был получен в ответ на транзакцию. Присутствует только в ответных транзакциях.
+		/// </summary>
+		public readonly
+			PlazaColumn DealPrice;
+
+		/// <summary>
+		/// Both columns here are marked not required, in line with their summaries saying they
+		/// appear only in reply transactions. All other order-log columns come from
+		/// PlazaOrdersDerivativeColumns.
+		/// </summary>
+		internal PlazaOrdersLogDerivativeColumns(String n)
+			: base(n)
+		{
+			DealId = new PlazaColumn(GetStream(), "Идентификатор сделки, список которых был получен в ответ на транзакцию", (PlazaType)typeof(System.Int64), false) 
+			{
+			};
+			DealPrice = new PlazaColumn(GetStream(), "Цена последней сделки, список которых был получен в ответ на транзакцию", (PlazaType)typeof(System.Double), false) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;OrdersLogFuture&quot;.
+	/// </summary>
+	public class PlazaOrdersLogFutureColumns : PlazaOrdersLogDerivativeColumns
+	{
+		/// <summary>
+		/// Adds nothing; the option order log has the same columns under another stream name.
+		/// </summary>
+		internal PlazaOrdersLogFutureColumns()
+			: base("OrdersLogFuture")
+		{
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;OrdersLogOption&quot;.
+	/// </summary>
+	public class PlazaOrdersLogOptionColumns : PlazaOrdersLogDerivativeColumns
+	{
+		internal PlazaOrdersLogOptionColumns()
+			: base("OrdersLogOption")
+		{
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;PenaltyAll&quot;.
+	/// </summary>
+	public class PlazaPenaltyAllColumns : PlazaPenaltyColumns
+	{
+		/// <summary>
+		/// Число баллов назначенных штрафов.
+		/// </summary>
+		public readonly
+			PlazaColumn Points;
+
+		/// <summary>
+		/// Размер понесенных штрафов (в рублях).
+		/// </summary>
+		public readonly
+			PlazaColumn Fee;
+
+		/// <summary>
+		/// Time, Login and SesionId from PlazaPenaltyColumns are created before Points and Fee,
+		/// because the base constructor runs first. This class is declared above its base in the
+		/// file, which C# allows.
+		/// </summary>
+		internal PlazaPenaltyAllColumns()
+			: base("PenaltyAll")
+		{
+			Points = new PlazaColumn(GetStream(), "Чать баллов назначенных штрафов", (PlazaType)typeof(int), true) 
+			{
+			};
+			Fee = new PlazaColumn(GetStream(), "Размер понесенных штрафов (в рублях)", (PlazaType)typeof(System.Double), true) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Penalty.
+	/// </summary>
+	public abstract class PlazaPenaltyColumns : PlazaColumns
+	{
+		/// <summary>
+		/// Время обновления записи (в милисекундах прошедших с 1 янв 1970 г.).
+		/// </summary>
+		public readonly
+			PlazaColumn Time;
+
+		/// <summary>
+		/// Идентификатор логина.
+		/// </summary>
+		public readonly
+			PlazaColumn Login;
+
+		/// <summary>
+		/// Номер торговой сессии.
+		/// </summary>
+		public readonly
+			PlazaColumn SesionId;
+
+		/// <summary>
+		/// Shared by PenaltyAll and PenaltyDetails. All three columns here are required.
+		/// </summary>
+		internal PlazaPenaltyColumns(String n)
+			: base(n)
+		{
+			// Declared Int64 rather than int because a millisecond count soon outgrows an int. An
+			// int holds at most 2,147,483,647, which is only about 24.8 days of milliseconds.
+			Time = new PlazaColumn(GetStream(), "Время обновления записи (в милисекундах прошедших с 1 янв 1970 г.)", (PlazaType)typeof(System.Int64), true) 
+			{
+			};
+			Login = new PlazaColumn(GetStream(), "Идентификатор логина", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			SesionId = new PlazaColumn(GetStream(), "Номер торговой сессии", (PlazaType)typeof(int), true) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Штрафы с подробной информацией.
+	/// </summary>
+	public class PlazaPenaltyDetailsColumns : PlazaPenaltyColumns
+	{
+		/// <summary>
+		///  Тип штрафа.
+		/// </summary>
+		public readonly
+			PlazaColumn Type;
+
+		/// <summary>
+		/// Код ошибки.
+		/// </summary>
+		public readonly
+			PlazaColumn ErrorCode;
+
+		/// <summary>
+		/// Число ошибок.
+		/// </summary>
+		public readonly
+			PlazaColumn Count;
+
+		/// <summary>
+		/// Passes PenaltyDetails as its stream name. Its three extra columns are required ints,
+		/// added after the base columns.
+		/// </summary>
+		internal PlazaPenaltyDetailsColumns()
+			: base("PenaltyDetails")
+		{
+			Type = new PlazaColumn(GetStream(), "Тип штрафа", (PlazaType)typeof(int), true) 
+			{
+			};
+			ErrorCode = new PlazaColumn(GetStream(), "Код ошибки", (PlazaType)typeof(int), true) 
+			{
+			};
+			Count = new PlazaColumn(GetStream(), "Число ошибок", (PlazaType)typeof(int), true) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;Portfolio&quot;.
+	/// </summary>
+	public class PlazaPortfolioColumns : PlazaColumns
+	{
+		/// <summary>
+		/// Код клиента.
+		/// </summary>
+		public readonly
+			PlazaColumn ClientCode;
+
+		/// <summary>
+		/// Коэффициент ГО.
+		/// </summary>
+		public readonly
+			PlazaColumn CoeffGo;
+
+		/// <summary>
+		/// Коэффициент ликвидности.
+		/// </summary>
+		public readonly
+			PlazaColumn CoeffLiquidity;
+
+		/// <summary>
+		/// Входящий остаток по денежным средствам.
+		/// </summary>
+		public readonly
+			PlazaColumn MoneyOld;
+
+		/// <summary>
+		/// Денежные средства.
+		/// </summary>
+		public readonly
+			PlazaColumn MoneyAmount;
+
+		/// <summary>
+		/// Чистые свободные денежные средства.
+		/// </summary>
+		public readonly
+			PlazaColumn MoneyFree;
+
+		/// <summary>
+		/// Заблокированные денежные средства.
+		/// </summary>
+		public readonly
+			PlazaColumn MoneyBlocked;
+
+		/// <summary>
+		/// Входящий остаток по обеспечению в виде ценных бумаг.
+		/// </summary>
+		public readonly
+			PlazaColumn PledgeOld;
+
+		/// <summary>
+		/// Сумма обеспечения в виде ценных бумаг.
+		/// </summary>
+		public readonly
+			PlazaColumn PledgeAmount;
+
+		/// <summary>
+		/// Свободное обеспечение в виде ценных бумаг.
+		/// </summary>
+		public readonly
+			PlazaColumn PledgeFree;
+
+		/// <summary>
+		/// Заблокированное обеспечение в виде ценных бумаг.
+		/// </summary>
+		public readonly
+			PlazaColumn PledgeBlocked;
+
+		/// <summary>
+		/// Гарантийное обеспечения.
+		/// </summary>
+		public readonly
+			PlazaColumn VmReserve;
+
+		/// <summary>
+		/// Промежуточный клиринговый коэффициент.
+		/// </summary>
+		public readonly
+			PlazaColumn VmInterClearing;
+
+		/// <summary>
+		/// Оценка неттинга в рублях.
+		/// </summary>
+		public readonly
+			PlazaColumn Fee;
+
+		/// <summary>
+		/// Комиссия за операции торговой системы (в рублях).
+		/// </summary>
+		public readonly
+			PlazaColumn FeeReserve;
+
+		/// <summary>
+		/// Лимит покупки ценных бумаг в режиме основные торги.
+		/// </summary>
+		public readonly
+			PlazaColumn LimitSpotBuy;
+
+		/// <summary>
+		/// Лимит покупки, занятый на незаключенные сделки.
+		/// </summary>
+		public readonly
+			PlazaColumn LimitSpotBuyUsed;
+
+		/// <summary>
+		/// Признак установки лимитов клиенту по принципу 100% ГО.
+		/// </summary>
+		public readonly
+			PlazaColumn IsAutoUpdateLimit;
+
+		/// <summary>
+		/// Признак установки лимитов на режиме основные торги клиенту по принципу 100% стоимости сделки.
+		/// </summary>
+		public readonly
+			PlazaColumn IsAutoUpdateSpotLimit;
+
+		/// <summary>
+		/// Признак отсутствия скидки на вариационную маржу по фьючерсным контрактам.
+		/// </summary>
+		public readonly
+			PlazaColumn NoFutDiscount;
+
+		/// <summary>
+		/// Контроль лимита установлен.
+		/// </summary>
+		public readonly
+			PlazaColumn LimitsSet;
+
+		/// <summary>
+		/// Премия по опционным контрактам.
+		/// </summary>
+		public readonly
+			PlazaColumn Premium;
+
+		/// <summary>
+		/// Гарантийное обеспечение по опциону на покупку (для продавца) (в рублях).
+		/// </summary>
+		public readonly
+			PlazaColumn PremiumOrderReserve;
+
+		/// <summary>
+		/// The constructor is internal, so only code in this assembly can build this column set. Of
+		/// the twenty-three columns, only ClientCode, CoeffGo, MoneyOld, MoneyAmount,
+		/// VmInterClearing and Fee are marked required.
+		/// </summary>
+		internal PlazaPortfolioColumns()
+			: base("Portfolio")
+		{
+			ClientCode = new PlazaColumn(GetStream(), "Код клиента", (PlazaType)typeof(String), true) 
+			{
+			};
+			// The two coefficients are double, unlike the decimal money columns below. Only
+			// CoeffGo is required.
+			CoeffGo = new PlazaColumn(GetStream(), "Коэффициент ГО", (PlazaType)typeof(double), true) 
+			{
+			};
+			CoeffLiquidity = new PlazaColumn(GetStream(), "Коэффициент ликвидности", (PlazaType)typeof(double), false) 
+			{
+			};
+			// Money amounts in this stream use decimal, which stores base-10 fractions exactly.
+			// For example, 0.1 + 0.2 gives exactly 0.3 in decimal but 0.30000000000000004 in
+			// double.
+			MoneyOld = new PlazaColumn(GetStream(), "Входящий остаток по денежным средствам", (PlazaType)typeof(decimal), true) 
+			{
+			};
+			MoneyAmount = new PlazaColumn(GetStream(), "Денежные средства", (PlazaType)typeof(decimal), true) 
+			{
+			};
+			MoneyFree = new PlazaColumn(GetStream(), "Чистые свободные денежные средства", (PlazaType)typeof(decimal), false) 
+			{
+			};
+			MoneyBlocked = new PlazaColumn(GetStream(), "Заблокированные денежные средства", (PlazaType)typeof(decimal), false) 
+			{
+			};
+			PledgeOld = new PlazaColumn(GetStream(), "Входящий остаток по обеспечению в виде ценных бумаг", (PlazaType)typeof(decimal), false) 
+			{
+			};
+			PledgeAmount = new PlazaColumn(GetStream(), "Сумма обеспечения в виде ценных бумаг", (PlazaType)typeof(decimal), false) 
+			{
+			};
+			PledgeFree = new PlazaColumn(GetStream(), "Свободное обеспечение в виде ценных бумаг", (PlazaType)typeof(decimal), false) 
+			{
+			};
+			PledgeBlocked = new PlazaColumn(GetStream(), "Заблокированное обеспечение в виде ценных бумаг", (PlazaType)typeof(decimal), false) 
+			{
+			};
+			VmReserve = new PlazaColumn(GetStream(), "Гарантийное обеспечения", (PlazaType)typeof(decimal), false) 
+			{
+			};
+			VmInterClearing = new PlazaColumn(GetStream(), "Промежуточный клиринговый коэффициент", (PlazaType)typeof(decimal), true) 
+			{
+			};
+			Fee = new PlazaColumn(GetStream(), "Оценка неттинга в рублях", (PlazaType)typeof(decimal), true) 
+			{
+			};
+			FeeReserve = new PlazaColumn(GetStream(), "Комиссия за операции торговой системы (в рублях)", (PlazaType)typeof(decimal), false) 
+			{
+			};
+			LimitSpotBuy = new PlazaColumn(GetStream(), "Лимит покупки ценных бумаг в режиме основные торги", (PlazaType)typeof(decimal), false) 
+			{
+			};
+			LimitSpotBuyUsed = new PlazaColumn(GetStream(), "Лимит покупки, занятый на незаключенные сделки", (PlazaType)typeof(decimal), false) 
+			{
+			};
+			// The four flag columns are bool and are marked not required.
+			IsAutoUpdateLimit = new PlazaColumn(GetStream(), "Признак установки лимитов клиенту по принципу 100% ГО", (PlazaType)typeof(bool), false) 
+			{
+			};
+			IsAutoUpdateSpotLimit = new PlazaColumn(GetStream(), "Признак установки лимитов на режиме основные торги клиенту по принципу 100% стоимости сделки", (PlazaType)typeof(bool), false) 
+			{
+			};
+			NoFutDiscount = new PlazaColumn(GetStream(), "Признак отсутствия скидки на вариационную маржу по фьючерсным контрактам", (PlazaType)typeof(bool), false) 
+			{
+			};
+			LimitsSet = new PlazaColumn(GetStream(), "Контроль лимита установлен", (PlazaType)typeof(bool), false) 
+			{
+			};
+			Premium = new PlazaColumn(GetStream(), "Премия по опционным контрактам", (PlazaType)typeof(decimal), false) 
+			{
+			};
+			// Declared double, while the other money columns in this stream are decimal. C# has no
+			// implicit conversion between double and decimal, so code that combines this value
+			// with them needs an explicit cast.
+			PremiumOrderReserve = new PlazaColumn(GetStream(), "Гарантийное обеспечение по опциону на покупку (для продавца) (в рублях)", (PlazaType)typeof(double), false) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;Position&quot;.
+	/// </summary>
+	public class PlazaPositionColumns : PlazaColumns
+	{
+		/// <summary>
+		/// Идентификатор инструмента.
+		/// </summary>
+		public readonly
+			PlazaColumn IsinId;
+
+		/// <summary>
+		/// Код клиента.
+		/// </summary>
+		public readonly
+			PlazaColumn ClientCode;
+
+		/// <summary>
+		/// Открытый лимит.
+		/// </summary>
+		public readonly
+			PlazaColumn OpenQty;
+
+		/// <summary>
+		/// Количество ценных бумаг в совершённых сделках покупкок.
+		/// </summary>
+		public readonly
+			PlazaColumn BuysQty;
+
+		/// <summary>
+		/// Количество ценных бумаг в совершённых сделках продажах.
+		/// </summary>
+		public readonly
+			PlazaColumn SellsQty;
+
+		/// <summary>
+		/// Текущая позиция выраженная в количестве ценных бумаг, (указанных в параметре «Кол-во», умноженных на текущий множитель.
+		/// </summary>
+		public readonly
+			PlazaColumn Pos;
+
+		/// <summary>
+		/// Сумма сделок в валюте цены.
+		/// </summary>
+		public readonly
+			PlazaColumn NetVolumeRur;
+
+		/// <summary>
+		/// Номер последней сделки по инструменту.
+		/// </summary>
+		public readonly
+			PlazaColumn LastTradeId;
+
+		/// <summary>
+		/// Средняя цена на открытом остатке.
+		/// </summary>
+		public readonly
+			PlazaColumn AveragePrice;
+
+		/// <summary>
+		/// The required columns are IsinId, ClientCode, OpenQty, Pos and AveragePrice. Quantities
+		/// are int, NetVolumeRur is decimal and AveragePrice is double.
+		/// </summary>
+		internal PlazaPositionColumns()
+			: base("Position")
+		{
+			IsinId = new PlazaColumn(GetStream(), "Идентификатор инструмента", (PlazaType)typeof(int), true) 
+			{
+			};
+			ClientCode = new PlazaColumn(GetStream(), "Код клиента", (PlazaType)typeof(String), true) 
+			{
+			};
+			OpenQty = new PlazaColumn(GetStream(), "Открытый лимит", (PlazaType)typeof(int), true) 
+			{
+			};
+			BuysQty = new PlazaColumn(GetStream(), "Количество ценных бумаг в совершённых сделках покупкок", (PlazaType)typeof(int), false) 
+			{
+			};
+			SellsQty = new PlazaColumn(GetStream(), "Количество ценных бумаг в совершённых сделках продажах", (PlazaType)typeof(int), false) 
+			{
+			};
+			Pos = new PlazaColumn(GetStream(), "Текущая позиция выраженная в количестве ценных бумаг, (указанных в параметре", (PlazaType)typeof(int), true) 
+			{
+			};
+			NetVolumeRur = new PlazaColumn(GetStream(), "Сумма сделок в валюте цены", (PlazaType)typeof(decimal), false) 
+			{
+			};
+			// Int64, like the trade ids in the trade streams, while the quantity columns in this
+			// stream are int.
+			LastTradeId = new PlazaColumn(GetStream(), "Номер последней сделки по инструменту", (PlazaType)typeof(System.Int64), false) 
+			{
+			};
+			AveragePrice = new PlazaColumn(GetStream(), "Средняя цена на открытом остатке", (PlazaType)typeof(double), true) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Отвергнутые заявки.
+	/// </summary>
+	public abstract class PlazaRejectedOrdersDerivativeColumns : PlazaColumns
+	{
+		/// <summary>
+		/// Номер заявки в торговой системе.
+		/// </summary>
+		public readonly
+			PlazaColumn OrderId;
+
+		/// <summary>
+		/// Номер торговой сессии.
+		/// </summary>
+		public readonly
+			PlazaColumn SessionId;
+
+		/// <summary>
+		/// Код клиента.
+		/// </summary>
+		public readonly
+			PlazaColumn ClientCode;
+
+		/// <summary>
+		/// Время размещения заявки (UTC).
+		/// </summary>
+		public readonly
+			PlazaColumn Moment;
+
+		/// <summary>
+		/// Время отвержения заявки.
+		/// </summary>
+		public readonly
+			PlazaColumn RejectMoment;
+
+		/// <summary>
+		/// Идентификатор инструмента.
+		/// </summary>
+		public readonly
+			PlazaColumn IsinId;
+
+		/// <summary>
+		/// Направление заявки: «0» – покупка «1» – продажа.
+		/// </summary>
+		public readonly
+			PlazaColumn Direction;
+
+		/// <summary>
+		/// Количество.
+		/// </summary>
+		public readonly
+			PlazaColumn Amount;
+
+		/// <summary>
+		/// Цена.
+		/// </summary>
+		public readonly
+			PlazaColumn Price;
+
+		/// <summary>
+		/// Дата окончания жизни заявки.
+		/// </summary>
+		public readonly
+			PlazaColumn ExpirationDate;
+
+		/// <summary>
+		/// Первоначальный номер заявки.
+		/// </summary>
+		public readonly
+			PlazaColumn FirstOrderId;
+
+		/// <summary>
+		/// Код ошибки.
+		/// </summary>
+		public readonly
+			PlazaColumn ReturnCode;
+
+		/// <summary>
+		/// Текст о причине ошибки сделки.
+		/// </summary>
+		public readonly
+			PlazaColumn ReturnMessage;
+
+		/// <summary>
+		/// Содержимое поля Comment.
+		/// </summary>
+		public readonly
+			PlazaColumn Comment;
+
+		/// <summary>
+		/// Логин.
+		/// </summary>
+		public readonly
+			PlazaColumn LoginFrom;
+
+		/// <summary>
+		/// Внутренний код участника.
+		/// </summary>
+		public readonly
+			PlazaColumn ExtId;
+
+		/// <summary>
+		/// Derives straight from PlazaColumns, not from the order base classes, so it inherits no
+		/// order columns. Its ClientCode, Comment, LoginFrom and ExtId are separate fields declared
+		/// here. All sixteen columns are marked required. RejectedOrdersFuture and
+		/// RejectedOrdersOption share this set and differ only by stream name.
+		/// </summary>
+		internal PlazaRejectedOrdersDerivativeColumns(String n)
+			: base(n)
+		{
+			OrderId = new PlazaColumn(GetStream(), "Номер заявки в торговой системе", (PlazaType)typeof(System.Int64), true) 
+			{
+			};
+			SessionId = new PlazaColumn(GetStream(), "Номер торговой сессии", (PlazaType)typeof(int), true) 
+			{
+			};
+			ClientCode = new PlazaColumn(GetStream(), "Код клиента", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			Moment = new PlazaColumn(GetStream(), "Время размещения заявки (UTC)", (PlazaType)typeof(System.DateTime), true) 
+			{
+			};
+			RejectMoment = new PlazaColumn(GetStream(), "Время отвержения заявки", (PlazaType)typeof(System.DateTime), true) 
+			{
+			};
+			IsinId = new PlazaColumn(GetStream(), "Идентификатор инструмента", (PlazaType)typeof(int), true) 
+			{
+			};
+			Direction = new PlazaColumn(GetStream(), "Направление заявки", (PlazaType)typeof(bool), true) 
+			{
+			};
+			Amount = new PlazaColumn(GetStream(), "Количество", (PlazaType)typeof(int), true) 
+			{
+			};
+			Price = new PlazaColumn(GetStream(), "Цена", (PlazaType)typeof(System.Double), true) 
+			{
+			};
+			ExpirationDate = new PlazaColumn(GetStream(), "Дата окончания жизни заявки", (PlazaType)typeof(System.DateTime), true) 
+			{
+			};
+			// Int64 like OrderId, so either column can hold a value of the other.
+			FirstOrderId = new PlazaColumn(GetStream(), "Первоначальный номер заявки", (PlazaType)typeof(System.Int64), true) 
+			{
+			};
+			ReturnCode = new PlazaColumn(GetStream(), "Код ошибки", (PlazaType)typeof(int), true) 
+			{
+			};
+			ReturnMessage = new PlazaColumn(GetStream(), "Текст о причине ошибки сделки", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			Comment = new PlazaColumn(GetStream(), "Содержимое поля Comment", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			LoginFrom = new PlazaColumn(GetStream(), "Логин", (PlazaType)typeof(System.String), true) 
+			{
+			};
+			ExtId = new PlazaColumn(GetStream(), "Внутренний код участника", (PlazaType)typeof(int), true) 
+			{
+			};
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;RejectedOrdersFuture&quot;.
+	/// </summary>
+	public class PlazaRejectedOrdersFutureColumns : PlazaRejectedOrdersDerivativeColumns
+	{
+		/// <summary>
+		/// Adds nothing; the option counterpart has the same sixteen columns under another stream
+		/// name.
+		/// </summary>
+		internal PlazaRejectedOrdersFutureColumns()
+			: base("RejectedOrdersFuture")
+		{
+		}
+	}
+
+	/// <summary>
+	/// Available columns of stream &quot;RejectedOrdersOption&quot;.
+	/// </summary>
+	public class PlazaRejectedOrdersOptionColumns : PlazaRejectedOrdersDerivativeColumns
+	{
+		internal PlazaRejectedOrdersOptionColumns()
+			: base("RejectedOrdersOption")
+		{
+		}
+	}
+}
