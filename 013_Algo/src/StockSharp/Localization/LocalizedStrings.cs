@@ -1,0 +1,23 @@
+namespace StockSharp.Localization
+{
+	/// <summary>
+	/// The texts of messages. Their translations are not in the repository: each returns its own key name.
+	/// </summary>
+	public static class LocalizedStrings
+	{
+		/// <summary>No licence was found.</summary>
+		public static string CannotGetLicense => nameof(CannotGetLicense);
+
+		/// <summary>The licence's signature is wrong (licence id).</summary>
+		public static string LicenseWrong => nameof(LicenseWrong);
+
+		/// <summary>The licence does not hold the feature (licence id, feature).</summary>
+		public static string LicenseNotSupport => nameof(LicenseNotSupport);
+
+		/// <summary>The licence is bound to another id (licence id, expected, actual).</summary>
+		public static string LicenseWrongHID => nameof(LicenseWrongHID);
+
+		/// <summary>The licence has expired (text, date, site).</summary>
+		public static string LicenseExpired => nameof(LicenseExpired);
+	}
+}
