@@ -20,5 +20,17 @@ namespace Ecng.Collections
 
 			return !source.Any();
 		}
+
+		/// <summary>
+		/// Add the items to the collection.
+		/// </summary>
+		public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+		{
+			if (collection == null)
+				throw new ArgumentNullException(nameof(collection));
+
+			foreach (var item in items.ToArray())
+				collection.Add(item);
+		}
 	}
 }

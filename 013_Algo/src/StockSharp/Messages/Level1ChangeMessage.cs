@@ -1,0 +1,92 @@
+namespace StockSharp.Messages
+{
+	using System;
+	using System.Collections.Generic;
+
+	/// <summary>Level1 fields.</summary>
+	public enum Level1Fields
+	{
+		/// <summary>Best bid price.</summary>
+		BestBidPrice,
+
+		/// <summary>Best bid volume.</summary>
+		BestBidVolume,
+
+		/// <summary>Best ask price.</summary>
+		BestAskPrice,
+
+		/// <summary>Best ask volume.</summary>
+		BestAskVolume,
+
+		/// <summary>Number of bids.</summary>
+		BidsCount,
+
+		/// <summary>Number of asks.</summary>
+		AsksCount,
+
+		/// <summary>Open interest.</summary>
+		OpenInterest,
+
+		/// <summary>Last trade price.</summary>
+		LastTradePrice,
+
+		/// <summary>Last trade volume.</summary>
+		LastTradeVolume,
+
+		/// <summary>Last trade time.</summary>
+		LastTradeTime,
+
+		/// <summary>Implied volatility.</summary>
+		ImpliedVolatility,
+
+		/// <summary>Theoretical price.</summary>
+		TheorPrice,
+
+		/// <summary>Price step.</summary>
+		PriceStep,
+
+		/// <summary>Price of one step.</summary>
+		StepPrice,
+	}
+
+	/// <summary>
+	/// Changes of a security's level1 values.
+	/// </summary>
+	public class Level1ChangeMessage : Message
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="Level1ChangeMessage"/>.
+		/// </summary>
+		public Level1ChangeMessage()
+			: base(MessageTypes.Level1Change)
+		{
+		}
+
+		/// <summary>The security.</summary>
+		public SecurityId SecurityId { get; set; }
+
+		/// <summary>The server time of the change.</summary>
+		public DateTimeOffset ServerTime { get; set; }
+
+		/// <summary>The changed values.</summary>
+		public IDictionary<Level1Fields, object> Changes { get; private set; } = new Dictionary<Level1Fields, object>();
+
+		/// <summary>Set a value.</summary>
+		public Level1ChangeMessage Add(Level1Fields field, object value)
+		{
+			Changes[field] = value;
+			return this;
+		}
+
+		/// <summary>Set a value unless it is zero.</summary>
+		public Level1ChangeMessage TryAdd(Level1Fields field, decimal value) => value == 0 ? this : Add(field, value);
+
+		/// <inheritdoc />
+		public override Message Clone()
+		{
+			var clone = (Level1ChangeMessage)base.Clone();
+			clone.Changes = new Dictionary<Level1Fields, object>(Changes);
+			return clone;
+		}
+	}
+}
