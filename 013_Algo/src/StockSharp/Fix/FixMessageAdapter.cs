@@ -41,6 +41,7 @@ namespace StockSharp.Fix
 		private SocketInitiator _initiator;
 		private SessionID _sessionId;
 		private bool _isLoggedOn;
+		private bool _isLoggingOn;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="FixMessageAdapter"/>.
@@ -131,6 +132,7 @@ DataDictionary={dictionary}
 ValidateUserDefinedFields=N
 ValidateFieldsOutOfOrder=N
 AllowUnknownMsgFields=Y
+AllowUnknownEnumValues=Y
 ResetOnLogon=Y
 SocketConnectHost={host}
 SocketConnectPort={port}
@@ -142,6 +144,7 @@ TargetCompID={TargetCompId}
 ";
 
 			var settings = new SessionSettings(new StringReader(config));
+			_isLoggingOn = true;
 			_initiator = new SocketInitiator(this, new MemoryStoreFactory(), settings, new NullLogFactory());
 			_initiator.Start();
 		}
@@ -150,7 +153,7 @@ TargetCompID={TargetCompId}
 		{
 			var initiator = _initiator;
 			_initiator = null;
-			_isLoggedOn = false;
+			_isLoggedOn = _isLoggingOn = false;
 			initiator?.Stop(true);
 			initiator?.Dispose();
 		}
@@ -163,6 +166,7 @@ TargetCompID={TargetCompId}
 		void IApplication.OnLogon(SessionID sessionID)
 		{
 			_isLoggedOn = true;
+			_isLoggingOn = false;
 			this.AddInfoLog("Logged on to {0}.", Address);
 			SendOutMessage(new ConnectMessage());
 			OnLoggedOn();
@@ -188,8 +192,10 @@ TargetCompID={TargetCompId}
 
 		void IApplication.FromAdmin(QuickFix.Message message, SessionID sessionID)
 		{
-			if (_isLoggedOn || message.Header.GetString(Tags.MsgType) != MsgType.LOGOUT)
+			if (!_isLoggingOn || message.Header.GetString(Tags.MsgType) != MsgType.LOGOUT)
 				return;
+
+			_isLoggingOn = false;
 
 			// A logout before the logon is a refused logon: report it and stop retrying.
 			var text = message.IsSetField(Tags.Text) ? message.GetString(Tags.Text) : "Logon refused.";
