@@ -3,6 +3,7 @@ namespace Ecng.Common
 {
 	using System;
 	using System.Globalization;
+	using System.IO;
 	using System.Net;
 	using System.Security;
 	using System.Text;
@@ -80,6 +81,9 @@ namespace Ecng.Common
 
 				if (type == typeof(Type))
 					return Type.GetType(str, true);
+
+				if (type == typeof(Uri))
+					return new Uri(str, UriKind.RelativeOrAbsolute);
 			}
 
 			if (value is SecureString secureValue && type == typeof(string))
@@ -87,6 +91,9 @@ namespace Ecng.Common
 
 			if (value is byte[] bytes && type == typeof(string))
 				return Encoding.UTF8.GetString(bytes);
+
+			if (value is byte[] data && type == typeof(Stream))
+				return new MemoryStream(data);
 
 			if (type == typeof(string))
 				return value is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture) : value.ToString();

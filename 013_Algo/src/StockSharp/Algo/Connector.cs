@@ -440,7 +440,7 @@ namespace StockSharp.Algo
 						Id = id,
 						Code = securityId.SecurityCode,
 						Name = securityId.SecurityCode,
-						Board = ExchangeBoard.GetBoard(securityId.BoardCode, c => new ExchangeBoard { Code = c, Exchange = c }),
+						Board = ExchangeBoard.GetBoard(securityId.BoardCode, c => new ExchangeBoard { Code = c, Exchange = new Exchange { Name = c } }),
 						Trader = this,
 					};
 

@@ -13,14 +13,14 @@ namespace StockSharp.BusinessEntities
 		/// <summary>The board code.</summary>
 		public string Code { get; set; }
 
-		/// <summary>The exchange's name.</summary>
-		public string Exchange { get; set; }
+		/// <summary>The exchange.</summary>
+		public Exchange Exchange { get; set; }
 
 		/// <summary>The Moscow exchange's stock board.</summary>
-		public static readonly ExchangeBoard Micex = GetBoard("MICEX", c => new ExchangeBoard { Code = c, Exchange = "MICEX" });
+		public static readonly ExchangeBoard Micex = GetBoard("MICEX", c => new ExchangeBoard { Code = c, Exchange = new Exchange { Name = "MICEX" } });
 
 		/// <summary>The Moscow exchange's derivatives board.</summary>
-		public static readonly ExchangeBoard Forts = GetBoard("FORTS", c => new ExchangeBoard { Code = c, Exchange = "RTS" });
+		public static readonly ExchangeBoard Forts = GetBoard("FORTS", c => new ExchangeBoard { Code = c, Exchange = new Exchange { Name = "RTS" } });
 
 		/// <summary>
 		/// The board with the code; made by <paramref name="create"/> and kept when it is new.

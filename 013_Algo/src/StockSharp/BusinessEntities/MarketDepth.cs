@@ -25,6 +25,15 @@ namespace StockSharp.BusinessEntities
 		/// <summary>The asks, best first.</summary>
 		public Quote[] Asks { get; private set; } = Array.Empty<Quote>();
 
+		/// <summary>The connector of the security.</summary>
+		public ITrader Trader => Security.Trader;
+
+		/// <summary>The best ask price less the best bid price; 0 when a side is empty.</summary>
+		public decimal SpreadPrice => BestBid == null || BestAsk == null ? 0 : BestAsk.Price - BestBid.Price;
+
+		/// <summary>Raised after every change of the quotes.</summary>
+		public event Action QuotesChanged;
+
 		/// <summary>The best bid, or null.</summary>
 		public Quote BestBid => Bids.FirstOrDefault();
 
@@ -40,6 +49,7 @@ namespace StockSharp.BusinessEntities
 			Bids = bids.OrderByDescending(q => q.Price).ToArray();
 			Asks = asks.OrderBy(q => q.Price).ToArray();
 			LastChangeTime = time;
+			QuotesChanged?.Invoke();
 			return this;
 		}
 	}

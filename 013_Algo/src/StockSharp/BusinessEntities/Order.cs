@@ -1,6 +1,7 @@
 namespace StockSharp.BusinessEntities
 {
 	using System;
+	using System.Collections.Generic;
 	using System.ComponentModel;
 
 	using StockSharp.Messages;
@@ -37,6 +38,12 @@ namespace StockSharp.BusinessEntities
 
 		/// <summary>The volume.</summary>
 		public decimal Volume { get; set; }
+
+		/// <summary>The order a stop order made when it triggered.</summary>
+		public Order DerivedOrder { get; set; }
+
+		/// <summary>Extra values kept with the order.</summary>
+		public IDictionary<object, object> ExtensionInfo { get; set; } = new Dictionary<object, object>();
 
 		/// <summary>When the order was registered.</summary>
 		public DateTimeOffset Time { get; set; }

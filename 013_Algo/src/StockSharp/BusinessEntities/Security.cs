@@ -1,6 +1,7 @@
 namespace StockSharp.BusinessEntities
 {
 	using System;
+	using System.Collections.Generic;
 
 	using StockSharp.Messages;
 
@@ -17,6 +18,12 @@ namespace StockSharp.BusinessEntities
 
 		/// <summary>The name.</summary>
 		public string Name { get; set; }
+
+		/// <summary>The class (a board's section) of the security.</summary>
+		public string Class { get; set; }
+
+		/// <summary>Extra values kept with the security.</summary>
+		public IDictionary<object, object> ExtensionInfo { get; set; } = new Dictionary<object, object>();
 
 		/// <summary>The board.</summary>
 		public ExchangeBoard Board { get; set; }

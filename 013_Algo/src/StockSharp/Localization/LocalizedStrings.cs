@@ -19,5 +19,20 @@ namespace StockSharp.Localization
 
 		/// <summary>The licence has expired (text, date, site).</summary>
 		public static string LicenseExpired => nameof(LicenseExpired);
+
+		/// <summary>The candle token is not registered.</summary>
+		public static string Str2156 => nameof(Str2156);
+
+		/// <summary>The candles are already registered.</summary>
+		public static string Str2157 => nameof(Str2157);
+
+		/// <summary>No factory builds the candle type (type).</summary>
+		public static string Str2158Params => nameof(Str2158Params);
+
+		/// <summary>The token has no factory (type).</summary>
+		public static string Str2159Params => nameof(Str2159Params);
+
+		/// <summary>The factory returned no candle.</summary>
+		public static string Str2160 => nameof(Str2160);
 	}
 }

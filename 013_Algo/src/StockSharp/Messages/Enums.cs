@@ -124,4 +124,19 @@ namespace StockSharp.Messages
 		/// <summary>An order log entry.</summary>
 		OrderLog,
 	}
+
+	/// <summary>
+	/// Units of a value.
+	/// </summary>
+	public enum UnitTypes
+	{
+		/// <summary>An absolute amount.</summary>
+		Absolute,
+
+		/// <summary>A percent.</summary>
+		Percent,
+
+		/// <summary>A number of price steps.</summary>
+		Step,
+	}
 }

@@ -119,7 +119,7 @@ namespace StockSharp.Algo.Candles
 		/// <summary>
 		/// Начало построения данных.
 		/// </summary>
-		public virtual event Action<CandleToken, IEnumerable<Candle>> CandlesStarted;
+		public virtual event Action<CandleToken, IEnumerable<Candle>> NewCandles;
 
 		/// <summary>
 		/// Обновление данных.
@@ -364,7 +364,7 @@ namespace StockSharp.Algo.Candles
 					// перебираем конкретную свечу
 					foreach (var msg in messages)
 					{
-						if (!security.Exchange.IsTradeTime(msg.Time))
+						if (!security.Board.Exchange.IsTradeTime(msg.Time))
 						{
 							switch (NonTradingDealType)
 							{
@@ -377,7 +377,7 @@ namespace StockSharp.Algo.Candles
 								// periods are left as they are.
 								case NonTradingDealTypes.Include:
 								{
-									var workingTime = security.Exchange.WorkingTime.Times;
+									var workingTime = security.Board.Exchange.WorkingTime.Times;
 
 									// With no working periods there is no edge to move to, so the
 									// value is skipped.
@@ -478,7 +478,7 @@ namespace StockSharp.Algo.Candles
 				throw new ArgumentNullException(nameof(candles));
 
 			if (!candles.IsEmpty())
-				CandlesStarted.SafeInvoke(token, candles);
+				NewCandles.SafeInvoke(token, candles);
 		}
 
 		/// <summary>
@@ -536,7 +536,7 @@ namespace StockSharp.Algo.Candles
 		}
 
 		#region Nested types
-		private sealed class RecursiveSynchronizedCollection : SynchronizedCollection<ICandleFactory>, ICandleFactoryList
+		private sealed class RecursiveSynchronizedCollection : Ecng.Collections.SynchronizedCollection<ICandleFactory>, ICandleFactoryList
 		{
 			private readonly CandleBuilder _parent;
 
@@ -572,7 +572,7 @@ namespace StockSharp.Algo.Candles
 			}
 		}
 
-		private sealed class SourceRecursiveSynchronizedCollection : SynchronizedCollection<ICandleBuilderSource>, ICandleBuilderSourceList
+		private sealed class SourceRecursiveSynchronizedCollection : Ecng.Collections.SynchronizedCollection<ICandleBuilderSource>, ICandleBuilderSourceList
 		{
 			private readonly CandleBuilder _parent;
 

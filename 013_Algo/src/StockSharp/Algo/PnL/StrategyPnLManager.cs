@@ -34,7 +34,7 @@ namespace StockSharp.Algo.PnL
 			// Children present before construction are attached as if just added.
 			Strategy.ChildStrategies.ForEach(OnChildStrategyAdded);
 
-			_trader = Strategy.Trader;
+			_trader = Strategy.Connector;
 		}
 
 		/// <summary>
@@ -76,7 +76,7 @@ namespace StockSharp.Algo.PnL
 		private void OnTraderChanged()
 		{
 			// Kept current so security changes use the strategy's present connection.
-			_trader = Strategy.Trader;
+			_trader = Strategy.Connector;
 		}
 
 		/// <summary>

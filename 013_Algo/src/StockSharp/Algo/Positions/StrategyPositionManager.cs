@@ -34,7 +34,7 @@ namespace StockSharp.Algo.Positions
 
 			if (byOrders)
 			{
-				Strategy.NewOrder += ProcessOrder;
+				Strategy.OrderRegistered += ProcessOrder;
 				Strategy.OrderChanged += ProcessOrder;
 			}
 			else
@@ -116,7 +116,7 @@ namespace StockSharp.Algo.Positions
 			if (ByOrders)
 			{
 				Strategy.OrderChanged -= ProcessOrder;
-				Strategy.NewOrder -= ProcessOrder;
+				Strategy.OrderRegistered -= ProcessOrder;
 			}
 			else
 			{

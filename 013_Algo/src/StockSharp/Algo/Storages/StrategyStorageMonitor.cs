@@ -86,9 +86,9 @@ namespace StockSharp.Algo.Storages
 					if (info == null)
 						throw new ArgumentNullException("info");
 
-					strategy.NewOrder += OnNewOrder;
+					strategy.OrderRegistered += OnNewOrder;
 					strategy.OrderChanged += OnChangedOrder;
-					strategy.OrderFailed += OnFailedOrder;
+					strategy.OrderRegisterFailed += OnFailedOrder;
 					strategy.NewStopOrder += OnNewOrder;
 					strategy.StopOrderChanged += OnChangedOrder;
 					strategy.StopOrderFailed += OnFailedOrder;
@@ -120,9 +120,9 @@ namespace StockSharp.Algo.Storages
 
 				protected override void DisposeManaged()
 				{
-					_strategy.NewOrder -= OnNewOrder;
+					_strategy.OrderRegistered -= OnNewOrder;
 					_strategy.OrderChanged -= OnChangedOrder;
-					_strategy.OrderFailed -= OnFailedOrder;
+					_strategy.OrderRegisterFailed -= OnFailedOrder;
 					_strategy.NewStopOrder -= OnNewOrder;
 					_strategy.StopOrderChanged -= OnChangedOrder;
 					_strategy.StopOrderFailed -= OnFailedOrder;

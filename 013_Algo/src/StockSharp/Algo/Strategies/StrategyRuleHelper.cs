@@ -175,7 +175,7 @@ namespace StockSharp.Algo.Strategies
 			if (portfolio == null)
 				throw new ArgumentNullException("portfolio");
 
-			return new PortfolioStrategyRule(portfolio, p => p.CurrentAmount.Value < money) { Name = "{0} Money < {1}".Put(portfolio, money) };
+			return new PortfolioStrategyRule(portfolio, p => p.CurrentValue < money) { Name = "{0} Money < {1}".Put(portfolio, money) };
 		}
 
 		#endregion
@@ -193,7 +193,7 @@ namespace StockSharp.Algo.Strategies
 			if (portfolio == null)
 				throw new ArgumentNullException("portfolio");
 
-			return new PortfolioStrategyRule(portfolio, p => p.CurrentAmount.Value > money) { Name = "{0} Money > {1}".Put(portfolio, money) };
+			return new PortfolioStrategyRule(portfolio, p => p.CurrentValue > money) { Name = "{0} Money > {1}".Put(portfolio, money) };
 		}
 
 		#endregion
@@ -214,9 +214,9 @@ namespace StockSharp.Algo.Strategies
 			// The relative money rules capture the balance at creation as the baseline. Example:
 			// balance 1000 and money 100 fire once the balance falls below 900, measured as 1000 −
 			// current > 100.
-			var last = portfolio.CurrentAmount.Value;
+			var last = portfolio.CurrentValue;
 
-			return new PortfolioStrategyRule(portfolio, p => last - p.CurrentAmount.Value > money) { Name = "{0} Money < {1}".Put(portfolio, money) };
+			return new PortfolioStrategyRule(portfolio, p => last - p.CurrentValue > money) { Name = "{0} Money < {1}".Put(portfolio, money) };
 		}
 
 		#endregion
@@ -236,8 +236,8 @@ namespace StockSharp.Algo.Strategies
 
 			Portfolio p = portfolio;
 			// Example: baseline 1000 and money 100 fire once the balance exceeds 1100.
-			var last = p.CurrentAmount.Value;
-			return new PortfolioStrategyRule(portfolio, pt => pt.CurrentAmount.Value - last > money) { Name = "{0} Money > {1}".Put(portfolio, money) };
+			var last = p.CurrentValue;
+			return new PortfolioStrategyRule(portfolio, pt => pt.CurrentValue - last > money) { Name = "{0} Money > {1}".Put(portfolio, money) };
 		}
 
 		#endregion
@@ -1289,7 +1289,7 @@ namespace StockSharp.Algo.Strategies
 
 			// The interval rule is bound to the strategy's trader and never fires on creation. The
 			// condition is checked only when the due time has passed.
-			return strategy.When<ITrader>(new TraderRule(strategy.Trader, interval, condition, false));
+			return strategy.When<ITrader>(new TraderRule(strategy.Connector, interval, condition, false));
 		}
 
 		#endregion
@@ -2047,7 +2047,7 @@ namespace StockSharp.Algo.Strategies
 			{
 				Name = "New order event " + strategy;
 
-				Strategy.NewOrder += OnStrategyNewOrder;
+				Strategy.OrderRegistered += OnStrategyNewOrder;
 				// Regular and stop orders share one handler, so the rule fires for either kind.
 				Strategy.NewStopOrder += OnStrategyNewOrder;
 			}
@@ -2059,7 +2059,7 @@ namespace StockSharp.Algo.Strategies
 
 			protected override void DisposeManaged()
 			{
-				Strategy.NewOrder -= OnStrategyNewOrder;
+				Strategy.OrderRegistered -= OnStrategyNewOrder;
 				Strategy.NewStopOrder -= OnStrategyNewOrder;
 				base.DisposeManaged();
 			}

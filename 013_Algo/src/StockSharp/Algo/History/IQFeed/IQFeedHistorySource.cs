@@ -284,7 +284,7 @@ ExchangeBoard GetBoard(string code, string engName)
 							Code = ticker.Symbol,
 							Name = ticker.Description,
 							Class = marketAndType,
-							ExchangeBoard = exchangeBoard,
+							Board = exchangeBoard,
 							Type = marketTypes[ticker.SecurityTypeId],
 							ExtensionInfo = new Dictionary<object, object>()
 						};
@@ -302,7 +302,7 @@ ExchangeBoard GetBoard(string code, string engName)
 				using (var client = new WebClientEx { Timeout = TimeSpan.FromMinutes(3), DecompressionMethods = DecompressionMethods.GZip | DecompressionMethods.Deflate })
 				{
 					var data = client.DownloadData("http://www.dtniq.com/product/mktsymbols_v2.zip");
-					using (var zip = ZipFile.Read(data))
+					using (var zip = ZipFile.Read(new System.IO.MemoryStream(data)))
 					{
 						var entry = zip["mktsymbols_v2.txt"];
 						// Skip(1) drops the header row. Column 0 is the code, 1 the name, 2 the
@@ -319,7 +319,7 @@ ExchangeBoard GetBoard(string code, string engName)
 									Code = n[0],
 									Name = n[1],
 									Class = string.Empty,
-									ExchangeBoard = GetBoard(n[2], n[2]),
+									Board = GetBoard(n[2], n[2]),
 									Type = GetType(n[4]),
 									ExtensionInfo = new Dictionary<object, object>()
 								};
@@ -354,7 +354,7 @@ ExchangeBoard GetBoard(string code, string engName)
 
 			// The id depends on code, class and board. Class is always empty here, so two codes on
 			// the same board map to the same id.
-			security.Id = SecurityIdGenerator.GenerateId(security.Code, security.Class, security.ExchangeBoard);
+			security.Id = SecurityIdGenerator.GenerateId(security.Code, security.Class, security.Board);
 		}
 
 		#endregion
