@@ -1,0 +1,189 @@
+namespace Tests.Algo
+{
+	using System;
+	using System.Collections.Generic;
+	using System.Linq;
+	using System.Threading;
+
+	using Ecng.Serialization;
+
+	using StockSharp.Algo;
+	using StockSharp.Algo.Candles;
+	using StockSharp.Algo.PnL;
+	using StockSharp.Algo.Positions;
+	using StockSharp.Algo.Storages;
+	using StockSharp.Algo.Strategies;
+	using StockSharp.BusinessEntities;
+	using StockSharp.Messages;
+
+	using Xunit;
+
+	public class StrategyTests : IDisposable
+	{
+		private sealed class TestStrategy : Strategy
+		{
+			public void RegisterOrderOf(Order order) => RegisterOrder(order);
+
+			public Order Trade(Sides side, decimal price, decimal volume)
+			{
+				var order = new Order { Security = Security, Portfolio = Portfolio, Direction = side, Type = OrderTypes.Limit, Price = price, Volume = volume };
+				order.ExtensionInfo["SecurityId"] = Guid.NewGuid();
+				RegisterOrder(order);
+				return order;
+			}
+		}
+
+		private readonly Connector _connector = new();
+		private readonly TestAdapter _adapter = new();
+		private Security _security;
+
+		public StrategyTests()
+		{
+			_connector.Adapter.InnerAdapters.Add(_adapter);
+			_connector.Connect();
+			WaitFor(() => _connector.ConnectionState == ConnectionStates.Connected);
+			SendTick(100, 1);
+			WaitFor(() => (_security = _connector.Securities.FirstOrDefault()) != null && _security.LastTrade != null);
+			_security.MinStepSize = 1;
+			_security.MinStepPrice = 1;
+		}
+
+		public void Dispose() => _connector.Dispose();
+
+		private static readonly SecurityId _secId = new() { SecurityCode = "SBER", BoardCode = "TQBR" };
+		private static DateTimeOffset _time = new(2020, 1, 1, 10, 0, 0, TimeSpan.Zero);
+
+		private void SendTick(decimal price, decimal volume)
+		{
+			_time = _time.AddSeconds(1);
+			_adapter.SendOutMessage(new ExecutionMessage { ExecutionType = ExecutionTypes.Tick, SecurityId = _secId, TradeId = _adapter.NextTradeId++, TradePrice = price, Volume = volume, ServerTime = _time });
+		}
+
+		private static void WaitFor(Func<bool> condition)
+		{
+			var until = DateTime.UtcNow.AddSeconds(10);
+
+			while (!condition())
+			{
+				Assert.True(DateTime.UtcNow < until, "timed out");
+				Thread.Sleep(10);
+			}
+		}
+
+		private TestStrategy CreateStrategy()
+		{
+			var strategy = new TestStrategy { Connector = _connector, Security = _security, Portfolio = new Portfolio { Name = "P1" }, Volume = 1 };
+			strategy.Start();
+			return strategy;
+		}
+
+		[Fact]
+		public void RulesFireOnRegistrationMatchAndPrice()
+		{
+			var strategy = CreateStrategy();
+			var order = new Order { Security = _security, Portfolio = strategy.Portfolio, Direction = Sides.Buy, Type = OrderTypes.Limit, Price = 100, Volume = 2 };
+			var events = new List<string>();
+			decimal? priceSeen = null;
+
+			strategy.When(order.Registered()).Do(() => { lock (events) events.Add("registered"); });
+			strategy.When(order.Matched()).Do(o => { lock (events) events.Add("matched " + o.Balance); }).Once();
+			strategy.When(_security.LastTradePriceMore(5m)).Do(t => priceSeen = t.Price);
+
+			strategy.RegisterOrderOf(order);
+
+			WaitFor(() => { lock (events) return events.Count == 2; });
+			Assert.Equal(new[] { "registered", "matched 0" }, events);
+			Assert.DoesNotContain(strategy.Rules, r => r.Name.StartsWith("Execution order event"));
+
+			SendTick(104, 1);
+			SendTick(106, 1);
+			WaitFor(() => priceSeen != null);
+			Assert.Equal(106, priceSeen);
+		}
+
+		[Fact]
+		public void CandlesAreBuiltFromTrades()
+		{
+			using var builder = new CandleBuilder(_connector) { IsSyncRegister = true };
+			var finished = new List<Candle>();
+			builder.CandlesFinished += (t, c) => { lock (finished) finished.AddRange(c); };
+
+			var token = builder.Register(typeof(TickCandle), _security, 3);
+
+			SendTick(10, 1);
+			SendTick(12, 2);
+			SendTick(9, 3);
+			SendTick(11, 4);
+
+			WaitFor(() => { lock (finished) return finished.Count == 1; });
+			var candle = finished[0];
+			Assert.Equal((10m, 12m, 9m, 9m, 6m), (candle.OpenPrice, candle.HighPrice, candle.LowPrice, candle.ClosePrice, candle.TotalVolume));
+			Assert.Equal(CandleStates.Finished, candle.State);
+			Assert.Same(token, candle.Token);
+			Assert.Equal(11m, token.GetCandle().OpenPrice);
+		}
+
+		[Fact]
+		public void PnLAndPositionFollowOwnTrades()
+		{
+			var strategy = CreateStrategy();
+			using var traderPnL = new TraderPnLManager(_connector);
+			using var traderPosition = new TraderPositionManager(_connector);
+
+			var buy = strategy.Trade(Sides.Buy, 10, 2);
+			WaitFor(() => strategy.Position == 2);
+			Assert.Equal(2, traderPosition.Position);
+
+			strategy.Trade(Sides.Sell, 15, 2);
+			WaitFor(() => strategy.Position == 0 && strategy.MyTrades.Count() == 2);
+			WaitFor(() => traderPosition.Position == 0);
+			Assert.Equal(10, strategy.PnL);
+			Assert.Equal(10, traderPnL.PnL);
+		}
+
+		[Fact]
+		public void StrategyActivityIsSaved()
+		{
+			var registry = new StorageRegistry(new MemoryStorage());
+			using var monitor = new StrategyStorageMonitor(registry);
+			var strategy = CreateStrategy();
+			monitor.Strategies.Add(strategy);
+
+			var order = strategy.Trade(Sides.Buy, 10, 1);
+			var info = registry.Strategies.LoadByStrategyId(strategy.Id);
+			WaitFor(() => info.MyTrades.Any());
+
+			Assert.Equal(new[] { order }, info.Orders.ToArray());
+			Assert.Same(order, info.MyTrades.Single().Order);
+		}
+
+		[Fact]
+		public void RuleOnNullOrderThrows()
+		{
+			Assert.Throws<ArgumentNullException>(() => ((Order)null).Registered());
+			Assert.Throws<ArgumentNullException>(() => ((Order)null).Matched());
+		}
+
+		[Fact]
+		public void UnregisteredTokenIsRefused()
+		{
+			using var builder = new CandleBuilder(_connector) { IsSyncRegister = true };
+			Assert.Throws<ArgumentException>(() => builder.UnRegister(new CandleToken(typeof(TickCandle), _security, 3)));
+
+			builder.Register(typeof(TickCandle), _security, 3);
+			Assert.Throws<ArgumentException>(() => builder.Register(typeof(TickCandle), _security, 3));
+		}
+
+		[Fact]
+		public void StoppedStrategyDisposesItsRules()
+		{
+			var strategy = CreateStrategy();
+			var order = new Order { Security = _security, Portfolio = strategy.Portfolio, Volume = 1, Price = 1 };
+			var rule = strategy.When(order.Matched());
+			strategy.Stop();
+
+			Assert.Empty(strategy.Rules);
+			Assert.True(rule.IsDisposed);
+		}
+	}
+}
