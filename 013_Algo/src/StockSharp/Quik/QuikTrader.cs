@@ -75,6 +75,9 @@ namespace StockSharp.Quik
 		/// <summary>The terminal's folder.</summary>
 		public string Path { get; }
 
+		/// <summary>The securities table; the option fields are filled whenever the terminal's data has them.</summary>
+		public DdeTable SecuritiesTable { get; } = new("Securities");
+
 		/// <summary>The market-data link.</summary>
 		public LuaFixMarketDataMessageAdapter MarketDataAdapter { get; }
 

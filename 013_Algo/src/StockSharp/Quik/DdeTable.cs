@@ -1,0 +1,73 @@
+namespace StockSharp.Quik
+{
+	using System;
+	using System.Collections.Generic;
+
+	/// <summary>
+	/// A column of a table the terminal exports.
+	/// </summary>
+	public class DdeTableColumn
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="DdeTableColumn"/>.
+		/// </summary>
+		public DdeTableColumn(string name, Type dataType)
+		{
+			Name = name ?? throw new ArgumentNullException(nameof(name));
+			DataType = dataType ?? throw new ArgumentNullException(nameof(dataType));
+		}
+
+		/// <summary>The column's name in the terminal.</summary>
+		public string Name { get; }
+
+		/// <summary>The type of the column's values.</summary>
+		public Type DataType { get; }
+
+		/// <inheritdoc />
+		public override string ToString() => Name;
+	}
+
+	/// <summary>
+	/// A table the terminal exports, with the columns asked for.
+	/// </summary>
+	public class DdeTable
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="DdeTable"/>.
+		/// </summary>
+		public DdeTable(string caption)
+		{
+			Caption = caption;
+		}
+
+		/// <summary>The table's caption in the terminal.</summary>
+		public string Caption { get; }
+
+		/// <summary>The columns asked for.</summary>
+		public IList<DdeTableColumn> Columns { get; } = new List<DdeTableColumn>();
+	}
+
+	/// <summary>
+	/// The option columns of the securities table.
+	/// </summary>
+	public static class DdeSecurityColumns
+	{
+		/// <summary>The strike.</summary>
+		public static readonly DdeTableColumn Strike = new("Strike", typeof(decimal));
+
+		/// <summary>The volatility.</summary>
+		public static readonly DdeTableColumn Volatility = new("Volatility", typeof(decimal));
+
+		/// <summary>The underlying security.</summary>
+		public static readonly DdeTableColumn UnderlyingSecurity = new("UnderlyingSecurity", typeof(string));
+
+		/// <summary>The theoretical price.</summary>
+		public static readonly DdeTableColumn TheorPrice = new("TheorPrice", typeof(decimal));
+
+		/// <summary>The option type.</summary>
+		public static readonly DdeTableColumn OptionType = new("OptionType", typeof(string));
+
+		/// <summary>The expiry date.</summary>
+		public static readonly DdeTableColumn ExpiryDate = new("ExpiryDate", typeof(DateTime));
+	}
+}
