@@ -4,6 +4,8 @@
 /// </summary>
 internal sealed class TradeSerializer : CandleStorage<Ecng.Trading.BusinessEntities.Trade, long>
 {
+	public TradeSerializer(Ecng.Trading.BusinessEntities.Security security, string path) : base(security, path, t => t.Time, t => t.Security, t => t.Id) { }
+
 	#region Properties
 
 	[System.Runtime.CompilerServices.SpecialName]

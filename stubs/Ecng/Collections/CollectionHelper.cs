@@ -8,7 +8,7 @@ namespace Ecng.Collections
 	/// <summary>
 	/// Collection helpers.
 	/// </summary>
-	public static class CollectionHelper
+	public static partial class CollectionHelper
 	{
 		/// <summary>
 		/// Whether the sequence has no items.

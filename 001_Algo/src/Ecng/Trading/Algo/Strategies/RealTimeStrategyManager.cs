@@ -118,7 +118,7 @@ namespace Ecng.Trading.Algo.Strategies
 							else if (firstStrategy == tempStrategy)
 								break;
 
-							if (tempStrategy.ProcessState == ChildStrategyState.Stopped)
+							if (tempStrategy.ProcessState == StrategyProcessStates.Stopped)
 								continue;
 
 							// Claiming happens under the pair set's lock, so a strategy already

@@ -1,7 +1,6 @@
 using Ecng.Configuration;
 using Ecng.Collections;
 using Ecng.Serialization;
-using Ecng.Trading.Algo.MarketObject;
 
 namespace Ecng.Trading.Algo.Strategies
 {

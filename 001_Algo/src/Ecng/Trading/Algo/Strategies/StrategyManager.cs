@@ -25,6 +25,8 @@ namespace Ecng.Trading.Algo.Strategies
 	{
 		private StrategyManagerStates _state;
 
+		public string Name { get; set; }
+
 		private readonly SynchronizedDictionary<Pair<string, string>, Strategy> _strategiesPair = new SynchronizedDictionary<Pair<string, string>, Strategy>();
 		private readonly SynchronizedList<Strategy> _strategies = new SynchronizedList<Strategy>();
 

@@ -7,7 +7,7 @@ namespace Ecng.Trading.Algo.Testing
 	/// <summary>
 	/// Генератор сделок, следующий за трендом.
 	/// </summary>
-	public class ByTrendTradeGenerator : TradeGenerator
+	public class ByTrendTradeGenerator : BySecurityTradeGenerator
 	{
 		/// <summary>
 		/// Создать <see cref="ByTrendTradeGenerator"/>.
@@ -16,6 +16,22 @@ namespace Ecng.Trading.Algo.Testing
 		public ByTrendTradeGenerator(IdGenerator idGenerator)
 			: base(idGenerator)
 		{
+		}
+
+		/// <summary>
+		/// Цена от последней сделки со случайным сдвигом; без сделок - как у <see cref="BySecurityTradeGenerator"/>.
+		/// </summary>
+		public override void Generate(Trade data, Security security, System.Collections.Generic.IEnumerable<Trade> trades)
+		{
+			var last = trades == null ? null : System.Linq.Enumerable.FirstOrDefault(trades);
+
+			if (last == null)
+			{
+				base.Generate(data, security, trades);
+				return;
+			}
+
+			data.Price = TraderHelper.ShrinkPrice(security, last.Price + RandomGen.GetInt(-Settings.MaxPriceStepCount, Settings.MaxPriceStepCount) * security.MinStepSize, ShrinkRules.Auto);
 		}
 	}
 }

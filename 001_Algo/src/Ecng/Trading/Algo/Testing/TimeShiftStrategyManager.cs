@@ -133,7 +133,7 @@ namespace Ecng.Trading.Algo.Testing
 				{
 					foreach (var strategy in list)
 					{
-						if (strategy.ProcessState != StrategyStates.Stopped)
+						if (strategy.ProcessState != StrategyProcessStates.Stopped)
 						{
 							// проверяем по внутреннему времени тестера
 							if (strategy.IsTime(_curTime))

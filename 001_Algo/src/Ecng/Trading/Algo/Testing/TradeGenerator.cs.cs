@@ -38,9 +38,9 @@ namespace Ecng.Trading.Algo.Testing
 				Volume = RandomGen.GetInt(1, Settings.MaxVolume)
 			};
 
-			// Runs after the fields above are set, so the base fills price and other details on
+			// Runs after the fields above are set, so the subclass fills price and other details on
 			// this same trade before it is returned.
-			base.Generate(trade, security, trades);
+			Generate(trade, security, trades);
 
 			return trade;
 		}

@@ -1,0 +1,9 @@
+namespace Ecng.Trading.Algo.Slippage
+{
+	/// <summary>
+	/// Counts slippage.
+	/// </summary>
+	public interface ISlippageManager
+	{
+	}
+}

@@ -1,0 +1,53 @@
+namespace Ecng.Trading.BusinessEntities
+{
+	using System;
+
+	/// <summary>
+	/// A trade of the market.
+	/// </summary>
+	public class Trade : TradingEntity
+	{
+		private long _id;
+		private double _price;
+		private int _volume;
+		private DateTime _time;
+		private Security _security;
+		private OrderDirections? _orderDirection;
+
+		public long Id
+		{
+			get { return _id; }
+			set { Set(ref _id, value, nameof(Id)); }
+		}
+
+		public double Price
+		{
+			get { return _price; }
+			set { Set(ref _price, value, nameof(Price)); }
+		}
+
+		public int Volume
+		{
+			get { return _volume; }
+			set { Set(ref _volume, value, nameof(Volume)); }
+		}
+
+		public DateTime Time
+		{
+			get { return _time; }
+			set { Set(ref _time, value, nameof(Time)); }
+		}
+
+		public Security Security
+		{
+			get { return _security; }
+			set { Set(ref _security, value, nameof(Security)); }
+		}
+
+		public OrderDirections? OrderDirection
+		{
+			get { return _orderDirection; }
+			set { Set(ref _orderDirection, value, nameof(OrderDirection)); }
+		}
+	}
+}
