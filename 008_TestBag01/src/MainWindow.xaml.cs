@@ -55,6 +55,11 @@ namespace TestBag01
 			
 		}
 
+		private void b()
+		{
+			Console.WriteLine("Соединение установлено!");
+		}
+
 		private void _trader_NewSecurities(IEnumerable<Security> obj)
 		{
 			Console.WriteLine("Получили инструмент {0}", obj);

@@ -155,6 +155,9 @@ namespace StockSharp.Algo
 		/// <inheritdoc />
 		public event Action MarketTimeChanged;
 
+		/// <summary>Raised for each candle of the adapters (for the candle managers).</summary>
+		internal event Action<Security, CandleMessage> CandleReceived;
+
 		#endregion
 
 		/// <inheritdoc />
@@ -588,6 +591,14 @@ namespace StockSharp.Algo
 
 				case ExecutionMessage exec:
 					ProcessExecution(exec);
+					break;
+
+				case TimeMessage time:
+					UpdateMarketTime(time.ServerTime);
+					break;
+
+				case CandleMessage candle:
+					CandleReceived?.Invoke(GetSecurity(candle.SecurityId), candle);
 					break;
 
 				case PortfolioMessage pfMsg:

@@ -58,6 +58,17 @@ namespace StockSharp.Algo
 			return trades.Where(t => t.Order.Security == security);
 		}
 
+		/// <summary>The volume-weighted price of the order's own trades on the connector; null without trades.</summary>
+		public static decimal? GetAveragePrice(this Order order, Connector connector)
+		{
+			if (connector == null)
+				throw new ArgumentNullException(nameof(connector));
+
+			var trades = connector.MyTrades.Where(t => t.Order == CheckOrder(order)).ToArray();
+			var volume = trades.Sum(t => t.Trade.Volume);
+			return volume == 0 ? null : trades.Sum(t => t.Trade.Price * t.Trade.Volume) / volume;
+		}
+
 		private static Order CheckOrder(Order order) => order ?? throw new ArgumentNullException(nameof(order));
 	}
 

@@ -147,4 +147,19 @@ namespace StockSharp.Messages
 		{
 		}
 	}
+
+	/// <summary>The market time has moved (out).</summary>
+	public class TimeMessage : Message
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="TimeMessage"/>.
+		/// </summary>
+		public TimeMessage()
+			: base(MessageTypes.Time)
+		{
+		}
+
+		/// <summary>The server time.</summary>
+		public DateTimeOffset ServerTime { get; set; }
+	}
 }

@@ -50,6 +50,11 @@ namespace StockSharp.Algo.Positions
 		}
 
 		/// <summary>
+		/// The single position, with no security.
+		/// </summary>
+		public IEnumerable<KeyValuePair<Security, decimal>> Positions => new[] { new KeyValuePair<Security, decimal>(null, Position) };
+
+		/// <summary>
 		/// Position was changed.
 		/// </summary>
 		public event Action PositionChanged

@@ -1,0 +1,83 @@
+namespace StockSharp.Logging
+{
+	using System;
+	using System.Collections.Generic;
+	using System.IO;
+
+	using Ecng.Collections;
+	using Ecng.Common;
+
+	using StockSharp.Algo.Logging;
+
+	/// <summary>
+	/// Passes the messages of its sources to each of its listeners.
+	/// </summary>
+	public class LogManager : Disposable
+	{
+		private readonly NotifyList<ILogSource> _sources = new();
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="LogManager"/>.
+		/// </summary>
+		public LogManager()
+		{
+			_sources.Added += s => s.Log += OnLog;
+			_sources.Removed += s => s.Log -= OnLog;
+		}
+
+		/// <summary>The sources; an added source's messages go to the listeners.</summary>
+		public ICollection<ILogSource> Sources => _sources;
+
+		/// <summary>The listeners.</summary>
+		public ICollection<ILogListener> Listeners { get; } = new SynchronizedList<ILogListener>();
+
+		private void OnLog(LogMessage message)
+		{
+			foreach (var listener in Listeners)
+				listener.WriteMessage(message);
+		}
+
+		/// <inheritdoc />
+		protected override void DisposeManaged()
+		{
+			foreach (var source in _sources)
+				source.Log -= OnLog;
+
+			base.DisposeManaged();
+		}
+	}
+
+	/// <summary>
+	/// Appends each message as a line to a file.
+	/// </summary>
+	public class FileLogListener : ILogListener
+	{
+		private readonly object _lock = new();
+		private readonly string _fileName;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="FileLogListener"/>.
+		/// </summary>
+		public FileLogListener(string fileName)
+		{
+			_fileName = fileName ?? throw new ArgumentNullException(nameof(fileName));
+		}
+
+		/// <summary>The folder of the file; made when missing.</summary>
+		public string LogDirectory { get; set; }
+
+		/// <inheritdoc />
+		public void WriteMessage(LogMessage message)
+		{
+			var path = Path.Combine(LogDirectory ?? string.Empty, _fileName);
+
+			lock (_lock)
+			{
+				if (!LogDirectory.IsEmpty())
+					Directory.CreateDirectory(LogDirectory);
+
+				File.AppendAllText(path, message + Environment.NewLine);
+			}
+		}
+	}
+}
