@@ -25,6 +25,9 @@ namespace StockSharp.Algo.History.IQFeed
 
 		/// <summary>The end of a lookup answer.</summary>
 		End,
+
+		/// <summary>A system or time stamp line.</summary>
+		System,
 	}
 
 	/// <summary>Fields a symbol search looks in.</summary>
@@ -90,7 +93,7 @@ namespace StockSharp.Algo.History.IQFeed
 		public string Description { get; set; }
 	}
 
-	/// <summary>A history tick: <c>id,time,price,size</c>.</summary>
+	/// <summary>A history tick: <c>time,last,last size,total volume,bid,ask,tick id,…</c>.</summary>
 	public class IQFeedTick
 	{
 		/// <summary>The id.</summary>
@@ -106,47 +109,60 @@ namespace StockSharp.Algo.History.IQFeed
 		public decimal Size { get; set; }
 	}
 
-	/// <summary>A trade update: <c>T,symbol,id,time,price,size</c>.</summary>
+	/// <summary>
+	/// A Level1 update with the fields <see cref="IQFeedWrapper.Reset"/> selects:
+	/// <c>Q,symbol,most recent trade,its size,its time,its date,tick id</c>.
+	/// </summary>
 	public class IQFeedTradeMessage : IQFeedMessage
 	{
 		/// <summary>The symbol.</summary>
 		public string Symbol => Fields[1];
 
 		/// <summary>The id.</summary>
-		public long Id => long.Parse(Fields[2], CultureInfo.InvariantCulture);
+		public long Id => long.Parse(Fields[6], CultureInfo.InvariantCulture);
 
 		/// <summary>The time.</summary>
-		public DateTimeOffset Time => DateTimeOffset.Parse(Fields[3], CultureInfo.InvariantCulture);
+		public DateTimeOffset Time => IQFeedWrapper.ToFeedTime(Fields[5] + " " + Fields[4], "MM/dd/yyyy HH:mm:ss.ffffff");
 
 		/// <summary>The price.</summary>
-		public decimal Price => decimal.Parse(Fields[4], CultureInfo.InvariantCulture);
+		public decimal Price => decimal.Parse(Fields[2], CultureInfo.InvariantCulture);
 
 		/// <summary>The size.</summary>
-		public decimal Size => decimal.Parse(Fields[5], CultureInfo.InvariantCulture);
+		public decimal Size => decimal.Parse(Fields[3], CultureInfo.InvariantCulture);
 	}
 
-	/// <summary>A quote update: <c>Q,symbol,side (B or S),price,size</c>; size 0 removes the level.</summary>
+	/// <summary>
+	/// A Level2 market maker's quote: <c>2,symbol,MMID,bid,ask,bid size,ask size,…</c> (<c>Z,…</c> for the summary).
+	/// </summary>
 	public class IQFeedQuoteMessage : IQFeedMessage
 	{
 		/// <summary>The symbol.</summary>
 		public string Symbol => Fields[1];
 
-		/// <summary>Whether it is a bid.</summary>
-		public bool IsBid => Fields[2] == "B";
+		/// <summary>The market maker.</summary>
+		public string MarketMaker => Fields[2];
 
-		/// <summary>The price.</summary>
-		public decimal Price => decimal.Parse(Fields[3], CultureInfo.InvariantCulture);
+		/// <summary>The bid price.</summary>
+		public decimal Bid => decimal.Parse(Fields[3], CultureInfo.InvariantCulture);
 
-		/// <summary>The size.</summary>
-		public decimal Size => decimal.Parse(Fields[4], CultureInfo.InvariantCulture);
+		/// <summary>The ask price.</summary>
+		public decimal Ask => decimal.Parse(Fields[4], CultureInfo.InvariantCulture);
+
+		/// <summary>The bid size.</summary>
+		public decimal BidSize => decimal.Parse(Fields[5], CultureInfo.InvariantCulture);
+
+		/// <summary>The ask size.</summary>
+		public decimal AskSize => decimal.Parse(Fields[6], CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>
 	/// A connection to one IQConnect port: CR LF lines of comma-separated fields; lookup answers end
-	/// with <c>!ENDMSG!</c>, errors start with <c>E,</c>.
+	/// with <c>!ENDMSG!</c>, errors start with <c>E,</c> (<c>E,!NO_DATA!</c> is an empty answer), an
+	/// unknown watched symbol is answered with <c>n,symbol</c>.
 	/// </summary>
 	public class IQFeedWrapper
 	{
+		private static readonly TimeZoneInfo _feedZone = TimeZoneInfo.FindSystemTimeZoneById("America/New_York");
 		private readonly IPEndPoint _address;
 		private TcpClient _client;
 		private StreamWriter _writer;
@@ -168,11 +184,18 @@ namespace StockSharp.Algo.History.IQFeed
 		/// <summary>Raised for received lines.</summary>
 		public event Action<IEnumerable<IQFeedMessage>> NewMessages;
 
-		/// <summary>Raised for an error line or a line that cannot be read.</summary>
+		/// <summary>Raised for an error line, a line that cannot be read or a handler's error.</summary>
 		public event Action<Exception> ProcessingError;
 
 		/// <summary>Raised when the connection breaks.</summary>
 		public event Action<Exception> ConnectionError;
+
+		/// <summary>The feed's time (US Eastern) of the text.</summary>
+		public static DateTimeOffset ToFeedTime(string text, string format)
+		{
+			var time = DateTime.ParseExact(text, format, CultureInfo.InvariantCulture);
+			return new DateTimeOffset(time, _feedZone.GetUtcOffset(time));
+		}
 
 		/// <summary>Open the connection and start reading.</summary>
 		public void Connect()
@@ -195,35 +218,62 @@ namespace StockSharp.Algo.History.IQFeed
 
 		private void Read(TcpClient client, StreamReader reader)
 		{
+			string line;
+
 			try
 			{
-				string line;
-
 				while ((line = reader.ReadLine()) != null)
-				{
-					var fields = line.Split(',');
+					Process(line);
 
-					if (fields[0] == "E")
-					{
-						ProcessingError?.Invoke(new InvalidOperationException(line));
-						continue;
-					}
-
-					IQFeedMessage message = fields[0] switch
-					{
-						"T" => new IQFeedTradeMessage { Type = IQFeedMessageTypes.Trade },
-						"Q" => new IQFeedQuoteMessage { Type = IQFeedMessageTypes.Quote },
-						"!ENDMSG!" => new IQFeedMessage { Type = IQFeedMessageTypes.End },
-						_ => new IQFeedMessage { Type = IQFeedMessageTypes.Lookup },
-					};
-
-					message.Fields = fields;
-					NewMessages?.Invoke(new[] { message });
-				}
+				throw new IOException("The connection was closed.");
 			}
-			catch (Exception ex) when (_client == client)
+			catch (Exception ex)
 			{
-				ConnectionError?.Invoke(ex);
+				if (_client == client)
+					Raise(ConnectionError, ex);
+			}
+		}
+
+		private void Process(string line)
+		{
+			try
+			{
+				var fields = line.Split(',');
+
+				if (fields[0] == "E" && fields.ElementAtOrDefault(1) == "!NO_DATA!")
+					return;
+
+				if (fields[0] == "E" || fields[0] == "n")
+					throw new InvalidOperationException(line);
+
+				// A lookup connection's lines are answers; the streaming ports' lines start with their kind.
+				IQFeedMessage message = fields[0] switch
+				{
+					"!ENDMSG!" => new IQFeedMessage { Type = IQFeedMessageTypes.End },
+					_ when Requests > 0 => new IQFeedMessage { Type = IQFeedMessageTypes.Lookup },
+					"Q" => new IQFeedTradeMessage { Type = IQFeedMessageTypes.Trade },
+					"2" or "Z" => new IQFeedQuoteMessage { Type = IQFeedMessageTypes.Quote },
+					_ => new IQFeedMessage { Type = IQFeedMessageTypes.System },
+				};
+
+				message.Fields = fields;
+				NewMessages?.Invoke(new[] { message });
+			}
+			catch (Exception ex)
+			{
+				Raise(ProcessingError, ex);
+			}
+		}
+
+		private static void Raise(Action<Exception> handler, Exception error)
+		{
+			// The handlers run on the reading thread, where an exception would end the process.
+			try
+			{
+				handler?.Invoke(error);
+			}
+			catch (Exception)
+			{
 			}
 		}
 
@@ -236,8 +286,8 @@ namespace StockSharp.Algo.History.IQFeed
 				_writer.WriteLine(line);
 		}
 
-		/// <summary>Clear the watches.</summary>
-		public void Reset() => Send("S,REQUEST ALL UPDATE FIELDNAMES");
+		/// <summary>Select the Level1 update fields that <see cref="IQFeedTradeMessage"/> reads.</summary>
+		public void Reset() => Send("S,SELECT UPDATE FIELDS,Most Recent Trade,Most Recent Trade Size,Most Recent Trade Time,Most Recent Trade Date,TickID");
 
 		/// <summary>Watch the symbol.</summary>
 		public void RequestWatch(string symbol) => Send("w" + symbol);
@@ -261,9 +311,9 @@ namespace StockSharp.Algo.History.IQFeed
 		public void RequestSymbols(IQFeedSearchField field, string text, IQFeedFilterType filterType, string[] filter)
 			=> SendRequest($"SBF,{(field == IQFeedSearchField.Symbol ? "s" : "d")},{text},{(filterType == IQFeedFilterType.SecurityType ? "t" : "e")},{string.Join(" ", filter)}");
 
-		/// <summary>Ask for the ticks of the symbol in the period.</summary>
+		/// <summary>Ask for the ticks of the symbol in the period (the feed's time).</summary>
 		public void RequestTicks(string symbol, DateTime from, DateTime to)
-			=> SendRequest($"HTT,{symbol},{from:yyyyMMdd HHmmss},{to:yyyyMMdd HHmmss}");
+			=> SendRequest(string.Format(CultureInfo.InvariantCulture, "HTT,{0},{1:yyyyMMdd HHmmss},{2:yyyyMMdd HHmmss}", symbol, from, to));
 	}
 
 	/// <summary>
@@ -344,10 +394,10 @@ namespace StockSharp.Algo.History.IQFeed
 
 			object item = typeof(T).Name switch
 			{
-				nameof(IQFeedMarket) => new IQFeedMarket { Id = I(f[0]), ShortName = f[1], LongName = f.ElementAtOrDefault(2) },
+				nameof(IQFeedMarket) => new IQFeedMarket { Id = I(f[0]), ShortName = f[1], LongName = f[2] },
 				nameof(IQFeedSecurityType) => new IQFeedSecurityType { Id = I(f[0]), ShortName = f[1] },
-				nameof(IQFeedSymbol) => new IQFeedSymbol { Symbol = f[0], MarketId = I(f[1]), SecurityTypeId = I(f[2]), Description = f.ElementAtOrDefault(3) },
-				nameof(IQFeedTick) => new IQFeedTick { Id = long.Parse(f[0], CultureInfo.InvariantCulture), Time = DateTimeOffset.Parse(f[1], CultureInfo.InvariantCulture), Price = D(f[2]), Size = D(f[3]) },
+				nameof(IQFeedSymbol) => new IQFeedSymbol { Symbol = f[0], MarketId = I(f[1]), SecurityTypeId = I(f[2]), Description = f[3] },
+				nameof(IQFeedTick) => new IQFeedTick { Id = long.Parse(f[6], CultureInfo.InvariantCulture), Time = IQFeedWrapper.ToFeedTime(f[0], "yyyy-MM-dd HH:mm:ss.ffffff"), Price = D(f[1]), Size = D(f[2]) },
 				_ => throw new NotSupportedException(typeof(T).Name),
 			};
 
@@ -356,11 +406,12 @@ namespace StockSharp.Algo.History.IQFeed
 	}
 
 	/// <summary>
-	/// Order books built from IQFeed quote updates.
+	/// Order books built from the market makers' Level2 quotes: each market maker's last quote
+	/// stands, and the sizes at one price add up.
 	/// </summary>
 	public class IQFeedMarketDepthBuilder
 	{
-		private readonly Dictionary<Security, (SortedDictionary<decimal, decimal> bids, SortedDictionary<decimal, decimal> asks)> _books = new();
+		private readonly Dictionary<Security, Dictionary<string, IQFeedQuoteMessage>> _books = new();
 		private readonly HashSet<Security> _changed = new();
 
 		/// <summary>Apply the quote to the security's book.</summary>
@@ -369,15 +420,9 @@ namespace StockSharp.Algo.History.IQFeed
 			lock (_books)
 			{
 				if (!_books.TryGetValue(security, out var book))
-					_books.Add(security, book = (new SortedDictionary<decimal, decimal>(), new SortedDictionary<decimal, decimal>()));
+					_books.Add(security, book = new Dictionary<string, IQFeedQuoteMessage>());
 
-				var side = quote.IsBid ? book.bids : book.asks;
-
-				if (quote.Size == 0)
-					side.Remove(quote.Price);
-				else
-					side[quote.Price] = quote.Size;
-
+				book[quote.MarketMaker] = quote;
 				_changed.Add(security);
 			}
 		}
@@ -385,11 +430,14 @@ namespace StockSharp.Algo.History.IQFeed
 		/// <summary>The books changed since the last call.</summary>
 		public MarketDepth[] GetMarketDepths()
 		{
+			static Quote[] Side(Security s, IEnumerable<IQFeedQuoteMessage> quotes, Sides side, Func<IQFeedQuoteMessage, decimal> price, Func<IQFeedQuoteMessage, decimal> size)
+				=> quotes.Where(q => size(q) > 0).GroupBy(price).Select(g => new Quote { Security = s, OrderDirection = side, Price = g.Key, Volume = g.Sum(size) }).ToArray();
+
 			lock (_books)
 			{
 				var result = _changed.Select(s => new MarketDepth(s).Update(
-					_books[s].bids.Select(p => new Quote { Security = s, OrderDirection = Sides.Buy, Price = p.Key, Volume = p.Value }).ToArray(),
-					_books[s].asks.Select(p => new Quote { Security = s, OrderDirection = Sides.Sell, Price = p.Key, Volume = p.Value }).ToArray(),
+					Side(s, _books[s].Values, Sides.Buy, q => q.Bid, q => q.BidSize),
+					Side(s, _books[s].Values, Sides.Sell, q => q.Ask, q => q.AskSize),
 					DateTimeOffset.Now)).ToArray();
 
 				_changed.Clear();
