@@ -159,7 +159,7 @@ namespace Tests.Algo
 		public void UnknownSecurityTypeEndsTheDownload()
 		{
 			var file = Path.GetTempFileName();
-			File.WriteAllLines(file, File.ReadAllLines("iqfeed.csv").Append("Y,4,EQUITY,Equity"));
+			File.WriteAllLines(file, File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "iqfeed.csv")).Append("Y,4,EQUITY,Equity"));
 
 			using var test = new IQFeedHistorySourceTests(file);
 
