@@ -96,7 +96,7 @@ namespace OptionPremiumExample
 			var sec = _trader.RegisteredSecurities.FirstOrDefault();
 
 			if (sec != null)
-				_trader.UnRegisterSecurity(_trader.Securities.FirstOrDefault(s => s.Code == depth.Code));
+				_trader.UnRegisterSecurity(_trader.Securities.FirstOrDefault(s => s.Code == sec.Code));
 
 			_trader.RegisterTrades(SelectedSecurity);
 			_trader.RegisterMarketDepth(SelectedSecurity);
