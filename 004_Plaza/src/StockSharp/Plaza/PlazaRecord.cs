@@ -30,7 +30,7 @@ namespace StockSharp.Plaza
 		/// Values are copied by position from 0 to Count-1, so the reader's field order must match
 		/// the table's column order.
 		/// </summary>
-		internal PlazaRecord(PlazaTable table, IMessageReader record)
+		internal PlazaRecord(PlazaTable table, IValueLookup record)
 			: this(table)
 		{
 			if (record == null)
@@ -38,7 +38,7 @@ namespace StockSharp.Plaza
 
 			for (uint i = 0; i < _values.Length; i++)
 			{
-				_values[i] = record.GetFieldValue(i);
+				_values[i] = record.GetValue(i);
 			}
 		}
 
@@ -149,6 +149,16 @@ namespace StockSharp.Plaza
 		{
 			// The boxed value must be exactly Int32. An Int16 or Int64 fails.
 			return Read(column, value => (int)value);
+		}
+
+		/// <summary>
+		/// Метод содержит byte значение из Record
+		/// </summary>
+		/// <param name="column">Колонка.</param>
+		/// <returns>Значение.</returns>
+		public Byte GetByte(PlazaColumn column)
+		{
+			return Read(column, value => (byte)value);
 		}
 
 		/// <summary>

@@ -27,6 +27,19 @@ namespace StockSharp.Plaza.Metadata
 		{
 		}
 
+		internal PlazaTable Table
+		{
+			set { SetParentTable(value); }
+		}
+
+		/// <summary>
+		/// Колонки, добавленные пользователем (не обязательные).
+		/// </summary>
+		public IEnumerable<PlazaColumn> GetExtensionColumns()
+		{
+			return this.Where(c => !c.IsRequired).ToArray();
+		}
+
 		internal PlazaTable GetParentTable()
 		{
 			return _table;

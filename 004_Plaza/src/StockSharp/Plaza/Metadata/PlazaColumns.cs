@@ -34,6 +34,40 @@ namespace StockSharp.Plaza.Metadata
 			ReplAct = new PlazaColumn(tableName, PlazaTable.ReplAct, typeof(long), true);
 		}
 
+		/// <summary>
+		/// Название таблицы.
+		/// </summary>
+		public string Name => _tableName;
+
+		internal string GetStream() => _tableName;
+
+		/// <summary>
+		/// Все колонки: поля базового класса первыми, в порядке объявления.
+		/// </summary>
+		public System.Collections.Generic.IEnumerable<PlazaColumn> AllColumns
+		{
+			get
+			{
+				var columns = new System.Collections.Generic.List<PlazaColumn>();
+
+				// base class first: each level is inserted before the columns of its subclasses
+				for (var t = GetType(); t != typeof(object); t = t.BaseType)
+				{
+					var own = new System.Collections.Generic.List<PlazaColumn>();
+
+					foreach (var field in t.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly))
+					{
+						if (field.FieldType == typeof(PlazaColumn) && field.GetValue(this) is PlazaColumn column)
+							own.Add(column);
+					}
+
+					columns.InsertRange(0, own);
+				}
+
+				return columns;
+			}
+		}
+
 		internal string GetTableName()
 		{
 			return _tableName;

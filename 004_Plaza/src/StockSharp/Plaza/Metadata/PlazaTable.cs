@@ -20,6 +20,11 @@ namespace StockSharp.Plaza.Metadata
 	public class PlazaTable
 	{
 		/// <summary>
+		/// Названия колонок репликации.
+		/// </summary>
+		public const string ReplID = "replID", ReplRev = "replRev", ReplAct = "replAct";
+
+		/// <summary>
 		/// Является ли это таблицей фьючерсов.
 		/// </summary>
 		internal readonly bool IsSingleSecurityType;

@@ -161,7 +161,7 @@ namespace StockSharp.Plaza.Metadata
 	/// <summary>
 	/// Columns collection FORTS_XTRADE_REPL table which describing trade of futures.
 	/// </summary>
-	public class PlazaTradeFutureColumns : PlazaTradeDerivativeColumns
+	public class PlazaTradeFutureColumns : PlazaAnonymousDealColumns
 	{
 		/// <summary>Unique identifier for REPO agreements. If it is not zero then this trade contains information about REPO part of this agreement.</summary>
 		public readonly PlazaColumn RepoId;
@@ -181,7 +181,7 @@ namespace StockSharp.Plaza.Metadata
 	/// <summary>
 	/// Columns collection FORTS_OPTTRADE_REPL table which describing trade of options.
 	/// </summary>
-	public class PlazaTradeOptionColumns : PlazaTradeDerivativeColumns
+	public class PlazaTradeOptionColumns : PlazaAnonymousDealColumns
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PlazaTradeOptionColumns"/>.

@@ -21,6 +21,11 @@ namespace StockSharp.Plaza.Metadata
 			DotNetType = nativeType;
 		}
 
+		internal PlazaType(Type nativeType, PlazaBaseType baseType)
+			: this(nativeType)
+		{
+		}
+
 		/// <summary>
 		/// Соответствующий .NET-тип.
 		/// </summary>
@@ -32,8 +37,8 @@ namespace StockSharp.Plaza.Metadata
 		/// <returns>Внутренний тип.</returns>
 		public override string ToString()
 		{
-			// Only these .NET types have a Plaza name. Unsigned types, decimal and string throw
-			// here, even though Parse can produce the unsigned ones. Single is widened to "f8".
+			// Only these .NET types have a Plaza name; any other type is written by its .NET name.
+			// Single is widened to "f8".
 			if (DotNetType == typeof(Boolean))
 				return "i1";
 			else if (DotNetType == typeof(Int16))
@@ -47,7 +52,7 @@ namespace StockSharp.Plaza.Metadata
 			else if (DotNetType == typeof(Double) || DotNetType == typeof(Single))
 				return "f8";
 			else
-				throw new InvalidOperationException(StringHelper.Put("Невозможно преобразовать тип {0} в тип Plaza.", DotNetType.FullName));
+				return DotNetType.Name;
 		}
 
 		/// <summary>
@@ -97,6 +102,8 @@ namespace StockSharp.Plaza.Metadata
 				// "bit" and "i1" both map to Boolean, so ToString on either returns "i1".
 				case "bit":
 					return new PlazaType(typeof(Boolean));
+				case "u1":
+					return new PlazaType(typeof(Byte));
 				case "u2":
 					return new PlazaType(typeof(UInt16));
 				case "u4":

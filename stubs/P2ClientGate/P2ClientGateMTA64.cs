@@ -1,0 +1,267 @@
+// Stand-in for the Plaza II client gateway COM library P2ClientGate (P2ClientGateMTA64): the called types, over loopback TCP to the router.
+namespace P2ClientGateMTA64
+{
+	using System;
+	using System.Collections.Generic;
+	using System.Net.Sockets;
+
+	/// <summary>Connection status flags.</summary>
+	[Flags]
+	public enum TConnectionStatus : uint
+	{
+		CS_CONNECTION_DISCONNECTED = 1,
+		CS_CONNECTION_CONNECTED = 2,
+		CS_CONNECTION_INVALID = 4,
+		CS_CONNECTION_BUSY = 8,
+		CS_ROUTER_DISCONNECTED = 0x10000,
+		CS_ROUTER_RECONNECTING = 0x20000,
+		CS_ROUTER_CONNECTED = 0x40000,
+		CS_ROUTER_LOGINFAILED = 0x80000,
+		CS_ROUTER_NOCONNECT = 0x100000,
+	}
+
+	/// <summary>Data stream states.</summary>
+	public enum TDataStreamState
+	{
+		DS_STATE_CLOSE = 0,
+		DS_STATE_LOCAL_SNAPSHOT = 1,
+		DS_STATE_REMOTE_SNAPSHOT = 2,
+		DS_STATE_ONLINE = 3,
+		DS_STATE_CLOSE_COMPLETE = 4,
+		DS_STATE_REOPEN = 5,
+		DS_STATE_ERROR = 6,
+	}
+
+	/// <summary>Replication request types.</summary>
+	public enum TRequestType
+	{
+		RT_LOCAL = 0,
+		RT_COMBINED_SNAPSHOT = 1,
+		RT_REMOTE_SNAPSHOT = 2,
+		RT_COMBINED_DYNAMIC = 3,
+		RT_REMOTE_DELETED = 4,
+		RT_REMOTE_ONLINE = 8,
+	}
+
+	/// <summary>The gateway connection.</summary>
+	public interface CP2Connection
+	{
+		string Host { get; set; }
+		uint Port { get; set; }
+		string AppName { get; set; }
+		string LoginStr { get; set; }
+		string Password { set; }
+		TConnectionStatus Status { get; }
+		void Connect();
+		void Connect2(string settings);
+		void Disconnect();
+		void Login();
+		void Logout();
+		string ResolveService(string service);
+		void ProcessMessage(out uint cookie, uint timeout);
+	}
+
+	/// <summary>The gateway connection: a TCP client of the router at Host:Port.</summary>
+	public class CP2ConnectionClass : CP2Connection
+	{
+		private TcpClient _client;
+
+		public string Host { get; set; }
+		public uint Port { get; set; }
+		public string AppName { get; set; }
+		public string LoginStr { get; set; }
+		public string Password { private get; set; }
+		public TConnectionStatus Status { get; private set; } = TConnectionStatus.CS_CONNECTION_DISCONNECTED | TConnectionStatus.CS_ROUTER_DISCONNECTED;
+
+		/// <summary>Connects to the router; throws when it does not answer (a closed gateway).</summary>
+		public void Connect()
+		{
+			var client = new TcpClient();
+			client.Connect(Host, (int)Port);
+			_client = client;
+			Status = TConnectionStatus.CS_CONNECTION_CONNECTED | TConnectionStatus.CS_ROUTER_DISCONNECTED;
+		}
+
+		public void Connect2(string settings) => Connect();
+
+		public void Disconnect()
+		{
+			_client?.Dispose();
+			_client = null;
+			Status = TConnectionStatus.CS_CONNECTION_DISCONNECTED | TConnectionStatus.CS_ROUTER_DISCONNECTED;
+		}
+
+		/// <summary>The router logs no one in until its stand-in serves logins.</summary>
+		public void Login()
+		{
+			if (_client == null)
+				throw new InvalidOperationException("Not connected.");
+
+			Status = TConnectionStatus.CS_CONNECTION_CONNECTED | TConnectionStatus.CS_ROUTER_NOCONNECT;
+		}
+
+		public void Logout()
+		{
+		}
+
+		public string ResolveService(string service) => service;
+
+		public void ProcessMessage(out uint cookie, uint timeout)
+		{
+			cookie = 0;
+			System.Threading.Thread.Sleep((int)Math.Min(timeout, 100));
+		}
+	}
+
+	/// <summary>A record of a data stream.</summary>
+	public interface IP2Record
+	{
+		object GetValAsVariantByIndex(uint index);
+	}
+
+	/// <summary>A record of a data stream: values by column position.</summary>
+	public class CP2Record : IP2Record
+	{
+		private readonly object[] _values;
+
+		public CP2Record(object[] values)
+		{
+			_values = values;
+		}
+
+		public object GetValAsVariantByIndex(uint index) => _values[index];
+	}
+
+	/// <summary>The tables of a data stream.</summary>
+	public interface CP2TableSet
+	{
+		void InitFromIni2(string iniPath, string scheme);
+		void set_rev(string table, long rev);
+		int LifeNum { get; set; }
+	}
+
+	/// <summary>The tables of a data stream, with their revisions.</summary>
+	public class CP2TableSetClass : CP2TableSet
+	{
+		public string IniPath { get; private set; }
+		public IDictionary<string, long> Revisions { get; } = new Dictionary<string, long>();
+		public int LifeNum { get; set; }
+
+		public void InitFromIni2(string iniPath, string scheme) => IniPath = iniPath;
+
+		public void set_rev(string table, long rev) => Revisions[table] = rev;
+	}
+
+	public delegate void StreamHandler(CP2DataStream stream);
+	public delegate void StreamStateHandler(CP2DataStream stream, TDataStreamState state);
+	public delegate void StreamLifeNumHandler(CP2DataStream stream, int lifeNum);
+	public delegate void StreamDeletedHandler(CP2DataStream stream, string table, long rev);
+	public delegate void StreamInsertedHandler(CP2DataStream stream, string table, CP2Record record);
+
+	/// <summary>A replication data stream.</summary>
+	public interface CP2DataStream
+	{
+		event StreamHandler StreamDataBegin;
+		event StreamHandler StreamDataEnd;
+		event StreamStateHandler StreamStateChanged;
+		event StreamLifeNumHandler StreamLifeNumChanged;
+		event StreamDeletedHandler StreamDataDeleted;
+		event StreamInsertedHandler StreamDataInserted;
+
+		void Open(CP2Connection connection);
+		void Close();
+		TDataStreamState State { get; }
+		TRequestType type { get; set; }
+		CP2TableSet TableSet { get; set; }
+		string DBConnString { get; set; }
+		string StreamName { get; set; }
+	}
+
+	/// <summary>A replication data stream; it opens only on a logged-in connection.</summary>
+	public class CP2DataStreamClass : CP2DataStream
+	{
+		public event StreamHandler StreamDataBegin;
+		public event StreamHandler StreamDataEnd;
+		public event StreamStateHandler StreamStateChanged;
+		public event StreamLifeNumHandler StreamLifeNumChanged;
+		public event StreamDeletedHandler StreamDataDeleted;
+		public event StreamInsertedHandler StreamDataInserted;
+
+		public TDataStreamState State { get; private set; }
+		public TRequestType type { get; set; }
+		public CP2TableSet TableSet { get; set; }
+		public string DBConnString { get; set; }
+		public string StreamName { get; set; }
+
+		public void Open(CP2Connection connection)
+		{
+			if (!connection.Status.HasFlag(TConnectionStatus.CS_ROUTER_CONNECTED))
+				throw new InvalidOperationException("The router is not connected.");
+
+			State = TDataStreamState.DS_STATE_REMOTE_SNAPSHOT;
+			StreamStateChanged?.Invoke(this, State);
+		}
+
+		public void Close()
+		{
+			State = TDataStreamState.DS_STATE_CLOSE;
+		}
+	}
+
+	/// <summary>The reply sink of an asynchronous message.</summary>
+	public interface IP2AsyncSendEvent2
+	{
+		void SendAsync2Reply(CP2BLMessage reply, uint errorCode, long userId);
+	}
+
+	/// <summary>A business message: named fields sent to the router.</summary>
+	public class CP2BLMessage
+	{
+		private readonly Dictionary<string, object> _fields = new();
+
+		public string Name { get; set; }
+		public string DestAddr { get; set; }
+		public object get_Field(string name) => _fields.TryGetValue(name, out var value) ? value : null;
+		public void set_Field(string name, object value) => _fields[name] = value;
+
+		/// <summary>Sends and waits for the reply; a closed router answers nothing.</summary>
+		public CP2BLMessage Send(CP2Connection connection, uint timeout)
+		{
+			if (!connection.Status.HasFlag(TConnectionStatus.CS_ROUTER_CONNECTED))
+				throw new InvalidOperationException("The router is not connected.");
+
+			throw new TimeoutException();
+		}
+
+		public void SendAsync2(CP2Connection connection, uint timeout, IP2AsyncSendEvent2 sink, long userId)
+		{
+			if (!connection.Status.HasFlag(TConnectionStatus.CS_ROUTER_CONNECTED))
+				throw new InvalidOperationException("The router is not connected.");
+
+			sink.SendAsync2Reply(null, 1, userId);
+		}
+	}
+
+	/// <summary>Gateway constants.</summary>
+	public static class P2ClientGate
+	{
+		public const uint REPL_READ_ANY = 0;
+	}
+
+	/// <summary>The business message factory.</summary>
+	public interface CP2BLMessageFactory
+	{
+		void Init(string iniPath, string scheme);
+		CP2BLMessage CreateMessageByName(string name);
+	}
+
+	/// <summary>The business message factory.</summary>
+	public class CP2BLMessageFactoryClass : CP2BLMessageFactory
+	{
+		public void Init(string iniPath, string scheme)
+		{
+		}
+
+		public CP2BLMessage CreateMessageByName(string name) => new CP2BLMessage { Name = name };
+	}
+}
