@@ -334,7 +334,7 @@ internal sealed partial class CGateBootstrap : Disposable, ITransactionConnector
 		/// unknown type throws. For non-online types with a positive stream revision, each table
 		/// with a positive Revision gets its own entry holding its next revision.
 		/// </summary>
-		void IPlazaTableStream.Connect()
+		void IPlazaTableStream.Open()
 		{
 			var str = StringDecoder.DecodeString(-1919195546);
 
@@ -452,7 +452,7 @@ internal sealed partial class CGateBootstrap : Disposable, ITransactionConnector
 		/// </summary>
 		private void OnMessage(PlazaMessage msg)
 		{
-			switch (msg.MessageType())
+			switch (msg.MessageType)
 			{
 				case MessageType.MsgOpen:
 					_stateChanged(_listener.GetConnectionState());
@@ -484,7 +484,7 @@ internal sealed partial class CGateBootstrap : Disposable, ITransactionConnector
 
 					// TableId is used as a position in the scheme's table keys; that key is then
 					// looked up in the stream's tables. An id past the end throws.
-					_tableUpdate(_replStream.Tables[_listener.GetTableSet().GetTables().Keys.ElementAt((int)m.TableId())], 0);
+					_tableUpdate(_replStream.Tables[_listener.GetTableSet().GetTables().Keys.ElementAt((int)m.TableId)], m.Revision);
 					break;
 				}
 				case MessageType.MsgP2ReplOnline:
@@ -498,7 +498,7 @@ internal sealed partial class CGateBootstrap : Disposable, ITransactionConnector
 				case MessageType.MsgP2ReplReplState:
 					break;
 				default:
-					throw new ArgumentOutOfRangeException(StringDecoder.DecodeString(-1919196678), msg.MessageType(), LocalizedStrings.Str2770);
+					throw new ArgumentOutOfRangeException(StringDecoder.DecodeString(-1919196678), msg.MessageType, LocalizedStrings.Str2770);
 			}
 		}
 

@@ -4,7 +4,7 @@ using System.Globalization;
 using StockSharp.BusinessEntities;
 using StockSharp.Plaza;
 
-static class ConversionExtensions
+static partial class ConversionExtensions
 {
 	public static string ToPaddedString(this decimal anyDecimal)
 	{
@@ -71,11 +71,5 @@ static class ConversionExtensions
 
 		// Any state not matched above is rejected rather than given a default.
 		throw new ArgumentOutOfRangeException(ResourceStrings.DecodeString(1600587469));
-	}
-
-	public static OrderDirections ToOrderDirection(this string side)
-	{
-		// Only one exact value means Buy; every other string, including null, is read as Sell.
-		return side == ResourceStrings.DecodeString(1600587282) ? OrderDirections.Buy : OrderDirections.Sell;
 	}
 }

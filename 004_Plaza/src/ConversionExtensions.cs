@@ -3,7 +3,7 @@ using System;
 using StockSharp.Localization;
 using StockSharp.Messages;
 
-internal static class ConversionExtensions
+internal static partial class ConversionExtensions
 {
 	/// <summary>
 	/// Decodes a decimal-packed timestamp YYYYMMDDhhmmssfff. The local names do not match the

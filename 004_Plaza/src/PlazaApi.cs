@@ -55,7 +55,7 @@ internal enum ReplicationState
 internal interface IConnectionBase : IDisposable
 {
 	ConnectionState2 GetConnectionState();
-	void SetName(string name);
+	void Connect(string name);
 	void Start();
 }
 
@@ -69,7 +69,7 @@ internal interface ISessionConnection : IConnectionBase, IDisposable
 internal interface ITransactionSender : IConnectionBase, IDisposable
 {
 	PlazaTableSet GetOrderChannel();
-	void Send(Transaction transaction);
+	void Write(Transaction transaction);
 }
 
 internal interface IStreamSession : IDisposable
@@ -84,7 +84,7 @@ internal interface IStreamSession : IDisposable
 internal interface IConnectionFactory : IStreamSession, IDisposable
 {
 	ISessionConnection OpenSession(string name);
-	ITransactionSender OpenTransactionSender(string name);
+	ITransactionSender CreateSender(string name);
 }
 
 internal interface IClientGateway : IStreamSession, IDisposable
@@ -95,7 +95,7 @@ internal interface IClientGateway : IStreamSession, IDisposable
 	string GetLogin();
 	void SetLogin(string login);
 	void SetPassword(string password);
-	string GetHost();
+	string GetAppName();
 	void SetHost(string host);
 	string ResolveName(string name);
 	void Connect3();
@@ -105,7 +105,7 @@ internal interface IClientGateway : IStreamSession, IDisposable
 internal interface IPlazaTableStream : IDisposable
 {
 	void ResumeReplication();
-	void Stop();
+	void Open();
 	ConnectionState2 GetReplicationState();
 	void AddOpenedHandler(Action handler);
 	void RemoveOpenedHandler(Action handler);
@@ -156,7 +156,7 @@ internal interface IRequestHandler<T> : IValueHolder
 internal interface IStorageProvider
 {
 	void StoreValue(string key, string value);
-	IDataStore GetStore(string name);
+	IDataStore CreateMessage(string name);
 }
 
 internal interface IDataStore
@@ -166,5 +166,5 @@ internal interface IDataStore
 	void SetProperty(string name, object value);
 	object GetProperty(string name);
 	void Load(IStreamSession session, long revision, MessageDispatcher dispatcher, long id);
-	IDataStore Create(IStreamSession session, long revision);
+	IDataStore Send(IStreamSession session, long revision);
 }

@@ -112,7 +112,7 @@ internal sealed class PlazaConnection : ConnectionBase<P2ClientGateMTA32.CP2Conn
 		Connection.Password = value;
 	}
 
-	string IClientGateway.GetLoginName()
+	string IClientGateway.GetLogin()
 	{
 		return Connection.LoginStr;
 	}

@@ -54,17 +54,17 @@ internal sealed class PlazaDataStream : Disposable, IPlazaTableStream
 
 	public PlazaStreamReplicationTypes GetReplicationType()
 	{
-		return _dataStream.type;
+		return (PlazaStreamReplicationTypes)_dataStream.type;
 	}
 
 	public void SetReplicationType(PlazaStreamReplicationTypes value)
 	{
-		_dataStream.type = value;
+		_dataStream.type = (P2ClientGateMTA64.TRequestType)value;
 	}
 
 	public ReplicationState GetStreamState()
 	{
-		return _dataStream.State;
+		return (ReplicationState)_dataStream.State;
 	}
 
 	public void AddOpenedHandler(Action handler)

@@ -47,7 +47,7 @@ sealed class PlazaStreamAdapter : Disposable, IPlazaTableStream
 		_stream.Close();
 	}
 
-	public void StartReplication()
+	public void Open()
 	{
 		_stream.TableSet.LifeNum = _listenerHelper.GetRevision();
 
@@ -59,12 +59,12 @@ sealed class PlazaStreamAdapter : Disposable, IPlazaTableStream
 
 	public PlazaStreamReplicationTypes GetReplicationType()
 	{
-		return _stream.type;
+		return (PlazaStreamReplicationTypes)_stream.type;
 	}
 
 	public void SetReplicationType(PlazaStreamReplicationTypes value)
 	{
-		_stream.type = value;
+		_stream.type = (TRequestType)value;
 	}
 
 	public ReplicationState GetRawState()

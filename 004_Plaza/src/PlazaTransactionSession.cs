@@ -28,13 +28,13 @@ internal sealed class PlazaTransactionSession : Disposable, ITransactionFeed
 		// any fractional part.
 		var options = $"replstream_name={replStreamName};timeout_msec={((int)transactionManager.TransactionTimeOut.TotalMilliseconds)};read_own_data={P2ClientGateMTA64.P2ClientGate.REPL_READ_ANY}";
 
-		_replStreamOwn = ((IConnectionFactory)connection.GetConnection()).CreateMessageStream(options);
-		_replStreamOwn.Open(null);
+		_replStreamOwn = ((IConnectionFactory)connection.GetConnection()).CreateSender(options);
+		_replStreamOwn.Connect(null);
 
 		// The session name embeds replStreamName, which ties this reader to the stream opened just
 		// above.
 		_replStream = ((IConnectionFactory)connection.GetConnection()).OpenSession($@"FORTS_REPL_{uniqueKey}({replStreamName})");
-		_replStream.Open(null);
+		_replStream.Connect(null);
 		_replStream.AddSessionHandler(OnReplStreamNewMessage);
 	}
 
@@ -92,25 +92,25 @@ internal sealed class PlazaTransactionSession : Disposable, ITransactionFeed
 				{
 					switch (oldTransaction.Name)
 					{
-						case "FutAddOrder":
-						case "OptAddOrder":
+						case "RegisterOrderSync":
+						case "RegisterOptionOrderSync":
 						case "FutMoveOrder":
 						case "OptMoveOrder":
 							answerTransaction.OrderId = (long)transactionResult.GetField("replID");
 							break;
 
-						case "FutDelUserOrder":
-						case "OptDelUserOrder":
+						case "DeleteOrderSync":
+						case "DeleteOptionOrderSync":
 							answerTransaction.Volume = (int)transactionResult.GetField("amount");
 							break;
 
-						case "FutMassCancel":
-						case "OptMassCancel":
+						case "DeleteOrderGroupSync":
+						case "DeleteOptionOrderGroupSync":
 							answerTransaction.SetOrderCount((int)transactionResult.GetField("num_canceled"));
 							break;
 
-						case "FutAddMDProx":
-						case "OptAddMDProx":
+						case "ReplaceOrderSync":
+						case "ReplaceOptionOrderSync":
 							answerTransaction.FirstOrderId = (long)transactionResult.GetField("buy_order_id");
 							var secondOrderId = (long)transactionResult.GetField("sell_order_id");
 							// A zero sell order id is left unset rather than stored.

@@ -103,5 +103,27 @@ namespace Ecng.Common
 
 			return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 		}
+
+		/// <summary>The host of an end point.</summary>
+		public static string GetHost(this EndPoint endPoint)
+		{
+			return endPoint switch
+			{
+				IPEndPoint ip => ip.Address.ToString(),
+				DnsEndPoint dns => dns.Host,
+				_ => throw new ArgumentOutOfRangeException(nameof(endPoint)),
+			};
+		}
+
+		/// <summary>The port of an end point.</summary>
+		public static int GetPort(this EndPoint endPoint)
+		{
+			return endPoint switch
+			{
+				IPEndPoint ip => ip.Port,
+				DnsEndPoint dns => dns.Port,
+				_ => throw new ArgumentOutOfRangeException(nameof(endPoint)),
+			};
+		}
 	}
 }

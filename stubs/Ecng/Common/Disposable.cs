@@ -28,6 +28,7 @@ namespace Ecng.Common
 
 			IsDisposed = true;
 			DisposeManaged();
+			DisposeNative();
 			Disposed?.Invoke();
 			GC.SuppressFinalize(this);
 		}
@@ -37,6 +38,22 @@ namespace Ecng.Common
 		/// </summary>
 		protected virtual void DisposeManaged()
 		{
+		}
+
+		/// <summary>
+		/// Release native resources.
+		/// </summary>
+		protected virtual void DisposeNative()
+		{
+		}
+
+		/// <summary>
+		/// Throw when the object is disposed.
+		/// </summary>
+		protected void CheckDisposed()
+		{
+			if (IsDisposed)
+				throw new ObjectDisposedException(GetType().Name);
 		}
 	}
 }

@@ -15,7 +15,7 @@ namespace StockSharp.Plaza
 		/// ComErrorMessages.
 		/// </summary>
 		internal PlazaException(string message, COMException ex)
-			: base(BuildMessage(message, ex.ErrorCode, ComErrorMessages.GetErrorMessage(ex)), ex)
+			: base(BuildMessage(message, ex.ErrorCode, ErrorMessages.GetErrorMessage(ex)), ex)
 		{
 			ErrorCode = ex.ErrorCode;
 		}

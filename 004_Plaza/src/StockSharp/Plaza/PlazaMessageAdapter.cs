@@ -21,7 +21,6 @@ namespace StockSharp.Plaza
 	using StockSharp.Logging;
 	using StockSharp.Messages;
 	using StockSharp.Plaza.Metadata;
-	using StockSharp.Plaza.Xaml;
 	using StockSharp.Algo;
 	using StockSharp.BusinessEntities;
 	using StockSharp.Licensing;
@@ -346,6 +345,7 @@ namespace StockSharp.Plaza
 			if (tablesIds != null)
 				PlazaTraderHelper.SyncTables(TableRegistry, tablesIds);
 
+			TableRegistry.StreamRegistry.IsFastRepl = storage.GetValue<bool>("IsFastRepl");
 			var groupping = storage.GetValue<SettingsStorage>("Groupping");
 
 			if (groupping != null)
@@ -364,7 +364,6 @@ namespace StockSharp.Plaza
 					RevisionPath = groupping.GetValue<string>("RevisionPath");
 			}
 
-			TableRegistry.StreamRegistry.IsFastRepl = storage.GetValue<bool>("IsFastRepl");
 
 			base.Load(storage);
 		}
@@ -676,7 +675,7 @@ namespace StockSharp.Plaza
 		[CategoryLoc(LocalizedStrings.Str174Key)]
 		[DisplayNameLoc(LocalizedStrings.Str2606Key)]
 		[DescriptionLoc(LocalizedStrings.Str2607Key)]
-		[Editor(typeof(PlazaTableRegistryComboBoxEditor), typeof(PlazaTableRegistryComboBoxEditor))]
+		[Editor("StockSharp.Plaza.Xaml.PlazaTableRegistryComboBoxEditor, 004_Plaza.Xaml", "StockSharp.Plaza.Xaml.PlazaTableRegistryComboBoxEditor, 004_Plaza.Xaml")]
 		[PropertyOrder(8)]
 		public PlazaTableRegistry TableRegistry
 		{
@@ -2071,7 +2070,7 @@ namespace StockSharp.Plaza
 				SecurityId = securityId,
 				ServerTime = CurrentTime.Convert(TimeHelper.Moscow),
 			}
-			.TryAdd(Level1Fields.ImpliedVolatility, record.GetDecimal(columns.ImpliedVolatility))
+			.TryAdd(Level1Fields.ImpliedVolatility, record.GetDecimal(columns.Volatility))
 			.TryAdd(Level1Fields.TheorPrice, record.GetDecimal(columns.TheorPrice)));
 		}
 

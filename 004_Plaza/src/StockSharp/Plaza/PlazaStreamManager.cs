@@ -291,7 +291,7 @@ public class PlazaStreamManager : PlazaBaseManager
 		var stream = entry.First;
 
 		stream.RaiseLog(LocalizedStrings.Str2759);
-		stream.SetConnection(settings.GetConnection().OpenTableStream(stream, entry.Second));
+		stream.SetConnection(settings.GetConnection().CreateTableStream(stream, entry.Second));
 
 		foreach (var table in entry.Second)
 			table.SubscribeEvents(stream);

@@ -309,7 +309,7 @@ namespace StockSharp.Plaza
 	/// <summary>
 	/// Вспомогательный класс для <see cref="PlazaTableRegistry"/>.
 	/// </summary>
-	public static class PlazaTraderHelper
+	public static partial class PlazaTraderHelper
 	{
 		/// <summary>
 		/// Синхронизировать таблицы.

@@ -9,7 +9,7 @@ namespace StockSharp.Plaza
 	/// <summary>
 	/// Вспомогательные методы для трейдера Плаза/ФОРТС.
 	/// </summary>
-	public static class PlazaTraderHelper
+	public static partial class PlazaTraderHelper
 	{
 		/// <summary>
 		/// Синхронизировать таблицы для подключения к Плазе.

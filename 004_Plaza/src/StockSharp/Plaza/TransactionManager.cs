@@ -32,7 +32,7 @@ namespace StockSharp.Plaza
 			public void Initialize(IConnectionSettings settings, ITransactionConnector connector)
 			{
 				// The feed is created on the pipe's own thread and lives until Release.
-				connection = connector.CreateFeed(settings, manager);
+				connection = connector.CreateTransactionFeed(settings, manager);
 				connection.SubscribeUpdates(manager.AddTransactions);
 			}
 

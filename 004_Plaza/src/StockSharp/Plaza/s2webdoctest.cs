@@ -1,23 +1,5 @@
 namespace StockSharp.Plaza
 {
-    public enum LogFileNameType 
-    {
-        AppendDate,
-        InsertDate
-    }
-
-    public enum LogFilePerDay 
-    {
-        AppStart,
-        NewDate
-    }
-
-    public enum LogTime 
-    {
-        Omit,
-        Seconds,
-        Milliseconds
-    }
 
     public enum PlazaStreamReplicationTypes 
     {

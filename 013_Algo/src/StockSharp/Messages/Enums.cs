@@ -126,6 +126,31 @@ namespace StockSharp.Messages
 	}
 
 	/// <summary>
+	/// The exchange status of an order.
+	/// </summary>
+	public enum OrderStatus
+	{
+		/// <summary>Sent to the server.</summary>
+		SentToServer,
+
+		/// <summary>Received by the server.</summary>
+		ReceivedByServer,
+
+		/// <summary>Accepted by the exchange.</summary>
+		Accepted,
+	}
+
+	/// <summary>Security states.</summary>
+	public enum SecurityStates
+	{
+		/// <summary>Trading.</summary>
+		Trading,
+
+		/// <summary>Stopped.</summary>
+		Stopped,
+	}
+
+	/// <summary>
 	/// Units of a value.
 	/// </summary>
 	public enum UnitTypes

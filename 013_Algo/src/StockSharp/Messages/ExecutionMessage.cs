@@ -5,8 +5,38 @@ namespace StockSharp.Messages
 	/// <summary>
 	/// A tick trade, an own order's state or an own trade.
 	/// </summary>
-	public class ExecutionMessage : Message
+	public class ExecutionMessage : Message, IExtendableEntity
 	{
+		/// <inheritdoc />
+		public System.Collections.Generic.IDictionary<object, object> ExtensionInfo { get; set; }
+
+		/// <summary>Whether the trade or order is a system one.</summary>
+		public bool? IsSystem { get; set; }
+
+		/// <summary>The trade status.</summary>
+		public int? TradeStatus { get; set; }
+
+		/// <summary>The request id.</summary>
+		public long TransactionId { get; set; }
+
+		/// <summary>The order type.</summary>
+		public OrderTypes? OrderType { get; set; }
+
+		/// <summary>The comment.</summary>
+		public string Comment { get; set; }
+
+		/// <summary>The expiry.</summary>
+		public DateTimeOffset? ExpiryDate { get; set; }
+
+		/// <summary>The exchange status of the order.</summary>
+		public OrderStatus? OrderStatus { get; set; }
+
+		/// <summary>How long the order lives.</summary>
+		public TimeInForce? TimeInForce { get; set; }
+
+		/// <summary>Whether the order-log item is a cancel.</summary>
+		public bool IsCancelled { get; set; }
+
 		/// <summary>
 		/// Initializes a new instance of the <see cref="ExecutionMessage"/>.
 		/// </summary>

@@ -67,6 +67,12 @@ namespace StockSharp.Messages
 
 		/// <summary><see cref="ErrorMessage"/>.</summary>
 		Error,
+
+		/// <summary><see cref="SessionMessage"/>.</summary>
+		Session,
+
+		/// <summary><see cref="PositionChangeMessage"/>.</summary>
+		PositionChange,
 	}
 
 	/// <summary>

@@ -9,8 +9,49 @@ namespace StockSharp.Messages
 		/// Initializes a new instance of the <see cref="OrderRegisterMessage"/>.
 		/// </summary>
 		public OrderRegisterMessage()
-			: base(MessageTypes.OrderRegister)
+			: this(MessageTypes.OrderRegister)
 		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance of a message derived from <see cref="OrderRegisterMessage"/>.
+		/// </summary>
+		protected OrderRegisterMessage(MessageTypes type)
+			: base(type)
+		{
+		}
+
+		/// <summary>The security type.</summary>
+		public SecurityTypes? SecurityType { get; set; }
+
+		/// <summary>The broker code.</summary>
+		public string BrokerCode { get; set; }
+
+		/// <summary>The comment.</summary>
+		public string Comment { get; set; }
+
+		/// <summary>The expiry, or null for the session.</summary>
+		public System.DateTimeOffset? TillDate { get; set; }
+
+		/// <summary>How long the order lives.</summary>
+		public TimeInForce? TimeInForce { get; set; }
+
+		/// <summary>The order as an execution of this request.</summary>
+		public ExecutionMessage ToExecutionMessage()
+		{
+			return new ExecutionMessage
+			{
+				ExecutionType = ExecutionTypes.Order,
+				SecurityId = SecurityId,
+				OriginalTransactionId = TransactionId,
+				PortfolioName = PortfolioName,
+				Side = Side,
+				Price = Price,
+				Volume = Volume,
+				OrderType = OrderType,
+				Comment = Comment,
+				TimeInForce = TimeInForce,
+			};
 		}
 
 		/// <summary>The registration id.</summary>
@@ -46,6 +87,25 @@ namespace StockSharp.Messages
 		public OrderCancelMessage()
 			: base(MessageTypes.OrderCancel)
 		{
+		}
+
+		/// <summary>The security type.</summary>
+		public SecurityTypes? SecurityType { get; set; }
+
+		/// <summary>The broker code.</summary>
+		public string BrokerCode { get; set; }
+
+		/// <summary>The cancel as an execution of the order.</summary>
+		public ExecutionMessage ToExecutionMessage()
+		{
+			return new ExecutionMessage
+			{
+				ExecutionType = ExecutionTypes.Order,
+				SecurityId = SecurityId,
+				OriginalTransactionId = TransactionId,
+				OrderId = OrderId,
+				PortfolioName = PortfolioName,
+			};
 		}
 
 		/// <summary>The cancel request's id.</summary>
