@@ -605,7 +605,7 @@ internal sealed partial class CGateBootstrap : Disposable, ITransactionConnector
 		internal delegate uint MessageCallback(IntPtr connection, IntPtr listener, IntPtr message, IntPtr data);
 	}
 
-	private sealed class PlazaPublisher : Disposable, ITransactionSender, IConnectionBase
+	private sealed partial class PlazaPublisher : Disposable, ITransactionSender, IConnectionBase
 	{
 		private readonly string _name;
 		private readonly IntPtr _handle;

@@ -29,6 +29,23 @@ internal sealed class PlazaDataStream : Disposable, IPlazaTableStream
 	private event Action<int> LifeNumRejected;
 	private event Action EndOfClearDeleted;
 
+	public PlazaDataStream(P2ClientGateMTA64.CP2ConnectionClass connection, PlazaStream stream, IEnumerable<PlazaTable> tables)
+	{
+		_connection = connection;
+		_plazaStream = stream;
+		_tableSet = tables;
+
+		_dataStream = new P2ClientGateMTA64.CP2DataStreamClass { StreamName = stream.Name, type = (P2ClientGateMTA64.TRequestType)stream.ReplicationType, TableSet = new P2ClientGateMTA64.CP2TableSetClass() };
+		_dataStream.TableSet.InitFromIni2(stream.ConfigFileName, stream.GetStatusText());
+
+		_dataStream.StreamDataBegin += OnEOD;
+		_dataStream.StreamDataEnd += OnEOR;
+		_dataStream.StreamStateChanged += OnStateChanged;
+		_dataStream.StreamLifeNumChanged += OnLifeNumRejected;
+		_dataStream.StreamDataDeleted += OnTableUpdate;
+		_dataStream.StreamDataInserted += OnRecord;
+	}
+
 	public ConnectionState2 GetReplicationState()
 	{
 		return ConnectionStateConverter.FromStreamState(GetStreamState());

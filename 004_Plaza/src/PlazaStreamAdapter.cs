@@ -35,6 +35,20 @@ sealed class PlazaStreamAdapter : Disposable, IPlazaTableStream
 		_stream = new CP2DataStreamClass();
 		_listenerHelper = plazaStream;
 		_tables = tables;
+
+		_stream.StreamName = plazaStream.Name;
+		_stream.type = (TRequestType)plazaStream.ReplicationType;
+		_stream.TableSet = new CP2TableSetClass();
+		_stream.TableSet.InitFromIni2(plazaStream.ConfigFileName, plazaStream.GetStatusText());
+
+		_stream.StreamDataBegin += OnOpen;
+		_stream.StreamDataEnd += OnClose;
+		_stream.StreamStateChanged += OnInfo;
+		_stream.StreamLifeNumChanged += OnLifeNumChanged;
+
+		var relay = new TableEventRelay { owner = this, stream = plazaStream };
+		_stream.StreamDataDeleted += relay.OnTableUpdated;
+		_stream.StreamDataInserted += relay.OnRecordReceived;
 	}
 
 	public ConnectionState2 GetReplicationState()

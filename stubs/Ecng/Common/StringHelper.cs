@@ -32,6 +32,14 @@ namespace Ecng.Common
 		}
 
 		/// <summary>
+		/// Whether the secure string is null or empty.
+		/// </summary>
+		public static bool IsEmpty(this System.Security.SecureString str)
+		{
+			return str == null || str.Length == 0;
+		}
+
+		/// <summary>
 		/// Compare two strings ignoring case.
 		/// </summary>
 		public static bool CompareIgnoreCase(this string first, string second)

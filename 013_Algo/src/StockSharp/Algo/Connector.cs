@@ -406,6 +406,60 @@ namespace StockSharp.Algo
 			});
 		}
 
+		/// <summary>Build order books from the orders log.</summary>
+		public virtual bool CreateDepthFromOrdersLog { get; set; }
+
+		/// <summary>Build trades from the orders log.</summary>
+		public virtual bool CreateTradesFromOrdersLog { get; set; }
+
+		/// <summary>Whether an adapter replaces orders in one step.</summary>
+		public bool IsSupportAtomicReRegister => Adapter.InnerAdapters.Any(a => a.SupportedMessages.Contains(MessageTypes.OrderReplace));
+
+		/// <summary>Cancel the orders that match the filters (null matches any).</summary>
+		public void CancelOrders(bool? isStopOrder = null, Portfolio portfolio = null, Sides? direction = null, ExchangeBoard board = null, Security security = null)
+		{
+			OnCancelOrders(TransactionIdGenerator.GetNextId(), isStopOrder, portfolio, direction, board, security);
+		}
+
+		/// <summary>Cancel the orders that match the filters in one request.</summary>
+		protected virtual void OnCancelOrders(long transactionId, bool? isStopOrder = null, Portfolio portfolio = null, Sides? direction = null, ExchangeBoard board = null, Security security = null)
+		{
+			SendInMessage(new OrderGroupCancelMessage
+			{
+				TransactionId = transactionId,
+				SecurityId = security == null ? default : GetSecurityId(security),
+				SecurityType = security?.Type,
+				PortfolioName = portfolio?.Name,
+				Side = direction,
+			});
+		}
+
+		/// <summary>Replace an order with a new one.</summary>
+		public void ReRegisterOrder(Order oldOrder, Order newOrder)
+		{
+			OnReRegisterOrder(oldOrder ?? throw new ArgumentNullException(nameof(oldOrder)), newOrder ?? throw new ArgumentNullException(nameof(newOrder)));
+		}
+
+		/// <summary>Replace an order: cancel it, then register the new one.</summary>
+		protected virtual void OnReRegisterOrder(Order oldOrder, Order newOrder)
+		{
+			CancelOrder(oldOrder);
+			RegisterOrder(newOrder);
+		}
+
+		/// <summary>Replace two orders with new ones.</summary>
+		public void ReRegisterOrderPair(Order oldOrder1, Order newOrder1, Order oldOrder2, Order newOrder2)
+		{
+			OnReRegisterOrderPair(oldOrder1, newOrder1, oldOrder2, newOrder2);
+		}
+
+		/// <summary>Replace two orders, one after the other.</summary>
+		protected virtual void OnReRegisterOrderPair(Order oldOrder1, Order newOrder1, Order oldOrder2, Order newOrder2)
+		{
+			OnReRegisterOrder(oldOrder1, newOrder1);
+			OnReRegisterOrder(oldOrder2, newOrder2);
+		}
+
 		private void OnOrderFailed(Order order, Exception error)
 		{
 			order.State = OrderStates.Failed;

@@ -79,6 +79,9 @@ namespace StockSharp.Logging
 		/// <summary>Write an information message.</summary>
 		public static void AddInfoLog(this ILogReceiver receiver, string format, params object[] args) => receiver.AddLog(LogLevels.Info, format, args);
 
+		/// <summary>Log an information message made only when asked for.</summary>
+		public static void AddInfoLog(this ILogReceiver receiver, Func<string> getMessage) => receiver.AddLog(LogLevels.Info, getMessage(), null);
+
 		/// <summary>Write a warning.</summary>
 		public static void AddWarningLog(this ILogReceiver receiver, string format, params object[] args) => receiver.AddLog(LogLevels.Warning, format, args);
 

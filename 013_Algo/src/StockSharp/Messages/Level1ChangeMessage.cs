@@ -47,12 +47,69 @@ namespace StockSharp.Messages
 
 		/// <summary>Price of one step.</summary>
 		StepPrice,
+
+		/// <summary>Close price.</summary>
+		ClosePrice,
+
+		/// <summary>State.</summary>
+		State,
+
+		/// <summary>Yield.</summary>
+		Yield,
+
+		/// <summary>Accrued coupon income.</summary>
+		AccruedCouponIncome,
+
+		/// <summary>Bids volume.</summary>
+		BidsVolume,
+
+		/// <summary>Asks volume.</summary>
+		AsksVolume,
+
+		/// <summary>High bid price.</summary>
+		HighBidPrice,
+
+		/// <summary>Low ask price.</summary>
+		LowAskPrice,
+
+		/// <summary>Trades count.</summary>
+		TradesCount,
+
+		/// <summary>Low price.</summary>
+		LowPrice,
+
+		/// <summary>High price.</summary>
+		HighPrice,
+
+		/// <summary>Open price.</summary>
+		OpenPrice,
+
+		/// <summary>Change.</summary>
+		Change,
+
+		/// <summary>Volume.</summary>
+		Volume,
+
+		/// <summary>Average price.</summary>
+		AveragePrice,
+
+		/// <summary>Max price.</summary>
+		MaxPrice,
+
+		/// <summary>Min price.</summary>
+		MinPrice,
+
+		/// <summary>Margin buy.</summary>
+		MarginBuy,
+
+		/// <summary>Margin sell.</summary>
+		MarginSell,
 	}
 
 	/// <summary>
 	/// Changes of a security's level1 values.
 	/// </summary>
-	public class Level1ChangeMessage : Message
+	public class Level1ChangeMessage : Message, IExtendableEntity
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="Level1ChangeMessage"/>.
@@ -80,6 +137,15 @@ namespace StockSharp.Messages
 
 		/// <summary>Set a value unless it is zero.</summary>
 		public Level1ChangeMessage TryAdd(Level1Fields field, decimal value) => value == 0 ? this : Add(field, value);
+
+		/// <summary>Set a value unless it is zero.</summary>
+		public Level1ChangeMessage TryAdd(Level1Fields field, int value) => value == 0 ? this : Add(field, value);
+
+		/// <summary>Set a value unless it is empty or zero.</summary>
+		public Level1ChangeMessage TryAdd(Level1Fields field, decimal? value) => value == null ? this : TryAdd(field, value.Value);
+
+		/// <inheritdoc />
+		public IDictionary<object, object> ExtensionInfo { get; set; }
 
 		/// <inheritdoc />
 		public override Message Clone()

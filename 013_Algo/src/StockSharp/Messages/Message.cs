@@ -73,6 +73,9 @@ namespace StockSharp.Messages
 
 		/// <summary><see cref="PositionChangeMessage"/>.</summary>
 		PositionChange,
+
+		/// <summary><see cref="PositionMessage"/>.</summary>
+		Position,
 	}
 
 	/// <summary>

@@ -4,6 +4,7 @@ namespace StockSharp.Messages
 	using System.Collections.Generic;
 
 	using Ecng.Common;
+	using Ecng.Serialization;
 
 	using StockSharp.Algo.Logging;
 	using StockSharp.Logging;
@@ -60,6 +61,61 @@ namespace StockSharp.Messages
 		/// <summary>Whether the adapter handles the message type.</summary>
 		public bool IsMessageSupported(MessageTypes type) => _supportedMessages.Contains(type);
 
+		/// <summary>Stop handling a message type.</summary>
+		public void RemoveSupportedMessage(MessageTypes type) => _supportedMessages.Remove(type);
+
+		/// <summary>Handle the order and portfolio messages.</summary>
+		public void AddTransactionalSupport()
+		{
+			AddSupportedMessage(MessageTypes.OrderRegister);
+			AddSupportedMessage(MessageTypes.OrderReplace);
+			AddSupportedMessage(MessageTypes.OrderPairReplace);
+			AddSupportedMessage(MessageTypes.OrderCancel);
+			AddSupportedMessage(MessageTypes.OrderGroupCancel);
+			AddSupportedMessage(MessageTypes.OrderStatus);
+			AddSupportedMessage(MessageTypes.PortfolioLookup);
+		}
+
+		/// <summary>Whether the settings let the adapter work.</summary>
+		public virtual bool IsValid => true;
+
+		/// <summary>Whether the connection still works.</summary>
+		public virtual bool IsConnectionAlive() => true;
+
+		/// <summary>How long a lookup may take.</summary>
+		public TimeSpan LookupTimeOut { get; set; }
+
+		/// <summary>The current time of the adapter.</summary>
+		public DateTimeOffset CurrentTime => DateTimeOffset.Now;
+
+		/// <summary>Load the settings.</summary>
+		public virtual void Load(SettingsStorage storage)
+		{
+		}
+
+		/// <summary>Save the settings.</summary>
+		public virtual void Save(SettingsStorage storage)
+		{
+		}
+
+		/// <summary>A builder of the security's order book from its orders log.</summary>
+		public virtual IOrderLogMarketDepthBuilder CreateOrderLogMarketDepthBuilder(SecurityId securityId)
+		{
+			throw new NotSupportedException();
+		}
+
+		/// <summary>A change of the portfolio's values.</summary>
+		public PortfolioChangeMessage CreatePortfolioChangeMessage(string portfolioName)
+		{
+			return new PortfolioChangeMessage { PortfolioName = portfolioName, ServerTime = CurrentTime };
+		}
+
+		/// <summary>A change of the position of the security in the portfolio.</summary>
+		public PositionChangeMessage CreatePositionChangeMessage(string portfolioName, SecurityId securityId)
+		{
+			return new PositionChangeMessage { PortfolioName = portfolioName, SecurityId = securityId, ServerTime = CurrentTime };
+		}
+
 		/// <inheritdoc />
 		public void SendInMessage(Message message)
 		{
@@ -114,6 +170,18 @@ namespace StockSharp.Messages
 		public void SendOutError(string error)
 		{
 			SendOutError(new InvalidOperationException(error));
+		}
+
+		/// <summary>Answer a market-data request with the type not handled.</summary>
+		public void SendOutMarketDataNotSupported(long transactionId)
+		{
+			SendOutMessage(new MarketDataMessage { OriginalTransactionId = transactionId, Error = new NotSupportedException() });
+		}
+
+		/// <summary>Send out a security known only by its id.</summary>
+		public void SendOutSecurityMessage(SecurityId securityId)
+		{
+			SendOutMessage(new SecurityMessage { SecurityId = securityId });
 		}
 	}
 

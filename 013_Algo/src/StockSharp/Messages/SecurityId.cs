@@ -16,6 +16,9 @@ namespace StockSharp.Messages
 		/// <summary>The id of the source system, if any.</summary>
 		public object Native { get; set; }
 
+		/// <summary>The full code of the security in the Plaza system.</summary>
+		public string Plaza { get; set; }
+
 		/// <inheritdoc />
 		public bool Equals(SecurityId other) => SecurityCode == other.SecurityCode && BoardCode == other.BoardCode;
 

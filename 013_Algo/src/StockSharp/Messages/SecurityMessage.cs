@@ -5,7 +5,7 @@ namespace StockSharp.Messages
 	/// <summary>
 	/// A security's description.
 	/// </summary>
-	public class SecurityMessage : Message
+	public class SecurityMessage : Message, IExtendableEntity
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="SecurityMessage"/>.
@@ -20,6 +20,18 @@ namespace StockSharp.Messages
 
 		/// <summary>The name.</summary>
 		public string Name { get; set; }
+
+		/// <summary>The short name.</summary>
+		public string ShortName { get; set; }
+
+		/// <summary>The number of decimals of the price.</summary>
+		public int? Decimals { get; set; }
+
+		/// <summary>The lot size.</summary>
+		public decimal? Multiplier { get; set; }
+
+		/// <inheritdoc />
+		public System.Collections.Generic.IDictionary<object, object> ExtensionInfo { get; set; }
 
 		/// <summary>The type.</summary>
 		public SecurityTypes? SecurityType { get; set; }

@@ -86,6 +86,16 @@ namespace StockSharp.Plaza.Metadata
 		public readonly PlazaAnonymousMultiLegOrdersLogColumns AnonymousMultiLegOrdersLog = new PlazaAnonymousMultiLegOrdersLogColumns();
 
 		/// <summary>
+		/// Anonymous orders of the order book snapshot.
+		/// </summary>
+		public readonly PlazaOrderBookOrdersFutureColumns AnonymousOrdersBook = new PlazaOrderBookOrdersFutureColumns();
+
+		/// <summary>
+		/// The orders log revision of the order book snapshot.
+		/// </summary>
+		public readonly PlazaOrderBookInfoFutureColumns AnonymousOrdersBookInfo = new PlazaOrderBookInfoFutureColumns();
+
+		/// <summary>
 		/// Positions and Portfolios are plural field names over singular column types. Code that
 		/// reads them should use the field names as written here.
 		/// </summary>

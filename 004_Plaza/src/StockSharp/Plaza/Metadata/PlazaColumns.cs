@@ -55,9 +55,9 @@ namespace StockSharp.Plaza.Metadata
 				{
 					var own = new System.Collections.Generic.List<PlazaColumn>();
 
-					foreach (var field in t.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly))
+					foreach (var info in t.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly))
 					{
-						if (field.FieldType == typeof(PlazaColumn) && field.GetValue(this) is PlazaColumn column)
+						if (info.FieldType == typeof(PlazaColumn) && info.GetValue(this) is PlazaColumn column)
 							own.Add(column);
 					}
 

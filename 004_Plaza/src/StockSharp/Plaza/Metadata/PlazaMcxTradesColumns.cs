@@ -62,6 +62,18 @@ namespace StockSharp.Plaza.Metadata
 		public readonly PlazaColumn SettleCode;
 
 		/// <summary>
+		/// <p>Микросекунды.</p>
+		/// <p>"MICROSECONDS".</p>
+		/// </summary>
+		public readonly PlazaColumn Microseconds;
+
+		/// <summary>
+		/// <p>Направление стороны (покупка / продажа).</p>
+		/// <p>"BUYSELL".</p>
+		/// </summary>
+		public readonly PlazaColumn BuySell;
+
+		/// <summary>
 		/// The common trade columns live here. The currency and spot subclasses add their own
 		/// columns after this constructor has run.
 		/// </summary>
@@ -90,6 +102,10 @@ namespace StockSharp.Plaza.Metadata
 			// SettleCode uses the same type as the column of the same name in the settlement codes
 			// table, so the two can be matched directly.
 			SettleCode = new PlazaColumn(GetTableName(), "SETTLECODE", typeof(Decimal), false);
+
+			Microseconds = new PlazaColumn(GetTableName(), "MICROSECONDS", typeof(Int32), true);
+
+			BuySell = new PlazaColumn(GetTableName(), "BUYSELL", typeof(string), true);
 
 		}
 	}

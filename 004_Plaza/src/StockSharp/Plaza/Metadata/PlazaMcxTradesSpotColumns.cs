@@ -20,12 +20,6 @@ namespace StockSharp.Plaza.Metadata
 		public readonly PlazaColumn Accruedint;
 
 		/// <summary>
-		/// <p>Направление стороны (покупка / продажа).</p>
-		/// <p>"BUYSELL".</p>
-		/// </summary>
-		public readonly PlazaColumn BuySell;
-
-		/// <summary>
 		/// <p>Ставка РЕПО, %.</p>
 		/// <p>"REPORATE".</p>
 		/// </summary>
@@ -50,6 +44,18 @@ namespace StockSharp.Plaza.Metadata
 		public readonly PlazaColumn RepoTerm;
 
 		/// <summary>
+		/// <p>Дата расчетов.</p>
+		/// <p>"SETTLEDATE".</p>
+		/// </summary>
+		public readonly PlazaColumn SettleDate;
+
+		/// <summary>
+		/// <p>Цена открытия.</p>
+		/// <p>"OPEN".</p>
+		/// </summary>
+		public readonly PlazaColumn Open;
+
+		/// <summary>
 		/// The spot variant reads VALUE and ACCRUEDINT as PlazaDouble4 instead of PlazaDecimal.
 		/// Code that handles both variants must allow for the different types.
 		/// </summary>
@@ -59,9 +65,6 @@ namespace StockSharp.Plaza.Metadata
 
 			Accruedint = new PlazaColumn(GetTableName(), "ACCRUEDINT", typeof(PlazaDouble4), false);
 
-			// BuySell is the only column added here with the true flag.
-			BuySell = new PlazaColumn(GetTableName(), "BUYSELL", typeof(string), true);
-
 			RepoRate = new PlazaColumn(GetTableName(), "REPORATE", typeof(PlazaDouble), false);
 
 			RepoValue = new PlazaColumn(GetTableName(), "REPOVALUE", typeof(PlazaDouble4), false);
@@ -70,6 +73,10 @@ namespace StockSharp.Plaza.Metadata
 			Repo2Value = new PlazaColumn(GetTableName(), "Repo2Value", typeof(PlazaDouble4), false);
 
 			RepoTerm = new PlazaColumn(GetTableName(), "REPOTERM", typeof(Int32), false);
+
+			SettleDate = new PlazaColumn(GetTableName(), "SETTLEDATE", typeof(DateTime), false);
+
+			Open = new PlazaColumn(GetTableName(), "OPEN", typeof(Double), false);
 
 		}
 	}
