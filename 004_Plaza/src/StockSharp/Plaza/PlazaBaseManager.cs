@@ -113,10 +113,10 @@ namespace StockSharp.Plaza
 					_isConnectReported = _isConnectFailed = false;
 				}
 
+				// Started under the lock, so that Disconnect only meets started threads.
 				_workers.Add(worker);
+				worker.Thread.Start();
 			}
-
-			worker.Thread.Start();
 		}
 
 		internal void CreatePipe(GroupKind kind, string name, int cpu, Action<IConnectionSettings, ITransactionConnector> open, Action<IConnectionSettings, Action<Exception>> process, Action<IConnectionSettings> close)

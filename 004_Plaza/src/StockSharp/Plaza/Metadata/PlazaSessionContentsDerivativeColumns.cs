@@ -86,7 +86,7 @@ namespace StockSharp.Plaza.Metadata
 
 		/// <summary>
 		/// This is the shared base for FORTS_FUTCONTRACTS_REPL and FORTS_OPTCONTRACT_REPL; name is
-		/// the table name, and instClass is the type handed to the exchange_pay column.
+		/// the table name, and instClass the instrument class ("F" or "O"), which no column reads.
 		/// </summary>
 		internal PlazaSessionContentsDerivativeColumns(string name, string instClass)
 			: base(name)
@@ -118,9 +118,8 @@ namespace StockSharp.Plaza.Metadata
 			LastClearingQuote = new PlazaColumn(tableName, "last_cl_quote", typeof(decimal), true);
 			Signs = new PlazaColumn(tableName, "signs", typeof(int), true);
 			DateStart = new PlazaColumn(tableName, "d_start", typeof(DateTime), true);
-			// exchange_pay is the one column whose type comes from the subclass: "F" for the
-			// futures table and "O" for the options table.
-			ExchangePay = new PlazaColumn(tableName, "exchange_pay", instClass, true);
+			// exchange_pay is a flag, like signs; "F" or "O" is no column type.
+			ExchangePay = new PlazaColumn(tableName, "exchange_pay", typeof(int), true);
 		}
 	}
 }

@@ -77,7 +77,7 @@ namespace StockSharp.Plaza.Metadata
 		public readonly PlazaColumn StepPriceCurr;
 
 		/// <summary>
-		/// This passes the futures table name and "F" as the exchange_pay type to the shared base.
+		/// This passes the futures table name and its instrument class "F" to the shared base.
 		/// </summary>
 		internal PlazaSessionContentsFutureColumns()
 			: base("FORTS_FUTCONTRACTS_REPL", "F")

@@ -49,7 +49,7 @@ namespace StockSharp.Plaza.Metadata
 		public readonly PlazaColumn BaseIsinId;
 
 		/// <summary>
-		/// This passes the options table name and "O" as the exchange_pay type to the shared base.
+		/// This passes the options table name and its instrument class "O" to the shared base.
 		/// </summary>
 		internal PlazaSessionContentsOptionColumns()
 			: base("FORTS_OPTCONTRACT_REPL", "O")
