@@ -41,22 +41,22 @@ namespace Ecng.Collections
 		/// <summary>Called before the set is cleared; false refuses it.</summary>
 		protected virtual bool OnClearing() => true;
 
-		/// <summary>Adds the item unless the set holds it.</summary>
+		/// <summary>Adds the item unless the set holds it (<see cref="OnAdding"/> sees it either way).</summary>
 		public void Add(T item)
 		{
 			lock (SyncRoot)
 			{
-				if (!_items.Contains(item) && OnAdding(item))
+				if (OnAdding(item) && !_items.Contains(item))
 					_items.Add(item);
 			}
 		}
 
-		/// <summary>Inserts the item at the index unless the set holds it.</summary>
+		/// <summary>Inserts the item at the index unless the set holds it (<see cref="OnInserting"/> sees it either way).</summary>
 		public void Insert(int index, T item)
 		{
 			lock (SyncRoot)
 			{
-				if (!_items.Contains(item) && OnInserting(index, item))
+				if (OnInserting(index, item) && !_items.Contains(item))
 					_items.Insert(index, item);
 			}
 		}

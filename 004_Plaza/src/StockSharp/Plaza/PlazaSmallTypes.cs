@@ -2,7 +2,6 @@ namespace StockSharp.Plaza
 {
 	using System;
 	using System.Collections.Generic;
-	using System.Linq;
 
 	/// <summary>
 	/// States of a session contents row; <see cref="Finished"/> rows are skipped.
@@ -89,13 +88,9 @@ namespace StockSharp.Plaza
 		/// <param name="trader">The connector.</param>
 		public PlazaRouter(PlazaTrader trader)
 		{
-			Trader = trader ?? throw new ArgumentNullException(nameof(trader));
+			if (trader == null)
+				throw new ArgumentNullException(nameof(trader));
 		}
-
-		/// <summary>
-		/// The connector.
-		/// </summary>
-		public PlazaTrader Trader { get; private set; }
 	}
 
 	/// <summary>

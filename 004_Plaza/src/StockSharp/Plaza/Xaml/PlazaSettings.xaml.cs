@@ -128,8 +128,7 @@ namespace StockSharp.Plaza.Xaml
 
 			// Replaces the selection rather than merging it with the defaults set in the
 			// constructor.
-			TableListComboBox.SelectedTables.Clear();
-			TableListComboBox.SelectedTables.AddRange(t.Tables.Select(pt => pt.Id));
+			TableListComboBox.SelectedTables = t.Tables.Select(pt => pt.Id);
 		}
 	}
 }
