@@ -35,6 +35,20 @@ sealed class PlazaStreamAdapter : Disposable, IPlazaTableStream
 		_stream = new CP2DataStreamClass();
 		_listenerHelper = plazaStream;
 		_tables = tables;
+
+		_stream.StreamName = plazaStream.Name;
+		_stream.type = (TRequestType)plazaStream.ReplicationType;
+		_stream.TableSet = new CP2TableSetClass();
+		_stream.TableSet.InitFromIni2(plazaStream.ConfigFileName, plazaStream.GetStatusText());
+
+		_stream.StreamDataBegin += OnOpen;
+		_stream.StreamDataEnd += OnClose;
+		_stream.StreamStateChanged += OnInfo;
+		_stream.StreamLifeNumChanged += OnLifeNumChanged;
+
+		var relay = new TableEventRelay { owner = this, stream = plazaStream };
+		_stream.StreamDataDeleted += relay.OnTableUpdated;
+		_stream.StreamDataInserted += relay.OnRecordReceived;
 	}
 
 	public ConnectionState2 GetReplicationState()
@@ -47,7 +61,7 @@ sealed class PlazaStreamAdapter : Disposable, IPlazaTableStream
 		_stream.Close();
 	}
 
-	public void StartReplication()
+	public void Open()
 	{
 		_stream.TableSet.LifeNum = _listenerHelper.GetRevision();
 
@@ -59,12 +73,12 @@ sealed class PlazaStreamAdapter : Disposable, IPlazaTableStream
 
 	public PlazaStreamReplicationTypes GetReplicationType()
 	{
-		return _stream.type;
+		return (PlazaStreamReplicationTypes)_stream.type;
 	}
 
 	public void SetReplicationType(PlazaStreamReplicationTypes value)
 	{
-		_stream.type = value;
+		_stream.type = (TRequestType)value;
 	}
 
 	public ReplicationState GetRawState()

@@ -6,38 +6,6 @@ namespace Ecng.Collections
 	using System.Linq;
 
 	/// <summary>
-	/// A set that locks on one root.
-	/// </summary>
-	public class SynchronizedSet<T> : ICollection<T>, ISynchronizedCollection
-	{
-		private readonly HashSet<T> _items = new HashSet<T>();
-
-		public object SyncRoot => _items;
-
-		public int Count { get { lock (SyncRoot) return _items.Count; } }
-
-		public bool IsReadOnly => false;
-
-		public void Add(T item) { lock (SyncRoot) _items.Add(item); }
-
-		public bool Remove(T item) { lock (SyncRoot) return _items.Remove(item); }
-
-		public bool Contains(T item) { lock (SyncRoot) return _items.Contains(item); }
-
-		public void Clear() { lock (SyncRoot) _items.Clear(); }
-
-		public void CopyTo(T[] array, int arrayIndex) { lock (SyncRoot) _items.CopyTo(array, arrayIndex); }
-
-		public IEnumerator<T> GetEnumerator()
-		{
-			lock (SyncRoot)
-				return ((IEnumerable<T>)_items.ToArray()).GetEnumerator();
-		}
-
-		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-	}
-
-	/// <summary>
 	/// Keys each holding a collection of values, locking on one root.
 	/// </summary>
 	public class SynchronizedMultiDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, ICollection<TValue>>>, ISynchronizedCollection

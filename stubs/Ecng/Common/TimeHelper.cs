@@ -6,7 +6,7 @@ namespace Ecng.Common
 	/// <summary>
 	/// The local clock, shifted by the offset found by <see cref="SyncMarketTime"/>.
 	/// </summary>
-	public static class TimeHelper
+	public static partial class TimeHelper
 	{
 		private static TimeSpan _offset;
 

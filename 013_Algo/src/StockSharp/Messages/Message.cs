@@ -67,6 +67,15 @@ namespace StockSharp.Messages
 
 		/// <summary><see cref="ErrorMessage"/>.</summary>
 		Error,
+
+		/// <summary><see cref="SessionMessage"/>.</summary>
+		Session,
+
+		/// <summary><see cref="PositionChangeMessage"/>.</summary>
+		PositionChange,
+
+		/// <summary><see cref="PositionMessage"/>.</summary>
+		Position,
 	}
 
 	/// <summary>
@@ -161,5 +170,8 @@ namespace StockSharp.Messages
 
 		/// <summary>The server time.</summary>
 		public DateTimeOffset ServerTime { get; set; }
+
+		/// <summary>The request id.</summary>
+		public string TransactionId { get; set; }
 	}
 }
