@@ -20,7 +20,26 @@ namespace Ecng.Collections
 	/// </summary>
 	public class SynchronizedCollection<T> : ICollection<T>, ISynchronizedCollection
 	{
-		private readonly List<T> _items = new();
+		private readonly List<T> _items;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="SynchronizedCollection{T}"/>.
+		/// </summary>
+		public SynchronizedCollection()
+			: this(0)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="SynchronizedCollection{T}"/> with room for the given number of items.
+		/// </summary>
+		public SynchronizedCollection(int capacity)
+		{
+			_items = new List<T>(capacity);
+		}
+
+		/// <summary>The items; lock <see cref="SyncRoot"/> to use them.</summary>
+		protected List<T> InnerList => _items;
 
 		/// <inheritdoc />
 		public object SyncRoot => _items;
@@ -122,8 +141,39 @@ namespace Ecng.Collections
 	/// <summary>
 	/// A thread-safe list.
 	/// </summary>
-	public class SynchronizedList<T> : SynchronizedCollection<T>
+	public class SynchronizedList<T> : SynchronizedCollection<T>, IList<T>
 	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="SynchronizedList{T}"/>.
+		/// </summary>
+		public SynchronizedList()
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="SynchronizedList{T}"/> with room for the given number of items.
+		/// </summary>
+		public SynchronizedList(int capacity)
+			: base(capacity)
+		{
+		}
+
+		/// <inheritdoc />
+		public T this[int index]
+		{
+			get { lock (SyncRoot) return InnerList[index]; }
+			set { lock (SyncRoot) InnerList[index] = value; }
+		}
+
+		/// <inheritdoc />
+		public int IndexOf(T item) { lock (SyncRoot) return InnerList.IndexOf(item); }
+
+		/// <inheritdoc />
+		public void RemoveAt(int index)
+		{
+			lock (SyncRoot)
+				Remove(InnerList[index]);
+		}
 	}
 
 	/// <summary>
@@ -257,6 +307,13 @@ namespace Ecng.Collections
 	{
 		/// <summary>The value of the key, or null.</summary>
 		public TValue TryGetValue(TKey key) { lock (SyncRoot) return TryGetValue(key, out var value) ? value : null; }
+
+		/// <summary>Whether a key maps to the value.</summary>
+		public bool ContainsValue(TValue value)
+		{
+			lock (SyncRoot)
+				return this.Any(pair => Equals(pair.Value, value));
+		}
 
 		/// <summary>Remove the pair of the value; false when absent.</summary>
 		public bool RemoveByValue(TValue value)

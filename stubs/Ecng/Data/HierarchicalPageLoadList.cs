@@ -5,8 +5,11 @@ namespace Ecng.Data
 	using System.Collections;
 	using System.Collections.Generic;
 	using System.Linq;
+	using System.Reflection;
 
 	using Ecng.Serialization;
+
+	using Wintellect.PowerCollections;
 
 	/// <summary>
 	/// The stored entities of one table that match the list's filters. Added entities are written
@@ -34,6 +37,9 @@ namespace Ecng.Data
 		/// <summary>Whether rows are written and matched through the overridden sources.</summary>
 		public bool OverrideCreateDelete { get; set; }
 
+		/// <summary>Whether the whole table is loaded at once (the in-memory table always is).</summary>
+		public bool BulkLoad { get; set; }
+
 		private IList<StorageRow> Table => Storage.GetTable(Schema.Name);
 
 		/// <summary>Keep only the rows whose field equals the value that <paramref name="getValue"/> gives.</summary>
@@ -52,6 +58,12 @@ namespace Ecng.Data
 				throw new ArgumentNullException(nameof(filter));
 
 			_filters.Add(Tuple.Create<string, Func<object>>(filter.Item1, () => filter.Item2));
+		}
+
+		/// <summary>Keep only the rows whose field (by name) equals the value.</summary>
+		public void AddFilter(Pair<string, object> filter)
+		{
+			AddFilter(Tuple.Create(filter.First, filter.Second));
 		}
 
 		/// <summary>The fields written with a new entity when <see cref="OverrideCreateDelete"/> is set.</summary>
@@ -80,6 +92,56 @@ namespace Ecng.Data
 
 			lock (table)
 				table.Add(row);
+
+			FillRelations(item);
+		}
+
+		/// <summary>Write the entity: its row is kept when the list holds it, else it is added.</summary>
+		public virtual void Update(T item)
+		{
+			var table = Table;
+
+			lock (table)
+			{
+				if (table.Any(r => Equals(r.Entity, item) && IsMatch(r)))
+					return;
+			}
+
+			Add(item);
+		}
+
+		/// <summary>The entity whose field (a written value or the member of that name) equals the value; default when none.</summary>
+		public T Read(Field field, object value)
+		{
+			if (field == null)
+				throw new ArgumentNullException(nameof(field));
+
+			var table = Table;
+			StorageRow row;
+
+			lock (table)
+				row = table.Where(IsMatch).FirstOrDefault(r => Equals(r.Values.TryGetValue(field.Name, out var v) ? v : r.Entity?.GetType().GetProperty(field.Name)?.GetValue(r.Entity), value));
+
+			if (row == null)
+				return default;
+
+			var item = (T)row.Entity;
+			FillRelations(item);
+			return item;
+		}
+
+		private void FillRelations(T item)
+		{
+			if (item == null)
+				return;
+
+			foreach (var property in item.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+			{
+				var relation = property.GetCustomAttribute<RelationManyAttribute>();
+
+				if (relation != null)
+					property.SetValue(item, Activator.CreateInstance(relation.ListType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { Storage, item }, null));
+			}
 		}
 
 		/// <summary>Remove the entity's row; false when it is not in the list.</summary>

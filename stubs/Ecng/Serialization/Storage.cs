@@ -78,6 +78,20 @@ namespace Ecng.Serialization
 	/// </summary>
 	public class SerializationItemCollection : List<SerializationItem>
 	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="SerializationItemCollection"/>.
+		/// </summary>
+		public SerializationItemCollection()
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="SerializationItemCollection"/> with the items.
+		/// </summary>
+		public SerializationItemCollection(params SerializationItem[] items)
+			: base(items)
+		{
+		}
 	}
 
 	/// <summary>
