@@ -232,7 +232,8 @@ namespace Ecng.Trading.Algo
 				.Select(q => new Quote { Price = q.Price, Volume = q.Volume, Security = q.Security, OrderDirection = q.OrderDirection })
 				.ToList();
 
-			if (exclude != null)
+			// only an active order of this side rests in the book
+			if (exclude != null && exclude.Direction == side && exclude.State == OrderStates.Active)
 			{
 				var own = quotes.FirstOrDefault(q => q.Price == exclude.Price);
 

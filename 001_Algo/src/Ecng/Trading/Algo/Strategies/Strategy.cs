@@ -109,7 +109,6 @@ namespace Ecng.Trading.Algo.Strategies
 		private StrategyErrorStates _errorState;
 		private DateTime? _lastTime;
 		private bool _isRunning;
-		private IPositionManager _positionManager;
 
 		protected Strategy()
 		{
@@ -117,6 +116,7 @@ namespace Ecng.Trading.Algo.Strategies
 			_name = GetType().Name;
 			ChildStrategies = new ChildStrategyList(this);
 			MyTrades = new SynchronizedList<MyTrade>();
+			PositionManager = new StrategyPositionManager(this);
 		}
 
 		public event PropertyChangedEventHandler PropertyChanged;
@@ -210,10 +210,8 @@ namespace Ecng.Trading.Algo.Strategies
 			get { return _orders.ToArray(); }
 		}
 
-		public IPositionManager PositionManager
-		{
-			get { return _positionManager ?? (_positionManager = new StrategyPositionManager(this)); }
-		}
+		/// <summary>The position of the strategy's fills, its children's included, counted from its creation.</summary>
+		public IPositionManager PositionManager { get; private set; }
 
 		/// <summary>Asks the strategy to finish; it stops when its step says so.</summary>
 		public virtual void Stop()
@@ -244,7 +242,7 @@ namespace Ecng.Trading.Algo.Strategies
 			return _lastTime == null || time - _lastTime.Value >= Interval;
 		}
 
-		/// <summary>One step at the market time.</summary>
+		/// <summary>One step at the market time; an exception of the step is logged as an error.</summary>
 		public void DoTime(DateTime time)
 		{
 			if (ProcessState == StrategyProcessStates.Stopped)
@@ -266,7 +264,18 @@ namespace Ecng.Trading.Algo.Strategies
 					child.DoTime(time);
 			}
 
-			var result = OnProcess();
+			StrategyProcessResults result;
+
+			try
+			{
+				result = OnProcess();
+			}
+			catch (Exception ex)
+			{
+				// a failed step is logged as an error; the next step tries again
+				AddLog(StrategyErrorStates.Error, ex.Message);
+				return;
+			}
 
 			if (result != StrategyProcessResults.Continue)
 				Finish();

@@ -1,0 +1,66 @@
+namespace Tests.EraA
+{
+	using System;
+	using System.Collections.Generic;
+	using System.Linq;
+
+	using Ecng.Serialization;
+	using Ecng.Trading.Algo.Storages;
+	using Ecng.Trading.Algo.Strategies;
+	using Ecng.Trading.Algo.Testing;
+	using Ecng.Trading.BusinessEntities;
+
+	using Xunit;
+
+	public class BackTestTests
+	{
+		// J2: a strategy back-tested on generated ticks and books.
+		[Fact]
+		public void QuotingBuysOnGeneratedData()
+		{
+			var security = Market.NewSecurity();
+			var portfolio = new Portfolio { Name = "test" };
+			var trader = new EmulationTestTrader(Market.Settings(security), new[] { portfolio });
+			var strategy = new MarketQuotingStrategy(Market.NewOrder(security, portfolio, OrderDirections.Buy, 5), new Unit(), new Unit()) { PriceType = MarketPriceTypes.Opposite };
+
+			var manager = Market.Run(trader, 60, (strategy, portfolio, security));
+
+			Assert.Equal(manager.TotalIterationCount, manager.PassedIterationCount);
+			Assert.Equal(StrategyProcessStates.Stopped, strategy.ProcessState);
+			Assert.Equal(5, strategy.PositionManager.Position);
+			Assert.NotEqual(0, security.LastTrade.Price);
+		}
+
+		// J1: a strategy back-tested on stored ticks and books.
+		[Fact]
+		public void QuotingSellsOnStoredHistory()
+		{
+			var trader = Market.History(out var security, out var portfolio, i => 100 + i / 20);
+			var ticks = new List<Trade>();
+			trader.NewTrades += ticks.AddRange;
+			var strategy = new MarketQuotingStrategy(Market.NewOrder(security, portfolio, OrderDirections.Sell, 150), new Unit(), new Unit()) { PriceType = MarketPriceTypes.Opposite };
+
+			Market.Run(trader, 30, (strategy, portfolio, security));
+
+			Assert.Equal(-150, strategy.PositionManager.Position);
+			Assert.All(strategy.MyTrades, t => Assert.Equal(100, t.Trade.Price));
+			Assert.Equal(Enumerable.Range(1, 29).Select(i => 100.0 + i / 20), ticks.Select(t => t.Price));
+		}
+
+		// J1 with the file storage: every step stops at the hidden file name and is reported.
+		[Fact]
+		public void FileStorageStopsAtHiddenStrings()
+		{
+			var security = Market.NewSecurity();
+			var portfolio = new Portfolio { Name = "test" };
+			var trader = new HistoryTestTrader(Market.Settings(security), new[] { portfolio }, new TradingStorage(new MemoryStorage()));
+			var errors = new List<Exception>();
+			trader.ProcessDataError += errors.Add;
+
+			trader.Reset(Market.Start);
+			trader.Goto(Market.Start.AddSeconds(1));
+
+			Assert.IsType<ArgumentNullException>(Assert.Single(errors));
+		}
+	}
+}
