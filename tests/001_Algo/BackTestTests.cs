@@ -60,7 +60,7 @@ namespace Tests.EraA
 			trader.Reset(Market.Start);
 			trader.Goto(Market.Start.AddSeconds(1));
 
-			Assert.IsType<ArgumentNullException>(Assert.Single(errors));
+			Market.IsHiddenStringStop(Assert.Single(errors));
 		}
 	}
 }

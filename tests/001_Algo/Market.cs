@@ -96,7 +96,10 @@ namespace Tests.EraA
 			return manager;
 		}
 
+		/// <summary>Asserts the error of reading the absent string resource (the reader is made over no stream).</summary>
+		public static void IsHiddenStringStop(Exception error) => Assert.Equal("input", Assert.IsType<ArgumentNullException>(error).ParamName);
+
 		public static Order NewOrder(Security security, Portfolio portfolio, OrderDirections direction, int volume)
-			=> new Order { Security = security, Portfolio = portfolio, Direction = direction, Volume = volume };
+			=> new Order { Trader = security.Trader, Security = security, Portfolio = portfolio, Direction = direction, Volume = volume };
 	}
 }

@@ -72,9 +72,7 @@ namespace Ecng.Trading.Algo.Strategies
 		{
 			Adding.SafeInvoke(item);
 			item.Parent = _parent;
-			item.Trader = item.Trader ?? _parent.Trader;
-			item.Portfolio = item.Portfolio ?? _parent.Portfolio;
-			item.Security = item.Security ?? _parent.Security;
+			item.InheritFrom(_parent);
 			base.OnAdding(item);
 		}
 
@@ -234,6 +232,15 @@ namespace Ecng.Trading.Algo.Strategies
 
 			if (ProcessState != StrategyProcessStates.Stopped)
 				Finish();
+		}
+
+		/// <summary>Takes the parent's trader, portfolio and security where unset, down to its own children.</summary>
+		internal void InheritFrom(Strategy parent)
+		{
+			Trader = Trader ?? parent.Trader;
+			Portfolio = Portfolio ?? parent.Portfolio;
+			Security = Security ?? parent.Security;
+			ChildStrategies.ForEach(c => c.InheritFrom(this));
 		}
 
 		/// <summary>Tells whether <see cref="Interval"/> has passed since the last step.</summary>

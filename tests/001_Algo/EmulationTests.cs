@@ -1,0 +1,62 @@
+namespace Tests.EraA
+{
+	using System;
+	using System.Collections.Generic;
+	using System.Linq;
+
+	using Ecng.Trading.Algo;
+	using Ecng.Trading.Algo.Testing;
+	using Ecng.Trading.BusinessEntities;
+
+	using Xunit;
+
+	public class EmulationTests
+	{
+		// J3, J19: paper trading fills an order against the inner trader's live book.
+		[Fact]
+		public void PaperTradingFillsAgainstLiveBook()
+		{
+			var inner = Market.History(out var security, out var portfolio, i => 100);
+			var paper = new RealTimeTestTrader<HistoryTestTrader>(inner);
+			var fills = new List<MyTrade>();
+			paper.NewMyTrades += fills.AddRange;
+
+			inner.Reset(Market.Start);
+			paper.RegisterOrder(new Order { Security = security, Portfolio = portfolio, Direction = OrderDirections.Buy, Type = OrderTypes.Limit, Price = 102, Volume = 150, Balance = 150 });
+
+			for (var i = 1; i <= 3; i++)
+				inner.Goto(Market.Start.AddSeconds(i));
+
+			Assert.Equal(new[] { (101.0, 100), (102.0, 50) }, fills.Select(t => (t.Trade.Price, t.Trade.Volume)));
+			Assert.True(fills[0].Order.IsMatched());
+			Assert.Empty(inner.Orders);
+		}
+
+		// J19: a random rejection stops at the hidden message.
+		[Fact]
+		public void RejectionStopsAtHiddenString()
+		{
+			var paper = new RealTimeTestTrader<HistoryTestTrader>(Market.History(out var security, out var portfolio));
+			paper.Settings.Failing = 100;
+
+			Market.IsHiddenStringStop(Record.Exception(() => paper.RegisterOrder(new Order { Security = security, Portfolio = portfolio, Price = 100, Volume = 1 })));
+		}
+
+		// J19: a book with one side empty stops at the hidden message, reported by the step.
+		[Fact]
+		public void OneSidedBookStopsAtHiddenString()
+		{
+			var security = Market.NewSecurity();
+			var storage = new MemoryTradingStorage(security, Market.Start, 0, i => 100);
+			storage.SaveMarketDepths(security, new[] { new MarketDepth(security, new[] { new Quote { Security = security, OrderDirection = OrderDirections.Buy, Price = 100, Volume = 1 } }) { LastChangeTime = Market.Start.AddSeconds(1) } });
+			var trader = new HistoryTestTrader(Market.Settings(security), new[] { new Portfolio { Name = "test" } }, storage);
+			var errors = new List<Exception>();
+			trader.ProcessDataError += errors.Add;
+
+			trader.Reset(Market.Start);
+			trader.Goto(Market.Start.AddSeconds(1));
+
+			Market.IsHiddenStringStop(Assert.Single(errors));
+		}
+	}
+}

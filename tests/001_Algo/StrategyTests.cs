@@ -1,0 +1,98 @@
+namespace Tests.EraA
+{
+	using System;
+	using System.Collections.Generic;
+	using System.IO;
+	using System.Linq;
+
+	using Ecng.Common;
+	using Ecng.Serialization;
+	using Ecng.Trading.Algo;
+	using Ecng.Trading.Algo.Strategies;
+	using Ecng.Trading.BusinessEntities;
+
+	using Xunit;
+
+	public class StrategyTests
+	{
+		private sealed class MinuteStrategy : TimeFrameStrategy
+		{
+			protected override StrategyProcessResults OnProcess() => StrategyProcessResults.Continue;
+		}
+
+		// J6: a buy quoted at the best bid follows a rising bid and is cancelled at the end.
+		[Fact]
+		public void QuotingFollowsBestBid()
+		{
+			var trader = Market.History(out var security, out var portfolio);
+			var strategy = new BestByPriceQuotingStrategy(Market.NewOrder(security, portfolio, OrderDirections.Buy, 5), new Unit());
+
+			Market.Run(trader, 10, (strategy, portfolio, security));
+
+			var orders = strategy.Orders.OrderBy(o => o.Price).ToArray();
+			Assert.Equal(Enumerable.Range(101, orders.Length).Select(p => (double)p), orders.Select(o => o.Price));
+			Assert.True(orders.Length > 3);
+			Assert.All(orders, o => Assert.True(o.IsCanceled()));
+			Assert.Equal(0, strategy.PositionManager.Position);
+		}
+
+		// J6: past the re-registration limit the strategy stops.
+		[Fact]
+		public void QuotingStopsAtReRegisterLimit()
+		{
+			var trader = Market.History(out var security, out var portfolio);
+			var strategy = new BestByPriceQuotingStrategy(Market.NewOrder(security, portfolio, OrderDirections.Buy, 5), new Unit()) { MaxReRegisterCount = 2 };
+
+			Market.Run(trader, 30, (strategy, portfolio, security));
+
+			Assert.Equal(3, strategy.Orders.Count());
+		}
+
+		// J7, J8: a rule buys when the price passes 101; the fill is protected and the take-profit sells it back.
+		[Fact]
+		public void RuleBuysAndTakeProfitSells()
+		{
+			var trader = Market.History(out var security, out var portfolio, i => 100 + i / 10);
+			var strategy = new ActionStrategy();
+			var order = Market.NewOrder(security, portfolio, OrderDirections.Buy, 2);
+			order.Type = OrderTypes.Market;
+			strategy.When(security.LastTradePriceMore((Unit)101.0)).Do(strategy.Register(order));
+			strategy.When(order.NewTrades()).Do(strategy.Protect(order, (Unit)3.0, (Unit)3.0));
+
+			Market.Run(trader, 100, (strategy, portfolio, security));
+
+			var sells = strategy.MyTrades.Where(t => t.Order.Direction == OrderDirections.Sell).ToArray();
+			Assert.Equal(2, sells.Sum(t => t.Trade.Volume));
+			Assert.True(sells.Min(t => t.Trade.Price) >= strategy.MyTrades.First().Trade.Price + 3);
+			Assert.Equal(0, strategy.PositionManager.Position);
+		}
+
+		// J8: a rule opens a position with a market child strategy.
+		[Fact]
+		public void RuleOpensPosition()
+		{
+			var trader = Market.History(out var security, out var portfolio, i => 100 + i / 10);
+			var strategy = new ActionStrategy();
+			strategy.When(security.LastTradePriceMore((Unit)102.0)).Do(strategy.OpenPosition(3));
+
+			Market.Run(trader, 60, (strategy, portfolio, security));
+
+			Assert.Equal(3, strategy.PositionManager.Position);
+		}
+
+		// J5, J9: saving a strategy set and naming a time frame stop at the hidden strings.
+		[Fact]
+		public void SaveAndTimeFrameStopAtHiddenStrings()
+		{
+			var trader = Market.History(out var security, out var portfolio);
+			var manager = new Ecng.Trading.Algo.Testing.TimeShiftStrategyManager(trader, Market.Start, Market.Start.AddSeconds(1));
+			manager.Register(new ActionStrategy(), portfolio, security);
+
+			Market.IsHiddenStringStop(Record.Exception(() => manager.Save(Path.GetTempFileName())));
+			var file = Path.GetTempFileName();
+			new XmlSerializer<IEnumerable<RefPair<Guid, IEnumerable<RefPair<string, string>>>>>().Serialize(new[] { new RefPair<Guid, IEnumerable<RefPair<string, string>>>(Guid.NewGuid(), new[] { new RefPair<string, string>("Volume", "1") }) }, file);
+			Market.IsHiddenStringStop(Record.Exception(() => manager.Load(file)));
+			Market.IsHiddenStringStop(Record.Exception(() => new MinuteStrategy { TimeFrame = TimeSpan.FromMinutes(1) }));
+		}
+	}
+}
