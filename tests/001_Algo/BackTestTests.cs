@@ -47,13 +47,17 @@ namespace Tests.EraA
 			Assert.Equal(Enumerable.Range(1, 29).Select(i => 100.0 + i / 20), ticks.Select(t => t.Price));
 		}
 
-		// J1 with the file storage: every step stops at the hidden file name and is reported.
+		// J10, and J1 with the file storage: ticks and books stop at the hidden file names; a back-test step reports it.
 		[Fact]
 		public void FileStorageStopsAtHiddenStrings()
 		{
 			var security = Market.NewSecurity();
 			var portfolio = new Portfolio { Name = "test" };
-			var trader = new HistoryTestTrader(Market.Settings(security), new[] { portfolio }, new TradingStorage(new MemoryStorage()));
+			var storage = new TradingStorage(new MemoryStorage()) { BasePath = System.IO.Path.GetTempPath() };
+			Market.IsHiddenStringStop(Record.Exception(() => storage.SaveTrades(security, new[] { new Trade { Id = 1, Security = security, Time = Market.Start, Price = 100, Volume = 1 } })));
+			Market.IsHiddenStringStop(Record.Exception(() => storage.LoadMarketDepths(security, Market.Start, Market.Start.AddDays(1)).ToArray()));
+
+			var trader = new HistoryTestTrader(Market.Settings(security), new[] { portfolio }, storage);
 			var errors = new List<Exception>();
 			trader.ProcessDataError += errors.Add;
 

@@ -1,0 +1,124 @@
+namespace Tests.EraA
+{
+	using System;
+	using System.Linq;
+	using System.Threading;
+
+	using Ecng.Trading.Algo;
+	using Ecng.Trading.Algo.Candles;
+	using Ecng.Trading.Algo.Latency;
+	using Ecng.Trading.Algo.PnL;
+	using Ecng.Trading.Algo.Positions;
+	using Ecng.Trading.Algo.Slippage;
+	using Ecng.Trading.Algo.Testing;
+	using Ecng.Trading.BusinessEntities;
+
+	using Xunit;
+
+	public class ManagerTests
+	{
+		private static Order Limit(HistoryTestTrader trader, Security security, Portfolio portfolio, OrderDirections direction, double price)
+		{
+			var order = Market.NewOrder(security, portfolio, direction, 2);
+			order.Price = price;
+			trader.RegisterOrder(order);
+			return order;
+		}
+
+		// J13: a round trip through the back-test trader, measured by the trader's managers.
+		[Fact]
+		public void ManagersMeasureRoundTrip()
+		{
+			var trader = Market.History(out var security, out var portfolio, i => 100);
+			var position = new TraderPositionManager(trader);
+			var pnl = new TraderPnLManager(trader);
+			var slippage = new TraderSlippageManager(trader);
+			var latency = new TraderLatencyManager(trader);
+			trader.Reset(Market.Start);
+
+			var buy = Limit(trader, security, portfolio, OrderDirections.Buy, 102);
+			trader.Goto(Market.Start.AddSeconds(1));
+			trader.Goto(Market.Start.AddSeconds(2));
+			Assert.Equal(2, position.Position);
+
+			Limit(trader, security, portfolio, OrderDirections.Sell, 99);
+			trader.Goto(Market.Start.AddSeconds(3));
+			trader.Goto(Market.Start.AddSeconds(4));
+
+			Assert.Equal(0, position.Position);
+			Assert.Equal(-2, pnl.PnL);
+			Assert.Equal(-1, slippage.GetSlippage(buy));
+			Assert.Equal(-2, slippage.Slippage);
+			Assert.Equal(TimeSpan.FromSeconds(2), latency.Latency);
+		}
+
+		// J16: time-frame candles built from the trader's ticks.
+		[Fact]
+		public void CandlesFromTicks()
+		{
+			var trader = Market.History(out var security, out _, i => 100 + i / 10);
+			var candles = new CandleManager(trader);
+			var token = candles.RegisterCandles<TimeFrameCandle, TimeSpan>(security, TimeSpan.FromSeconds(10));
+			var finished = 0;
+			candles.CandlesFinished += (t, c) => finished += c.Count();
+			trader.Reset(Market.Start);
+
+			for (var i = 1; i <= 35; i++)
+				trader.Goto(Market.Start.AddSeconds(i));
+
+			var all = candles.GetCandles<TimeFrameCandle, TimeSpan>(security, TimeSpan.FromSeconds(10), 10).ToArray();
+			Assert.Equal(new[] { 0, 10, 20, 30 }, all.Select(c => (int)(c.Time - Market.Start).TotalSeconds));
+			Assert.Equal(new[] { 9, 10, 10, 6 }, all.Select(c => c.TotalVolume));
+			Assert.Equal(new[] { 100.0, 101, 102, 103 }, all.Select(c => c.ClosePrice));
+			Assert.Equal(3, finished);
+			Assert.Same(all[3], candles.GetLastCandle(token));
+			Assert.Equal(10, candles.GetTrades(all[1]).Count());
+			Assert.Same(all[2], candles.GetTimeFrameCandle(security, TimeSpan.FromSeconds(10), Market.Start.AddSeconds(20)));
+		}
+
+		// J20: transaction ids grow.
+		[Fact]
+		public void TransactionIdsGrow()
+		{
+			var generator = new IncrementTransactionIdGenerator();
+			var first = generator.GetNextId();
+
+			Assert.Equal(first + 1, generator.GetNextId());
+		}
+
+		private sealed class FlakyTrader : EmulationTestTrader
+		{
+			public int Attempts;
+
+			public FlakyTrader(Security security)
+				: base(Market.Settings(security), new[] { new Portfolio { Name = "test" } })
+			{
+			}
+
+			protected override void OnConnect()
+			{
+				if (++Attempts == 1)
+					RaiseConnectionError(new InvalidOperationException());
+				else
+					base.OnConnect();
+			}
+		}
+
+		// J18: the watcher retries a connection that failed until the trader is connected.
+		[Fact]
+		public void WatcherRetriesFailedConnect()
+		{
+			var trader = new FlakyTrader(Market.NewSecurity());
+			using var watcher = new TraderConnectionWatcher(trader, () => { }, e => { }, () => { });
+			watcher.GetReConnectionSettings().ConnectingAttemptCount = 3;
+			watcher.GetReConnectionSettings().Interval = TimeSpan.FromMilliseconds(50);
+
+			watcher.Connect2(() => { });
+			trader.Connect();
+
+			Assert.True(SpinWait.SpinUntil(() => trader.IsConnected, TimeSpan.FromSeconds(5)));
+			Thread.Sleep(200);
+			Assert.Equal(2, trader.Attempts);
+		}
+	}
+}
