@@ -72,9 +72,7 @@ namespace Ecng.Trading.Algo.Strategies
 		{
 			Adding.SafeInvoke(item);
 			item.Parent = _parent;
-			item.Trader = item.Trader ?? _parent.Trader;
-			item.Portfolio = item.Portfolio ?? _parent.Portfolio;
-			item.Security = item.Security ?? _parent.Security;
+			item.InheritFrom(_parent);
 			base.OnAdding(item);
 		}
 
@@ -109,7 +107,6 @@ namespace Ecng.Trading.Algo.Strategies
 		private StrategyErrorStates _errorState;
 		private DateTime? _lastTime;
 		private bool _isRunning;
-		private IPositionManager _positionManager;
 
 		protected Strategy()
 		{
@@ -117,6 +114,7 @@ namespace Ecng.Trading.Algo.Strategies
 			_name = GetType().Name;
 			ChildStrategies = new ChildStrategyList(this);
 			MyTrades = new SynchronizedList<MyTrade>();
+			PositionManager = new StrategyPositionManager(this);
 		}
 
 		public event PropertyChangedEventHandler PropertyChanged;
@@ -210,10 +208,8 @@ namespace Ecng.Trading.Algo.Strategies
 			get { return _orders.ToArray(); }
 		}
 
-		public IPositionManager PositionManager
-		{
-			get { return _positionManager ?? (_positionManager = new StrategyPositionManager(this)); }
-		}
+		/// <summary>The position of the strategy's fills, its children's included, counted from its creation.</summary>
+		public IPositionManager PositionManager { get; private set; }
 
 		/// <summary>Asks the strategy to finish; it stops when its step says so.</summary>
 		public virtual void Stop()
@@ -238,13 +234,22 @@ namespace Ecng.Trading.Algo.Strategies
 				Finish();
 		}
 
+		/// <summary>Takes the parent's trader, portfolio and security where unset, down to its own children.</summary>
+		internal void InheritFrom(Strategy parent)
+		{
+			Trader = Trader ?? parent.Trader;
+			Portfolio = Portfolio ?? parent.Portfolio;
+			Security = Security ?? parent.Security;
+			ChildStrategies.ForEach(c => c.InheritFrom(this));
+		}
+
 		/// <summary>Tells whether <see cref="Interval"/> has passed since the last step.</summary>
 		public bool IsTime(DateTime time)
 		{
 			return _lastTime == null || time - _lastTime.Value >= Interval;
 		}
 
-		/// <summary>One step at the market time.</summary>
+		/// <summary>One step at the market time; an exception of the step is logged as an error.</summary>
 		public void DoTime(DateTime time)
 		{
 			if (ProcessState == StrategyProcessStates.Stopped)
@@ -266,7 +271,18 @@ namespace Ecng.Trading.Algo.Strategies
 					child.DoTime(time);
 			}
 
-			var result = OnProcess();
+			StrategyProcessResults result;
+
+			try
+			{
+				result = OnProcess();
+			}
+			catch (Exception ex)
+			{
+				// a failed step is logged as an error; the next step tries again
+				AddLog(StrategyErrorStates.Error, ex.Message);
+				return;
+			}
 
 			if (result != StrategyProcessResults.Continue)
 				Finish();
