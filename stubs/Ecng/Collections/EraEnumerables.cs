@@ -67,11 +67,15 @@ namespace Ecng.Collections
 			return dictionary.TryGetValue(key, out var value) ? value : null;
 		}
 
-		/// <summary>Removes the items that match.</summary>
-		public static void RemoveWhere<T>(this ICollection<T> collection, Func<T, bool> filter)
+		/// <summary>Removes the items that match; returns them.</summary>
+		public static IEnumerable<T> RemoveWhere<T>(this ICollection<T> collection, Func<T, bool> filter)
 		{
-			foreach (var item in collection.Where(filter).ToArray())
+			var removed = collection.Where(filter).ToArray();
+
+			foreach (var item in removed)
 				collection.Remove(item);
+
+			return removed;
 		}
 	}
 }

@@ -15,6 +15,12 @@ namespace Ecng.Collections
 
 		/// <summary>Raised after an item is removed.</summary>
 		event Action<T> Removed;
+
+		/// <summary>Raised before an item is removed.</summary>
+		event Action<T> Removing;
+
+		/// <summary>Raised before the list is cleared.</summary>
+		event Action Clearing;
 	}
 
 	/// <summary>
@@ -29,6 +35,12 @@ namespace Ecng.Collections
 
 		/// <inheritdoc />
 		public event Action<T> Removed;
+
+		/// <inheritdoc />
+		public event Action<T> Removing;
+
+		/// <inheritdoc />
+		public event Action Clearing;
 
 		/// <summary>The lock of the list.</summary>
 		public object SyncRoot => _items;
@@ -81,6 +93,9 @@ namespace Ecng.Collections
 		{
 			bool removed;
 
+			if (Contains(item))
+				Removing?.Invoke(item);
+
 			lock (_items)
 				removed = _items.Remove(item);
 
@@ -95,6 +110,8 @@ namespace Ecng.Collections
 		{
 			T item;
 
+			Removing?.Invoke(this[index]);
+
 			lock (_items)
 			{
 				item = _items[index];
@@ -108,6 +125,8 @@ namespace Ecng.Collections
 		public void Clear()
 		{
 			T[] items;
+
+			Clearing?.Invoke();
 
 			lock (_items)
 			{

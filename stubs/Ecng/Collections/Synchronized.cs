@@ -127,11 +127,23 @@ namespace Ecng.Collections
 	}
 
 	/// <summary>
-	/// A collection whose hooks may refuse a change.
+	/// A list whose hooks may refuse a change and that tells of its changes.
 	/// </summary>
-	public abstract class BaseList<T> : ICollection<T>
+	public abstract class BaseList<T> : INotifyList<T>
 	{
 		private readonly List<T> _items = new();
+
+		/// <inheritdoc />
+		public event Action<T> Added;
+
+		/// <inheritdoc />
+		public event Action<T> Removed;
+
+		/// <inheritdoc />
+		public event Action<T> Removing;
+
+		/// <inheritdoc />
+		public event Action Clearing;
 
 		/// <inheritdoc />
 		public int Count => _items.Count;
@@ -139,28 +151,78 @@ namespace Ecng.Collections
 		/// <inheritdoc />
 		public bool IsReadOnly => false;
 
+		/// <inheritdoc />
+		public T this[int index]
+		{
+			get => _items[index];
+			set
+			{
+				RemoveAt(index);
+				Insert(index, value);
+			}
+		}
+
 		/// <summary>Called before an item is added; false refuses it.</summary>
 		protected virtual bool OnAdding(T item) => true;
 
-		/// <summary>Called before an item is removed; false keeps it.</summary>
-		protected virtual bool OnRemoving(T item) => true;
+		/// <summary>Called after an item is added.</summary>
+		protected virtual void OnAdded(T item) => Added?.Invoke(item);
 
-		/// <inheritdoc />
-		public void Add(T item)
+		/// <summary>Called before an item is removed; false keeps it.</summary>
+		protected virtual bool OnRemoving(T item)
 		{
-			if (OnAdding(item))
-				_items.Add(item);
+			Removing?.Invoke(item);
+			return true;
+		}
+
+		/// <summary>Called after an item is removed.</summary>
+		protected virtual void OnRemoved(T item) => Removed?.Invoke(item);
+
+		/// <summary>Called before the list is cleared; false keeps the items.</summary>
+		protected virtual bool OnClearing()
+		{
+			Clearing?.Invoke();
+			return true;
 		}
 
 		/// <inheritdoc />
-		public bool Remove(T item) => _items.Contains(item) && OnRemoving(item) && _items.Remove(item);
+		public void Add(T item) => Insert(_items.Count, item);
 
-		/// <summary>Remove every item, each through <see cref="OnRemoving"/>.</summary>
+		/// <inheritdoc />
+		public void Insert(int index, T item)
+		{
+			if (!OnAdding(item))
+				return;
+
+			_items.Insert(index, item);
+			OnAdded(item);
+		}
+
+		/// <inheritdoc />
+		public bool Remove(T item)
+		{
+			if (!_items.Contains(item) || !OnRemoving(item) || !_items.Remove(item))
+				return false;
+
+			OnRemoved(item);
+			return true;
+		}
+
+		/// <inheritdoc />
+		public void RemoveAt(int index) => Remove(_items[index]);
+
+		/// <summary>Remove every item, each through <see cref="OnRemoving"/>, unless <see cref="OnClearing"/> refuses.</summary>
 		public void Clear()
 		{
+			if (!OnClearing())
+				return;
+
 			foreach (var item in _items.ToArray())
 				Remove(item);
 		}
+
+		/// <inheritdoc />
+		public int IndexOf(T item) => _items.IndexOf(item);
 
 		/// <inheritdoc />
 		public bool Contains(T item) => _items.Contains(item);

@@ -1,6 +1,9 @@
 namespace StockSharp.BusinessEntities
 {
+	using System;
 	using System.ComponentModel;
+
+	using StockSharp.Messages;
 
 	/// <summary>
 	/// A position of a portfolio in a security.
@@ -18,6 +21,15 @@ namespace StockSharp.BusinessEntities
 
 		/// <summary>The depository name.</summary>
 		public string DepoName { get; set; }
+
+		/// <summary>The strategy the position belongs to.</summary>
+		public string StrategyId { get; set; }
+
+		/// <summary>When the position last changed.</summary>
+		public DateTimeOffset LastChangeTime { get; set; }
+
+		/// <summary>When the last change arrived on this machine.</summary>
+		public DateTimeOffset LocalTime { get; set; }
 
 		/// <summary>The value at the start.</summary>
 		public decimal BeginValue
@@ -46,6 +58,28 @@ namespace StockSharp.BusinessEntities
 
 		/// <summary>Raise <see cref="PropertyChanged"/>.</summary>
 		protected void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+
+		/// <summary>Raise <see cref="PropertyChanged"/>.</summary>
+		protected void NotifyChanged(string name) => OnPropertyChanged(name);
+
+		/// <summary>Copies the values into the other position (raising its change notices).</summary>
+		public void CopyTo(Position destination)
+		{
+			if (destination == null)
+				throw new ArgumentNullException(nameof(destination));
+
+			destination.Portfolio = Portfolio;
+			destination.Security = Security;
+			destination.DepoName = DepoName;
+			destination.StrategyId = StrategyId;
+			destination.BeginValue = BeginValue;
+			destination.CurrentValue = CurrentValue;
+			destination.LastChangeTime = LastChangeTime;
+			destination.LocalTime = LocalTime;
+		}
+
+		/// <inheritdoc />
+		public override string ToString() => $"{Portfolio}-{Security}";
 	}
 
 	/// <summary>
@@ -58,6 +92,12 @@ namespace StockSharp.BusinessEntities
 
 		/// <summary>The connector the portfolio belongs to.</summary>
 		public ITrader Trader { get; set; }
+
+		/// <summary>The board.</summary>
+		public ExchangeBoard Board { get; set; }
+
+		/// <summary>The state.</summary>
+		public PortfolioStates? State { get; set; }
 
 		/// <inheritdoc />
 		public override string ToString() => Name;

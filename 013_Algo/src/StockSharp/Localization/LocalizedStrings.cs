@@ -3,7 +3,7 @@ namespace StockSharp.Localization
 	/// <summary>
 	/// The texts of messages. Their translations are not in the repository: each returns its own key name.
 	/// </summary>
-	public static class LocalizedStrings
+	public static partial class LocalizedStrings
 	{
 		/// <summary>No licence was found.</summary>
 		public static string CannotGetLicense => nameof(CannotGetLicense);

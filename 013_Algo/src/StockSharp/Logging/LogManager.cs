@@ -23,7 +23,16 @@ namespace StockSharp.Logging
 		{
 			_sources.Added += s => s.Log += OnLog;
 			_sources.Removed += s => s.Log -= OnLog;
+
+			_sources.Add(Application);
+			_sources.Add(new UnhandledExceptionSource());
 		}
+
+		/// <summary>The source of the application's own messages (one of <see cref="Sources"/>).</summary>
+		public ILogReceiver Application { get; } = new ApplicationReceiver();
+
+		/// <summary>Whether messages not yet written are dropped on dispose (messages are written at once here, so none are pending).</summary>
+		public bool ClearPendingOnDispose { get; set; } = true;
 
 		/// <summary>The sources; an added source's messages go to the listeners.</summary>
 		public ICollection<ILogSource> Sources => _sources;
@@ -43,6 +52,40 @@ namespace StockSharp.Logging
 			foreach (var source in _sources)
 				source.Log -= OnLog;
 
+			base.DisposeManaged();
+		}
+	}
+
+	/// <summary>
+	/// The source of the application's own messages.
+	/// </summary>
+	class ApplicationReceiver : BaseLogReceiver
+	{
+		public ApplicationReceiver()
+		{
+			Name = "App";
+		}
+	}
+
+	/// <summary>
+	/// Logs the exceptions no code caught, as errors.
+	/// </summary>
+	public class UnhandledExceptionSource : BaseLogReceiver
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="UnhandledExceptionSource"/>.
+		/// </summary>
+		public UnhandledExceptionSource()
+		{
+			AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
+		}
+
+		private void OnUnhandledException(object sender, UnhandledExceptionEventArgs e) => this.AddErrorLog(e.ExceptionObject.ToString());
+
+		/// <inheritdoc />
+		protected override void DisposeManaged()
+		{
+			AppDomain.CurrentDomain.UnhandledException -= OnUnhandledException;
 			base.DisposeManaged();
 		}
 	}

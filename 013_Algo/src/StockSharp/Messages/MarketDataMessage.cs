@@ -5,7 +5,7 @@ namespace StockSharp.Messages
 	/// <summary>
 	/// A market-data subscription (in) or its reply (out, with <see cref="Error"/> when refused).
 	/// </summary>
-	public class MarketDataMessage : Message
+	public partial class MarketDataMessage : Message
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="MarketDataMessage"/>.

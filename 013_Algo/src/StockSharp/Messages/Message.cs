@@ -67,6 +67,18 @@ namespace StockSharp.Messages
 
 		/// <summary><see cref="ErrorMessage"/>.</summary>
 		Error,
+
+		/// <summary><see cref="BoardLookupMessage"/>.</summary>
+		BoardLookup,
+
+		/// <summary><see cref="UserLookupMessage"/>.</summary>
+		UserLookup,
+
+		/// <summary><see cref="TimeFrameLookupMessage"/>.</summary>
+		TimeFrameLookup,
+
+		/// <summary><see cref="SecurityMappingMessage"/>.</summary>
+		SecurityMapping,
 	}
 
 	/// <summary>

@@ -24,6 +24,9 @@ namespace StockSharp.Messages
 
 		/// <summary>Send a message into the adapter.</summary>
 		void SendInMessage(Message message);
+
+		/// <summary>The name the adapter's data is stored under.</summary>
+		string StorageName { get; }
 	}
 
 	/// <summary>
@@ -43,6 +46,9 @@ namespace StockSharp.Messages
 
 		/// <inheritdoc />
 		public IdGenerator TransactionIdGenerator { get; }
+
+		/// <inheritdoc />
+		public virtual string StorageName => GetType().Name.Replace(nameof(MessageAdapter), string.Empty);
 
 		/// <inheritdoc />
 		public IEnumerable<MessageTypes> SupportedMessages => _supportedMessages;

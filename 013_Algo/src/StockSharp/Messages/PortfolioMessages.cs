@@ -16,7 +16,7 @@ namespace StockSharp.Messages
 	/// <summary>
 	/// A portfolio exists (out) or is subscribed to (in).
 	/// </summary>
-	public class PortfolioMessage : Message
+	public partial class PortfolioMessage : Message
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PortfolioMessage"/>.

@@ -49,7 +49,7 @@ namespace StockSharp.Messages
 	/// <summary>
 	/// A request for the list of securities.
 	/// </summary>
-	public class SecurityLookupMessage : Message
+	public partial class SecurityLookupMessage : Message
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="SecurityLookupMessage"/>.

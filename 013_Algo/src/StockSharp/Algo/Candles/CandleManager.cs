@@ -147,6 +147,15 @@ namespace StockSharp.Algo.Candles
 	/// </summary>
 	public static class CandleHelper
 	{
+		/// <summary>True for a white candle (close above open), false for a black one (close below), null when they are equal.</summary>
+		public static bool? IsWhiteOrBlack(this Candle candle)
+		{
+			if (candle == null)
+				throw new ArgumentNullException(nameof(candle));
+
+			return candle.OpenPrice == candle.ClosePrice ? null : candle.ClosePrice > candle.OpenPrice;
+		}
+
 		/// <summary>The message of the candle (its security is not needed).</summary>
 		public static CandleMessage ToMessage(this Candle candle)
 		{

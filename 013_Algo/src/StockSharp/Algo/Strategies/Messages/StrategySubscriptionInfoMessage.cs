@@ -1,0 +1,11 @@
+namespace StockSharp.Algo.Strategies.Messages
+{
+	/// <summary>
+	/// A strategy the user is subscribed to (a row of the licence panel's grid; nothing fills it here).
+	/// </summary>
+	public class StrategySubscriptionInfoMessage
+	{
+		/// <summary>The strategy's name.</summary>
+		public string StrategyName { get; set; }
+	}
+}
