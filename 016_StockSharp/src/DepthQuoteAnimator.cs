@@ -11,7 +11,6 @@ using Ecng.Common;
 using Ecng.ComponentModel;
 using Ecng.Collections;
 
-using MoreLinq;
 
 using StockSharp.Messages;
 using StockSharp.Xaml;

@@ -44,6 +44,22 @@ static class DateTimeConverter
 		
 		return DateTimeOffset.TryParse(s, out var dto1) ? dto1.LocalDateTime : default(DateTime?);
 	}
+
+	public static object ToDateTime(object value)
+	{
+		if (value is DateTime)
+			return value;
+
+		if (value is DateTimeOffset dto)
+			return dto.DateTime;
+
+		var s = value as string;
+
+		if (s.IsEmpty())
+			return null;
+
+		return DateTime.TryParse(s, out var dt) ? dt : default(DateTime?);
+	}
 }
 
 sealed class PortfolioPosition : Position, IPortfolioPositionView

@@ -423,4 +423,8 @@ namespace DevExpress.Xpf.Editors.Validation.Native
 
 namespace DevExpress.Xpf.Editors.Helpers
 {
+	/// <summary>Holds the namespace the project imports; nothing in it is called.</summary>
+	public static class EditorHelpers
+	{
+	}
 }

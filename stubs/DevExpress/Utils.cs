@@ -15,6 +15,10 @@ namespace DevExpress.Utils
 
 namespace DevExpress.Utils.Extensions
 {
+	/// <summary>Holds the namespace the project imports; nothing in it is called.</summary>
+	public static class UtilsExtensions
+	{
+	}
 }
 
 namespace DevExpress.Utils.Svg

@@ -7,6 +7,7 @@ namespace Ecng.Common
 	using System.Net;
 	using System.Security;
 	using System.Text;
+	using System.Threading;
 
 	/// <summary>
 	/// Conversions between the value types the project passes around.
@@ -102,6 +103,26 @@ namespace Ecng.Common
 				return Enum.ToObject(type, value);
 
 			return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>Runs the action with the culture as the thread's current one, then restores it.</summary>
+		public static void DoInCulture(this CultureInfo culture, Action action)
+		{
+			if (action == null)
+				throw new ArgumentNullException(nameof(action));
+
+			var thread = Thread.CurrentThread;
+			var prev = thread.CurrentCulture;
+			thread.CurrentCulture = culture;
+
+			try
+			{
+				action();
+			}
+			finally
+			{
+				thread.CurrentCulture = prev;
+			}
 		}
 	}
 }

@@ -6,7 +6,6 @@ namespace Ecng.Common
 	using System.Globalization;
 	using System.IO;
 	using System.Linq;
-	using System.Threading;
 
 	/// <summary>
 	/// Target processor platforms.
@@ -44,26 +43,6 @@ namespace Ecng.Common
 	/// </summary>
 	public static class WpfEraHelper
 	{
-		/// <summary>Runs the action with the culture as the thread's current one, then restores it.</summary>
-		public static void DoInCulture(this CultureInfo culture, Action action)
-		{
-			if (action == null)
-				throw new ArgumentNullException(nameof(action));
-
-			var thread = Thread.CurrentThread;
-			var prev = thread.CurrentCulture;
-			thread.CurrentCulture = culture;
-
-			try
-			{
-				action();
-			}
-			finally
-			{
-				thread.CurrentCulture = prev;
-			}
-		}
-
 		/// <summary>Whether the string is null, empty or white space.</summary>
 		public static bool IsEmptyOrWhiteSpace(this string str) => string.IsNullOrWhiteSpace(str);
 

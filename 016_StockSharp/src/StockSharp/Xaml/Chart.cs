@@ -515,11 +515,11 @@ namespace StockSharp.Xaml
 										// A trade goes into the series of its order direction. The
 										// other series gets an empty point at the same time so
 										// both stay aligned on X.
-										var s1 = myTrade.Order.Direction == OrderDirections.Buy
+										var s1 = myTrade.Order.Direction == Sides.Buy
 											? series.Item1
 											: series.Item2;
 
-										var s2 = myTrade.Order.Direction == OrderDirections.Buy
+										var s2 = myTrade.Order.Direction == Sides.Buy
 											? series.Item2
 											: series.Item1;
 
@@ -572,11 +572,11 @@ namespace StockSharp.Xaml
 
 											// Orders follow the same buy/sell split as trades,
 											// with a matching empty point in the opposite series.
-											var s1 = order.Direction == OrderDirections.Buy
+											var s1 = order.Direction == Sides.Buy
 												? series.Item1
 												: series.Item2;
 
-											var s2 = order.Direction == OrderDirections.Buy
+											var s2 = order.Direction == Sides.Buy
 												? series.Item2
 												: series.Item1;
 

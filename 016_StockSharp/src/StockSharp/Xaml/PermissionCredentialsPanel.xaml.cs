@@ -268,7 +268,7 @@ namespace StockSharp.Xaml
 				// Case of the LIKE match depends on the grid; "bo" becomes the pattern "%bo%",
 				// matching logins that contain it, while an empty or blank filter removes
 				// filtering.
-				CredentialsGrid.FilterCriteria = text.IsEmpty() ? null : DevExpress.Data.Filtering.CriteriaOperator.Parse($"[{Extensions.LoginPropertyName}] LIKE ?", $"%{text}%");
+				CredentialsGrid.FilterCriteria = text.IsEmpty() ? null : DevExpress.Data.Filtering.CriteriaOperator.Parse($"[{Server.Core.Extensions.LoginPropertyName}] LIKE ?", $"%{text}%");
 			});
 
 			// Runs after the grid update so the summary reflects the new filter.

@@ -84,9 +84,9 @@ namespace StockSharp.Xaml.PropertyGrid
 			ConfigManager.ServiceRegistered += (t, s) => Init();
 			Init();
 
-			_buttonAdd = new ButtonInfo("DatabasePlus", Visibility.Visible, LocalizedStrings.Str3657, new DelegateCommand(OnAdd));
-			_buttonEdit = new ButtonInfo("Pencil", Visibility.Visible, LocalizedStrings.XamlStr607, new DelegateCommand(OnEdit, p => SelectedDrive != null));
-			_buttonRemove = new ButtonInfo("DatabaseMinus", Visibility.Visible, LocalizedStrings.Str2060, new DelegateCommand(OnRemove, p => SelectedDrive != null));
+			_buttonAdd = new SearchButtonInfo("DatabasePlus", Visibility.Visible, LocalizedStrings.Str3657, new DelegateCommand(OnAdd));
+			_buttonEdit = new SearchButtonInfo("Pencil", Visibility.Visible, LocalizedStrings.XamlStr607, new DelegateCommand(OnEdit, p => SelectedDrive != null));
+			_buttonRemove = new SearchButtonInfo("DatabaseMinus", Visibility.Visible, LocalizedStrings.Str2060, new DelegateCommand(OnRemove, p => SelectedDrive != null));
 
 			ButtonsSource = _buttons;
 
@@ -102,14 +102,14 @@ namespace StockSharp.Xaml.PropertyGrid
 		/// </summary>
 		public Action<IMarketDataDrive, bool> Changed { get; set; }
 
-		private readonly ObservableCollection<ButtonInfo> _buttons = new ObservableCollection<ButtonInfo>();
-		private readonly ButtonInfo _buttonAdd;
-		private readonly ButtonInfo _buttonEdit;
-		private readonly ButtonInfo _buttonRemove;
+		private readonly ObservableCollection<SearchButtonInfo> _buttons = new ObservableCollection<SearchButtonInfo>();
+		private readonly SearchButtonInfo _buttonAdd;
+		private readonly SearchButtonInfo _buttonEdit;
+		private readonly SearchButtonInfo _buttonRemove;
 
-		private bool IsButtonVisible(ButtonInfo buttonInfo) => _buttons.Contains(buttonInfo);
+		private bool IsButtonVisible(SearchButtonInfo buttonInfo) => _buttons.Contains(buttonInfo);
 
-		private void SetButton(ButtonInfo buttonInfo, bool visible)
+		private void SetButton(SearchButtonInfo buttonInfo, bool visible)
 		{
 			if (visible)
 				_buttons.TryAdd(buttonInfo);

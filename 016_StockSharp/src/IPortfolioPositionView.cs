@@ -1,0 +1,6 @@
+/// <summary>
+/// A row of the portfolio grid.
+/// </summary>
+interface IPortfolioPositionView
+{
+}
