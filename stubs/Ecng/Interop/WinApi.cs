@@ -1,23 +1,8 @@
-// Stand-in for the maker's Ecng.Interop library: native library loading and platform names.
+// Stand-in for the maker's Ecng.Interop library: native library loading.
 namespace Ecng.Interop
 {
 	using System;
 	using System.Runtime.InteropServices;
-
-	/// <summary>
-	/// Platforms of a program.
-	/// </summary>
-	public enum Platforms
-	{
-		/// <summary>32-bit.</summary>
-		x86,
-
-		/// <summary>64-bit.</summary>
-		x64,
-
-		/// <summary>Any.</summary>
-		AnyCPU,
-	}
 
 	/// <summary>
 	/// Native library loading.

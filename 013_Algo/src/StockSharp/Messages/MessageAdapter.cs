@@ -25,6 +25,9 @@ namespace StockSharp.Messages
 
 		/// <summary>Send a message into the adapter.</summary>
 		void SendInMessage(Message message);
+
+		/// <summary>The name the adapter's data is stored under.</summary>
+		string StorageName { get; }
 	}
 
 	/// <summary>
@@ -44,6 +47,9 @@ namespace StockSharp.Messages
 
 		/// <inheritdoc />
 		public IdGenerator TransactionIdGenerator { get; }
+
+		/// <inheritdoc />
+		public virtual string StorageName => GetType().Name.Replace(nameof(MessageAdapter), string.Empty);
 
 		/// <inheritdoc />
 		public IEnumerable<MessageTypes> SupportedMessages => _supportedMessages;

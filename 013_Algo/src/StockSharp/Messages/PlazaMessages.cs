@@ -3,7 +3,7 @@ namespace StockSharp.Messages
 	using System;
 	using System.Collections.Generic;
 
-	using Ecng.Interop;
+	using Ecng.Common;
 	using Ecng.Localization;
 
 	/// <summary>How long an order lives.</summary>
