@@ -64,40 +64,51 @@ namespace P2ClientGateMTA64
 	/// <summary>The gateway connection: a TCP client of the router at Host:Port.</summary>
 	public class CP2ConnectionClass : CP2Connection
 	{
-		private TcpClient _client;
+		internal P2Wire.RouterLink Link { get; private set; }
 
 		public string Host { get; set; }
 		public uint Port { get; set; }
 		public string AppName { get; set; }
 		public string LoginStr { get; set; }
 		public string Password { private get; set; }
-		public TConnectionStatus Status { get; private set; } = TConnectionStatus.CS_CONNECTION_DISCONNECTED | TConnectionStatus.CS_ROUTER_DISCONNECTED;
+
+		/// <summary>Connected to the router and logged in; the router lost is an invalid connection.</summary>
+		public TConnectionStatus Status
+		{
+			get
+			{
+				if (Link == null)
+					return TConnectionStatus.CS_CONNECTION_DISCONNECTED | TConnectionStatus.CS_ROUTER_DISCONNECTED;
+
+				if (!Link.IsOpen)
+					return TConnectionStatus.CS_CONNECTION_INVALID | TConnectionStatus.CS_ROUTER_DISCONNECTED;
+
+				return TConnectionStatus.CS_CONNECTION_CONNECTED | (Link.IsLoggedIn ? TConnectionStatus.CS_ROUTER_CONNECTED : TConnectionStatus.CS_ROUTER_DISCONNECTED);
+			}
+		}
 
 		/// <summary>Connects to the router; throws when it does not answer (a closed gateway).</summary>
 		public void Connect()
 		{
-			var client = new TcpClient();
-			client.Connect(Host, (int)Port);
-			_client = client;
-			Status = TConnectionStatus.CS_CONNECTION_CONNECTED | TConnectionStatus.CS_ROUTER_DISCONNECTED;
+			Disconnect();
+			Link = new P2Wire.RouterLink(Host, (int)Port);
 		}
 
 		public void Connect2(string settings) => Connect();
 
 		public void Disconnect()
 		{
-			_client?.Dispose();
-			_client = null;
-			Status = TConnectionStatus.CS_CONNECTION_DISCONNECTED | TConnectionStatus.CS_ROUTER_DISCONNECTED;
+			Link?.Dispose();
+			Link = null;
 		}
 
-		/// <summary>The router logs no one in until its stand-in serves logins.</summary>
+		/// <summary>Logs in to the router, which accepts any login.</summary>
 		public void Login()
 		{
-			if (_client == null)
+			if (Link == null)
 				throw new InvalidOperationException("Not connected.");
 
-			Status = TConnectionStatus.CS_CONNECTION_CONNECTED | TConnectionStatus.CS_ROUTER_NOCONNECT;
+			Link.Login(AppName, LoginStr);
 		}
 
 		public void Logout()
@@ -106,10 +117,15 @@ namespace P2ClientGateMTA64
 
 		public string ResolveService(string service) => service;
 
+		/// <summary>Raises the events and replies of the messages that came, waiting up to the time-out.</summary>
 		public void ProcessMessage(out uint cookie, uint timeout)
 		{
 			cookie = 0;
-			System.Threading.Thread.Sleep((int)Math.Min(timeout, 100));
+
+			if (Link == null)
+				System.Threading.Thread.Sleep((int)Math.Min(timeout, 100));
+			else
+				Link.Process(timeout);
 		}
 	}
 
@@ -140,11 +156,11 @@ namespace P2ClientGateMTA64
 		int LifeNum { get; set; }
 	}
 
-	/// <summary>The tables of a data stream, with their revisions.</summary>
+	/// <summary>The tables of a data stream (from the scheme file), with the life number and revisions to open from.</summary>
 	public class CP2TableSetClass : CP2TableSet
 	{
-		public string IniPath { get; private set; }
-		public IDictionary<string, long> Revisions { get; } = new Dictionary<string, long>();
+		internal string IniPath { get; private set; }
+		internal System.Collections.Generic.Dictionary<string, long> Revisions { get; } = new();
 		public int LifeNum { get; set; }
 
 		public void InitFromIni2(string iniPath, string scheme) => IniPath = iniPath;
@@ -177,9 +193,16 @@ namespace P2ClientGateMTA64
 		string StreamName { get; set; }
 	}
 
-	/// <summary>A replication data stream; it opens only on a logged-in connection.</summary>
-	public class CP2DataStreamClass : CP2DataStream
+	/// <summary>A replication data stream; it opens only on a logged-in connection, and raises its events in ProcessMessage.</summary>
+	public class CP2DataStreamClass : CP2DataStream, P2Wire.IStreamEvents
 	{
+		private readonly P2Wire.DataStreamCore _core;
+
+		public CP2DataStreamClass()
+		{
+			_core = new P2Wire.DataStreamCore(this);
+		}
+
 		public event StreamHandler StreamDataBegin;
 		public event StreamHandler StreamDataEnd;
 		public event StreamStateHandler StreamStateChanged;
@@ -187,7 +210,7 @@ namespace P2ClientGateMTA64
 		public event StreamDeletedHandler StreamDataDeleted;
 		public event StreamInsertedHandler StreamDataInserted;
 
-		public TDataStreamState State { get; private set; }
+		public TDataStreamState State => (TDataStreamState)_core.State;
 		public TRequestType type { get; set; }
 		public CP2TableSet TableSet { get; set; }
 		public string DBConnString { get; set; }
@@ -195,17 +218,26 @@ namespace P2ClientGateMTA64
 
 		public void Open(CP2Connection connection)
 		{
-			if (!connection.Status.HasFlag(TConnectionStatus.CS_ROUTER_CONNECTED))
-				throw new InvalidOperationException("The router is not connected.");
+			var tableSet = (CP2TableSetClass)TableSet;
 
-			State = TDataStreamState.DS_STATE_REMOTE_SNAPSHOT;
-			StreamStateChanged?.Invoke(this, State);
+			_core.InitFromIni(tableSet.IniPath);
+			_core.LifeNum = tableSet.LifeNum;
+			_core.Revisions.Clear();
+
+			foreach (var pair in tableSet.Revisions)
+				_core.Revisions[pair.Key] = pair.Value;
+
+			_core.Open(((CP2ConnectionClass)connection).Link, StreamName);
 		}
 
-		public void Close()
-		{
-			State = TDataStreamState.DS_STATE_CLOSE;
-		}
+		public void Close() => _core.Close();
+
+		void P2Wire.IStreamEvents.Begin() => StreamDataBegin?.Invoke(this);
+		void P2Wire.IStreamEvents.End() => StreamDataEnd?.Invoke(this);
+		void P2Wire.IStreamEvents.State(int state) => StreamStateChanged?.Invoke(this, (TDataStreamState)state);
+		void P2Wire.IStreamEvents.LifeNum(int lifeNum) => StreamLifeNumChanged?.Invoke(this, lifeNum);
+		void P2Wire.IStreamEvents.Cleared(string table, long revision) => StreamDataDeleted?.Invoke(this, table, revision);
+		void P2Wire.IStreamEvents.Inserted(string table, object[] values) => StreamDataInserted?.Invoke(this, table, new CP2Record(values));
 	}
 
 	/// <summary>The reply sink of an asynchronous message.</summary>
@@ -214,7 +246,7 @@ namespace P2ClientGateMTA64
 		void SendAsync2Reply(CP2BLMessage reply, uint errorCode, long userId);
 	}
 
-	/// <summary>A business message: named fields sent to the router.</summary>
+	/// <summary>A business message: named fields sent to the router, which answers by the message name.</summary>
 	public class CP2BLMessage
 	{
 		private readonly Dictionary<string, object> _fields = new();
@@ -224,21 +256,52 @@ namespace P2ClientGateMTA64
 		public object get_Field(string name) => _fields.TryGetValue(name, out var value) ? value : null;
 		public void set_Field(string name, object value) => _fields[name] = value;
 
-		/// <summary>Sends and waits for the reply; a closed router answers nothing.</summary>
-		public CP2BLMessage Send(CP2Connection connection, uint timeout)
+		private static P2Wire.RouterLink GetLink(CP2Connection connection)
 		{
-			if (!connection.Status.HasFlag(TConnectionStatus.CS_ROUTER_CONNECTED))
+			var link = ((CP2ConnectionClass)connection).Link;
+
+			if (link == null || !link.IsLoggedIn)
 				throw new InvalidOperationException("The router is not connected.");
 
-			throw new TimeoutException();
+			return link;
 		}
 
+		private static CP2BLMessage ToReply(Dictionary<string, object> fields)
+		{
+			var reply = new CP2BLMessage();
+
+			foreach (var pair in fields)
+				reply.set_Field(pair.Key, pair.Value);
+
+			return reply;
+		}
+
+		/// <summary>Sends and waits for the reply, handling the connection's messages meanwhile.</summary>
+		public CP2BLMessage Send(CP2Connection connection, uint timeout)
+		{
+			var link = GetLink(connection);
+			CP2BLMessage reply = null;
+			var code = uint.MaxValue;
+
+			link.SendMessage(DateTime.UtcNow.Ticks, Name, _fields, timeout, (fields, error) =>
+			{
+				code = error;
+				reply = fields == null ? null : ToReply(fields);
+			});
+
+			while (code == uint.MaxValue)
+				link.Process(10);
+
+			if (code != 0)
+				throw new TimeoutException();
+
+			return reply;
+		}
+
+		/// <summary>Sends; the sink gets the reply (or the time-out, error code 1) in ProcessMessage.</summary>
 		public void SendAsync2(CP2Connection connection, uint timeout, IP2AsyncSendEvent2 sink, long userId)
 		{
-			if (!connection.Status.HasFlag(TConnectionStatus.CS_ROUTER_CONNECTED))
-				throw new InvalidOperationException("The router is not connected.");
-
-			sink.SendAsync2Reply(null, 1, userId);
+			GetLink(connection).SendMessage(userId, Name, _fields, timeout, (fields, error) => sink.SendAsync2Reply(fields == null ? null : ToReply(fields), error, userId));
 		}
 	}
 

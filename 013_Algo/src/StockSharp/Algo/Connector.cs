@@ -42,6 +42,8 @@ namespace StockSharp.Algo
 		private readonly BlockingCollection<Action> _actions = new();
 		private readonly object _lock = new();
 		private readonly Dictionary<string, Security> _securities = new();
+		private readonly Dictionary<object, Security> _nativeSecurities = new();
+		private readonly Dictionary<Security, SecurityId> _securityIds = new();
 		private readonly Dictionary<string, Portfolio> _portfolios = new();
 		private readonly Dictionary<Security, MarketDepth> _depths = new();
 		private readonly Dictionary<long, Order> _orders = new();
@@ -270,11 +272,17 @@ namespace StockSharp.Algo
 			SendInMessage(new DisconnectMessage());
 		}
 
-		/// <summary>The id of the security in messages.</summary>
+		/// <summary>The id of the security in messages (with the adapter's native and Plaza ids when it gave them).</summary>
 		public SecurityId GetSecurityId(Security security)
 		{
 			if (security == null)
 				throw new ArgumentNullException(nameof(security));
+
+			lock (_lock)
+			{
+				if (_securityIds.TryGetValue(security, out var id))
+					return id;
+			}
 
 			return new SecurityId { SecurityCode = security.Code, BoardCode = security.Board?.Code };
 		}
@@ -348,14 +356,7 @@ namespace StockSharp.Algo
 			if (order == null)
 				throw new ArgumentNullException(nameof(order));
 
-			order.TransactionId = TransactionIdGenerator.GetNextId();
-			order.Balance = order.Volume;
-			order.Time = DateTimeOffset.Now;
-			order.Trader = this;
-			order.State = OrderStates.Pending;
-
-			lock (_lock)
-				_orders[order.TransactionId] = order;
+			InitOrder(order);
 
 			string error = null;
 
@@ -391,6 +392,21 @@ namespace StockSharp.Algo
 			{
 				Post(() => OnOrderFailed(order, ex));
 			}
+		}
+
+		/// <summary>
+		/// Give the order a transaction id and keep it, pending.
+		/// </summary>
+		private void InitOrder(Order order)
+		{
+			order.TransactionId = TransactionIdGenerator.GetNextId();
+			order.Balance = order.Volume;
+			order.Time = DateTimeOffset.Now;
+			order.Trader = this;
+			order.State = OrderStates.Pending;
+
+			lock (_lock)
+				_orders[order.TransactionId] = order;
 		}
 
 		/// <inheritdoc />
@@ -440,6 +456,10 @@ namespace StockSharp.Algo
 		/// <summary>Replace an order with a new one.</summary>
 		public void ReRegisterOrder(Order oldOrder, Order newOrder)
 		{
+			// An atomic replace registers the new order in the same message.
+			if (IsSupportAtomicReRegister)
+				InitOrder(newOrder ?? throw new ArgumentNullException(nameof(newOrder)));
+
 			OnReRegisterOrder(oldOrder ?? throw new ArgumentNullException(nameof(oldOrder)), newOrder ?? throw new ArgumentNullException(nameof(newOrder)));
 		}
 
@@ -453,6 +473,12 @@ namespace StockSharp.Algo
 		/// <summary>Replace two orders with new ones.</summary>
 		public void ReRegisterOrderPair(Order oldOrder1, Order newOrder1, Order oldOrder2, Order newOrder2)
 		{
+			if (IsSupportAtomicReRegister)
+			{
+				InitOrder(newOrder1);
+				InitOrder(newOrder2);
+			}
+
 			OnReRegisterOrderPair(oldOrder1, newOrder1, oldOrder2, newOrder2);
 		}
 
@@ -484,6 +510,15 @@ namespace StockSharp.Algo
 		/// </summary>
 		protected Security GetOrCreateSecurity(SecurityId securityId, out bool isNew)
 		{
+			// An id with only the adapter's native id names a known security or none.
+			if (securityId.SecurityCode == null && securityId.Native != null)
+			{
+				isNew = false;
+
+				lock (_lock)
+					return _nativeSecurities.TryGetValue(securityId.Native, out var known) ? known : null;
+			}
+
 			var id = securityId.ToString();
 
 			lock (_lock)
@@ -600,6 +635,17 @@ namespace StockSharp.Algo
 					security.OptionType = secMsg.OptionType ?? security.OptionType;
 					security.UnderlyingSecurityId = secMsg.UnderlyingSecurityCode ?? security.UnderlyingSecurityId;
 
+					if (secMsg.SecurityId.Native != null)
+					{
+						lock (_lock)
+						{
+							var fullId = secMsg.SecurityId;
+							fullId.Plaza ??= _securityIds.TryGetValue(security, out var known) ? known.Plaza : null;
+							_securityIds[security] = fullId;
+							_nativeSecurities[fullId.Native] = security;
+						}
+					}
+
 					if (isNew)
 					{
 						NewSecurity?.Invoke(security);
@@ -614,6 +660,10 @@ namespace StockSharp.Algo
 				case Level1ChangeMessage l1:
 				{
 					var security = GetOrCreateSecurity(l1.SecurityId, out _);
+
+					if (security == null)
+						break;
+
 					ApplyLevel1(security, l1);
 					UpdateMarketTime(l1.ServerTime);
 					ValuesChanged?.Invoke(security, l1.Changes.ToArray(), l1.ServerTime, l1.LocalTime);
@@ -625,6 +675,9 @@ namespace StockSharp.Algo
 				{
 					var security = GetOrCreateSecurity(quotes.SecurityId, out _);
 					MarketDepth depth;
+
+					if (security == null)
+						break;
 
 					lock (_lock)
 					{
@@ -753,6 +806,9 @@ namespace StockSharp.Algo
 				{
 					var security = GetOrCreateSecurity(exec.SecurityId, out _);
 
+					if (security == null)
+						break;
+
 					var trade = new Trade
 					{
 						Id = exec.TradeId ?? 0,
@@ -795,7 +851,8 @@ namespace StockSharp.Algo
 					if (exec.Balance != null)
 						order.Balance = exec.Balance.Value;
 
-					if (exec.OrderState != null)
+					// A finished order stays finished: a registration reply may come after the fill.
+					if (exec.OrderState != null && order.State != OrderStates.Done)
 						order.State = exec.OrderState.Value;
 
 					if (wasPending)
