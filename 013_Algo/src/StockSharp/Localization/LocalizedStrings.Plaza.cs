@@ -41,6 +41,9 @@ namespace StockSharp.Localization
 		/// <summary>Text (returns its key name).</summary>
 		public static string Str1291 => nameof(Str1291);
 
+		/// <summary>Text (returns its key name).</summary>
+		public static string Str1544 => nameof(Str1544);
+
 		/// <summary>Resource key.</summary>
 		public const string Str174Key = nameof(Str174Key);
 
