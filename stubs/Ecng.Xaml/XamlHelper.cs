@@ -1,7 +1,8 @@
-// Stand-in for the maker's Ecng.Xaml library: running actions on a window's UI thread.
+// Stand-in for the maker's Ecng.Xaml library: running actions on a window's UI thread, visibility.
 namespace Ecng.Xaml
 {
 	using System;
+	using System.Windows;
 	using System.Windows.Threading;
 
 	/// <summary>
@@ -17,5 +18,8 @@ namespace Ecng.Xaml
 
 			obj.Dispatcher.BeginInvoke(action);
 		}
+
+		/// <summary>Shows or collapses the element.</summary>
+		public static void SetVisibility(this UIElement element, bool isVisible) => element.Visibility = isVisible ? Visibility.Visible : Visibility.Collapsed;
 	}
 }

@@ -95,6 +95,9 @@ namespace Ecng.Common
 			if (value is byte[] data && type == typeof(Stream))
 				return new MemoryStream(data);
 
+			if (value is MemoryStream memory && type == typeof(byte[]))
+				return memory.ToArray();
+
 			if (type == typeof(string))
 				return value is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture) : value.ToString();
 

@@ -17,6 +17,13 @@ namespace Ecng.Common
 
 		/// <summary>Invoke the handler when it is set.</summary>
 		public static void SafeInvoke<T1, T2>(this Action<T1, T2> handler, T1 arg1, T2 arg2) => handler?.Invoke(arg1, arg2);
+
+		/// <summary>Invoke the handler when it is set, with new arguments.</summary>
+		public static void SafeInvoke<T>(this EventHandler<T> handler, object sender)
+			where T : EventArgs, new() => handler?.Invoke(sender, new T());
+
+		/// <summary>Invoke the handler when it is set.</summary>
+		public static void SafeInvoke<T>(this EventHandler<T> handler, object sender, T args) => handler?.Invoke(sender, args);
 	}
 
 	/// <summary>
