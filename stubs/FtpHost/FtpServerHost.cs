@@ -77,7 +77,7 @@ namespace FtpHost
 				{
 					var stream = client.GetStream();
 					var reader = new StreamReader(stream, Encoding.UTF8);
-					var writer = new StreamWriter(stream, Encoding.UTF8) { NewLine = "\r\n", AutoFlush = true };
+					var writer = new StreamWriter(stream, new UTF8Encoding(false)) { NewLine = "\r\n", AutoFlush = true };
 					writer.WriteLine("220 FTP stand-in ready");
 
 					string line;
