@@ -49,7 +49,7 @@ namespace Ecng.Trading.Smart
 		private SecureString _password;
 
 		public SmartTrader(string login, string password)
-			: this(login, password, SmartAddresses.Major)
+			: this(login, password, ((IPEndPoint)SmartAddresses.Major).Address)
 		{
 		}
 
@@ -426,7 +426,7 @@ namespace Ecng.Trading.Smart
 			var stopCondition = (SmartStopCondition)order.StopCondition;
 
 			// A missing stop condition counts as a one-day order with stop price 0.
-			Wrapper.RegisterOrder(order.Portfolio.Name, order.Security.GetSmartId(), StOrderConverters.GetOrderAction(this, order), StOrderConverters.ToSmartOrderType(order), stopCondition == null || stopCondition.IsOneDay, order.Price, order.Volume, stopCondition?.StopPrice ?? 0, (int)order.TransactionId);
+			Wrapper.RegisterOrder(order.Portfolio.Name, order.Security.GetSmartId(), OrderConversions.ResolveAction(this, order), OrderConversions.ToClientType(order), stopCondition == null || stopCondition.IsOneDay, order.Price, order.Volume, stopCondition?.StopPrice ?? 0, (int)order.TransactionId);
 		}
 
 		protected override void OnReRegisterOrder(Order oldOrder, Order newOrder)
@@ -570,7 +570,7 @@ namespace Ecng.Trading.Smart
 			trade.Security = security;
 			trade.Price = price;
 			trade.Volume = volume;
-			trade.OrderDirection = StOrderConverters.ToOrderDirection(action);
+			trade.OrderDirection = OrderConversions.ToNullableDirection(action);
 			trade.Time = time;
 
 			NewHistoryTrade.SafeInvoke(GetToken(security, SmartTimeFrames.Tick), trade);
@@ -671,7 +671,7 @@ namespace Ecng.Trading.Smart
 					trade.Security = security;
 					trade.Time = time;
 					trade.Volume = volume;
-					trade.OrderDirection = StOrderConverters.ToOrderDirection(action);
+					trade.OrderDirection = OrderConversions.ToNullableDirection(action);
 
 					return trade;
 				});
@@ -850,7 +850,7 @@ namespace Ecng.Trading.Smart
 			long extOrderId,
 			int clientCode)
 		{
-			var orderDirection = StOrderConverters.ToOrderDirection(action);
+			var orderDirection = OrderConversions.ToNullableDirection(action);
 
 			if (orderDirection == null)
 				throw new InvalidOperationException(ResourceStrings.Lookup(1352993828).Put(action));
@@ -860,7 +860,7 @@ namespace Ecng.Trading.Smart
 			// its order id is bound.
 			Action process = () => ProcessSecurity(securityCode, security =>
 			{
-				if (StOrderConverters.IsTerminal(state))
+				if (OrderConversions.IsFinished(state))
 				{
 					if (_orders.ContainsKey(brokerRef))
 					{
@@ -947,7 +947,7 @@ namespace Ecng.Trading.Smart
 						newOrder.Price = price;
 						newOrder.Security = security;
 						newOrder.Volume = signedVolume;
-						newOrder.Type = StOrderConverters.ToOrderType(orderType);
+						newOrder.Type = OrderConversions.ToOrderTypes(orderType);
 
 						if (newOrder.ExtensionInfo == null)
 							newOrder.ExtensionInfo = new Dictionary<object, object>();

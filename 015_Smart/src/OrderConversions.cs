@@ -16,21 +16,21 @@ internal static class OrderConversions
 		};
 	}
 
-	public static StockSharp.BusinessEntities.OrderDirections? ToNullableDirection(this StClientLib.StOrder_Action action)
+	public static Ecng.Trading.BusinessEntities.OrderDirections? ToNullableDirection(this StClientLib.StOrder_Action action)
 	{
 		// Unknown gives null instead of throwing; an action not listed throws.
 		return action switch
 		{
-			StClientLib.StOrder_Action.StOrder_Action_NewBuy => new StockSharp.BusinessEntities.OrderDirections?(StockSharp.BusinessEntities.OrderDirections.Buy), 
-			StClientLib.StOrder_Action.StOrder_Action_NewSell => new StockSharp.BusinessEntities.OrderDirections?(StockSharp.BusinessEntities.OrderDirections.Sell), 
-			StClientLib.StOrder_Action.StOrder_Action_ChangeSell => new StockSharp.BusinessEntities.OrderDirections?(StockSharp.BusinessEntities.OrderDirections.Sell), 
-			StClientLib.StOrder_Action.StOrder_Action_ChangeBuy => new StockSharp.BusinessEntities.OrderDirections?(StockSharp.BusinessEntities.OrderDirections.Buy), 
+			StClientLib.StOrder_Action.StOrder_Action_NewBuy => new Ecng.Trading.BusinessEntities.OrderDirections?(Ecng.Trading.BusinessEntities.OrderDirections.Buy), 
+			StClientLib.StOrder_Action.StOrder_Action_NewSell => new Ecng.Trading.BusinessEntities.OrderDirections?(Ecng.Trading.BusinessEntities.OrderDirections.Sell), 
+			StClientLib.StOrder_Action.StOrder_Action_ChangeSell => new Ecng.Trading.BusinessEntities.OrderDirections?(Ecng.Trading.BusinessEntities.OrderDirections.Sell), 
+			StClientLib.StOrder_Action.StOrder_Action_ChangeBuy => new Ecng.Trading.BusinessEntities.OrderDirections?(Ecng.Trading.BusinessEntities.OrderDirections.Buy), 
 			StClientLib.StOrder_Action.StOrder_Action_Unknown => null, 
 			_ => throw new ArgumentOutOfRangeException("action", action, "Неизвестное состояние заявки из STS."), 
 		};
 	}
 
-	public static StClientLib.StOrder_Type ToClientType(this StockSharp.BusinessEntities.Order order)
+	public static StClientLib.StOrder_Type ToClientType(this Ecng.Trading.BusinessEntities.Order order)
 	{
 		if (order == null)
 		{
@@ -40,27 +40,27 @@ internal static class OrderConversions
 		// StopLimit.
 		return order.Type switch
 		{
-			StockSharp.BusinessEntities.OrderTypes.Limit => StClientLib.StOrder_Type.StOrder_Type_FOK, 
-			StockSharp.BusinessEntities.OrderTypes.Market => StClientLib.StOrder_Type.StOrder_Type_IOC, 
-			StockSharp.BusinessEntities.OrderTypes.Conditional => (!(order.Price != 0m)) ? StClientLib.StOrder_Type.StOrder_Type_StopMarket : StClientLib.StOrder_Type.StOrder_Type_StopLimit, 
+			Ecng.Trading.BusinessEntities.OrderTypes.Limit => StClientLib.StOrder_Type.StOrder_Type_FOK, 
+			Ecng.Trading.BusinessEntities.OrderTypes.Market => StClientLib.StOrder_Type.StOrder_Type_IOC, 
+			Ecng.Trading.BusinessEntities.OrderTypes.Conditional => (!(order.Price != 0)) ? StClientLib.StOrder_Type.StOrder_Type_StopMarket : StClientLib.StOrder_Type.StOrder_Type_StopLimit, 
 			_ => throw new ArgumentOutOfRangeException("newOrder"), 
 		};
 	}
 
-	public static StockSharp.BusinessEntities.OrderTypes ToOrderTypes(this StClientLib.StOrder_Type type)
+	public static Ecng.Trading.BusinessEntities.OrderTypes ToOrderTypes(this StClientLib.StOrder_Type type)
 	{
 		// Both stop types map back to Conditional, so the result does not keep the stop kind.
 		return type switch
 		{
-			StClientLib.StOrder_Type.StOrder_Type_IOC => StockSharp.BusinessEntities.OrderTypes.Market, 
-			StClientLib.StOrder_Type.StOrder_Type_FOK => StockSharp.BusinessEntities.OrderTypes.Limit, 
-			StClientLib.StOrder_Type.StOrder_Type_StopMarket => StockSharp.BusinessEntities.OrderTypes.Conditional, 
-			StClientLib.StOrder_Type.StOrder_Type_StopLimit => StockSharp.BusinessEntities.OrderTypes.Conditional, 
+			StClientLib.StOrder_Type.StOrder_Type_IOC => Ecng.Trading.BusinessEntities.OrderTypes.Market, 
+			StClientLib.StOrder_Type.StOrder_Type_FOK => Ecng.Trading.BusinessEntities.OrderTypes.Limit, 
+			StClientLib.StOrder_Type.StOrder_Type_StopMarket => Ecng.Trading.BusinessEntities.OrderTypes.Conditional, 
+			StClientLib.StOrder_Type.StOrder_Type_StopLimit => Ecng.Trading.BusinessEntities.OrderTypes.Conditional, 
 			_ => throw new ArgumentOutOfRangeException("type", type, "Неизвестный тип заявки STS."), 
 		};
 	}
 
-	public static StClientLib.StOrder_Action ResolveAction(this StockSharp.Smart.SmartTrader trader, StockSharp.BusinessEntities.Order order)
+	public static StClientLib.StOrder_Action ResolveAction(this Ecng.Trading.BusinessEntities.ITrader trader, Ecng.Trading.BusinessEntities.Order order)
 	{
 		if (trader == null)
 		{
@@ -72,19 +72,19 @@ internal static class OrderConversions
 		}
 		// On the Micex board the action depends on the current position; on every other board it
 		// follows only the order direction.
-		if (order.Security.ExchangeBoard == StockSharp.BusinessEntities.ExchangeBoard.Micex)
+		if (order.Security.Exchange == Ecng.Trading.BusinessEntities.Exchange.Micex)
 		{
-			StockSharp.BusinessEntities.Position position = trader.GetPosition(order.Portfolio, order.Security, string.Empty);
+			Ecng.Trading.BusinessEntities.Position position = trader.GetPosition(order.Portfolio, order.Security);
 			// With no position found, a sell gives ChangeSell.
 			if (position == null)
 			{
-				if (order.Direction != StockSharp.BusinessEntities.OrderDirections.Buy)
+				if (order.Direction != Ecng.Trading.BusinessEntities.OrderDirections.Buy)
 				{
 					return StClientLib.StOrder_Action.StOrder_Action_ChangeSell;
 				}
 				return StClientLib.StOrder_Action.StOrder_Action_NewBuy;
 			}
-			if (order.Direction == StockSharp.BusinessEntities.OrderDirections.Buy)
+			if (order.Direction == Ecng.Trading.BusinessEntities.OrderDirections.Buy)
 			{
 				// A buy against a negative position gives ChangeBuy; a flat or long position gives
 				// NewBuy.
@@ -102,7 +102,7 @@ internal static class OrderConversions
 			}
 			return StClientLib.StOrder_Action.StOrder_Action_ChangeSell;
 		}
-		if (order.Direction != StockSharp.BusinessEntities.OrderDirections.Buy)
+		if (order.Direction != Ecng.Trading.BusinessEntities.OrderDirections.Buy)
 		{
 			return StClientLib.StOrder_Action.StOrder_Action_NewSell;
 		}

@@ -322,8 +322,8 @@ namespace Ecng.Trading.Algo
 			return _ordersByTransactionId.TryGetValue(transactionId);
 		}
 
-		/// <summary>Links an order to the order of an id, now or when that order appears.</summary>
-		public void GetDerivedOrder(long id, Order order, Action<Order, Order> link)
+		/// <summary>Links an order to the order of an id, now or when that order appears; returns that order when it is known, else null.</summary>
+		public Order GetDerivedOrder(long id, Order order, Action<Order, Order> link)
 		{
 			var derived = _orders.TryGetValue(id);
 
@@ -331,6 +331,8 @@ namespace Ecng.Trading.Algo
 				link(order, derived);
 			else
 				_derivedWaiters.SyncDo(d => d.SafeAdd(id).Add(Tuple.Create(order, link)));
+
+			return derived;
 		}
 
 		/// <summary>Finds or creates the trade of an id; a new one is announced.</summary>
