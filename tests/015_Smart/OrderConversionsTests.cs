@@ -2,6 +2,7 @@ namespace Tests.Smart
 {
 	using System;
 	using System.Collections.Generic;
+	using System.Linq;
 
 	using Ecng.Trading.Algo.Testing;
 	using Ecng.Trading.BusinessEntities;
@@ -15,18 +16,13 @@ namespace Tests.Smart
 	/// </summary>
 	public class OrderConversionsTests
 	{
-		[Theory]
-		[InlineData(StOrder_State.StOrder_State_Unknown, true)]
-		[InlineData(StOrder_State.StOrder_State_NotExecutedBalanceOff, true)]
-		[InlineData(StOrder_State.StOrder_State_ErrorInBalanceOffOrder, true)]
-		[InlineData(StOrder_State.StOrder_State_OrderWasNotFoundAsActive, true)]
-		[InlineData(StOrder_State.StOrder_State_Open, false)]
-		[InlineData(StOrder_State.StOrder_State_Filled, false)]
-		[InlineData(StOrder_State.StOrder_State_Cancel, false)]
-		[InlineData(StOrder_State.StOrder_State_SystemReject, false)]
-		public void StateIsFinished(StOrder_State state, bool isFinished)
+		[Fact]
+		public void OnlyFourStatesAreFinished()
 		{
-			Assert.Equal(isFinished, state.IsFinished());
+			var finished = new[] { StOrder_State.StOrder_State_Unknown, StOrder_State.StOrder_State_NotExecutedBalanceOff, StOrder_State.StOrder_State_ErrorInBalanceOffOrder, StOrder_State.StOrder_State_OrderWasNotFoundAsActive };
+
+			foreach (var state in Enum.GetValues<StOrder_State>())
+				Assert.Equal(finished.Contains(state), state.IsFinished());
 		}
 
 		[Theory]
