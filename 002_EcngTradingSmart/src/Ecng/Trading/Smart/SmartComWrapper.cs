@@ -101,7 +101,7 @@ namespace Ecng.Trading.Smart
 
 		public void Disconnect()
 		{
-			_isDisconnecting = true;
+			_isDisconnecting = IsConnected;
 			_server.disconnect();
 		}
 
