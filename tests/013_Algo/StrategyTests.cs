@@ -131,8 +131,7 @@ namespace Tests.Algo
 			using var traderPosition = new TraderPositionManager(_connector);
 
 			var buy = strategy.Trade(Sides.Buy, 10, 2);
-			WaitFor(() => strategy.Position == 2);
-			Assert.Equal(2, traderPosition.Position);
+			WaitFor(() => strategy.Position == 2 && traderPosition.Position == 2);
 
 			strategy.Trade(Sides.Sell, 15, 2);
 			WaitFor(() => strategy.Position == 0 && strategy.MyTrades.Count() == 2);
