@@ -108,8 +108,7 @@ namespace Tests.EcngTradingSmart
 
 			_trader.CancelOrder(order);
 
-			Waiting.Until(() => order.State == OrderStates.Done);
-			Assert.NotNull(order.CancelTime);
+			Waiting.Until(() => order.State == OrderStates.Done && order.CancelTime != null);
 			Assert.Equal(3, order.Balance);
 			Assert.Empty(_myTrades);
 			Assert.Empty(_errors);

@@ -297,8 +297,9 @@ namespace StockSharp.Algo.History.IQFeed
 
 		private void SendRequest(string line)
 		{
-			Send(line);
+			// Counted before it is sent, so that the answer's lines are read as lookup answers.
 			Requests++;
+			Send(line);
 		}
 
 		/// <summary>Ask for the listed markets.</summary>
