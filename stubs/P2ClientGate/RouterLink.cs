@@ -167,7 +167,12 @@ namespace P2Wire
 						_pending.Remove(id);
 				}
 
-				pending?.Reply(Wire.ParseNamed(fields, 3), uint.Parse(fields[2]));
+				// A reply past its time is a time-out.
+				if (pending != null && pending.Deadline < DateTime.UtcNow)
+					pending.Reply(null, TimeoutError);
+				else
+					pending?.Reply(Wire.ParseNamed(fields, 3), uint.Parse(fields[2]));
+
 				return;
 			}
 
@@ -281,6 +286,9 @@ namespace P2Wire
 
 		public int State { get; private set; }
 		public int LifeNum { get; set; }
+
+		/// <summary>The tables of the scheme file with their columns (name, type), in order.</summary>
+		public Dictionary<string, List<KeyValuePair<string, string>>> Tables => _tables;
 		public Dictionary<string, long> Revisions { get; } = new Dictionary<string, long>();
 
 		public void InitFromIni(string path) => _tables = SchemeFile.Read(path);

@@ -268,6 +268,20 @@ namespace P2Router
 			}
 		}
 
+		/// <summary>
+		/// Deletes the rows of the table below the revision and tells its subscribers.
+		/// </summary>
+		public void Clear(string stream, string table, long revision)
+		{
+			lock (_sync)
+			{
+				GetTable(stream, table).Rows.RemoveAll(r => (long)r["replRev"] < revision);
+
+				foreach (var subscription in _subscriptions.Where(s => s.Stream == stream && s.Tables.Contains(table)))
+					subscription.Session.Send(new[] { "CLEAR", subscription.Id, table, revision.ToString(CultureInfo.InvariantCulture) });
+			}
+		}
+
 		private IEnumerable<Row> AllRows => _streams.Values.SelectMany(s => s.Values).SelectMany(t => t.Rows);
 
 		private static T Get<T>(Row row, string name, T defaultValue = default)

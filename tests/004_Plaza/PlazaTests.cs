@@ -161,6 +161,7 @@ namespace Tests.Plaza
 		{
 			using var trader = new PlazaTrader { IsCGate = isCGate, ConfigPath = Path.Combine(_folder, "ini") };
 			trader.Address = ClosedPort();
+			Environment.SetEnvironmentVariable("CGATE_ROUTER", trader.Address.ToString());
 			var errors = new BlockingCollection<Exception>();
 			var connected = 0;
 			trader.ConnectionError += errors.Add;
@@ -172,6 +173,7 @@ namespace Tests.Plaza
 			Assert.NotNull(error);
 			Assert.Equal(0, connected);
 			Assert.False(trader.StreamManager.IsConnected());
+			Environment.SetEnvironmentVariable("CGATE_ROUTER", null);
 		}
 	}
 }

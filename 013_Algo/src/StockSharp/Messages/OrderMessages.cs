@@ -102,7 +102,7 @@ namespace StockSharp.Messages
 			{
 				ExecutionType = ExecutionTypes.Order,
 				SecurityId = SecurityId,
-				OriginalTransactionId = TransactionId,
+				OriginalTransactionId = OrderTransactionId,
 				OrderId = OrderId,
 				PortfolioName = PortfolioName,
 			};
