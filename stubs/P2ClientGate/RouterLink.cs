@@ -289,6 +289,7 @@ namespace P2Wire
 
 		/// <summary>The tables of the scheme file with their columns (name, type), in order.</summary>
 		public Dictionary<string, List<KeyValuePair<string, string>>> Tables => _tables;
+
 		public Dictionary<string, long> Revisions { get; } = new Dictionary<string, long>();
 
 		public void InitFromIni(string path) => _tables = SchemeFile.Read(path);
