@@ -1,5 +1,10 @@
-// Stand-in for the Plaza II client gateway COM library P2ClientGate (P2ClientGateMTA32): the called types, over loopback TCP to the router.
+// Stand-in for the Plaza II client gateway COM library P2ClientGate: the called types, over loopback TCP to the router.
+// Like the library's two interop assemblies, it is compiled twice: as P2ClientGateMTA64 (P2ClientGate.csproj) and as P2ClientGateMTA32 (MTA32/P2ClientGateMTA32.csproj).
+#if MTA32
 namespace P2ClientGateMTA32
+#else
+namespace P2ClientGateMTA64
+#endif
 {
 	using System;
 	using System.Collections.Generic;
@@ -304,6 +309,14 @@ namespace P2ClientGateMTA32
 			GetLink(connection).SendMessage(userId, Name, _fields, timeout, (fields, error) => sink.SendAsync2Reply(fields == null ? null : ToReply(fields), error, userId));
 		}
 	}
+
+#if !MTA32
+	/// <summary>Gateway constants.</summary>
+	public static class P2ClientGate
+	{
+		public const uint REPL_READ_ANY = 0;
+	}
+#endif
 
 	/// <summary>The business message factory.</summary>
 	public interface CP2BLMessageFactory
