@@ -5,9 +5,7 @@ namespace Tests.Plaza
 	using System.IO;
 	using System.Linq;
 	using System.Net;
-	using System.Net.Sockets;
 
-	using P2Router;
 
 	using StockSharp.BusinessEntities;
 	using StockSharp.Messages;
@@ -20,42 +18,27 @@ namespace Tests.Plaza
 	/// library's settings are hidden ids, so the router address and the scheme file of the one
 	/// replicated stream (FUTINFO_REPL) are handed to it through its settings CGATE_ROUTER and CGATE_SCHEME.
 	/// </summary>
-	public class PlazaCGateTests : IDisposable
+	public class PlazaCGateTests : RouterTestBase
 	{
-		private readonly string _oldFolder = Directory.GetCurrentDirectory();
-		private readonly string _folder = Directory.CreateTempSubdirectory("plaza").FullName;
-		private readonly P2RouterHost _router;
 		private readonly PlazaTrader _trader;
 		private readonly Portfolio _portfolio = new Portfolio { Name = "7FF0001" };
 
 		public PlazaCGateTests()
 		{
-			Directory.SetCurrentDirectory(_folder);
-
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-
-			_router = new P2RouterHost(port);
-			_router.Start();
-
-			var config = Path.Combine(_folder, "ini");
-			Environment.SetEnvironmentVariable("CGATE_ROUTER", "127.0.0.1:" + port);
+			var config = Path.Combine(Folder, "ini");
+			Environment.SetEnvironmentVariable("CGATE_ROUTER", "127.0.0.1:" + Port);
 			Environment.SetEnvironmentVariable("CGATE_SCHEME", Path.Combine(config, "FUTINFO_REPL.ini"));
 
-			_trader = new PlazaTrader { IsCGate = true, Address = new IPEndPoint(IPAddress.Loopback, port), ConfigPath = config, PollTimeOut = TimeSpan.FromMilliseconds(50) };
+			_trader = new PlazaTrader { IsCGate = true, Address = new IPEndPoint(IPAddress.Loopback, Port), ConfigPath = config, PollTimeOut = TimeSpan.FromMilliseconds(50) };
 			_trader.SyncTables(new[] { _trader.TableRegistry.SessionContentsFuture.Id });
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			_trader.Dispose();
-			_router.Dispose();
 			Environment.SetEnvironmentVariable("CGATE_ROUTER", null);
 			Environment.SetEnvironmentVariable("CGATE_SCHEME", null);
-			Directory.SetCurrentDirectory(_oldFolder);
-			Directory.Delete(_folder, true);
+			base.Dispose();
 		}
 
 		private Security Connect()
@@ -104,7 +87,7 @@ namespace Tests.Plaza
 			Connect();
 			var table = _trader.TableRegistry.SessionContentsFuture;
 
-			_router.Clear("FUTINFO_REPL", table.Name, 5);
+			Router.Clear("FUTINFO_REPL", table.Name, 5);
 
 			Waiting.Until(() => table.Revision == 5);
 		}

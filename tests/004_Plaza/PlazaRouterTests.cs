@@ -5,9 +5,7 @@ namespace Tests.Plaza
 	using System.IO;
 	using System.Linq;
 	using System.Net;
-	using System.Net.Sockets;
 
-	using P2Router;
 
 	using StockSharp.BusinessEntities;
 	using StockSharp.Messages;
@@ -19,27 +17,14 @@ namespace Tests.Plaza
 	/// PlazaTrader over the COM gateway against the router stand-in (its data file p2router.txt), in a
 	/// scratch folder where the gateway writes its files.
 	/// </summary>
-	public class PlazaRouterTests : IDisposable
+	public class PlazaRouterTests : RouterTestBase
 	{
-		private readonly string _oldFolder = Directory.GetCurrentDirectory();
-		private readonly string _folder = Directory.CreateTempSubdirectory("plaza").FullName;
-		private readonly P2RouterHost _router;
 		private readonly PlazaTrader _trader;
 		private readonly Portfolio _portfolio = new Portfolio { Name = "7FF0001" };
 
 		public PlazaRouterTests()
 		{
-			Directory.SetCurrentDirectory(_folder);
-
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-
-			_router = new P2RouterHost(port);
-			_router.Start();
-
-			_trader = new PlazaTrader { Address = new IPEndPoint(IPAddress.Loopback, port), ConfigPath = Path.Combine(_folder, "ini"), PollTimeOut = TimeSpan.FromMilliseconds(50) };
+			_trader = new PlazaTrader { Address = new IPEndPoint(IPAddress.Loopback, Port), ConfigPath = Path.Combine(Folder, "ini"), PollTimeOut = TimeSpan.FromMilliseconds(50) };
 			var r = _trader.TableRegistry;
 			r.SyncTables(new[] { r.SessionContentsFuture.Id, r.Session.Id, r.CommonFuture.Id, r.Aggregation5Future.Id, r.TradeFuture.Id, r.OrdersLogFuture.Id });
 
@@ -48,12 +33,10 @@ namespace Tests.Plaza
 			_trader.StreamManager.ConnectionGroupping.Clear();
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			_trader.Dispose();
-			_router.Dispose();
-			Directory.SetCurrentDirectory(_oldFolder);
-			Directory.Delete(_folder, true);
+			base.Dispose();
 		}
 
 		private Security Connect(string code)

@@ -5,7 +5,6 @@ namespace Tests.Plaza
 	using System.IO;
 	using System.Linq;
 	using System.Net;
-	using System.Net.Sockets;
 	using System.Threading;
 
 	using Ecng.Common;
@@ -40,11 +39,7 @@ namespace Tests.Plaza
 
 		private static EndPoint ClosedPort()
 		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			var endPoint = listener.LocalEndpoint;
-			listener.Stop();
-			return endPoint;
+			return new IPEndPoint(IPAddress.Loopback, Loopback.FreePort());
 		}
 
 		private PlazaMessageAdapter CreateAdapter(BlockingCollection<Message> messages)

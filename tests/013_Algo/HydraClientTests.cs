@@ -3,7 +3,6 @@ namespace Tests.Algo
 	using System;
 	using System.Linq;
 	using System.Net;
-	using System.Net.Sockets;
 	using System.ServiceModel;
 	using System.Text;
 
@@ -22,10 +21,7 @@ namespace Tests.Algo
 
 		public HydraClientTests()
 		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
+			var port = Loopback.FreePort();
 
 			_server = new HydraServerHost(port);
 			_server.Start();

@@ -2,7 +2,6 @@ namespace Tests
 {
 	using System;
 	using System.Net;
-	using System.Net.Sockets;
 
 	using QuikTerminal;
 
@@ -13,10 +12,7 @@ namespace Tests
 	{
 		public QuikStandIn()
 		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
+			Port = Loopback.FreePort();
 
 			Host = new QuikTerminalHost(Port);
 			Host.Start();
