@@ -15,7 +15,7 @@ namespace StockSharp.Algo
 	/// </summary>
 	public class BasketMessageAdapter : MessageAdapter
 	{
-		private readonly HashSet<IMessageAdapter> _connected = new();
+		private readonly HashSet<IMessageAdapter> _connected = new HashSet<IMessageAdapter>();
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="BasketMessageAdapter"/>.

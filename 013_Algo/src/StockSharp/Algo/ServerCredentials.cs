@@ -6,7 +6,7 @@ namespace StockSharp.Algo
 	public class ServerCredentials
 	{
 		/// <summary>The process-wide credentials.</summary>
-		public static ServerCredentials Instance { get; } = new();
+		public static ServerCredentials Instance { get; } = new ServerCredentials();
 
 		/// <summary>The login.</summary>
 		public string Login { get; set; }

@@ -8,7 +8,7 @@ namespace StockSharp.BusinessEntities
 	public class BasketSecurity : Security
 	{
 		/// <summary>The securities of the basket.</summary>
-		public SynchronizedList<Security> InnerSecurities { get; } = new();
+		public SynchronizedList<Security> InnerSecurities { get; } = new SynchronizedList<Security>();
 	}
 
 	/// <summary>

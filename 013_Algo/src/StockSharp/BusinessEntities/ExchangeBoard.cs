@@ -8,7 +8,7 @@ namespace StockSharp.BusinessEntities
 	/// </summary>
 	public class ExchangeBoard
 	{
-		private static readonly Dictionary<string, ExchangeBoard> _boards = new(StringComparer.InvariantCultureIgnoreCase);
+		private static readonly Dictionary<string, ExchangeBoard> _boards = new Dictionary<string, ExchangeBoard>(StringComparer.InvariantCultureIgnoreCase);
 
 		/// <summary>The board code.</summary>
 		public string Code { get; set; }

@@ -28,7 +28,7 @@ namespace StockSharp.BusinessEntities
 		public Security Security { get; set; }
 
 		/// <summary>An absolute value.</summary>
-		public static implicit operator Unit(decimal value) => new(value);
+		public static implicit operator Unit(decimal value) => new Unit(value);
 
 		/// <summary>The absolute value (a step value needs <see cref="Security"/>; a percent has none).</summary>
 		public static explicit operator decimal(Unit unit)

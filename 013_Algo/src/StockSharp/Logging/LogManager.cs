@@ -14,7 +14,7 @@ namespace StockSharp.Logging
 	/// </summary>
 	public class LogManager : Disposable
 	{
-		private readonly NotifyList<ILogSource> _sources = new();
+		private readonly NotifyList<ILogSource> _sources = new NotifyList<ILogSource>();
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="LogManager"/>.
@@ -95,7 +95,7 @@ namespace StockSharp.Logging
 	/// </summary>
 	public class FileLogListener : ILogListener
 	{
-		private readonly object _lock = new();
+		private readonly object _lock = new object();
 		private readonly string _fileName;
 
 		/// <summary>

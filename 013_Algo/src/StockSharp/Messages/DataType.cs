@@ -17,40 +17,40 @@ namespace StockSharp.Messages
 		}
 
 		/// <summary>Level1 values.</summary>
-		public static DataType Level1 { get; } = new(nameof(Level1), typeof(Level1ChangeMessage), null);
+		public static DataType Level1 { get; } = new DataType(nameof(Level1), typeof(Level1ChangeMessage), null);
 
 		/// <summary>Tick trades.</summary>
-		public static DataType Ticks { get; } = new(nameof(Ticks), typeof(ExecutionMessage), ExecutionTypes.Tick);
+		public static DataType Ticks { get; } = new DataType(nameof(Ticks), typeof(ExecutionMessage), ExecutionTypes.Tick);
 
 		/// <summary>Order books.</summary>
-		public static DataType MarketDepth { get; } = new(nameof(MarketDepth), typeof(QuoteChangeMessage), null);
+		public static DataType MarketDepth { get; } = new DataType(nameof(MarketDepth), typeof(QuoteChangeMessage), null);
 
 		/// <summary>Order log.</summary>
-		public static DataType OrderLog { get; } = new(nameof(OrderLog), typeof(ExecutionMessage), ExecutionTypes.OrderLog);
+		public static DataType OrderLog { get; } = new DataType(nameof(OrderLog), typeof(ExecutionMessage), ExecutionTypes.OrderLog);
 
 		/// <summary>News.</summary>
-		public static DataType News { get; } = new(nameof(News), null, null);
+		public static DataType News { get; } = new DataType(nameof(News), null, null);
 
 		/// <summary>Own orders and trades.</summary>
-		public static DataType Transactions { get; } = new(nameof(Transactions), typeof(ExecutionMessage), ExecutionTypes.Trade);
+		public static DataType Transactions { get; } = new DataType(nameof(Transactions), typeof(ExecutionMessage), ExecutionTypes.Trade);
 
 		/// <summary>Position changes.</summary>
-		public static DataType PositionChanges { get; } = new(nameof(PositionChanges), typeof(PortfolioChangeMessage), null);
+		public static DataType PositionChanges { get; } = new DataType(nameof(PositionChanges), typeof(PortfolioChangeMessage), null);
 
 		/// <summary>Securities.</summary>
-		public static DataType Securities { get; } = new(nameof(Securities), typeof(SecurityMessage), null);
+		public static DataType Securities { get; } = new DataType(nameof(Securities), typeof(SecurityMessage), null);
 
 		/// <summary>Boards.</summary>
-		public static DataType Board { get; } = new(nameof(Board), typeof(BoardLookupMessage), null);
+		public static DataType Board { get; } = new DataType(nameof(Board), typeof(BoardLookupMessage), null);
 
 		/// <summary>Users.</summary>
-		public static DataType Users { get; } = new(nameof(Users), typeof(UserLookupMessage), null);
+		public static DataType Users { get; } = new DataType(nameof(Users), typeof(UserLookupMessage), null);
 
 		/// <summary>Available time frames.</summary>
-		public static DataType TimeFrames { get; } = new(nameof(TimeFrames), typeof(TimeFrameLookupMessage), null);
+		public static DataType TimeFrames { get; } = new DataType(nameof(TimeFrames), typeof(TimeFrameLookupMessage), null);
 
 		/// <summary>Time-frame candles of the given length.</summary>
-		public static DataType TimeFrame(TimeSpan timeFrame) => new("TimeFrame", typeof(TimeFrameCandleMessage), timeFrame);
+		public static DataType TimeFrame(TimeSpan timeFrame) => new DataType("TimeFrame", typeof(TimeFrameCandleMessage), timeFrame);
 
 		/// <summary>The message type of the data.</summary>
 		public Type MessageType { get; }

@@ -35,7 +35,7 @@ namespace StockSharp.Messages
 	/// </summary>
 	public abstract class MessageAdapter : BaseLogReceiver, IMessageAdapter
 	{
-		private readonly List<MessageTypes> _supportedMessages = new();
+		private readonly List<MessageTypes> _supportedMessages = new List<MessageTypes>();
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="MessageAdapter"/>.

@@ -11,8 +11,8 @@ namespace StockSharp.Algo.Candles
 	/// </summary>
 	public class CandleBuilderContainer : ICandleBuilderContainer
 	{
-		private readonly List<ICandleBuilderSourceValue> _values = new();
-		private readonly Dictionary<Candle, List<ICandleBuilderSourceValue>> _candleValues = new();
+		private readonly List<ICandleBuilderSourceValue> _values = new List<ICandleBuilderSourceValue>();
+		private readonly Dictionary<Candle, List<ICandleBuilderSourceValue>> _candleValues = new Dictionary<Candle, List<ICandleBuilderSourceValue>>();
 
 		/// <inheritdoc />
 		public IEnumerable<ICandleBuilderSourceValue> Values { get { lock (_values) return _values.ToArray(); } }
@@ -79,7 +79,7 @@ namespace StockSharp.Algo.Candles
 	public class TradeCandleBuilderSource : ICandleBuilderSource
 	{
 		private readonly ITrader _trader;
-		private readonly HashSet<Security> _securities = new();
+		private readonly HashSet<Security> _securities = new HashSet<Security>();
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="TradeCandleBuilderSource"/>.

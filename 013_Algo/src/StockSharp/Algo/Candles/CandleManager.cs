@@ -44,7 +44,7 @@ namespace StockSharp.Algo.Candles
 	public class CandleManager : CandleBuilder, ILogReceiver
 	{
 		private readonly Connector _connector;
-		private readonly Dictionary<CandleSeries, CandleToken> _tokens = new();
+		private readonly Dictionary<CandleSeries, CandleToken> _tokens = new Dictionary<CandleSeries, CandleToken>();
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="CandleManager"/>.

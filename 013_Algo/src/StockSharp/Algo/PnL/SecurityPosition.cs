@@ -13,7 +13,7 @@ namespace StockSharp.Algo.PnL
 	/// </summary>
 	public class SecurityPosition
 	{
-		private readonly object _lock = new();
+		private readonly object _lock = new object();
 		private decimal _position;
 		private decimal _averagePrice;
 		private decimal _lastPrice;

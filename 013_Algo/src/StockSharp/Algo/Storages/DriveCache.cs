@@ -85,7 +85,7 @@ namespace StockSharp.Algo.Storages
 	/// </summary>
 	public class DriveCache
 	{
-		private readonly List<IMarketDataDrive> _drives = new();
+		private readonly List<IMarketDataDrive> _drives = new List<IMarketDataDrive>();
 		private readonly string _fileName;
 
 		/// <summary>

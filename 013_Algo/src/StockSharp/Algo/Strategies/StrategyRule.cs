@@ -37,7 +37,7 @@ namespace StockSharp.Algo.Strategies
 	/// </summary>
 	public abstract class StrategyRule<TArg> : StrategyRule
 	{
-		private readonly List<Action<TArg>> _actions = new();
+		private readonly List<Action<TArg>> _actions = new List<Action<TArg>>();
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="StrategyRule{TArg}"/>.

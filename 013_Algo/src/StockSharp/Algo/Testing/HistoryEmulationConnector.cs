@@ -14,7 +14,7 @@ namespace StockSharp.Algo.Testing
 	/// </summary>
 	public class HistoryMessageAdapter : MessageAdapter
 	{
-		private readonly List<Tuple<SecurityId, Func<DateTimeOffset, IEnumerable<Message>>>> _sources = new();
+		private readonly List<Tuple<SecurityId, Func<DateTimeOffset, IEnumerable<Message>>>> _sources = new List<Tuple<SecurityId, Func<DateTimeOffset, IEnumerable<Message>>>>();
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="HistoryMessageAdapter"/>.

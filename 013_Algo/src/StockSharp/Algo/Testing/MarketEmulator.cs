@@ -25,16 +25,16 @@ namespace StockSharp.Algo.Testing
 		private sealed class SecurityState
 		{
 			public decimal? Bid, Ask, Last;
-			public readonly List<OrderRegisterMessage> Orders = new();
+			public readonly List<OrderRegisterMessage> Orders = new List<OrderRegisterMessage>();
 		}
 
-		private readonly Dictionary<SecurityId, SecurityState> _states = new();
+		private readonly Dictionary<SecurityId, SecurityState> _states = new Dictionary<SecurityId, SecurityState>();
 		private DateTimeOffset _time;
 		private long _orderId;
 		private long _tradeId;
 
 		/// <summary>The settings.</summary>
-		public MarketEmulatorSettings Settings { get; } = new();
+		public MarketEmulatorSettings Settings { get; } = new MarketEmulatorSettings();
 
 		/// <summary>
 		/// Take in a market-data message or an order request; the replies (order states, own trades) are returned.
@@ -206,7 +206,7 @@ namespace StockSharp.Algo.Testing
 		}
 
 		/// <summary>The emulator.</summary>
-		public MarketEmulator Emulator { get; } = new();
+		public MarketEmulator Emulator { get; } = new MarketEmulator();
 
 		private void OnMarketData(Message message)
 		{

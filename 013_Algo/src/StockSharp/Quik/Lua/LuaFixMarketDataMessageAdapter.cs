@@ -24,7 +24,7 @@ namespace StockSharp.Quik.Lua
 		/// <summary>User-defined tags of the Lua FIX server.</summary>
 		internal const int VolatilityTag = 5001, UnderlyingTag = 5002, StepPriceTag = 5003, PriceStepTag = 5004, TheorPriceTag = 5005, BidsCountTag = 5006, AsksCountTag = 5007;
 
-		private readonly Dictionary<long, MarketDataMessage> _subscriptions = new();
+		private readonly Dictionary<long, MarketDataMessage> _subscriptions = new Dictionary<long, MarketDataMessage>();
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="LuaFixMarketDataMessageAdapter"/>.

@@ -412,8 +412,8 @@ namespace StockSharp.Algo.History.IQFeed
 	/// </summary>
 	public class IQFeedMarketDepthBuilder
 	{
-		private readonly Dictionary<Security, Dictionary<string, IQFeedQuoteMessage>> _books = new();
-		private readonly HashSet<Security> _changed = new();
+		private readonly Dictionary<Security, Dictionary<string, IQFeedQuoteMessage>> _books = new Dictionary<Security, Dictionary<string, IQFeedQuoteMessage>>();
+		private readonly HashSet<Security> _changed = new HashSet<Security>();
 
 		/// <summary>Apply the quote to the security's book.</summary>
 		public void Update(Security security, IQFeedQuoteMessage quote)
