@@ -16,7 +16,10 @@ namespace StockSharp.Algo
 		/// <param name="security">The security the data are of, if any; its id goes into a market-data message.</param>
 		public Subscription(ISubscriptionMessage subscriptionMessage, SecurityMessage security)
 		{
-			SubscriptionMessage = subscriptionMessage ?? throw new ArgumentNullException(nameof(subscriptionMessage));
+			if (subscriptionMessage == null)
+				throw new ArgumentNullException(nameof(subscriptionMessage));
+
+			SubscriptionMessage = subscriptionMessage;
 
 			if (security != null && subscriptionMessage is MarketDataMessage md)
 				md.SecurityId = security.SecurityId;

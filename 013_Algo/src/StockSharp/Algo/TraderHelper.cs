@@ -69,7 +69,13 @@ namespace StockSharp.Algo
 			return volume == 0 ? null : trades.Sum(t => t.Trade.Price * t.Trade.Volume) / volume;
 		}
 
-		private static Order CheckOrder(Order order) => order ?? throw new ArgumentNullException(nameof(order));
+		private static Order CheckOrder(Order order)
+		{
+			if (order == null)
+				throw new ArgumentNullException(nameof(order));
+
+			return order;
+		}
 	}
 
 	/// <summary>

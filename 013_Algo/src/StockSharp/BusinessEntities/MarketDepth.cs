@@ -13,7 +13,10 @@ namespace StockSharp.BusinessEntities
 		/// </summary>
 		public MarketDepth(Security security)
 		{
-			Security = security ?? throw new ArgumentNullException(nameof(security));
+			if (security == null)
+				throw new ArgumentNullException(nameof(security));
+
+			Security = security;
 		}
 
 		/// <summary>The security.</summary>

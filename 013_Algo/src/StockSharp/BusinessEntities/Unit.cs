@@ -36,10 +36,13 @@ namespace StockSharp.BusinessEntities
 			if (unit == null)
 				throw new ArgumentNullException(nameof(unit));
 
+			if (unit.Type == UnitTypes.Step && unit.Security == null)
+				throw new InvalidOperationException("A step value needs its security.");
+
 			return unit.Type switch
 			{
 				UnitTypes.Absolute => unit.Value,
-				UnitTypes.Step => unit.Value * (unit.Security ?? throw new InvalidOperationException("A step value needs its security.")).MinStepSize,
+				UnitTypes.Step => unit.Value * unit.Security.MinStepSize,
 				_ => throw new InvalidOperationException("A percent has no absolute value."),
 			};
 		}

@@ -103,7 +103,10 @@ namespace StockSharp.Logging
 		/// </summary>
 		public FileLogListener(string fileName)
 		{
-			_fileName = fileName ?? throw new ArgumentNullException(nameof(fileName));
+			if (fileName == null)
+				throw new ArgumentNullException(nameof(fileName));
+
+			_fileName = fileName;
 		}
 
 		/// <summary>The folder of the file; made when missing.</summary>

@@ -42,7 +42,10 @@ namespace StockSharp.Messages
 		/// </summary>
 		protected MessageAdapter(IdGenerator transactionIdGenerator)
 		{
-			TransactionIdGenerator = transactionIdGenerator ?? throw new ArgumentNullException(nameof(transactionIdGenerator));
+			if (transactionIdGenerator == null)
+				throw new ArgumentNullException(nameof(transactionIdGenerator));
+
+			TransactionIdGenerator = transactionIdGenerator;
 		}
 
 		/// <inheritdoc />

@@ -25,7 +25,10 @@ namespace StockSharp.Messages
 		/// </summary>
 		public MessageAdapterCategoryAttribute(params MessageAdapterCategories[] categories)
 		{
-			Categories = categories ?? throw new ArgumentNullException(nameof(categories));
+			if (categories == null)
+				throw new ArgumentNullException(nameof(categories));
+
+			Categories = categories;
 		}
 
 		/// <summary>

@@ -232,7 +232,10 @@ namespace StockSharp.Messages
 		/// <summary>Creates the quote.</summary>
 		public TimeQuoteChange(QuoteChange quote, QuoteChangeMessage message)
 		{
-			Quote = quote ?? throw new ArgumentNullException(nameof(quote));
+			if (quote == null)
+				throw new ArgumentNullException(nameof(quote));
+
+			Quote = quote;
 			SecurityId = message.SecurityId;
 			ServerTime = message.ServerTime;
 		}

@@ -53,7 +53,10 @@ namespace StockSharp.Algo.Candles
 		/// </summary>
 		public TradeCandleBuilderSourceValue(Trade trade)
 		{
-			Trade = trade ?? throw new ArgumentNullException(nameof(trade));
+			if (trade == null)
+				throw new ArgumentNullException(nameof(trade));
+
+			Trade = trade;
 			Time = trade.Time.DateTime;
 		}
 
@@ -86,7 +89,10 @@ namespace StockSharp.Algo.Candles
 		/// </summary>
 		public TradeCandleBuilderSource(ITrader trader)
 		{
-			_trader = trader ?? throw new ArgumentNullException(nameof(trader));
+			if (trader == null)
+				throw new ArgumentNullException(nameof(trader));
+
+			_trader = trader;
 		}
 
 		/// <inheritdoc />

@@ -20,8 +20,14 @@ namespace StockSharp.Algo.Candles
 		/// </summary>
 		public CandleSeries(Type candleType, Security security, object arg)
 		{
-			CandleType = candleType ?? throw new ArgumentNullException(nameof(candleType));
-			Security = security ?? throw new ArgumentNullException(nameof(security));
+			if (candleType == null)
+				throw new ArgumentNullException(nameof(candleType));
+
+			if (security == null)
+				throw new ArgumentNullException(nameof(security));
+
+			CandleType = candleType;
+			Security = security;
 			Arg = arg;
 		}
 

@@ -16,8 +16,14 @@ namespace StockSharp.Algo.Candles
 		/// </summary>
 		public CandleToken(Type candleType, Security security, object arg)
 		{
-			CandleType = candleType ?? throw new ArgumentNullException(nameof(candleType));
-			Security = security ?? throw new ArgumentNullException(nameof(security));
+			if (candleType == null)
+				throw new ArgumentNullException(nameof(candleType));
+
+			if (security == null)
+				throw new ArgumentNullException(nameof(security));
+
+			CandleType = candleType;
+			Security = security;
 			Arg = arg;
 		}
 
@@ -51,7 +57,10 @@ namespace StockSharp.Algo.Candles
 		/// <summary>Make the candle the current one.</summary>
 		public void Open(Candle candle)
 		{
-			LastValue = candle ?? throw new ArgumentNullException(nameof(candle));
+			if (candle == null)
+				throw new ArgumentNullException(nameof(candle));
+
+			LastValue = candle;
 		}
 
 		/// <summary>The current candle, or null.</summary>

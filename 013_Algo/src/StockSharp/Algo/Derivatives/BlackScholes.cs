@@ -17,8 +17,19 @@ namespace StockSharp.Algo.Derivatives
 		/// <param name="option">The option.</param>
 		public BlackScholes(Security option)
 		{
-			Option = option ?? throw new ArgumentNullException(nameof(option));
-			SecurityPriceMode = s => s?.LastTrade?.Price ?? throw new InvalidOperationException("The underlying security has no last trade.");
+			if (option == null)
+				throw new ArgumentNullException(nameof(option));
+
+			Option = option;
+			SecurityPriceMode = s =>
+			{
+				var price = s?.LastTrade?.Price;
+
+				if (price == null)
+					throw new InvalidOperationException("The underlying security has no last trade.");
+
+				return price.Value;
+			};
 		}
 
 		/// <summary>The option.</summary>

@@ -16,7 +16,10 @@ namespace StockSharp.Algo.History
 		/// </summary>
 		protected BaseHistorySource(ISecurityStorage securityStorage)
 		{
-			SecurityStorage = securityStorage ?? throw new ArgumentNullException(nameof(securityStorage));
+			if (securityStorage == null)
+				throw new ArgumentNullException(nameof(securityStorage));
+
+			SecurityStorage = securityStorage;
 		}
 
 		/// <summary>The stored securities.</summary>

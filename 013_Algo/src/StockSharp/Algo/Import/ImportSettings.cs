@@ -25,10 +25,16 @@ namespace StockSharp.Algo.Import
 		/// </summary>
 		public FieldMapping(string name, string displayName, bool isRequired, Action<Message, string> apply)
 		{
-			Name = name ?? throw new ArgumentNullException(nameof(name));
+			if (name == null)
+				throw new ArgumentNullException(nameof(name));
+
+			if (apply == null)
+				throw new ArgumentNullException(nameof(apply));
+
+			Name = name;
 			DisplayName = displayName;
 			IsRequired = isRequired;
-			_apply = apply ?? throw new ArgumentNullException(nameof(apply));
+			_apply = apply;
 		}
 
 		/// <summary>The field's name.</summary>
@@ -76,8 +82,14 @@ namespace StockSharp.Algo.Import
 		/// <param name="fields">The columns, in file order.</param>
 		public CsvParser(DataType dataType, IEnumerable<FieldMapping> fields)
 		{
-			DataType = dataType ?? throw new ArgumentNullException(nameof(dataType));
-			_fields = (fields ?? throw new ArgumentNullException(nameof(fields))).ToArray();
+			if (dataType == null)
+				throw new ArgumentNullException(nameof(dataType));
+
+			if (fields == null)
+				throw new ArgumentNullException(nameof(fields));
+
+			DataType = dataType;
+			_fields = fields.ToArray();
 		}
 
 		/// <summary>The kind of data.</summary>
@@ -158,7 +170,10 @@ namespace StockSharp.Algo.Import
 			get => _dataType;
 			set
 			{
-				_dataType = value ?? throw new ArgumentNullException(nameof(value));
+				if (value == null)
+					throw new ArgumentNullException(nameof(value));
+
+				_dataType = value;
 				SelectedFields = AllFields.Where(f => f.IsRequired).ToArray();
 			}
 		}

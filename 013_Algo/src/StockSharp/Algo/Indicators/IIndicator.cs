@@ -73,9 +73,17 @@ namespace StockSharp.Algo.Indicators
 	{
 		/// <summary>Creates the value of the candle; its number is the close price unless given.</summary>
 		public CandleIndicatorValue(IIndicator indicator, Candle candle, decimal? number = null)
-			: base(indicator, number ?? (candle ?? throw new ArgumentNullException(nameof(candle))).ClosePrice)
+			: base(indicator, number ?? GetClosePrice(candle))
 		{
 			Candle = candle;
+		}
+
+		private static decimal GetClosePrice(Candle candle)
+		{
+			if (candle == null)
+				throw new ArgumentNullException(nameof(candle));
+
+			return candle.ClosePrice;
 		}
 
 		/// <summary>The candle.</summary>
@@ -124,7 +132,13 @@ namespace StockSharp.Algo.Indicators
 		public bool IsFormed { get; protected set; }
 
 		/// <inheritdoc />
-		public IIndicatorValue Process(IIndicatorValue input) => OnProcess(input ?? throw new ArgumentNullException(nameof(input)));
+		public IIndicatorValue Process(IIndicatorValue input)
+		{
+			if (input == null)
+				throw new ArgumentNullException(nameof(input));
+
+			return OnProcess(input);
+		}
 
 		/// <summary>Computes the value of the input.</summary>
 		protected abstract IIndicatorValue OnProcess(IIndicatorValue input);

@@ -14,7 +14,10 @@ namespace StockSharp.Algo.Logging
 		/// </summary>
 		public LogMessage(ILogSource source, DateTime time, LogLevels level, string message)
 		{
-			Source = source ?? throw new ArgumentNullException(nameof(source));
+			if (source == null)
+				throw new ArgumentNullException(nameof(source));
+
+			Source = source;
 			Time = time;
 			Level = level;
 			Message = message;

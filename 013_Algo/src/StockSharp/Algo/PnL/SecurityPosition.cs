@@ -23,7 +23,10 @@ namespace StockSharp.Algo.PnL
 		/// </summary>
 		public SecurityPosition(Security security)
 		{
-			Security = security ?? throw new ArgumentNullException(nameof(security));
+			if (security == null)
+				throw new ArgumentNullException(nameof(security));
+
+			Security = security;
 		}
 
 		/// <summary>The security.</summary>

@@ -32,7 +32,10 @@ namespace StockSharp.Algo.Storages
 		/// <summary>A drive in the folder.</summary>
 		public LocalMarketDataDrive(string path)
 		{
-			Path = path ?? throw new ArgumentNullException(nameof(path));
+			if (path == null)
+				throw new ArgumentNullException(nameof(path));
+
+			Path = path;
 		}
 
 		/// <inheritdoc />
@@ -61,7 +64,10 @@ namespace StockSharp.Algo.Storages
 		/// <summary>A drive at the server's address.</summary>
 		public RemoteMarketDataDrive(EndPoint address)
 		{
-			Address = address ?? throw new ArgumentNullException(nameof(address));
+			if (address == null)
+				throw new ArgumentNullException(nameof(address));
+
+			Address = address;
 		}
 
 		/// <summary>The server's address.</summary>
@@ -93,8 +99,14 @@ namespace StockSharp.Algo.Storages
 		/// </summary>
 		public DriveCache(string fileName, string defaultPath)
 		{
-			_fileName = fileName ?? throw new ArgumentNullException(nameof(fileName));
-			DefaultDrive = new LocalMarketDataDrive(defaultPath ?? throw new ArgumentNullException(nameof(defaultPath)));
+			if (fileName == null)
+				throw new ArgumentNullException(nameof(fileName));
+
+			if (defaultPath == null)
+				throw new ArgumentNullException(nameof(defaultPath));
+
+			_fileName = fileName;
+			DefaultDrive = new LocalMarketDataDrive(defaultPath);
 			_drives.Add(DefaultDrive);
 
 			if (!File.Exists(fileName))

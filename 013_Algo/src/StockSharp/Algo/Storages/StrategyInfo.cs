@@ -141,7 +141,10 @@ namespace StockSharp.Algo.Storages
 		/// </summary>
 		public StorageRegistry(IStorage storage)
 		{
-			Strategies = new StrategyInfoList(storage ?? throw new ArgumentNullException(nameof(storage)));
+			if (storage == null)
+				throw new ArgumentNullException(nameof(storage));
+
+			Strategies = new StrategyInfoList(storage);
 		}
 
 		/// <inheritdoc />

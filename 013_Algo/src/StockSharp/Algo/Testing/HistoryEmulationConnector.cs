@@ -112,8 +112,14 @@ namespace StockSharp.Algo.Testing
 		/// <param name="portfolios">The portfolios raised after the securities.</param>
 		public HistoryEmulationConnector(IEnumerable<Security> securities, IEnumerable<Portfolio> portfolios)
 		{
-			_securities = (securities ?? throw new ArgumentNullException(nameof(securities))).ToArray();
-			_portfolios = (portfolios ?? throw new ArgumentNullException(nameof(portfolios))).ToArray();
+			if (securities == null)
+				throw new ArgumentNullException(nameof(securities));
+
+			if (portfolios == null)
+				throw new ArgumentNullException(nameof(portfolios));
+
+			_securities = securities.ToArray();
+			_portfolios = portfolios.ToArray();
 
 			HistoryMessageAdapter = new HistoryMessageAdapter(TransactionIdGenerator);
 			Adapter.InnerAdapters.Add(HistoryMessageAdapter);

@@ -199,7 +199,10 @@ namespace StockSharp.Algo.Testing
 		public EmulationMessageAdapter(IMessageAdapter marketDataAdapter, IdGenerator transactionIdGenerator)
 			: base(transactionIdGenerator)
 		{
-			_marketDataAdapter = marketDataAdapter ?? throw new ArgumentNullException(nameof(marketDataAdapter));
+			if (marketDataAdapter == null)
+				throw new ArgumentNullException(nameof(marketDataAdapter));
+
+			_marketDataAdapter = marketDataAdapter;
 			_marketDataAdapter.NewOutMessage += OnMarketData;
 			AddSupportedMessage(MessageTypes.OrderRegister);
 			AddSupportedMessage(MessageTypes.OrderCancel);

@@ -23,8 +23,14 @@ namespace StockSharp.Algo.Testing
 		/// <param name="ownAdapter">Whether the adapter is disposed with the trader.</param>
 		public RealTimeEmulationTrader(TUnderlyingMarketDataAdapter underlyingMarketDataAdapter, Portfolio portfolio, bool ownAdapter)
 		{
-			UnderlyingMarketDataAdapter = underlyingMarketDataAdapter ?? throw new ArgumentNullException(nameof(underlyingMarketDataAdapter));
-			_portfolio = portfolio ?? throw new ArgumentNullException(nameof(portfolio));
+			if (underlyingMarketDataAdapter == null)
+				throw new ArgumentNullException(nameof(underlyingMarketDataAdapter));
+
+			if (portfolio == null)
+				throw new ArgumentNullException(nameof(portfolio));
+
+			UnderlyingMarketDataAdapter = underlyingMarketDataAdapter;
+			_portfolio = portfolio;
 			_ownAdapter = ownAdapter;
 
 			Adapter.InnerAdapters.Add(underlyingMarketDataAdapter);

@@ -172,7 +172,10 @@ namespace StockSharp.Algo.History.IQFeed
 		/// </summary>
 		public IQFeedWrapper(IPEndPoint address)
 		{
-			_address = address ?? throw new ArgumentNullException(nameof(address));
+			if (address == null)
+				throw new ArgumentNullException(nameof(address));
+
+			_address = address;
 		}
 
 		/// <summary>The number of lookup requests sent.</summary>
