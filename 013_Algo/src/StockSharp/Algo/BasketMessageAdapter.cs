@@ -26,7 +26,9 @@ namespace StockSharp.Algo
 			InnerAdapters.Added += a => a.NewOutMessage += m => OnInnerMessage(a, m);
 		}
 
-		/// <summary>The inner adapters.</summary>
+		/// <summary>
+		/// The inner adapters.
+		/// </summary>
 		public INotifyList<IMessageAdapter> InnerAdapters { get; } = new NotifyList<IMessageAdapter>();
 
 		private void OnInnerMessage(IMessageAdapter adapter, Message message)

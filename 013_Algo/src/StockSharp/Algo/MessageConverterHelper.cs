@@ -7,7 +7,9 @@ namespace StockSharp.Algo
 	/// </summary>
 	public static class MessageConverterHelper
 	{
-		/// <summary>The message id of a <c>CODE@BOARD</c> security id.</summary>
+		/// <summary>
+		/// The message id of a <c>CODE@BOARD</c> security id.
+		/// </summary>
 		public static SecurityId ToSecurityId(this string id)
 		{
 			var info = SecurityIdGenerator.GetInfo(id);

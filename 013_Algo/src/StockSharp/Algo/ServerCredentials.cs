@@ -5,13 +5,19 @@ namespace StockSharp.Algo
 	/// </summary>
 	public class ServerCredentials
 	{
-		/// <summary>The process-wide credentials.</summary>
+		/// <summary>
+		/// The process-wide credentials.
+		/// </summary>
 		public static ServerCredentials Instance { get; } = new ServerCredentials();
 
-		/// <summary>The login.</summary>
+		/// <summary>
+		/// The login.
+		/// </summary>
 		public string Login { get; set; }
 
-		/// <summary>The password.</summary>
+		/// <summary>
+		/// The password.
+		/// </summary>
 		public string Password { get; set; }
 	}
 }

@@ -25,10 +25,14 @@ namespace StockSharp.Algo
 				md.SecurityId = security.SecurityId;
 		}
 
-		/// <summary>The message that subscribes.</summary>
+		/// <summary>
+		/// The message that subscribes.
+		/// </summary>
 		public ISubscriptionMessage SubscriptionMessage { get; }
 
-		/// <summary>The kind of data the subscription brings.</summary>
+		/// <summary>
+		/// The kind of data the subscription brings.
+		/// </summary>
 		public DataType DataType => SubscriptionMessage switch
 		{
 			MarketDataMessage md => md.DataType2,
@@ -50,7 +54,9 @@ namespace StockSharp.Algo
 	/// </summary>
 	public static class ServicesRegistry
 	{
-		/// <summary>The cache of storage drives; null until one is registered with ConfigManager.RegisterService.</summary>
+		/// <summary>
+		/// The cache of storage drives; null until one is registered with ConfigManager.RegisterService.
+		/// </summary>
 		public static Storages.DriveCache DriveCache => Ecng.Configuration.ConfigManager.TryGetService<Storages.DriveCache>();
 	}
 }

@@ -12,23 +12,33 @@ namespace StockSharp.Algo
 	/// </summary>
 	public static class TraderHelper
 	{
-		/// <summary>Whether the order is active and partly matched.</summary>
+		/// <summary>
+		/// Whether the order is active and partly matched.
+		/// </summary>
 		public static bool IsFilledPartially(this Order order) => CheckOrder(order).State == OrderStates.Active && order.Balance > 0 && order.Balance < order.Volume;
 
-		/// <summary>Whether the order is done with volume left (cancelled).</summary>
+		/// <summary>
+		/// Whether the order is done with volume left (cancelled).
+		/// </summary>
 		public static bool IsCanceled(this Order order) => CheckOrder(order).State == OrderStates.Done && order.Balance > 0;
 
-		/// <summary>Whether the order is done with nothing left (fully matched).</summary>
+		/// <summary>
+		/// Whether the order is done with nothing left (fully matched).
+		/// </summary>
 		public static bool IsMatched(this Order order) => CheckOrder(order).State == OrderStates.Done && order.Balance == 0;
 
-		/// <summary>The matched volume of the order, negative for a sell.</summary>
+		/// <summary>
+		/// The matched volume of the order, negative for a sell.
+		/// </summary>
 		public static decimal GetPosition(this Order order)
 		{
 			var matched = CheckOrder(order).Volume - order.Balance;
 			return order.Direction == Sides.Buy ? matched : -matched;
 		}
 
-		/// <summary>The net volume of the own trades (buys less sells).</summary>
+		/// <summary>
+		/// The net volume of the own trades (buys less sells).
+		/// </summary>
 		public static decimal GetPosition(this IEnumerable<MyTrade> trades)
 		{
 			if (trades == null)
@@ -37,7 +47,9 @@ namespace StockSharp.Algo
 			return trades.Sum(t => t.Order.Direction == Sides.Buy ? t.Trade.Volume : -t.Trade.Volume);
 		}
 
-		/// <summary>The portfolio's current value less its value at the start.</summary>
+		/// <summary>
+		/// The portfolio's current value less its value at the start.
+		/// </summary>
 		public static decimal GetPosition(this Portfolio portfolio)
 		{
 			if (portfolio == null)
@@ -46,7 +58,9 @@ namespace StockSharp.Algo
 			return portfolio.CurrentValue - portfolio.BeginValue;
 		}
 
-		/// <summary>The own trades of orders in the security.</summary>
+		/// <summary>
+		/// The own trades of orders in the security.
+		/// </summary>
 		public static IEnumerable<MyTrade> Filter(this IEnumerable<MyTrade> trades, Security security)
 		{
 			if (trades == null)
@@ -58,7 +72,9 @@ namespace StockSharp.Algo
 			return trades.Where(t => t.Order.Security == security);
 		}
 
-		/// <summary>The volume-weighted price of the order's own trades on the connector; null without trades.</summary>
+		/// <summary>
+		/// The volume-weighted price of the order's own trades on the connector; null without trades.
+		/// </summary>
 		public static decimal? GetAveragePrice(this Order order, Connector connector)
 		{
 			if (connector == null)
@@ -83,13 +99,19 @@ namespace StockSharp.Algo
 	/// </summary>
 	public enum ProcessStates
 	{
-		/// <summary>Stopped.</summary>
+		/// <summary>
+		/// Stopped.
+		/// </summary>
 		Stopped,
 
-		/// <summary>Stopping.</summary>
+		/// <summary>
+		/// Stopping.
+		/// </summary>
 		Stopping,
 
-		/// <summary>Started.</summary>
+		/// <summary>
+		/// Started.
+		/// </summary>
 		Started,
 	}
 
@@ -98,7 +120,9 @@ namespace StockSharp.Algo
 	/// </summary>
 	public static class SecurityIdGenerator
 	{
-		/// <summary>The id of the code on the board (the class is not part of it).</summary>
+		/// <summary>
+		/// The id of the code on the board (the class is not part of it).
+		/// </summary>
 		public static string GenerateId(string code, string @class, ExchangeBoard board)
 		{
 			if (code == null)
@@ -110,7 +134,9 @@ namespace StockSharp.Algo
 			return code + "@" + board.Code;
 		}
 
-		/// <summary>The code and the board code of the id.</summary>
+		/// <summary>
+		/// The code and the board code of the id.
+		/// </summary>
 		public static Tuple<string, string> GetInfo(string id)
 		{
 			if (id == null)

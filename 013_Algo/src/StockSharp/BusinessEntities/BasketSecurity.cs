@@ -7,7 +7,9 @@ namespace StockSharp.BusinessEntities
 	/// </summary>
 	public class BasketSecurity : Security
 	{
-		/// <summary>The securities of the basket.</summary>
+		/// <summary>
+		/// The securities of the basket.
+		/// </summary>
 		public SynchronizedList<Security> InnerSecurities { get; } = new SynchronizedList<Security>();
 	}
 

@@ -10,19 +10,29 @@ namespace StockSharp.BusinessEntities
 	/// </summary>
 	public class Exchange
 	{
-		/// <summary>The name.</summary>
+		/// <summary>
+		/// The name.
+		/// </summary>
 		public string Name { get; set; }
 
-		/// <summary>The English name.</summary>
+		/// <summary>
+		/// The English name.
+		/// </summary>
 		public string EngName { get; set; }
 
-		/// <summary>The Russian name.</summary>
+		/// <summary>
+		/// The Russian name.
+		/// </summary>
 		public string RusName { get; set; }
 
-		/// <summary>The time zone.</summary>
+		/// <summary>
+		/// The time zone.
+		/// </summary>
 		public TimeZoneInfo TimeZoneInfo { get; set; }
 
-		/// <summary>The working hours; round the clock unless set.</summary>
+		/// <summary>
+		/// The working hours; round the clock unless set.
+		/// </summary>
 		public WorkingTime WorkingTime { get; set; } = new WorkingTime();
 
 		/// <summary>
@@ -43,7 +53,9 @@ namespace StockSharp.BusinessEntities
 	/// </summary>
 	public class WorkingTime
 	{
-		/// <summary>The periods; one period of the whole day by default.</summary>
+		/// <summary>
+		/// The periods; one period of the whole day by default.
+		/// </summary>
 		public Range<TimeSpan>[] Times { get; set; } = { new Range<TimeSpan>(TimeSpan.Zero, TimeSpan.FromDays(1)) };
 	}
 }

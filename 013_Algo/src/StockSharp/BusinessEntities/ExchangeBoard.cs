@@ -10,16 +10,24 @@ namespace StockSharp.BusinessEntities
 	{
 		private static readonly Dictionary<string, ExchangeBoard> _boards = new Dictionary<string, ExchangeBoard>(StringComparer.InvariantCultureIgnoreCase);
 
-		/// <summary>The board code.</summary>
+		/// <summary>
+		/// The board code.
+		/// </summary>
 		public string Code { get; set; }
 
-		/// <summary>The exchange.</summary>
+		/// <summary>
+		/// The exchange.
+		/// </summary>
 		public Exchange Exchange { get; set; }
 
-		/// <summary>The Moscow exchange's stock board.</summary>
+		/// <summary>
+		/// The Moscow exchange's stock board.
+		/// </summary>
 		public static readonly ExchangeBoard Micex = GetBoard("MICEX", c => new ExchangeBoard { Code = c, Exchange = new Exchange { Name = "MICEX" } });
 
-		/// <summary>The Moscow exchange's derivatives board.</summary>
+		/// <summary>
+		/// The Moscow exchange's derivatives board.
+		/// </summary>
 		public static readonly ExchangeBoard Forts = GetBoard("FORTS", c => new ExchangeBoard { Code = c, Exchange = new Exchange { Name = "RTS" } });
 
 		/// <summary>

@@ -19,34 +19,54 @@ namespace StockSharp.BusinessEntities
 			Security = security;
 		}
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public Security Security { get; }
 
-		/// <summary>The bids, best first.</summary>
+		/// <summary>
+		/// The bids, best first.
+		/// </summary>
 		public Quote[] Bids { get; private set; } = Array.Empty<Quote>();
 
-		/// <summary>The asks, best first.</summary>
+		/// <summary>
+		/// The asks, best first.
+		/// </summary>
 		public Quote[] Asks { get; private set; } = Array.Empty<Quote>();
 
-		/// <summary>The connector of the security.</summary>
+		/// <summary>
+		/// The connector of the security.
+		/// </summary>
 		public ITrader Trader => Security.Trader;
 
-		/// <summary>The best ask price less the best bid price; 0 when a side is empty.</summary>
+		/// <summary>
+		/// The best ask price less the best bid price; 0 when a side is empty.
+		/// </summary>
 		public decimal SpreadPrice => BestBid == null || BestAsk == null ? 0 : BestAsk.Price - BestBid.Price;
 
-		/// <summary>Raised after every change of the quotes.</summary>
+		/// <summary>
+		/// Raised after every change of the quotes.
+		/// </summary>
 		public event Action QuotesChanged;
 
-		/// <summary>The best bid, or null.</summary>
+		/// <summary>
+		/// The best bid, or null.
+		/// </summary>
 		public Quote BestBid => Bids.FirstOrDefault();
 
-		/// <summary>The best ask, or null.</summary>
+		/// <summary>
+		/// The best ask, or null.
+		/// </summary>
 		public Quote BestAsk => Asks.FirstOrDefault();
 
-		/// <summary>The time of the last change.</summary>
+		/// <summary>
+		/// The time of the last change.
+		/// </summary>
 		public DateTimeOffset LastChangeTime { get; set; }
 
-		/// <summary>Replace the quotes.</summary>
+		/// <summary>
+		/// Replace the quotes.
+		/// </summary>
 		public MarketDepth Update(Quote[] bids, Quote[] asks, DateTimeOffset time)
 		{
 			Bids = bids.OrderByDescending(q => q.Price).ToArray();

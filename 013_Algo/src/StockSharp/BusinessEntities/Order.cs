@@ -15,40 +15,64 @@ namespace StockSharp.BusinessEntities
 		private OrderStates _state;
 		private decimal _balance;
 
-		/// <summary>The exchange's id.</summary>
+		/// <summary>
+		/// The exchange's id.
+		/// </summary>
 		public long? Id { get; set; }
 
-		/// <summary>The registration id the connector gave.</summary>
+		/// <summary>
+		/// The registration id the connector gave.
+		/// </summary>
 		public long TransactionId { get; set; }
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public Security Security { get; set; }
 
-		/// <summary>The portfolio.</summary>
+		/// <summary>
+		/// The portfolio.
+		/// </summary>
 		public Portfolio Portfolio { get; set; }
 
-		/// <summary>The side.</summary>
+		/// <summary>
+		/// The side.
+		/// </summary>
 		public Sides Direction { get; set; }
 
-		/// <summary>The type.</summary>
+		/// <summary>
+		/// The type.
+		/// </summary>
 		public OrderTypes Type { get; set; }
 
-		/// <summary>The price (0 for market orders).</summary>
+		/// <summary>
+		/// The price (0 for market orders).
+		/// </summary>
 		public decimal Price { get; set; }
 
-		/// <summary>The volume.</summary>
+		/// <summary>
+		/// The volume.
+		/// </summary>
 		public decimal Volume { get; set; }
 
-		/// <summary>The order a stop order made when it triggered.</summary>
+		/// <summary>
+		/// The order a stop order made when it triggered.
+		/// </summary>
 		public Order DerivedOrder { get; set; }
 
-		/// <summary>Extra values kept with the order.</summary>
+		/// <summary>
+		/// Extra values kept with the order.
+		/// </summary>
 		public IDictionary<object, object> ExtensionInfo { get; set; } = new Dictionary<object, object>();
 
-		/// <summary>When the order was registered.</summary>
+		/// <summary>
+		/// When the order was registered.
+		/// </summary>
 		public DateTimeOffset Time { get; set; }
 
-		/// <summary>The volume not yet matched.</summary>
+		/// <summary>
+		/// The volume not yet matched.
+		/// </summary>
 		public decimal Balance
 		{
 			get => _balance;
@@ -59,7 +83,9 @@ namespace StockSharp.BusinessEntities
 			}
 		}
 
-		/// <summary>The state.</summary>
+		/// <summary>
+		/// The state.
+		/// </summary>
 		public OrderStates State
 		{
 			get => _state;
@@ -70,7 +96,9 @@ namespace StockSharp.BusinessEntities
 			}
 		}
 
-		/// <summary>The connector the order was registered through.</summary>
+		/// <summary>
+		/// The connector the order was registered through.
+		/// </summary>
 		public ITrader Trader
 		{
 			get => _trader;
@@ -95,10 +123,14 @@ namespace StockSharp.BusinessEntities
 	/// </summary>
 	public class OrderFail
 	{
-		/// <summary>The order.</summary>
+		/// <summary>
+		/// The order.
+		/// </summary>
 		public Order Order { get; set; }
 
-		/// <summary>The reason.</summary>
+		/// <summary>
+		/// The reason.
+		/// </summary>
 		public Exception Error { get; set; }
 	}
 
@@ -107,10 +139,14 @@ namespace StockSharp.BusinessEntities
 	/// </summary>
 	public enum OrderDirections
 	{
-		/// <summary>Buy.</summary>
+		/// <summary>
+		/// Buy.
+		/// </summary>
 		Buy,
 
-		/// <summary>Sell.</summary>
+		/// <summary>
+		/// Sell.
+		/// </summary>
 		Sell,
 	}
 }

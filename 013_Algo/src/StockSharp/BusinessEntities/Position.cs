@@ -13,25 +13,39 @@ namespace StockSharp.BusinessEntities
 		private decimal _currentValue;
 		private decimal _beginValue;
 
-		/// <summary>The portfolio.</summary>
+		/// <summary>
+		/// The portfolio.
+		/// </summary>
 		public Portfolio Portfolio { get; set; }
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public Security Security { get; set; }
 
-		/// <summary>The depository name.</summary>
+		/// <summary>
+		/// The depository name.
+		/// </summary>
 		public string DepoName { get; set; }
 
-		/// <summary>The strategy the position belongs to.</summary>
+		/// <summary>
+		/// The strategy the position belongs to.
+		/// </summary>
 		public string StrategyId { get; set; }
 
-		/// <summary>When the position last changed.</summary>
+		/// <summary>
+		/// When the position last changed.
+		/// </summary>
 		public DateTimeOffset LastChangeTime { get; set; }
 
-		/// <summary>When the last change arrived on this machine.</summary>
+		/// <summary>
+		/// When the last change arrived on this machine.
+		/// </summary>
 		public DateTimeOffset LocalTime { get; set; }
 
-		/// <summary>The value at the start.</summary>
+		/// <summary>
+		/// The value at the start.
+		/// </summary>
 		public decimal BeginValue
 		{
 			get => _beginValue;
@@ -42,7 +56,9 @@ namespace StockSharp.BusinessEntities
 			}
 		}
 
-		/// <summary>The current value.</summary>
+		/// <summary>
+		/// The current value.
+		/// </summary>
 		public decimal CurrentValue
 		{
 			get => _currentValue;
@@ -56,13 +72,19 @@ namespace StockSharp.BusinessEntities
 		/// <inheritdoc />
 		public event PropertyChangedEventHandler PropertyChanged;
 
-		/// <summary>Raise <see cref="PropertyChanged"/>.</summary>
+		/// <summary>
+		/// Raise <see cref="PropertyChanged"/>.
+		/// </summary>
 		protected void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
 
-		/// <summary>Raise <see cref="PropertyChanged"/>.</summary>
+		/// <summary>
+		/// Raise <see cref="PropertyChanged"/>.
+		/// </summary>
 		protected void NotifyChanged(string name) => OnPropertyChanged(name);
 
-		/// <summary>Copies the values into the other position (raising its change notices).</summary>
+		/// <summary>
+		/// Copies the values into the other position (raising its change notices).
+		/// </summary>
 		public void CopyTo(Position destination)
 		{
 			if (destination == null)
@@ -87,16 +109,24 @@ namespace StockSharp.BusinessEntities
 	/// </summary>
 	public class Portfolio : Position
 	{
-		/// <summary>The name.</summary>
+		/// <summary>
+		/// The name.
+		/// </summary>
 		public string Name { get; set; }
 
-		/// <summary>The connector the portfolio belongs to.</summary>
+		/// <summary>
+		/// The connector the portfolio belongs to.
+		/// </summary>
 		public ITrader Trader { get; set; }
 
-		/// <summary>The board.</summary>
+		/// <summary>
+		/// The board.
+		/// </summary>
 		public ExchangeBoard Board { get; set; }
 
-		/// <summary>The state.</summary>
+		/// <summary>
+		/// The state.
+		/// </summary>
 		public PortfolioStates? State { get; set; }
 
 		/// <inheritdoc />

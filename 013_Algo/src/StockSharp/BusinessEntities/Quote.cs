@@ -7,16 +7,24 @@ namespace StockSharp.BusinessEntities
 	/// </summary>
 	public class Quote
 	{
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public Security Security { get; set; }
 
-		/// <summary>The side.</summary>
+		/// <summary>
+		/// The side.
+		/// </summary>
 		public Sides OrderDirection { get; set; }
 
-		/// <summary>The price.</summary>
+		/// <summary>
+		/// The price.
+		/// </summary>
 		public decimal Price { get; set; }
 
-		/// <summary>The volume.</summary>
+		/// <summary>
+		/// The volume.
+		/// </summary>
 		public decimal Volume { get; set; }
 
 		/// <inheritdoc />

@@ -9,25 +9,39 @@ namespace StockSharp.BusinessEntities
 	/// </summary>
 	public class Trade
 	{
-		/// <summary>The trade id.</summary>
+		/// <summary>
+		/// The trade id.
+		/// </summary>
 		public long Id { get; set; }
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public Security Security { get; set; }
 
-		/// <summary>The time, in the machine's offset.</summary>
+		/// <summary>
+		/// The time, in the machine's offset.
+		/// </summary>
 		public DateTimeOffset Time { get; set; }
 
-		/// <summary>The price.</summary>
+		/// <summary>
+		/// The price.
+		/// </summary>
 		public decimal Price { get; set; }
 
-		/// <summary>The volume.</summary>
+		/// <summary>
+		/// The volume.
+		/// </summary>
 		public decimal Volume { get; set; }
 
-		/// <summary>The initiator's side.</summary>
+		/// <summary>
+		/// The initiator's side.
+		/// </summary>
 		public Sides? OrderDirection { get; set; }
 
-		/// <summary>The open interest after the trade.</summary>
+		/// <summary>
+		/// The open interest after the trade.
+		/// </summary>
 		public decimal? OpenInterest { get; set; }
 
 		/// <inheritdoc />
@@ -39,10 +53,14 @@ namespace StockSharp.BusinessEntities
 	/// </summary>
 	public class MyTrade
 	{
-		/// <summary>The trade.</summary>
+		/// <summary>
+		/// The trade.
+		/// </summary>
 		public Trade Trade { get; set; }
 
-		/// <summary>The order.</summary>
+		/// <summary>
+		/// The order.
+		/// </summary>
 		public Order Order { get; set; }
 
 		/// <inheritdoc />

@@ -18,19 +18,29 @@ namespace StockSharp.BusinessEntities
 			Type = type;
 		}
 
-		/// <summary>The value.</summary>
+		/// <summary>
+		/// The value.
+		/// </summary>
 		public decimal Value { get; }
 
-		/// <summary>The unit.</summary>
+		/// <summary>
+		/// The unit.
+		/// </summary>
 		public UnitTypes Type { get; }
 
-		/// <summary>The security whose price step a <see cref="UnitTypes.Step"/> value counts.</summary>
+		/// <summary>
+		/// The security whose price step a <see cref="UnitTypes.Step"/> value counts.
+		/// </summary>
 		public Security Security { get; set; }
 
-		/// <summary>An absolute value.</summary>
+		/// <summary>
+		/// An absolute value.
+		/// </summary>
 		public static implicit operator Unit(decimal value) => new Unit(value);
 
-		/// <summary>The absolute value (a step value needs <see cref="Security"/>; a percent has none).</summary>
+		/// <summary>
+		/// The absolute value (a step value needs <see cref="Security"/>; a percent has none).
+		/// </summary>
 		public static explicit operator decimal(Unit unit)
 		{
 			if (unit == null)
@@ -72,16 +82,24 @@ namespace StockSharp.BusinessEntities
 			return left.Type == right.Type && left.Type == UnitTypes.Percent ? left.Value.CompareTo(right.Value) : ((decimal)left).CompareTo((decimal)right);
 		}
 
-		/// <summary>The sum; a percent on the right is a percent of the left.</summary>
+		/// <summary>
+		/// The sum; a percent on the right is a percent of the left.
+		/// </summary>
 		public static Unit operator +(Unit left, Unit right) => Apply(left, right, (a, b) => a + b);
 
-		/// <summary>The difference; a percent on the right is a percent of the left.</summary>
+		/// <summary>
+		/// The difference; a percent on the right is a percent of the left.
+		/// </summary>
 		public static Unit operator -(Unit left, Unit right) => Apply(left, right, (a, b) => a - b);
 
-		/// <summary>Whether the left is greater.</summary>
+		/// <summary>
+		/// Whether the left is greater.
+		/// </summary>
 		public static bool operator >(Unit left, Unit right) => Compare(left, right) > 0;
 
-		/// <summary>Whether the left is less.</summary>
+		/// <summary>
+		/// Whether the left is less.
+		/// </summary>
 		public static bool operator <(Unit left, Unit right) => Compare(left, right) < 0;
 
 		/// <inheritdoc />

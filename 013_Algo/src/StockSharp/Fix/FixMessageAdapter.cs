@@ -26,10 +26,14 @@ namespace StockSharp.Fix
 	/// </summary>
 	public enum FixDialects
 	{
-		/// <summary>Plain FIX 4.4.</summary>
+		/// <summary>
+		/// Plain FIX 4.4.
+		/// </summary>
 		Default,
 
-		/// <summary>The QUIK terminal's Lua FIX server.</summary>
+		/// <summary>
+		/// The QUIK terminal's Lua FIX server.
+		/// </summary>
 		Quik,
 	}
 
@@ -51,25 +55,39 @@ namespace StockSharp.Fix
 		{
 		}
 
-		/// <summary>The login (Username).</summary>
+		/// <summary>
+		/// The login (Username).
+		/// </summary>
 		public string Login { get; set; }
 
-		/// <summary>The password.</summary>
+		/// <summary>
+		/// The password.
+		/// </summary>
 		public SecureString Password { get; set; }
 
-		/// <summary>The server address.</summary>
+		/// <summary>
+		/// The server address.
+		/// </summary>
 		public EndPoint Address { get; set; }
 
-		/// <summary>The server's comp id.</summary>
+		/// <summary>
+		/// The server's comp id.
+		/// </summary>
 		public string TargetCompId { get; set; }
 
-		/// <summary>The client's comp id.</summary>
+		/// <summary>
+		/// The client's comp id.
+		/// </summary>
 		public string SenderCompId { get; set; }
 
-		/// <summary>The server's dialect.</summary>
+		/// <summary>
+		/// The server's dialect.
+		/// </summary>
 		public FixDialects Dialect { get; set; }
 
-		/// <summary>The heartbeat interval.</summary>
+		/// <summary>
+		/// The heartbeat interval.
+		/// </summary>
 		public TimeSpan HeartbeatInterval { get; set; } = TimeSpan.FromSeconds(30);
 
 		/// <inheritdoc />
@@ -90,18 +108,26 @@ namespace StockSharp.Fix
 			}
 		}
 
-		/// <summary>Turn an in-message into FIX and send it.</summary>
+		/// <summary>
+		/// Turn an in-message into FIX and send it.
+		/// </summary>
 		protected abstract void OnSendFixMessage(Message message);
 
-		/// <summary>Handle an application message of the server.</summary>
+		/// <summary>
+		/// Handle an application message of the server.
+		/// </summary>
 		protected abstract void OnFixMessage(QuickFix.Message message);
 
-		/// <summary>Called after the logon.</summary>
+		/// <summary>
+		/// Called after the logon.
+		/// </summary>
 		protected virtual void OnLoggedOn()
 		{
 		}
 
-		/// <summary>Send a FIX message to the server.</summary>
+		/// <summary>
+		/// Send a FIX message to the server.
+		/// </summary>
 		protected void Send(QuickFix.Message message)
 		{
 			if (!_isLoggedOn || !Session.SendToTarget(message, _sessionId))

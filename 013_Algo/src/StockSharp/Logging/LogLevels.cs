@@ -5,16 +5,24 @@ namespace StockSharp.Logging
 	/// </summary>
 	public enum LogLevels
 	{
-		/// <summary>Debug messages and above.</summary>
+		/// <summary>
+		/// Debug messages and above.
+		/// </summary>
 		Debug,
 
-		/// <summary>Information and above.</summary>
+		/// <summary>
+		/// Information and above.
+		/// </summary>
 		Info,
 
-		/// <summary>Warnings and errors.</summary>
+		/// <summary>
+		/// Warnings and errors.
+		/// </summary>
 		Warning,
 
-		/// <summary>Errors only.</summary>
+		/// <summary>
+		/// Errors only.
+		/// </summary>
 		Error,
 	}
 }

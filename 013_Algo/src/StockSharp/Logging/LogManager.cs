@@ -28,16 +28,24 @@ namespace StockSharp.Logging
 			_sources.Add(new UnhandledExceptionSource());
 		}
 
-		/// <summary>The source of the application's own messages (one of <see cref="Sources"/>).</summary>
+		/// <summary>
+		/// The source of the application's own messages (one of <see cref="Sources"/>).
+		/// </summary>
 		public ILogReceiver Application { get; } = new ApplicationReceiver();
 
-		/// <summary>Whether messages not yet written are dropped on dispose (messages are written at once here, so none are pending).</summary>
+		/// <summary>
+		/// Whether messages not yet written are dropped on dispose (messages are written at once here, so none are pending).
+		/// </summary>
 		public bool ClearPendingOnDispose { get; set; } = true;
 
-		/// <summary>The sources; an added source's messages go to the listeners.</summary>
+		/// <summary>
+		/// The sources; an added source's messages go to the listeners.
+		/// </summary>
 		public ICollection<ILogSource> Sources => _sources;
 
-		/// <summary>The listeners.</summary>
+		/// <summary>
+		/// The listeners.
+		/// </summary>
 		public ICollection<ILogListener> Listeners { get; } = new SynchronizedList<ILogListener>();
 
 		private void OnLog(LogMessage message)
@@ -109,7 +117,9 @@ namespace StockSharp.Logging
 			_fileName = fileName;
 		}
 
-		/// <summary>The folder of the file; made when missing.</summary>
+		/// <summary>
+		/// The folder of the file; made when missing.
+		/// </summary>
 		public string LogDirectory { get; set; }
 
 		/// <inheritdoc />

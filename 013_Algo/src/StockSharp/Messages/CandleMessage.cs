@@ -15,28 +15,44 @@ namespace StockSharp.Messages
 		{
 		}
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public SecurityId SecurityId { get; set; }
 
-		/// <summary>The time of the first value.</summary>
+		/// <summary>
+		/// The time of the first value.
+		/// </summary>
 		public DateTimeOffset OpenTime { get; set; }
 
-		/// <summary>The open price.</summary>
+		/// <summary>
+		/// The open price.
+		/// </summary>
 		public decimal OpenPrice { get; set; }
 
-		/// <summary>The highest price.</summary>
+		/// <summary>
+		/// The highest price.
+		/// </summary>
 		public decimal HighPrice { get; set; }
 
-		/// <summary>The lowest price.</summary>
+		/// <summary>
+		/// The lowest price.
+		/// </summary>
 		public decimal LowPrice { get; set; }
 
-		/// <summary>The close price.</summary>
+		/// <summary>
+		/// The close price.
+		/// </summary>
 		public decimal ClosePrice { get; set; }
 
-		/// <summary>The volume.</summary>
+		/// <summary>
+		/// The volume.
+		/// </summary>
 		public decimal TotalVolume { get; set; }
 
-		/// <summary>The state.</summary>
+		/// <summary>
+		/// The state.
+		/// </summary>
 		public CandleStates State { get; set; }
 	}
 
@@ -45,7 +61,9 @@ namespace StockSharp.Messages
 	/// </summary>
 	public class TimeFrameCandleMessage : CandleMessage
 	{
-		/// <summary>The time frame.</summary>
+		/// <summary>
+		/// The time frame.
+		/// </summary>
 		public TimeSpan TimeFrame { get; set; }
 	}
 }

@@ -1,127 +1,205 @@
 namespace StockSharp.Messages
 {
-	/// <summary>Order sides.</summary>
+	/// <summary>
+	/// Order sides.
+	/// </summary>
 	public enum Sides
 	{
-		/// <summary>Buy.</summary>
+		/// <summary>
+		/// Buy.
+		/// </summary>
 		Buy,
 
-		/// <summary>Sell.</summary>
+		/// <summary>
+		/// Sell.
+		/// </summary>
 		Sell,
 	}
 
-	/// <summary>Order states.</summary>
+	/// <summary>
+	/// Order states.
+	/// </summary>
 	public enum OrderStates
 	{
-		/// <summary>Not sent yet.</summary>
+		/// <summary>
+		/// Not sent yet.
+		/// </summary>
 		None,
 
-		/// <summary>Sent, no reply yet.</summary>
+		/// <summary>
+		/// Sent, no reply yet.
+		/// </summary>
 		Pending,
 
-		/// <summary>Refused.</summary>
+		/// <summary>
+		/// Refused.
+		/// </summary>
 		Failed,
 
-		/// <summary>Accepted, in the book.</summary>
+		/// <summary>
+		/// Accepted, in the book.
+		/// </summary>
 		Active,
 
-		/// <summary>Matched or cancelled.</summary>
+		/// <summary>
+		/// Matched or cancelled.
+		/// </summary>
 		Done,
 	}
 
-	/// <summary>Order types.</summary>
+	/// <summary>
+	/// Order types.
+	/// </summary>
 	public enum OrderTypes
 	{
-		/// <summary>Limit.</summary>
+		/// <summary>
+		/// Limit.
+		/// </summary>
 		Limit,
 
-		/// <summary>Market.</summary>
+		/// <summary>
+		/// Market.
+		/// </summary>
 		Market,
 
-		/// <summary>Conditional (stop).</summary>
+		/// <summary>
+		/// Conditional (stop).
+		/// </summary>
 		Conditional,
 	}
 
-	/// <summary>Security types.</summary>
+	/// <summary>
+	/// Security types.
+	/// </summary>
 	public enum SecurityTypes
 	{
-		/// <summary>Stock.</summary>
+		/// <summary>
+		/// Stock.
+		/// </summary>
 		Stock,
 
-		/// <summary>Future.</summary>
+		/// <summary>
+		/// Future.
+		/// </summary>
 		Future,
 
-		/// <summary>Option.</summary>
+		/// <summary>
+		/// Option.
+		/// </summary>
 		Option,
 
-		/// <summary>Index.</summary>
+		/// <summary>
+		/// Index.
+		/// </summary>
 		Index,
 
-		/// <summary>Currency.</summary>
+		/// <summary>
+		/// Currency.
+		/// </summary>
 		Currency,
 
-		/// <summary>Bond.</summary>
+		/// <summary>
+		/// Bond.
+		/// </summary>
 		Bond,
 
-		/// <summary>Forward.</summary>
+		/// <summary>
+		/// Forward.
+		/// </summary>
 		Forward,
 	}
 
-	/// <summary>Option types.</summary>
+	/// <summary>
+	/// Option types.
+	/// </summary>
 	public enum OptionTypes
 	{
-		/// <summary>Call.</summary>
+		/// <summary>
+		/// Call.
+		/// </summary>
 		Call,
 
-		/// <summary>Put.</summary>
+		/// <summary>
+		/// Put.
+		/// </summary>
 		Put,
 	}
 
-	/// <summary>Candle states.</summary>
+	/// <summary>
+	/// Candle states.
+	/// </summary>
 	public enum CandleStates
 	{
-		/// <summary>Not started.</summary>
+		/// <summary>
+		/// Not started.
+		/// </summary>
 		None,
 
-		/// <summary>Forming.</summary>
+		/// <summary>
+		/// Forming.
+		/// </summary>
 		Active,
 
-		/// <summary>Finished.</summary>
+		/// <summary>
+		/// Finished.
+		/// </summary>
 		Finished,
 	}
 
-	/// <summary>Kinds of market data to subscribe to.</summary>
+	/// <summary>
+	/// Kinds of market data to subscribe to.
+	/// </summary>
 	public enum MarketDataTypes
 	{
-		/// <summary>Level1 values.</summary>
+		/// <summary>
+		/// Level1 values.
+		/// </summary>
 		Level1,
 
-		/// <summary>Order books.</summary>
+		/// <summary>
+		/// Order books.
+		/// </summary>
 		MarketDepth,
 
-		/// <summary>Tick trades.</summary>
+		/// <summary>
+		/// Tick trades.
+		/// </summary>
 		Trades,
 
-		/// <summary>Order log.</summary>
+		/// <summary>
+		/// Order log.
+		/// </summary>
 		OrderLog,
 
-		/// <summary>Time-frame candles.</summary>
+		/// <summary>
+		/// Time-frame candles.
+		/// </summary>
 		CandleTimeFrame,
 	}
 
-	/// <summary>Kinds of executions.</summary>
+	/// <summary>
+	/// Kinds of executions.
+	/// </summary>
 	public enum ExecutionTypes
 	{
-		/// <summary>A tick trade of the market.</summary>
+		/// <summary>
+		/// A tick trade of the market.
+		/// </summary>
 		Tick,
 
-		/// <summary>An own trade.</summary>
+		/// <summary>
+		/// An own trade.
+		/// </summary>
 		Trade,
 
-		/// <summary>An own order's state.</summary>
+		/// <summary>
+		/// An own order's state.
+		/// </summary>
 		Order,
 
-		/// <summary>An order log entry.</summary>
+		/// <summary>
+		/// An order log entry.
+		/// </summary>
 		OrderLog,
 	}
 
@@ -130,23 +208,35 @@ namespace StockSharp.Messages
 	/// </summary>
 	public enum OrderStatus
 	{
-		/// <summary>Sent to the server.</summary>
+		/// <summary>
+		/// Sent to the server.
+		/// </summary>
 		SentToServer,
 
-		/// <summary>Received by the server.</summary>
+		/// <summary>
+		/// Received by the server.
+		/// </summary>
 		ReceivedByServer,
 
-		/// <summary>Accepted by the exchange.</summary>
+		/// <summary>
+		/// Accepted by the exchange.
+		/// </summary>
 		Accepted,
 	}
 
-	/// <summary>Security states.</summary>
+	/// <summary>
+	/// Security states.
+	/// </summary>
 	public enum SecurityStates
 	{
-		/// <summary>Trading.</summary>
+		/// <summary>
+		/// Trading.
+		/// </summary>
 		Trading,
 
-		/// <summary>Stopped.</summary>
+		/// <summary>
+		/// Stopped.
+		/// </summary>
 		Stopped,
 	}
 
@@ -155,13 +245,19 @@ namespace StockSharp.Messages
 	/// </summary>
 	public enum UnitTypes
 	{
-		/// <summary>An absolute amount.</summary>
+		/// <summary>
+		/// An absolute amount.
+		/// </summary>
 		Absolute,
 
-		/// <summary>A percent.</summary>
+		/// <summary>
+		/// A percent.
+		/// </summary>
 		Percent,
 
-		/// <summary>A number of price steps.</summary>
+		/// <summary>
+		/// A number of price steps.
+		/// </summary>
 		Step,
 	}
 }

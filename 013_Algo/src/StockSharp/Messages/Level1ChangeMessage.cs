@@ -3,106 +3,174 @@ namespace StockSharp.Messages
 	using System;
 	using System.Collections.Generic;
 
-	/// <summary>Level1 fields.</summary>
+	/// <summary>
+	/// Level1 fields.
+	/// </summary>
 	public enum Level1Fields
 	{
-		/// <summary>Best bid price.</summary>
+		/// <summary>
+		/// Best bid price.
+		/// </summary>
 		BestBidPrice,
 
-		/// <summary>Best bid volume.</summary>
+		/// <summary>
+		/// Best bid volume.
+		/// </summary>
 		BestBidVolume,
 
-		/// <summary>Best ask price.</summary>
+		/// <summary>
+		/// Best ask price.
+		/// </summary>
 		BestAskPrice,
 
-		/// <summary>Best ask volume.</summary>
+		/// <summary>
+		/// Best ask volume.
+		/// </summary>
 		BestAskVolume,
 
-		/// <summary>Number of bids.</summary>
+		/// <summary>
+		/// Number of bids.
+		/// </summary>
 		BidsCount,
 
-		/// <summary>Number of asks.</summary>
+		/// <summary>
+		/// Number of asks.
+		/// </summary>
 		AsksCount,
 
-		/// <summary>Open interest.</summary>
+		/// <summary>
+		/// Open interest.
+		/// </summary>
 		OpenInterest,
 
-		/// <summary>Last trade price.</summary>
+		/// <summary>
+		/// Last trade price.
+		/// </summary>
 		LastTradePrice,
 
-		/// <summary>Last trade volume.</summary>
+		/// <summary>
+		/// Last trade volume.
+		/// </summary>
 		LastTradeVolume,
 
-		/// <summary>Last trade time.</summary>
+		/// <summary>
+		/// Last trade time.
+		/// </summary>
 		LastTradeTime,
 
-		/// <summary>Implied volatility.</summary>
+		/// <summary>
+		/// Implied volatility.
+		/// </summary>
 		ImpliedVolatility,
 
-		/// <summary>Theoretical price.</summary>
+		/// <summary>
+		/// Theoretical price.
+		/// </summary>
 		TheorPrice,
 
-		/// <summary>Price step.</summary>
+		/// <summary>
+		/// Price step.
+		/// </summary>
 		PriceStep,
 
-		/// <summary>Price of one step.</summary>
+		/// <summary>
+		/// Price of one step.
+		/// </summary>
 		StepPrice,
 
-		/// <summary>Close price.</summary>
+		/// <summary>
+		/// Close price.
+		/// </summary>
 		ClosePrice,
 
-		/// <summary>State.</summary>
+		/// <summary>
+		/// State.
+		/// </summary>
 		State,
 
-		/// <summary>Yield.</summary>
+		/// <summary>
+		/// Yield.
+		/// </summary>
 		Yield,
 
-		/// <summary>Accrued coupon income.</summary>
+		/// <summary>
+		/// Accrued coupon income.
+		/// </summary>
 		AccruedCouponIncome,
 
-		/// <summary>Bids volume.</summary>
+		/// <summary>
+		/// Bids volume.
+		/// </summary>
 		BidsVolume,
 
-		/// <summary>Asks volume.</summary>
+		/// <summary>
+		/// Asks volume.
+		/// </summary>
 		AsksVolume,
 
-		/// <summary>High bid price.</summary>
+		/// <summary>
+		/// High bid price.
+		/// </summary>
 		HighBidPrice,
 
-		/// <summary>Low ask price.</summary>
+		/// <summary>
+		/// Low ask price.
+		/// </summary>
 		LowAskPrice,
 
-		/// <summary>Trades count.</summary>
+		/// <summary>
+		/// Trades count.
+		/// </summary>
 		TradesCount,
 
-		/// <summary>Low price.</summary>
+		/// <summary>
+		/// Low price.
+		/// </summary>
 		LowPrice,
 
-		/// <summary>High price.</summary>
+		/// <summary>
+		/// High price.
+		/// </summary>
 		HighPrice,
 
-		/// <summary>Open price.</summary>
+		/// <summary>
+		/// Open price.
+		/// </summary>
 		OpenPrice,
 
-		/// <summary>Change.</summary>
+		/// <summary>
+		/// Change.
+		/// </summary>
 		Change,
 
-		/// <summary>Volume.</summary>
+		/// <summary>
+		/// Volume.
+		/// </summary>
 		Volume,
 
-		/// <summary>Average price.</summary>
+		/// <summary>
+		/// Average price.
+		/// </summary>
 		AveragePrice,
 
-		/// <summary>Max price.</summary>
+		/// <summary>
+		/// Max price.
+		/// </summary>
 		MaxPrice,
 
-		/// <summary>Min price.</summary>
+		/// <summary>
+		/// Min price.
+		/// </summary>
 		MinPrice,
 
-		/// <summary>Margin buy.</summary>
+		/// <summary>
+		/// Margin buy.
+		/// </summary>
 		MarginBuy,
 
-		/// <summary>Margin sell.</summary>
+		/// <summary>
+		/// Margin sell.
+		/// </summary>
 		MarginSell,
 	}
 
@@ -119,29 +187,43 @@ namespace StockSharp.Messages
 		{
 		}
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public SecurityId SecurityId { get; set; }
 
-		/// <summary>The server time of the change.</summary>
+		/// <summary>
+		/// The server time of the change.
+		/// </summary>
 		public DateTimeOffset ServerTime { get; set; }
 
-		/// <summary>The changed values.</summary>
+		/// <summary>
+		/// The changed values.
+		/// </summary>
 		public IDictionary<Level1Fields, object> Changes { get; private set; } = new Dictionary<Level1Fields, object>();
 
-		/// <summary>Set a value.</summary>
+		/// <summary>
+		/// Set a value.
+		/// </summary>
 		public Level1ChangeMessage Add(Level1Fields field, object value)
 		{
 			Changes[field] = value;
 			return this;
 		}
 
-		/// <summary>Set a value unless it is zero.</summary>
+		/// <summary>
+		/// Set a value unless it is zero.
+		/// </summary>
 		public Level1ChangeMessage TryAdd(Level1Fields field, decimal value) => value == 0 ? this : Add(field, value);
 
-		/// <summary>Set a value unless it is zero.</summary>
+		/// <summary>
+		/// Set a value unless it is zero.
+		/// </summary>
 		public Level1ChangeMessage TryAdd(Level1Fields field, int value) => value == 0 ? this : Add(field, value);
 
-		/// <summary>Set a value unless it is empty or zero.</summary>
+		/// <summary>
+		/// Set a value unless it is empty or zero.
+		/// </summary>
 		public Level1ChangeMessage TryAdd(Level1Fields field, decimal? value) => value == null ? this : TryAdd(field, value.Value);
 
 		/// <inheritdoc />

@@ -15,25 +15,39 @@ namespace StockSharp.Messages
 		{
 		}
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public SecurityId SecurityId { get; set; }
 
-		/// <summary>The data kind.</summary>
+		/// <summary>
+		/// The data kind.
+		/// </summary>
 		public MarketDataTypes DataType { get; set; }
 
-		/// <summary>The kind's argument (a candle's time frame).</summary>
+		/// <summary>
+		/// The kind's argument (a candle's time frame).
+		/// </summary>
 		public object Arg { get; set; }
 
-		/// <summary>Subscribe (true) or unsubscribe.</summary>
+		/// <summary>
+		/// Subscribe (true) or unsubscribe.
+		/// </summary>
 		public bool IsSubscribe { get; set; }
 
-		/// <summary>The request id.</summary>
+		/// <summary>
+		/// The request id.
+		/// </summary>
 		public long TransactionId { get; set; }
 
-		/// <summary>The id of the request a reply answers.</summary>
+		/// <summary>
+		/// The id of the request a reply answers.
+		/// </summary>
 		public long OriginalTransactionId { get; set; }
 
-		/// <summary>The error of a refused request.</summary>
+		/// <summary>
+		/// The error of a refused request.
+		/// </summary>
 		public Exception Error { get; set; }
 	}
 }

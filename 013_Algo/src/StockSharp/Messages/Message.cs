@@ -2,91 +2,149 @@ namespace StockSharp.Messages
 {
 	using System;
 
-	/// <summary>Message types.</summary>
+	/// <summary>
+	/// Message types.
+	/// </summary>
 	public enum MessageTypes
 	{
-		/// <summary><see cref="ResetMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="ResetMessage"/>.
+		/// </summary>
 		Reset,
 
-		/// <summary><see cref="ConnectMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="ConnectMessage"/>.
+		/// </summary>
 		Connect,
 
-		/// <summary><see cref="DisconnectMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="DisconnectMessage"/>.
+		/// </summary>
 		Disconnect,
 
-		/// <summary>Time.</summary>
+		/// <summary>
+		/// Time.
+		/// </summary>
 		Time,
 
-		/// <summary><see cref="SecurityLookupMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="SecurityLookupMessage"/>.
+		/// </summary>
 		SecurityLookup,
 
-		/// <summary><see cref="SecurityMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="SecurityMessage"/>.
+		/// </summary>
 		Security,
 
-		/// <summary><see cref="MarketDataMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="MarketDataMessage"/>.
+		/// </summary>
 		MarketData,
 
-		/// <summary><see cref="Level1ChangeMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="Level1ChangeMessage"/>.
+		/// </summary>
 		Level1Change,
 
-		/// <summary><see cref="QuoteChangeMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="QuoteChangeMessage"/>.
+		/// </summary>
 		QuoteChange,
 
-		/// <summary><see cref="ExecutionMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="ExecutionMessage"/>.
+		/// </summary>
 		Execution,
 
-		/// <summary><see cref="PortfolioMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="PortfolioMessage"/>.
+		/// </summary>
 		Portfolio,
 
-		/// <summary>Portfolio lookup.</summary>
+		/// <summary>
+		/// Portfolio lookup.
+		/// </summary>
 		PortfolioLookup,
 
-		/// <summary><see cref="PortfolioChangeMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="PortfolioChangeMessage"/>.
+		/// </summary>
 		PortfolioChange,
 
-		/// <summary><see cref="OrderRegisterMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="OrderRegisterMessage"/>.
+		/// </summary>
 		OrderRegister,
 
-		/// <summary>Order replace.</summary>
+		/// <summary>
+		/// Order replace.
+		/// </summary>
 		OrderReplace,
 
-		/// <summary>Order pair replace.</summary>
+		/// <summary>
+		/// Order pair replace.
+		/// </summary>
 		OrderPairReplace,
 
-		/// <summary><see cref="OrderCancelMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="OrderCancelMessage"/>.
+		/// </summary>
 		OrderCancel,
 
-		/// <summary>Order group cancel.</summary>
+		/// <summary>
+		/// Order group cancel.
+		/// </summary>
 		OrderGroupCancel,
 
-		/// <summary>Order status.</summary>
+		/// <summary>
+		/// Order status.
+		/// </summary>
 		OrderStatus,
 
-		/// <summary><see cref="CandleMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="CandleMessage"/>.
+		/// </summary>
 		Candle,
 
-		/// <summary><see cref="ErrorMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="ErrorMessage"/>.
+		/// </summary>
 		Error,
 
-		/// <summary><see cref="SessionMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="SessionMessage"/>.
+		/// </summary>
 		Session,
 
-		/// <summary><see cref="PositionChangeMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="PositionChangeMessage"/>.
+		/// </summary>
 		PositionChange,
 
-		/// <summary><see cref="PositionMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="PositionMessage"/>.
+		/// </summary>
 		Position,
 
-		/// <summary><see cref="BoardLookupMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="BoardLookupMessage"/>.
+		/// </summary>
 		BoardLookup,
 
-		/// <summary><see cref="UserLookupMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="UserLookupMessage"/>.
+		/// </summary>
 		UserLookup,
 
-		/// <summary><see cref="TimeFrameLookupMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="TimeFrameLookupMessage"/>.
+		/// </summary>
 		TimeFrameLookup,
 
-		/// <summary><see cref="SecurityMappingMessage"/>.</summary>
+		/// <summary>
+		/// <see cref="SecurityMappingMessage"/>.
+		/// </summary>
 		SecurityMapping,
 	}
 
@@ -103,13 +161,19 @@ namespace StockSharp.Messages
 			Type = type;
 		}
 
-		/// <summary>The message type.</summary>
+		/// <summary>
+		/// The message type.
+		/// </summary>
 		public MessageTypes Type { get; }
 
-		/// <summary>When the message was made on this machine.</summary>
+		/// <summary>
+		/// When the message was made on this machine.
+		/// </summary>
 		public DateTimeOffset LocalTime { get; set; } = DateTimeOffset.Now;
 
-		/// <summary>A copy of the message.</summary>
+		/// <summary>
+		/// A copy of the message.
+		/// </summary>
 		public virtual Message Clone() => (Message)MemberwiseClone();
 
 		object ICloneable.Clone() => Clone();
@@ -118,7 +182,9 @@ namespace StockSharp.Messages
 		public override string ToString() => Type.ToString();
 	}
 
-	/// <summary>A message about the connection; <see cref="Error"/> is set when it failed.</summary>
+	/// <summary>
+	/// A message about the connection; <see cref="Error"/> is set when it failed.
+	/// </summary>
 	public abstract class BaseConnectionMessage : Message
 	{
 		/// <summary>
@@ -129,11 +195,15 @@ namespace StockSharp.Messages
 		{
 		}
 
-		/// <summary>The error, or null.</summary>
+		/// <summary>
+		/// The error, or null.
+		/// </summary>
 		public Exception Error { get; set; }
 	}
 
-	/// <summary>Connect (in), connected or failed (out).</summary>
+	/// <summary>
+	/// Connect (in), connected or failed (out).
+	/// </summary>
 	public class ConnectMessage : BaseConnectionMessage
 	{
 		/// <summary>
@@ -145,7 +215,9 @@ namespace StockSharp.Messages
 		}
 	}
 
-	/// <summary>Disconnect (in), disconnected (out).</summary>
+	/// <summary>
+	/// Disconnect (in), disconnected (out).
+	/// </summary>
 	public class DisconnectMessage : BaseConnectionMessage
 	{
 		/// <summary>
@@ -157,7 +229,9 @@ namespace StockSharp.Messages
 		}
 	}
 
-	/// <summary>Reset the adapter's state.</summary>
+	/// <summary>
+	/// Reset the adapter's state.
+	/// </summary>
 	public class ResetMessage : Message
 	{
 		/// <summary>
@@ -169,7 +243,9 @@ namespace StockSharp.Messages
 		}
 	}
 
-	/// <summary>The market time has moved (out).</summary>
+	/// <summary>
+	/// The market time has moved (out).
+	/// </summary>
 	public class TimeMessage : Message
 	{
 		/// <summary>
@@ -180,10 +256,14 @@ namespace StockSharp.Messages
 		{
 		}
 
-		/// <summary>The server time.</summary>
+		/// <summary>
+		/// The server time.
+		/// </summary>
 		public DateTimeOffset ServerTime { get; set; }
 
-		/// <summary>The request id.</summary>
+		/// <summary>
+		/// The request id.
+		/// </summary>
 		public string TransactionId { get; set; }
 	}
 }

@@ -14,19 +14,29 @@ namespace StockSharp.Messages
 	/// </summary>
 	public interface IMessageAdapter : ILogReceiver, IDisposable
 	{
-		/// <summary>The messages the adapter handles.</summary>
+		/// <summary>
+		/// The messages the adapter handles.
+		/// </summary>
 		IEnumerable<MessageTypes> SupportedMessages { get; }
 
-		/// <summary>The generator of request ids.</summary>
+		/// <summary>
+		/// The generator of request ids.
+		/// </summary>
 		IdGenerator TransactionIdGenerator { get; }
 
-		/// <summary>Raised for each message the adapter sends out.</summary>
+		/// <summary>
+		/// Raised for each message the adapter sends out.
+		/// </summary>
 		event Action<Message> NewOutMessage;
 
-		/// <summary>Send a message into the adapter.</summary>
+		/// <summary>
+		/// Send a message into the adapter.
+		/// </summary>
 		void SendInMessage(Message message);
 
-		/// <summary>The name the adapter's data is stored under.</summary>
+		/// <summary>
+		/// The name the adapter's data is stored under.
+		/// </summary>
 		string StorageName { get; }
 	}
 
@@ -60,20 +70,28 @@ namespace StockSharp.Messages
 		/// <inheritdoc />
 		public event Action<Message> NewOutMessage;
 
-		/// <summary>Add a message type the adapter handles.</summary>
+		/// <summary>
+		/// Add a message type the adapter handles.
+		/// </summary>
 		public void AddSupportedMessage(MessageTypes type)
 		{
 			if (!_supportedMessages.Contains(type))
 				_supportedMessages.Add(type);
 		}
 
-		/// <summary>Whether the adapter handles the message type.</summary>
+		/// <summary>
+		/// Whether the adapter handles the message type.
+		/// </summary>
 		public bool IsMessageSupported(MessageTypes type) => _supportedMessages.Contains(type);
 
-		/// <summary>Stop handling a message type.</summary>
+		/// <summary>
+		/// Stop handling a message type.
+		/// </summary>
 		public void RemoveSupportedMessage(MessageTypes type) => _supportedMessages.Remove(type);
 
-		/// <summary>Handle the order and portfolio messages.</summary>
+		/// <summary>
+		/// Handle the order and portfolio messages.
+		/// </summary>
 		public void AddTransactionalSupport()
 		{
 			AddSupportedMessage(MessageTypes.OrderRegister);
@@ -85,41 +103,59 @@ namespace StockSharp.Messages
 			AddSupportedMessage(MessageTypes.PortfolioLookup);
 		}
 
-		/// <summary>Whether the settings let the adapter work.</summary>
+		/// <summary>
+		/// Whether the settings let the adapter work.
+		/// </summary>
 		public virtual bool IsValid => true;
 
-		/// <summary>Whether the connection still works.</summary>
+		/// <summary>
+		/// Whether the connection still works.
+		/// </summary>
 		public virtual bool IsConnectionAlive() => true;
 
-		/// <summary>How long a lookup may take.</summary>
+		/// <summary>
+		/// How long a lookup may take.
+		/// </summary>
 		public TimeSpan LookupTimeOut { get; set; }
 
-		/// <summary>The current time of the adapter.</summary>
+		/// <summary>
+		/// The current time of the adapter.
+		/// </summary>
 		public DateTimeOffset CurrentTime => DateTimeOffset.Now;
 
-		/// <summary>Load the settings.</summary>
+		/// <summary>
+		/// Load the settings.
+		/// </summary>
 		public virtual void Load(SettingsStorage storage)
 		{
 		}
 
-		/// <summary>Save the settings.</summary>
+		/// <summary>
+		/// Save the settings.
+		/// </summary>
 		public virtual void Save(SettingsStorage storage)
 		{
 		}
 
-		/// <summary>A builder of the security's order book from its orders log.</summary>
+		/// <summary>
+		/// A builder of the security's order book from its orders log.
+		/// </summary>
 		public virtual IOrderLogMarketDepthBuilder CreateOrderLogMarketDepthBuilder(SecurityId securityId)
 		{
 			throw new NotSupportedException();
 		}
 
-		/// <summary>A change of the portfolio's values.</summary>
+		/// <summary>
+		/// A change of the portfolio's values.
+		/// </summary>
 		public PortfolioChangeMessage CreatePortfolioChangeMessage(string portfolioName)
 		{
 			return new PortfolioChangeMessage { PortfolioName = portfolioName, ServerTime = CurrentTime };
 		}
 
-		/// <summary>A change of the position of the security in the portfolio.</summary>
+		/// <summary>
+		/// A change of the position of the security in the portfolio.
+		/// </summary>
 		public PositionChangeMessage CreatePositionChangeMessage(string portfolioName, SecurityId securityId)
 		{
 			return new PositionChangeMessage { PortfolioName = portfolioName, SecurityId = securityId, ServerTime = CurrentTime };
@@ -157,10 +193,14 @@ namespace StockSharp.Messages
 			}
 		}
 
-		/// <summary>Handle a message sent into the adapter.</summary>
+		/// <summary>
+		/// Handle a message sent into the adapter.
+		/// </summary>
 		protected abstract void OnSendInMessage(Message message);
 
-		/// <summary>Send a message out of the adapter.</summary>
+		/// <summary>
+		/// Send a message out of the adapter.
+		/// </summary>
 		public virtual void SendOutMessage(Message message)
 		{
 			if (message == null)
@@ -169,25 +209,33 @@ namespace StockSharp.Messages
 			NewOutMessage?.Invoke(message);
 		}
 
-		/// <summary>Send an error out of the adapter.</summary>
+		/// <summary>
+		/// Send an error out of the adapter.
+		/// </summary>
 		public void SendOutError(Exception error)
 		{
 			SendOutMessage(new ErrorMessage { Error = error });
 		}
 
-		/// <summary>Send an error out of the adapter.</summary>
+		/// <summary>
+		/// Send an error out of the adapter.
+		/// </summary>
 		public void SendOutError(string error)
 		{
 			SendOutError(new InvalidOperationException(error));
 		}
 
-		/// <summary>Answer a market-data request with the type not handled.</summary>
+		/// <summary>
+		/// Answer a market-data request with the type not handled.
+		/// </summary>
 		public void SendOutMarketDataNotSupported(long transactionId)
 		{
 			SendOutMessage(new MarketDataMessage { OriginalTransactionId = transactionId, Error = new NotSupportedException() });
 		}
 
-		/// <summary>Send out a security known only by its id.</summary>
+		/// <summary>
+		/// Send out a security known only by its id.
+		/// </summary>
 		public void SendOutSecurityMessage(SecurityId securityId)
 		{
 			SendOutMessage(new SecurityMessage { SecurityId = securityId });
@@ -207,7 +255,9 @@ namespace StockSharp.Messages
 		{
 		}
 
-		/// <summary>The error.</summary>
+		/// <summary>
+		/// The error.
+		/// </summary>
 		public Exception Error { get; set; }
 	}
 }

@@ -21,22 +21,34 @@ namespace StockSharp.Messages
 		{
 		}
 
-		/// <summary>The security type.</summary>
+		/// <summary>
+		/// The security type.
+		/// </summary>
 		public SecurityTypes? SecurityType { get; set; }
 
-		/// <summary>The broker code.</summary>
+		/// <summary>
+		/// The broker code.
+		/// </summary>
 		public string BrokerCode { get; set; }
 
-		/// <summary>The comment.</summary>
+		/// <summary>
+		/// The comment.
+		/// </summary>
 		public string Comment { get; set; }
 
-		/// <summary>The expiry, or null for the session.</summary>
+		/// <summary>
+		/// The expiry, or null for the session.
+		/// </summary>
 		public System.DateTimeOffset? TillDate { get; set; }
 
-		/// <summary>How long the order lives.</summary>
+		/// <summary>
+		/// How long the order lives.
+		/// </summary>
 		public TimeInForce? TimeInForce { get; set; }
 
-		/// <summary>The order as an execution of this request.</summary>
+		/// <summary>
+		/// The order as an execution of this request.
+		/// </summary>
 		public ExecutionMessage ToExecutionMessage()
 		{
 			return new ExecutionMessage
@@ -54,25 +66,39 @@ namespace StockSharp.Messages
 			};
 		}
 
-		/// <summary>The registration id.</summary>
+		/// <summary>
+		/// The registration id.
+		/// </summary>
 		public long TransactionId { get; set; }
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public SecurityId SecurityId { get; set; }
 
-		/// <summary>The portfolio.</summary>
+		/// <summary>
+		/// The portfolio.
+		/// </summary>
 		public string PortfolioName { get; set; }
 
-		/// <summary>The side.</summary>
+		/// <summary>
+		/// The side.
+		/// </summary>
 		public Sides Side { get; set; }
 
-		/// <summary>The order type.</summary>
+		/// <summary>
+		/// The order type.
+		/// </summary>
 		public OrderTypes OrderType { get; set; }
 
-		/// <summary>The price (0 for market orders).</summary>
+		/// <summary>
+		/// The price (0 for market orders).
+		/// </summary>
 		public decimal Price { get; set; }
 
-		/// <summary>The volume.</summary>
+		/// <summary>
+		/// The volume.
+		/// </summary>
 		public decimal Volume { get; set; }
 	}
 
@@ -89,13 +115,19 @@ namespace StockSharp.Messages
 		{
 		}
 
-		/// <summary>The security type.</summary>
+		/// <summary>
+		/// The security type.
+		/// </summary>
 		public SecurityTypes? SecurityType { get; set; }
 
-		/// <summary>The broker code.</summary>
+		/// <summary>
+		/// The broker code.
+		/// </summary>
 		public string BrokerCode { get; set; }
 
-		/// <summary>The cancel as an execution of the order.</summary>
+		/// <summary>
+		/// The cancel as an execution of the order.
+		/// </summary>
 		public ExecutionMessage ToExecutionMessage()
 		{
 			return new ExecutionMessage
@@ -108,19 +140,29 @@ namespace StockSharp.Messages
 			};
 		}
 
-		/// <summary>The cancel request's id.</summary>
+		/// <summary>
+		/// The cancel request's id.
+		/// </summary>
 		public long TransactionId { get; set; }
 
-		/// <summary>The registration id of the order to cancel.</summary>
+		/// <summary>
+		/// The registration id of the order to cancel.
+		/// </summary>
 		public long OrderTransactionId { get; set; }
 
-		/// <summary>The exchange's order id.</summary>
+		/// <summary>
+		/// The exchange's order id.
+		/// </summary>
 		public long? OrderId { get; set; }
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public SecurityId SecurityId { get; set; }
 
-		/// <summary>The portfolio.</summary>
+		/// <summary>
+		/// The portfolio.
+		/// </summary>
 		public string PortfolioName { get; set; }
 	}
 }

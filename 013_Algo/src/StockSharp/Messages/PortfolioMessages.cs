@@ -3,25 +3,39 @@ namespace StockSharp.Messages
 	using System;
 	using System.Collections.Generic;
 
-	/// <summary>Kinds of portfolio values.</summary>
+	/// <summary>
+	/// Kinds of portfolio values.
+	/// </summary>
 	public enum PositionChangeTypes
 	{
-		/// <summary>The value at the start.</summary>
+		/// <summary>
+		/// The value at the start.
+		/// </summary>
 		BeginValue,
 
-		/// <summary>The current value.</summary>
+		/// <summary>
+		/// The current value.
+		/// </summary>
 		CurrentValue,
 
-		/// <summary>Commission.</summary>
+		/// <summary>
+		/// Commission.
+		/// </summary>
 		Commission,
 
-		/// <summary>Leverage.</summary>
+		/// <summary>
+		/// Leverage.
+		/// </summary>
 		Leverage,
 
-		/// <summary>Average price.</summary>
+		/// <summary>
+		/// Average price.
+		/// </summary>
 		AveragePrice,
 
-		/// <summary>Variation margin.</summary>
+		/// <summary>
+		/// Variation margin.
+		/// </summary>
 		VariationMargin,
 	}
 
@@ -38,10 +52,14 @@ namespace StockSharp.Messages
 		{
 		}
 
-		/// <summary>The portfolio name.</summary>
+		/// <summary>
+		/// The portfolio name.
+		/// </summary>
 		public string PortfolioName { get; set; }
 
-		/// <summary>Subscribe (in).</summary>
+		/// <summary>
+		/// Subscribe (in).
+		/// </summary>
 		public bool IsSubscribe { get; set; }
 	}
 
@@ -58,22 +76,32 @@ namespace StockSharp.Messages
 		{
 		}
 
-		/// <summary>The portfolio name.</summary>
+		/// <summary>
+		/// The portfolio name.
+		/// </summary>
 		public string PortfolioName { get; set; }
 
-		/// <summary>The board code.</summary>
+		/// <summary>
+		/// The board code.
+		/// </summary>
 		public string BoardCode { get; set; }
 
 		/// <inheritdoc />
 		public IDictionary<object, object> ExtensionInfo { get; set; }
 
-		/// <summary>The server time.</summary>
+		/// <summary>
+		/// The server time.
+		/// </summary>
 		public DateTimeOffset ServerTime { get; set; }
 
-		/// <summary>The changed values.</summary>
+		/// <summary>
+		/// The changed values.
+		/// </summary>
 		public IDictionary<PositionChangeTypes, object> Changes { get; } = new Dictionary<PositionChangeTypes, object>();
 
-		/// <summary>Set a value.</summary>
+		/// <summary>
+		/// Set a value.
+		/// </summary>
 		public PortfolioChangeMessage Add(PositionChangeTypes type, decimal value)
 		{
 			Changes[type] = value;
@@ -94,10 +122,14 @@ namespace StockSharp.Messages
 		{
 		}
 
-		/// <summary>The portfolio name.</summary>
+		/// <summary>
+		/// The portfolio name.
+		/// </summary>
 		public string PortfolioName { get; set; }
 
-		/// <summary>The security id.</summary>
+		/// <summary>
+		/// The security id.
+		/// </summary>
 		public SecurityId SecurityId { get; set; }
 
 		/// <inheritdoc />
@@ -117,22 +149,32 @@ namespace StockSharp.Messages
 		{
 		}
 
-		/// <summary>The portfolio name.</summary>
+		/// <summary>
+		/// The portfolio name.
+		/// </summary>
 		public string PortfolioName { get; set; }
 
-		/// <summary>The security id.</summary>
+		/// <summary>
+		/// The security id.
+		/// </summary>
 		public SecurityId SecurityId { get; set; }
 
-		/// <summary>The server time.</summary>
+		/// <summary>
+		/// The server time.
+		/// </summary>
 		public DateTimeOffset ServerTime { get; set; }
 
-		/// <summary>The changed values.</summary>
+		/// <summary>
+		/// The changed values.
+		/// </summary>
 		public IDictionary<PositionChangeTypes, object> Changes { get; } = new Dictionary<PositionChangeTypes, object>();
 
 		/// <inheritdoc />
 		public IDictionary<object, object> ExtensionInfo { get; set; }
 
-		/// <summary>Set a value.</summary>
+		/// <summary>
+		/// Set a value.
+		/// </summary>
 		public PositionChangeMessage Add(PositionChangeTypes type, decimal value)
 		{
 			Changes[type] = value;

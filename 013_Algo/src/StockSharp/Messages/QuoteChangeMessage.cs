@@ -19,13 +19,19 @@ namespace StockSharp.Messages
 			Volume = volume;
 		}
 
-		/// <summary>The side.</summary>
+		/// <summary>
+		/// The side.
+		/// </summary>
 		public Sides Side { get; }
 
-		/// <summary>The price.</summary>
+		/// <summary>
+		/// The price.
+		/// </summary>
 		public decimal Price { get; }
 
-		/// <summary>The volume.</summary>
+		/// <summary>
+		/// The volume.
+		/// </summary>
 		public decimal Volume { get; }
 	}
 
@@ -42,19 +48,29 @@ namespace StockSharp.Messages
 		{
 		}
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public SecurityId SecurityId { get; set; }
 
-		/// <summary>The server time.</summary>
+		/// <summary>
+		/// The server time.
+		/// </summary>
 		public DateTimeOffset ServerTime { get; set; }
 
-		/// <summary>The bids.</summary>
+		/// <summary>
+		/// The bids.
+		/// </summary>
 		public IEnumerable<QuoteChange> Bids { get; set; } = Enumerable.Empty<QuoteChange>();
 
-		/// <summary>The asks.</summary>
+		/// <summary>
+		/// The asks.
+		/// </summary>
 		public IEnumerable<QuoteChange> Asks { get; set; } = Enumerable.Empty<QuoteChange>();
 
-		/// <summary>Whether bids go from best down and asks from best up already.</summary>
+		/// <summary>
+		/// Whether bids go from best down and asks from best up already.
+		/// </summary>
 		public bool IsSorted { get; set; }
 	}
 }

@@ -7,16 +7,24 @@ namespace StockSharp.Messages
 	/// </summary>
 	public struct SecurityId : IEquatable<SecurityId>
 	{
-		/// <summary>The security code.</summary>
+		/// <summary>
+		/// The security code.
+		/// </summary>
 		public string SecurityCode { get; set; }
 
-		/// <summary>The board code.</summary>
+		/// <summary>
+		/// The board code.
+		/// </summary>
 		public string BoardCode { get; set; }
 
-		/// <summary>The id of the source system, if any.</summary>
+		/// <summary>
+		/// The id of the source system, if any.
+		/// </summary>
 		public object Native { get; set; }
 
-		/// <summary>The full code of the security in the Plaza system.</summary>
+		/// <summary>
+		/// The full code of the security in the Plaza system.
+		/// </summary>
 		public string Plaza { get; set; }
 
 		/// <inheritdoc />

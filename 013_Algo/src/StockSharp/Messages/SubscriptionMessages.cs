@@ -4,13 +4,19 @@ namespace StockSharp.Messages
 	using System.Collections.Generic;
 	using System.Linq;
 
-	/// <summary>Portfolio states.</summary>
+	/// <summary>
+	/// Portfolio states.
+	/// </summary>
 	public enum PortfolioStates
 	{
-		/// <summary>Trading allowed.</summary>
+		/// <summary>
+		/// Trading allowed.
+		/// </summary>
 		Active,
 
-		/// <summary>Trading blocked.</summary>
+		/// <summary>
+		/// Trading blocked.
+		/// </summary>
 		Blocked,
 	}
 
@@ -19,16 +25,24 @@ namespace StockSharp.Messages
 	/// </summary>
 	public interface ISubscriptionMessage
 	{
-		/// <summary>The start of the period, none for open.</summary>
+		/// <summary>
+		/// The start of the period, none for open.
+		/// </summary>
 		DateTimeOffset? From { get; set; }
 
-		/// <summary>The end of the period, none for open.</summary>
+		/// <summary>
+		/// The end of the period, none for open.
+		/// </summary>
 		DateTimeOffset? To { get; set; }
 
-		/// <summary>Subscribe (true) or unsubscribe.</summary>
+		/// <summary>
+		/// Subscribe (true) or unsubscribe.
+		/// </summary>
 		bool IsSubscribe { get; set; }
 
-		/// <summary>The request id.</summary>
+		/// <summary>
+		/// The request id.
+		/// </summary>
 		long TransactionId { get; set; }
 	}
 
@@ -37,7 +51,9 @@ namespace StockSharp.Messages
 	/// </summary>
 	public abstract class BaseSubscriptionMessage : Message, ISubscriptionMessage
 	{
-		/// <summary>Initializes the message.</summary>
+		/// <summary>
+		/// Initializes the message.
+		/// </summary>
 		protected BaseSubscriptionMessage(MessageTypes type)
 			: base(type)
 		{
@@ -56,38 +72,58 @@ namespace StockSharp.Messages
 		public long TransactionId { get; set; }
 	}
 
-	/// <summary>A request for the list of boards.</summary>
+	/// <summary>
+	/// A request for the list of boards.
+	/// </summary>
 	public class BoardLookupMessage : BaseSubscriptionMessage
 	{
-		/// <summary>Initializes a new instance of the <see cref="BoardLookupMessage"/>.</summary>
+		/// <summary>
+		/// Initializes a new instance of the <see cref="BoardLookupMessage"/>.
+		/// </summary>
 		public BoardLookupMessage() : base(MessageTypes.BoardLookup) { }
 	}
 
-	/// <summary>A request for the list of users.</summary>
+	/// <summary>
+	/// A request for the list of users.
+	/// </summary>
 	public class UserLookupMessage : BaseSubscriptionMessage
 	{
-		/// <summary>Initializes a new instance of the <see cref="UserLookupMessage"/>.</summary>
+		/// <summary>
+		/// Initializes a new instance of the <see cref="UserLookupMessage"/>.
+		/// </summary>
 		public UserLookupMessage() : base(MessageTypes.UserLookup) { }
 	}
 
-	/// <summary>A request for the available time frames.</summary>
+	/// <summary>
+	/// A request for the available time frames.
+	/// </summary>
 	public class TimeFrameLookupMessage : BaseSubscriptionMessage
 	{
-		/// <summary>Initializes a new instance of the <see cref="TimeFrameLookupMessage"/>.</summary>
+		/// <summary>
+		/// Initializes a new instance of the <see cref="TimeFrameLookupMessage"/>.
+		/// </summary>
 		public TimeFrameLookupMessage() : base(MessageTypes.TimeFrameLookup) { }
 	}
 
-	/// <summary>A request for own orders and trades.</summary>
+	/// <summary>
+	/// A request for own orders and trades.
+	/// </summary>
 	public class OrderStatusMessage : BaseSubscriptionMessage
 	{
-		/// <summary>Initializes a new instance of the <see cref="OrderStatusMessage"/>.</summary>
+		/// <summary>
+		/// Initializes a new instance of the <see cref="OrderStatusMessage"/>.
+		/// </summary>
 		public OrderStatusMessage() : base(MessageTypes.OrderStatus) { }
 	}
 
-	/// <summary>A request for the list of portfolios.</summary>
+	/// <summary>
+	/// A request for the list of portfolios.
+	/// </summary>
 	public class PortfolioLookupMessage : BaseSubscriptionMessage
 	{
-		/// <summary>Initializes a new instance of the <see cref="PortfolioLookupMessage"/>.</summary>
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PortfolioLookupMessage"/>.
+		/// </summary>
 		public PortfolioLookupMessage() : base(MessageTypes.PortfolioLookup) { }
 	}
 
@@ -111,34 +147,54 @@ namespace StockSharp.Messages
 		/// <inheritdoc />
 		public DateTimeOffset? To { get; set; }
 
-		/// <summary>The data kind with its argument.</summary>
+		/// <summary>
+		/// The data kind with its argument.
+		/// </summary>
 		public DataType DataType2 { get; set; }
 
-		/// <summary>The adapter to ask.</summary>
+		/// <summary>
+		/// The adapter to ask.
+		/// </summary>
 		public string Adapter { get; set; }
 
-		/// <summary>The data candles are built from.</summary>
+		/// <summary>
+		/// The data candles are built from.
+		/// </summary>
 		public DataType BuildFrom { get; set; }
 
-		/// <summary>The Level1 field candles are built from.</summary>
+		/// <summary>
+		/// The Level1 field candles are built from.
+		/// </summary>
 		public Level1Fields? BuildField { get; set; }
 
-		/// <summary>The largest order book depth.</summary>
+		/// <summary>
+		/// The largest order book depth.
+		/// </summary>
 		public int? MaxDepth { get; set; }
 
-		/// <summary>Whether candles are loaded, built, or both.</summary>
+		/// <summary>
+		/// Whether candles are loaded, built, or both.
+		/// </summary>
 		public string BuildMode { get; set; }
 
-		/// <summary>Whether <see cref="BuildOverrides"/> apply.</summary>
+		/// <summary>
+		/// Whether <see cref="BuildOverrides"/> apply.
+		/// </summary>
 		public bool AllowBuildOverrides { get; set; }
 
-		/// <summary>Settings that override the candle builder's.</summary>
+		/// <summary>
+		/// Settings that override the candle builder's.
+		/// </summary>
 		public string BuildOverrides { get; set; }
 
-		/// <summary>Build only once the source is initialized.</summary>
+		/// <summary>
+		/// Build only once the source is initialized.
+		/// </summary>
 		public bool BuildOnlyIfInitialized { get; set; }
 
-		/// <summary>Whether the data come from somewhere other than orders.</summary>
+		/// <summary>
+		/// Whether the data come from somewhere other than orders.
+		/// </summary>
 		public bool NonOrdersSource { get; set; }
 	}
 
@@ -153,37 +209,59 @@ namespace StockSharp.Messages
 		/// <inheritdoc />
 		public long TransactionId { get; set; }
 
-		/// <summary>The strategy.</summary>
+		/// <summary>
+		/// The strategy.
+		/// </summary>
 		public string StrategyId { get; set; }
 
-		/// <summary>The description.</summary>
+		/// <summary>
+		/// The description.
+		/// </summary>
 		public string Description { get; set; }
 
-		/// <summary>The board.</summary>
+		/// <summary>
+		/// The board.
+		/// </summary>
 		public string BoardCode { get; set; }
 
-		/// <summary>The value at the start.</summary>
+		/// <summary>
+		/// The value at the start.
+		/// </summary>
 		public decimal? InitialValue { get; set; }
 
-		/// <summary>The value at the day's start.</summary>
+		/// <summary>
+		/// The value at the day's start.
+		/// </summary>
 		public decimal? BeginValue { get; set; }
 
-		/// <summary>The value now.</summary>
+		/// <summary>
+		/// The value now.
+		/// </summary>
 		public decimal? CurrentValue { get; set; }
 
-		/// <summary>The currency.</summary>
+		/// <summary>
+		/// The currency.
+		/// </summary>
 		public string Currency { get; set; }
 
-		/// <summary>The client code.</summary>
+		/// <summary>
+		/// The client code.
+		/// </summary>
 		public string ClientCode { get; set; }
 
-		/// <summary>The depository.</summary>
+		/// <summary>
+		/// The depository.
+		/// </summary>
 		public string DepoName { get; set; }
 
-		/// <summary>The state.</summary>
+		/// <summary>
+		/// The state.
+		/// </summary>
 		public PortfolioStates? State { get; set; }
 
-		/// <summary>The limit type.</summary>
+		/// <summary>
+		/// The limit type.
+		/// </summary>
 		public string LimitType { get; set; }
 	}
 
@@ -192,17 +270,23 @@ namespace StockSharp.Messages
 	/// </summary>
 	public struct SecurityIdMapping
 	{
-		/// <summary>Creates the mapping.</summary>
+		/// <summary>
+		/// Creates the mapping.
+		/// </summary>
 		public SecurityIdMapping(SecurityId stockSharpId, SecurityId adapterId)
 		{
 			StockSharpId = stockSharpId;
 			AdapterId = adapterId;
 		}
 
-		/// <summary>The own id.</summary>
+		/// <summary>
+		/// The own id.
+		/// </summary>
 		public SecurityId StockSharpId { get; set; }
 
-		/// <summary>The adapter's id.</summary>
+		/// <summary>
+		/// The adapter's id.
+		/// </summary>
 		public SecurityId AdapterId { get; set; }
 	}
 
@@ -211,16 +295,22 @@ namespace StockSharp.Messages
 	/// </summary>
 	public class SecurityMappingMessage : Message
 	{
-		/// <summary>Initializes a new instance of the <see cref="SecurityMappingMessage"/>.</summary>
+		/// <summary>
+		/// Initializes a new instance of the <see cref="SecurityMappingMessage"/>.
+		/// </summary>
 		public SecurityMappingMessage()
 			: base(MessageTypes.SecurityMapping)
 		{
 		}
 
-		/// <summary>The mapping.</summary>
+		/// <summary>
+		/// The mapping.
+		/// </summary>
 		public SecurityIdMapping Mapping { get; set; }
 
-		/// <summary>The name of the storage (adapter) the mapping belongs to.</summary>
+		/// <summary>
+		/// The name of the storage (adapter) the mapping belongs to.
+		/// </summary>
 		public string StorageName { get; set; }
 	}
 
@@ -229,7 +319,9 @@ namespace StockSharp.Messages
 	/// </summary>
 	public class TimeQuoteChange
 	{
-		/// <summary>Creates the quote.</summary>
+		/// <summary>
+		/// Creates the quote.
+		/// </summary>
 		public TimeQuoteChange(QuoteChange quote, QuoteChangeMessage message)
 		{
 			if (quote == null)
@@ -240,22 +332,34 @@ namespace StockSharp.Messages
 			ServerTime = message.ServerTime;
 		}
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public SecurityId SecurityId { get; }
 
-		/// <summary>The book's time.</summary>
+		/// <summary>
+		/// The book's time.
+		/// </summary>
 		public DateTimeOffset ServerTime { get; }
 
-		/// <summary>The quote.</summary>
+		/// <summary>
+		/// The quote.
+		/// </summary>
 		public QuoteChange Quote { get; }
 
-		/// <summary>The side.</summary>
+		/// <summary>
+		/// The side.
+		/// </summary>
 		public Sides Side => Quote.Side;
 
-		/// <summary>The price.</summary>
+		/// <summary>
+		/// The price.
+		/// </summary>
 		public decimal Price => Quote.Price;
 
-		/// <summary>The volume.</summary>
+		/// <summary>
+		/// The volume.
+		/// </summary>
 		public decimal Volume => Quote.Volume;
 	}
 
@@ -264,7 +368,9 @@ namespace StockSharp.Messages
 	/// </summary>
 	public static class QuoteChangeMessageHelper
 	{
-		/// <summary>The book's quotes, bids then asks, each with the book's security and time.</summary>
+		/// <summary>
+		/// The book's quotes, bids then asks, each with the book's security and time.
+		/// </summary>
 		public static IEnumerable<TimeQuoteChange> ToTimeQuotes(this QuoteChangeMessage message)
 		{
 			if (message == null)

@@ -16,10 +16,14 @@ namespace StockSharp.Quik
 	/// </summary>
 	public class QuikTrader : Connector
 	{
-		/// <summary>The default address of the terminal's Lua FIX server.</summary>
+		/// <summary>
+		/// The default address of the terminal's Lua FIX server.
+		/// </summary>
 		public static readonly EndPoint DefaultLuaAddress = "127.0.0.1:5001".To<EndPoint>();
 
-		/// <summary>The file in the terminal's folder that names its Lua FIX address (<c>Address=host:port</c>).</summary>
+		/// <summary>
+		/// The file in the terminal's folder that names its Lua FIX address (<c>Address=host:port</c>).
+		/// </summary>
 		public const string LuaFixConfigFile = "lua_fix.ini";
 
 		/// <summary>
@@ -72,33 +76,47 @@ namespace StockSharp.Quik
 				LuaFixServerAddress = address.To<EndPoint>();
 		}
 
-		/// <summary>The terminal's folder.</summary>
+		/// <summary>
+		/// The terminal's folder.
+		/// </summary>
 		public string Path { get; }
 
-		/// <summary>The securities table; the option fields are filled whenever the terminal's data has them.</summary>
+		/// <summary>
+		/// The securities table; the option fields are filled whenever the terminal's data has them.
+		/// </summary>
 		public DdeTable SecuritiesTable { get; } = new DdeTable("Securities");
 
-		/// <summary>The market-data link.</summary>
+		/// <summary>
+		/// The market-data link.
+		/// </summary>
 		public LuaFixMarketDataMessageAdapter MarketDataAdapter { get; }
 
-		/// <summary>The transaction link.</summary>
+		/// <summary>
+		/// The transaction link.
+		/// </summary>
 		public LuaFixTransactionMessageAdapter TransactionAdapter { get; }
 
-		/// <summary>The login of both links.</summary>
+		/// <summary>
+		/// The login of both links.
+		/// </summary>
 		public string LuaLogin
 		{
 			get => MarketDataAdapter.Login;
 			set => MarketDataAdapter.Login = TransactionAdapter.Login = value;
 		}
 
-		/// <summary>The password of both links.</summary>
+		/// <summary>
+		/// The password of both links.
+		/// </summary>
 		public SecureString LuaPassword
 		{
 			get => MarketDataAdapter.Password;
 			set => MarketDataAdapter.Password = TransactionAdapter.Password = value;
 		}
 
-		/// <summary>The address of the terminal's Lua FIX server.</summary>
+		/// <summary>
+		/// The address of the terminal's Lua FIX server.
+		/// </summary>
 		public EndPoint LuaFixServerAddress
 		{
 			get => MarketDataAdapter.Address;
@@ -111,7 +129,9 @@ namespace StockSharp.Quik
 	/// </summary>
 	public static class QuikTerminal
 	{
-		/// <summary>The setting (environment variable) that names the terminal's folder.</summary>
+		/// <summary>
+		/// The setting (environment variable) that names the terminal's folder.
+		/// </summary>
 		public const string PathVariable = "QUIK_PATH";
 
 		/// <summary>

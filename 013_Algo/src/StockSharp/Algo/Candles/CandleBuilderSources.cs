@@ -60,7 +60,9 @@ namespace StockSharp.Algo.Candles
 			Time = trade.Time.DateTime;
 		}
 
-		/// <summary>The trade.</summary>
+		/// <summary>
+		/// The trade.
+		/// </summary>
 		public Trade Trade { get; }
 
 		/// <inheritdoc />

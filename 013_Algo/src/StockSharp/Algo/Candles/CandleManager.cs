@@ -31,13 +31,19 @@ namespace StockSharp.Algo.Candles
 			Arg = arg;
 		}
 
-		/// <summary>The candle type.</summary>
+		/// <summary>
+		/// The candle type.
+		/// </summary>
 		public Type CandleType { get; }
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public Security Security { get; }
 
-		/// <summary>The argument (the time frame).</summary>
+		/// <summary>
+		/// The argument (the time frame).
+		/// </summary>
 		public object Arg { get; }
 
 		/// <inheritdoc />
@@ -74,7 +80,9 @@ namespace StockSharp.Algo.Candles
 		/// <inheritdoc />
 		public bool IsLogEnabled { get; set; } = true;
 
-		/// <summary>The lowest level written.</summary>
+		/// <summary>
+		/// The lowest level written.
+		/// </summary>
 		public LogLevels LogLevel { get; set; } = LogLevels.Info;
 
 		/// <inheritdoc />
@@ -90,7 +98,9 @@ namespace StockSharp.Algo.Candles
 				Log?.Invoke(message);
 		}
 
-		/// <summary>Start the candles of the series.</summary>
+		/// <summary>
+		/// Start the candles of the series.
+		/// </summary>
 		public void Start(CandleSeries series)
 		{
 			if (series == null)
@@ -104,7 +114,9 @@ namespace StockSharp.Algo.Candles
 			this.AddDebugLog("Started {0}", series);
 		}
 
-		/// <summary>The token of a started series.</summary>
+		/// <summary>
+		/// The token of a started series.
+		/// </summary>
 		internal CandleToken GetToken(CandleSeries series)
 		{
 			lock (_tokens)
@@ -153,7 +165,9 @@ namespace StockSharp.Algo.Candles
 	/// </summary>
 	public static class CandleHelper
 	{
-		/// <summary>True for a white candle (close above open), false for a black one (close below), null when they are equal.</summary>
+		/// <summary>
+		/// True for a white candle (close above open), false for a black one (close below), null when they are equal.
+		/// </summary>
 		public static bool? IsWhiteOrBlack(this Candle candle)
 		{
 			if (candle == null)
@@ -162,7 +176,9 @@ namespace StockSharp.Algo.Candles
 			return candle.OpenPrice == candle.ClosePrice ? null : candle.ClosePrice > candle.OpenPrice;
 		}
 
-		/// <summary>The message of the candle (its security is not needed).</summary>
+		/// <summary>
+		/// The message of the candle (its security is not needed).
+		/// </summary>
 		public static CandleMessage ToMessage(this Candle candle)
 		{
 			if (candle == null)

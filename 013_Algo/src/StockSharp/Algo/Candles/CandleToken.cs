@@ -27,34 +27,52 @@ namespace StockSharp.Algo.Candles
 			Arg = arg;
 		}
 
-		/// <summary>The candle type.</summary>
+		/// <summary>
+		/// The candle type.
+		/// </summary>
 		public Type CandleType { get; }
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public Security Security { get; }
 
-		/// <summary>The argument (time frame, volume, count, range or box size).</summary>
+		/// <summary>
+		/// The argument (time frame, volume, count, range or box size).
+		/// </summary>
 		public object Arg { get; }
 
-		/// <summary>The factory that builds the candles.</summary>
+		/// <summary>
+		/// The factory that builds the candles.
+		/// </summary>
 		public ICandleFactory Factory
 		{
 			set => _factory = value;
 		}
 
-		/// <summary>The source that raises the candles.</summary>
+		/// <summary>
+		/// The source that raises the candles.
+		/// </summary>
 		public ICandleSource Source { get; set; }
 
-		/// <summary>Whether the token is replayed over stored values on registration.</summary>
+		/// <summary>
+		/// Whether the token is replayed over stored values on registration.
+		/// </summary>
 		public bool IsTimeFrame { get; set; }
 
-		/// <summary>The current candle.</summary>
+		/// <summary>
+		/// The current candle.
+		/// </summary>
 		public Candle LastValue { get; private set; }
 
-		/// <summary>The factory that builds the candles.</summary>
+		/// <summary>
+		/// The factory that builds the candles.
+		/// </summary>
 		public ICandleFactory GetFactory() => _factory;
 
-		/// <summary>Make the candle the current one.</summary>
+		/// <summary>
+		/// Make the candle the current one.
+		/// </summary>
 		public void Open(Candle candle)
 		{
 			if (candle == null)
@@ -63,7 +81,9 @@ namespace StockSharp.Algo.Candles
 			LastValue = candle;
 		}
 
-		/// <summary>The current candle, or null.</summary>
+		/// <summary>
+		/// The current candle, or null.
+		/// </summary>
 		public Candle GetCandle() => LastValue;
 
 		/// <inheritdoc />

@@ -12,13 +12,19 @@ namespace StockSharp.Algo.Candles
 	/// </summary>
 	public interface ICandleSource
 	{
-		/// <summary>Raised for new candles of a token.</summary>
+		/// <summary>
+		/// Raised for new candles of a token.
+		/// </summary>
 		event Action<CandleToken, IEnumerable<Candle>> NewCandles;
 
-		/// <summary>Raised for changed candles of a token.</summary>
+		/// <summary>
+		/// Raised for changed candles of a token.
+		/// </summary>
 		event Action<CandleToken, IEnumerable<Candle>> CandlesChanged;
 
-		/// <summary>Raised for finished candles of a token.</summary>
+		/// <summary>
+		/// Raised for finished candles of a token.
+		/// </summary>
 		event Action<CandleToken, IEnumerable<Candle>> CandlesFinished;
 	}
 
@@ -27,19 +33,29 @@ namespace StockSharp.Algo.Candles
 	/// </summary>
 	public interface ICandleFactory
 	{
-		/// <summary>The candle type.</summary>
+		/// <summary>
+		/// The candle type.
+		/// </summary>
 		Type CandleType { get; }
 
-		/// <summary>Attach to the builder.</summary>
+		/// <summary>
+		/// Attach to the builder.
+		/// </summary>
 		void Init(CandleBuilder builder);
 
-		/// <summary>A copy for one token.</summary>
+		/// <summary>
+		/// A copy for one token.
+		/// </summary>
 		ICandleFactory Clone();
 
-		/// <summary>A token of the security and argument.</summary>
+		/// <summary>
+		/// A token of the security and argument.
+		/// </summary>
 		CandleToken CreateToken(Security security, object arg);
 
-		/// <summary>The current candle when it takes the value in; otherwise a new candle (never null).</summary>
+		/// <summary>
+		/// The current candle when it takes the value in; otherwise a new candle (never null).
+		/// </summary>
 		Candle ProcessValue(CandleToken token, Candle current, ICandleBuilderSourceValue value);
 	}
 
@@ -48,10 +64,14 @@ namespace StockSharp.Algo.Candles
 	/// </summary>
 	public interface ICandleFactoryList : ICollection<ICandleFactory>, ISynchronizedCollection
 	{
-		/// <summary>The factory of the candle type, or null.</summary>
+		/// <summary>
+		/// The factory of the candle type, or null.
+		/// </summary>
 		ICandleFactory this[Type candleType] { get; }
 
-		/// <summary>Remove the factory of the candle type.</summary>
+		/// <summary>
+		/// Remove the factory of the candle type.
+		/// </summary>
 		bool Remove(Type candleType);
 	}
 
@@ -60,16 +80,24 @@ namespace StockSharp.Algo.Candles
 	/// </summary>
 	public interface ICandleBuilderSourceValue
 	{
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		Security Security { get; }
 
-		/// <summary>The time.</summary>
+		/// <summary>
+		/// The time.
+		/// </summary>
 		DateTime Time { get; set; }
 
-		/// <summary>The price.</summary>
+		/// <summary>
+		/// The price.
+		/// </summary>
 		decimal Price { get; }
 
-		/// <summary>The volume.</summary>
+		/// <summary>
+		/// The volume.
+		/// </summary>
 		decimal Volume { get; }
 	}
 
@@ -78,16 +106,24 @@ namespace StockSharp.Algo.Candles
 	/// </summary>
 	public interface ICandleBuilderSource : IDisposable
 	{
-		/// <summary>Raised for new values.</summary>
+		/// <summary>
+		/// Raised for new values.
+		/// </summary>
 		event Action<IEnumerable<ICandleBuilderSourceValue>> NewValues;
 
-		/// <summary>Start the source.</summary>
+		/// <summary>
+		/// Start the source.
+		/// </summary>
 		void Init();
 
-		/// <summary>Deliver the security's values.</summary>
+		/// <summary>
+		/// Deliver the security's values.
+		/// </summary>
 		void Register(Security security);
 
-		/// <summary>Stop delivering the security's values.</summary>
+		/// <summary>
+		/// Stop delivering the security's values.
+		/// </summary>
 		void UnRegister(Security security);
 	}
 
@@ -103,13 +139,19 @@ namespace StockSharp.Algo.Candles
 	/// </summary>
 	public interface ICandleBuilderContainer
 	{
-		/// <summary>The values stored by <see cref="AddValues"/>.</summary>
+		/// <summary>
+		/// The values stored by <see cref="AddValues"/>.
+		/// </summary>
 		IEnumerable<ICandleBuilderSourceValue> Values { get; }
 
-		/// <summary>Store the values.</summary>
+		/// <summary>
+		/// Store the values.
+		/// </summary>
 		void AddValues(IEnumerable<ICandleBuilderSourceValue> values);
 
-		/// <summary>Store the value as part of the candle.</summary>
+		/// <summary>
+		/// Store the value as part of the candle.
+		/// </summary>
 		void AddValue(Candle candle, ICandleBuilderSourceValue value);
 	}
 
@@ -118,10 +160,14 @@ namespace StockSharp.Algo.Candles
 	/// </summary>
 	public enum NonTradingDealTypes
 	{
-		/// <summary>Drop them.</summary>
+		/// <summary>
+		/// Drop them.
+		/// </summary>
 		Ignore,
 
-		/// <summary>Move them to the nearest edge of the working day.</summary>
+		/// <summary>
+		/// Move them to the nearest edge of the working day.
+		/// </summary>
 		Include,
 	}
 }

@@ -5,7 +5,9 @@ namespace StockSharp.Algo.Commissions
 	/// </summary>
 	public abstract class CommissionRule
 	{
-		/// <summary>A copy of the rule.</summary>
+		/// <summary>
+		/// A copy of the rule.
+		/// </summary>
 		public abstract CommissionRule Clone();
 	}
 }

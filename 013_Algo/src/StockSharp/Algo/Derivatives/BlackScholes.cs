@@ -32,13 +32,19 @@ namespace StockSharp.Algo.Derivatives
 			};
 		}
 
-		/// <summary>The option.</summary>
+		/// <summary>
+		/// The option.
+		/// </summary>
 		public Security Option { get; }
 
-		/// <summary>The underlying security among the option's connector's securities, or null.</summary>
+		/// <summary>
+		/// The underlying security among the option's connector's securities, or null.
+		/// </summary>
 		public Security UnderlyingSecurity => Option.Trader?.Securities.FirstOrDefault(s => s.Id == Option.UnderlyingSecurityId);
 
-		/// <summary>How the underlying's price is taken; by default its last trade price.</summary>
+		/// <summary>
+		/// How the underlying's price is taken; by default its last trade price.
+		/// </summary>
 		public Func<Security, decimal> SecurityPriceMode { get; set; }
 
 		/// <summary>

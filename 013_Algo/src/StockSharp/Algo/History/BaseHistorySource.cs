@@ -22,7 +22,9 @@ namespace StockSharp.Algo.History
 			SecurityStorage = securityStorage;
 		}
 
-		/// <summary>The stored securities.</summary>
+		/// <summary>
+		/// The stored securities.
+		/// </summary>
 		public ISecurityStorage SecurityStorage { get; }
 	}
 }

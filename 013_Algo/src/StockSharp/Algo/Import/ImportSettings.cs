@@ -37,22 +37,34 @@ namespace StockSharp.Algo.Import
 			_apply = apply;
 		}
 
-		/// <summary>The field's name.</summary>
+		/// <summary>
+		/// The field's name.
+		/// </summary>
 		public string Name { get; }
 
-		/// <summary>The shown name.</summary>
+		/// <summary>
+		/// The shown name.
+		/// </summary>
 		public string DisplayName { get; }
 
-		/// <summary>Whether every file must have it.</summary>
+		/// <summary>
+		/// Whether every file must have it.
+		/// </summary>
 		public bool IsRequired { get; }
 
-		/// <summary>Whether the field is an adapter's security id.</summary>
+		/// <summary>
+		/// Whether the field is an adapter's security id.
+		/// </summary>
 		public bool IsAdapter => AdapterType != null;
 
-		/// <summary>The adapter whose id the field is.</summary>
+		/// <summary>
+		/// The adapter whose id the field is.
+		/// </summary>
 		public Type AdapterType { get; set; }
 
-		/// <summary>Puts the column's text into the message.</summary>
+		/// <summary>
+		/// Puts the column's text into the message.
+		/// </summary>
 		public void Apply(Message message, string value) => _apply(message, value);
 
 		/// <inheritdoc />
@@ -92,16 +104,24 @@ namespace StockSharp.Algo.Import
 			_fields = fields.ToArray();
 		}
 
-		/// <summary>The kind of data.</summary>
+		/// <summary>
+		/// The kind of data.
+		/// </summary>
 		public DataType DataType { get; }
 
-		/// <summary>The column separator.</summary>
+		/// <summary>
+		/// The column separator.
+		/// </summary>
 		public string ColumnSeparator { get; set; } = ",";
 
-		/// <summary>The number of header lines skipped.</summary>
+		/// <summary>
+		/// The number of header lines skipped.
+		/// </summary>
 		public int SkipFromHeader { get; set; }
 
-		/// <summary>The source the parse errors are logged to.</summary>
+		/// <summary>
+		/// The source the parse errors are logged to.
+		/// </summary>
 		public ILogReceiver Parent { get; set; }
 
 		private Message CreateMessage()
@@ -116,7 +136,9 @@ namespace StockSharp.Algo.Import
 			throw new NotSupportedException(DataType.ToString());
 		}
 
-		/// <summary>The messages of the file, one a line; a line that cannot be read is logged to <see cref="Parent"/> and skipped.</summary>
+		/// <summary>
+		/// The messages of the file, one a line; a line that cannot be read is logged to <see cref="Parent"/> and skipped.
+		/// </summary>
 		/// <param name="fileName">The file.</param>
 		/// <param name="isCancelled">Asked with the line number before each line; true stops. May be null.</param>
 		public IEnumerable<Message> Parse(string fileName, Func<int, bool> isCancelled)
@@ -164,7 +186,9 @@ namespace StockSharp.Algo.Import
 	{
 		private DataType _dataType = DataType.Securities;
 
-		/// <summary>The kind of data.</summary>
+		/// <summary>
+		/// The kind of data.
+		/// </summary>
 		public DataType DataType
 		{
 			get => _dataType;
@@ -178,29 +202,43 @@ namespace StockSharp.Algo.Import
 			}
 		}
 
-		/// <summary>One file to read, or none to read the folder.</summary>
+		/// <summary>
+		/// One file to read, or none to read the folder.
+		/// </summary>
 		public string FileName { get; set; }
 
-		/// <summary>The folder whose files are read.</summary>
+		/// <summary>
+		/// The folder whose files are read.
+		/// </summary>
 		public string Directory { get; set; }
 
-		/// <summary>The mask of the folder's files.</summary>
+		/// <summary>
+		/// The mask of the folder's files.
+		/// </summary>
 		public string FileMask { get; set; } = "*.csv";
 
-		/// <summary>The column separator.</summary>
+		/// <summary>
+		/// The column separator.
+		/// </summary>
 		public string ColumnSeparator { get; set; } = ",";
 
-		/// <summary>The number of header lines skipped.</summary>
+		/// <summary>
+		/// The number of header lines skipped.
+		/// </summary>
 		public int SkipFromHeader { get; set; }
 
-		/// <summary>The columns of the files, in file order.</summary>
+		/// <summary>
+		/// The columns of the files, in file order.
+		/// </summary>
 		public IEnumerable<FieldMapping> SelectedFields { get; set; } = Array.Empty<FieldMapping>();
 
 		private static decimal Dec(string s) => decimal.Parse(s, NumberStyles.Any, CultureInfo.InvariantCulture);
 
 		private static DateTimeOffset Time(string s) => DateTimeOffset.Parse(s, CultureInfo.InvariantCulture);
 
-		/// <summary>Every column the data kind can have.</summary>
+		/// <summary>
+		/// Every column the data kind can have.
+		/// </summary>
 		public IEnumerable<FieldMapping> AllFields
 		{
 			get
@@ -247,7 +285,9 @@ namespace StockSharp.Algo.Import
 			}
 		}
 
-		/// <summary>Copies the file format into the parser.</summary>
+		/// <summary>
+		/// Copies the file format into the parser.
+		/// </summary>
 		public void FillParser(CsvParser parser)
 		{
 			if (parser == null)
@@ -257,7 +297,9 @@ namespace StockSharp.Algo.Import
 			parser.SkipFromHeader = SkipFromHeader;
 		}
 
-		/// <summary>The files to read: <see cref="FileName"/>, else the folder's files that match the mask, in name order.</summary>
+		/// <summary>
+		/// The files to read: <see cref="FileName"/>, else the folder's files that match the mask, in name order.
+		/// </summary>
 		public IEnumerable<string> GetFiles()
 		{
 			if (!FileName.IsEmpty())

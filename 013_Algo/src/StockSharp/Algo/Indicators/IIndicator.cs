@@ -10,13 +10,19 @@ namespace StockSharp.Algo.Indicators
 	/// </summary>
 	public interface IIndicator
 	{
-		/// <summary>The name.</summary>
+		/// <summary>
+		/// The name.
+		/// </summary>
 		string Name { get; set; }
 
-		/// <summary>Whether enough values were processed for the output to be meaningful.</summary>
+		/// <summary>
+		/// Whether enough values were processed for the output to be meaningful.
+		/// </summary>
 		bool IsFormed { get; }
 
-		/// <summary>Processes the input; the indicator's value.</summary>
+		/// <summary>
+		/// Processes the input; the indicator's value.
+		/// </summary>
 		IIndicatorValue Process(IIndicatorValue input);
 	}
 
@@ -25,7 +31,9 @@ namespace StockSharp.Algo.Indicators
 	/// </summary>
 	public interface IComplexIndicator : IIndicator
 	{
-		/// <summary>The inner indicators.</summary>
+		/// <summary>
+		/// The inner indicators.
+		/// </summary>
 		IEnumerable<IIndicator> InnerIndicators { get; }
 	}
 
@@ -34,10 +42,14 @@ namespace StockSharp.Algo.Indicators
 	/// </summary>
 	public interface IIndicatorValue
 	{
-		/// <summary>The indicator.</summary>
+		/// <summary>
+		/// The indicator.
+		/// </summary>
 		IIndicator Indicator { get; }
 
-		/// <summary>The value as <typeparamref name="T"/>.</summary>
+		/// <summary>
+		/// The value as <typeparamref name="T"/>.
+		/// </summary>
 		T GetValue<T>();
 	}
 
@@ -46,7 +58,9 @@ namespace StockSharp.Algo.Indicators
 	/// </summary>
 	public class DecimalIndicatorValue : IIndicatorValue
 	{
-		/// <summary>Creates the value.</summary>
+		/// <summary>
+		/// Creates the value.
+		/// </summary>
 		public DecimalIndicatorValue(IIndicator indicator, decimal value)
 		{
 			Indicator = indicator;
@@ -56,7 +70,9 @@ namespace StockSharp.Algo.Indicators
 		/// <inheritdoc />
 		public IIndicator Indicator { get; }
 
-		/// <summary>The number.</summary>
+		/// <summary>
+		/// The number.
+		/// </summary>
 		public decimal Value { get; }
 
 		/// <inheritdoc />
@@ -71,7 +87,9 @@ namespace StockSharp.Algo.Indicators
 	/// </summary>
 	public class CandleIndicatorValue : DecimalIndicatorValue
 	{
-		/// <summary>Creates the value of the candle; its number is the close price unless given.</summary>
+		/// <summary>
+		/// Creates the value of the candle; its number is the close price unless given.
+		/// </summary>
 		public CandleIndicatorValue(IIndicator indicator, Candle candle, decimal? number = null)
 			: base(indicator, number ?? GetClosePrice(candle))
 		{
@@ -86,7 +104,9 @@ namespace StockSharp.Algo.Indicators
 			return candle.ClosePrice;
 		}
 
-		/// <summary>The candle.</summary>
+		/// <summary>
+		/// The candle.
+		/// </summary>
 		public Candle Candle { get; }
 
 		/// <inheritdoc />
@@ -98,7 +118,9 @@ namespace StockSharp.Algo.Indicators
 	/// </summary>
 	public class ComplexIndicatorValue : IIndicatorValue
 	{
-		/// <summary>Creates the value.</summary>
+		/// <summary>
+		/// Creates the value.
+		/// </summary>
 		public ComplexIndicatorValue(IIndicator indicator)
 		{
 			Indicator = indicator;
@@ -107,7 +129,9 @@ namespace StockSharp.Algo.Indicators
 		/// <inheritdoc />
 		public IIndicator Indicator { get; }
 
-		/// <summary>The inner values.</summary>
+		/// <summary>
+		/// The inner values.
+		/// </summary>
 		public IDictionary<IIndicator, IIndicatorValue> InnerValues { get; } = new Dictionary<IIndicator, IIndicatorValue>();
 
 		/// <inheritdoc />
@@ -119,7 +143,9 @@ namespace StockSharp.Algo.Indicators
 	/// </summary>
 	public abstract class BaseIndicator : IIndicator
 	{
-		/// <summary>Initializes the indicator.</summary>
+		/// <summary>
+		/// Initializes the indicator.
+		/// </summary>
 		protected BaseIndicator()
 		{
 			Name = GetType().Name;
@@ -140,7 +166,9 @@ namespace StockSharp.Algo.Indicators
 			return OnProcess(input);
 		}
 
-		/// <summary>Computes the value of the input.</summary>
+		/// <summary>
+		/// Computes the value of the input.
+		/// </summary>
 		protected abstract IIndicatorValue OnProcess(IIndicatorValue input);
 
 		/// <inheritdoc />
@@ -157,7 +185,9 @@ namespace StockSharp.Algo.Indicators.Misc
 	/// </summary>
 	public class VolumeIndicator : BaseIndicator
 	{
-		/// <summary>The candle, whose number is its total volume; formed from the first candle on.</summary>
+		/// <summary>
+		/// The candle, whose number is its total volume; formed from the first candle on.
+		/// </summary>
 		protected override IIndicatorValue OnProcess(IIndicatorValue input)
 		{
 			var candle = input.GetValue<Candle>();

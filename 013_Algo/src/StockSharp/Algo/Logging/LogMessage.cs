@@ -23,19 +23,29 @@ namespace StockSharp.Algo.Logging
 			Message = message;
 		}
 
-		/// <summary>The source of the message.</summary>
+		/// <summary>
+		/// The source of the message.
+		/// </summary>
 		public ILogSource Source { get; }
 
-		/// <summary>When the message was made.</summary>
+		/// <summary>
+		/// When the message was made.
+		/// </summary>
 		public DateTime Time { get; }
 
-		/// <summary>The level of the message.</summary>
+		/// <summary>
+		/// The level of the message.
+		/// </summary>
 		public LogLevels Level { get; }
 
-		/// <summary>The text.</summary>
+		/// <summary>
+		/// The text.
+		/// </summary>
 		public string Message { get; }
 
-		/// <summary>Whether the message tells of an error.</summary>
+		/// <summary>
+		/// Whether the message tells of an error.
+		/// </summary>
 		public bool IsError => Level == LogLevels.Error;
 
 		/// <inheritdoc />

@@ -11,10 +11,14 @@ namespace StockSharp.Algo.PnL
 	/// </summary>
 	public interface IPnLManager : IDisposable
 	{
-		/// <summary>The profit and loss.</summary>
+		/// <summary>
+		/// The profit and loss.
+		/// </summary>
 		decimal PnL { get; }
 
-		/// <summary>Raised when <see cref="PnL"/> may have changed.</summary>
+		/// <summary>
+		/// Raised when <see cref="PnL"/> may have changed.
+		/// </summary>
 		event Action PnLChanged;
 	}
 
@@ -26,10 +30,14 @@ namespace StockSharp.Algo.PnL
 		/// <inheritdoc />
 		public abstract decimal PnL { get; set; }
 
-		/// <summary>The realized part of <see cref="PnL"/>.</summary>
+		/// <summary>
+		/// The realized part of <see cref="PnL"/>.
+		/// </summary>
 		public abstract decimal RelatedValue { get; }
 
-		/// <summary>Take in the trades made before the manager.</summary>
+		/// <summary>
+		/// Take in the trades made before the manager.
+		/// </summary>
 		public virtual void Init()
 		{
 			RaisePnLChanged();
@@ -38,13 +46,19 @@ namespace StockSharp.Algo.PnL
 		/// <inheritdoc />
 		public event Action PnLChanged;
 
-		/// <summary>Raised for each own trade with the profit or loss it realized.</summary>
+		/// <summary>
+		/// Raised for each own trade with the profit or loss it realized.
+		/// </summary>
 		public event Action<MyTrade, decimal> NewMyTrade;
 
-		/// <summary>Raise <see cref="PnLChanged"/>.</summary>
+		/// <summary>
+		/// Raise <see cref="PnLChanged"/>.
+		/// </summary>
 		protected void RaisePnLChanged() => PnLChanged.SafeInvoke();
 
-		/// <summary>Raise <see cref="NewMyTrade"/>.</summary>
+		/// <summary>
+		/// Raise <see cref="NewMyTrade"/>.
+		/// </summary>
 		protected void RaiseNewMyTrade(MyTrade trade, decimal pnl) => NewMyTrade.SafeInvoke(trade, pnl);
 	}
 }

@@ -29,10 +29,14 @@ namespace StockSharp.Algo.PnL
 			Security = security;
 		}
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public Security Security { get; }
 
-		/// <summary>The open position times the current price less the average price.</summary>
+		/// <summary>
+		/// The open position times the current price less the average price.
+		/// </summary>
 		public decimal UnrealizedValue
 		{
 			get
@@ -45,7 +49,9 @@ namespace StockSharp.Algo.PnL
 			}
 		}
 
-		/// <summary>Take in the trade; the profit or loss of the volume it closes.</summary>
+		/// <summary>
+		/// Take in the trade; the profit or loss of the volume it closes.
+		/// </summary>
 		public decimal ProcessMyTrade(MyTrade trade)
 		{
 			if (trade == null)
@@ -80,7 +86,9 @@ namespace StockSharp.Algo.PnL
 			}
 		}
 
-		/// <summary>Take in the trades; the sum of their realized profit and loss.</summary>
+		/// <summary>
+		/// Take in the trades; the sum of their realized profit and loss.
+		/// </summary>
 		public decimal ProcessMyTrades(IEnumerable<MyTrade> trades)
 		{
 			if (trades == null)

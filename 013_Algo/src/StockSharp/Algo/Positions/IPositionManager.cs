@@ -10,13 +10,19 @@ namespace StockSharp.Algo.Positions
 	/// </summary>
 	public interface IPositionManager : IDisposable
 	{
-		/// <summary>The position.</summary>
+		/// <summary>
+		/// The position.
+		/// </summary>
 		decimal Position { get; set; }
 
-		/// <summary>The positions by security (a manager of one position gives it with no security).</summary>
+		/// <summary>
+		/// The positions by security (a manager of one position gives it with no security).
+		/// </summary>
 		IEnumerable<KeyValuePair<Security, decimal>> Positions { get; }
 
-		/// <summary>Raised when <see cref="Position"/> changes.</summary>
+		/// <summary>
+		/// Raised when <see cref="Position"/> changes.
+		/// </summary>
 		event Action PositionChanged;
 	}
 }

@@ -14,7 +14,9 @@ namespace StockSharp.Algo.Storages
 	/// </summary>
 	public interface IMarketDataDrive : Ecng.Serialization.IPersistable
 	{
-		/// <summary>The folder, or host:port of a remote drive.</summary>
+		/// <summary>
+		/// The folder, or host:port of a remote drive.
+		/// </summary>
 		string Path { get; }
 	}
 
@@ -23,13 +25,17 @@ namespace StockSharp.Algo.Storages
 	/// </summary>
 	public class LocalMarketDataDrive : IMarketDataDrive
 	{
-		/// <summary>A drive in the current folder.</summary>
+		/// <summary>
+		/// A drive in the current folder.
+		/// </summary>
 		public LocalMarketDataDrive()
 			: this(Directory.GetCurrentDirectory())
 		{
 		}
 
-		/// <summary>A drive in the folder.</summary>
+		/// <summary>
+		/// A drive in the folder.
+		/// </summary>
 		public LocalMarketDataDrive(string path)
 		{
 			if (path == null)
@@ -56,12 +62,16 @@ namespace StockSharp.Algo.Storages
 	/// </summary>
 	public class RemoteMarketDataDrive : IMarketDataDrive
 	{
-		/// <summary>A drive with no address yet.</summary>
+		/// <summary>
+		/// A drive with no address yet.
+		/// </summary>
 		public RemoteMarketDataDrive()
 		{
 		}
 
-		/// <summary>A drive at the server's address.</summary>
+		/// <summary>
+		/// A drive at the server's address.
+		/// </summary>
 		public RemoteMarketDataDrive(EndPoint address)
 		{
 			if (address == null)
@@ -70,7 +80,9 @@ namespace StockSharp.Algo.Storages
 			Address = address;
 		}
 
-		/// <summary>The server's address.</summary>
+		/// <summary>
+		/// The server's address.
+		/// </summary>
 		public EndPoint Address { get; set; }
 
 		/// <inheritdoc />
@@ -116,24 +128,34 @@ namespace StockSharp.Algo.Storages
 				GetDrive(path);
 		}
 
-		/// <summary>Raised when a drive is made.</summary>
+		/// <summary>
+		/// Raised when a drive is made.
+		/// </summary>
 		public event Action<IMarketDataDrive> NewDriveCreated;
 
-		/// <summary>Raised when a drive is removed.</summary>
+		/// <summary>
+		/// Raised when a drive is removed.
+		/// </summary>
 		public event Action<IMarketDataDrive> DriveDeleted;
 
-		/// <summary>The drives.</summary>
+		/// <summary>
+		/// The drives.
+		/// </summary>
 		public IEnumerable<IMarketDataDrive> Drives
 		{
 			get { lock (_drives) return _drives.ToArray(); }
 		}
 
-		/// <summary>The default drive.</summary>
+		/// <summary>
+		/// The default drive.
+		/// </summary>
 		public IMarketDataDrive DefaultDrive { get; }
 
 		private static bool IsRemote(string path) => !path.Contains(System.IO.Path.DirectorySeparatorChar) && !path.Contains(System.IO.Path.AltDirectorySeparatorChar) && IPEndPoint.TryParse(path, out var ep) && ep.Port != 0;
 
-		/// <summary>The drive of the path (a folder, or host:port); made when missing.</summary>
+		/// <summary>
+		/// The drive of the path (a folder, or host:port); made when missing.
+		/// </summary>
 		public IMarketDataDrive GetDrive(string path)
 		{
 			if (path.IsEmpty())
@@ -159,7 +181,9 @@ namespace StockSharp.Algo.Storages
 			return drive;
 		}
 
-		/// <summary>Removes the drive; the default one stays.</summary>
+		/// <summary>
+		/// Removes the drive; the default one stays.
+		/// </summary>
 		public void DeleteDrive(IMarketDataDrive drive)
 		{
 			if (drive == null)
@@ -177,7 +201,9 @@ namespace StockSharp.Algo.Storages
 			DriveDeleted?.Invoke(drive);
 		}
 
-		/// <summary>Writes the drives' paths into the file.</summary>
+		/// <summary>
+		/// Writes the drives' paths into the file.
+		/// </summary>
 		public void Update() => File.WriteAllLines(_fileName, Drives.Where(d => d != DefaultDrive).Select(d => d.Path));
 	}
 }

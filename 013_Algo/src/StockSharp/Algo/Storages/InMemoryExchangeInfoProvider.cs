@@ -7,7 +7,9 @@ namespace StockSharp.Algo.Storages
 	/// </summary>
 	public class InMemoryExchangeInfoProvider
 	{
-		/// <summary>The board with the code, made when new.</summary>
+		/// <summary>
+		/// The board with the code, made when new.
+		/// </summary>
 		public ExchangeBoard GetOrCreateBoard(string code)
 		{
 			return ExchangeBoard.GetBoard(code, c => new ExchangeBoard { Code = c, Exchange = new Exchange { Name = c } });

@@ -20,7 +20,9 @@ namespace StockSharp.Algo.Storages
 		{
 		}
 
-		/// <summary>Write the entity; an entity already held is kept as it is (by reference).</summary>
+		/// <summary>
+		/// Write the entity; an entity already held is kept as it is (by reference).
+		/// </summary>
 		public void Save(T entity)
 		{
 			if (!this.Contains(entity))
@@ -28,7 +30,9 @@ namespace StockSharp.Algo.Storages
 		}
 	}
 
-	/// <summary>Stored own trades.</summary>
+	/// <summary>
+	/// Stored own trades.
+	/// </summary>
 	public class MyTradeList : BaseStorageEntityList<MyTrade>
 	{
 		/// <summary>
@@ -40,7 +44,9 @@ namespace StockSharp.Algo.Storages
 		}
 	}
 
-	/// <summary>Stored orders.</summary>
+	/// <summary>
+	/// Stored orders.
+	/// </summary>
 	public class OrderList : BaseStorageEntityList<Order>
 	{
 		/// <summary>
@@ -52,7 +58,9 @@ namespace StockSharp.Algo.Storages
 		}
 	}
 
-	/// <summary>Stored order failures.</summary>
+	/// <summary>
+	/// Stored order failures.
+	/// </summary>
 	public class OrderFailList : BaseStorageEntityList<OrderFail>
 	{
 		/// <summary>
@@ -69,22 +77,34 @@ namespace StockSharp.Algo.Storages
 	/// </summary>
 	public class StrategyInfo
 	{
-		/// <summary>The strategy's id.</summary>
+		/// <summary>
+		/// The strategy's id.
+		/// </summary>
 		public Guid Id { get; set; }
 
-		/// <summary>The name.</summary>
+		/// <summary>
+		/// The name.
+		/// </summary>
 		public string Name { get; set; }
 
-		/// <summary>The settings.</summary>
+		/// <summary>
+		/// The settings.
+		/// </summary>
 		public IDictionary<string, string> Settings { get; set; }
 
-		/// <summary>The strategy's own trades.</summary>
+		/// <summary>
+		/// The strategy's own trades.
+		/// </summary>
 		public MyTradeList MyTrades { get; private set; }
 
-		/// <summary>The strategy's orders.</summary>
+		/// <summary>
+		/// The strategy's orders.
+		/// </summary>
 		public OrderList Orders { get; private set; }
 
-		/// <summary>The strategy's order failures.</summary>
+		/// <summary>
+		/// The strategy's order failures.
+		/// </summary>
 		public OrderFailList OrderFails { get; private set; }
 
 		internal void Attach(IStorage storage)
@@ -108,10 +128,14 @@ namespace StockSharp.Algo.Storages
 		{
 		}
 
-		/// <summary>The stored strategy with the id, or null.</summary>
+		/// <summary>
+		/// The stored strategy with the id, or null.
+		/// </summary>
 		public StrategyInfo LoadByStrategyId(Guid strategyId) => this.FirstOrDefault(s => s.Id == strategyId);
 
-		/// <summary>Write the strategy and attach its relation lists.</summary>
+		/// <summary>
+		/// Write the strategy and attach its relation lists.
+		/// </summary>
 		public override void Add(StrategyInfo item)
 		{
 			if (item == null)
@@ -127,7 +151,9 @@ namespace StockSharp.Algo.Storages
 	/// </summary>
 	public interface IStorageRegistry
 	{
-		/// <summary>The stored strategies.</summary>
+		/// <summary>
+		/// The stored strategies.
+		/// </summary>
 		StrategyInfoList Strategies { get; }
 	}
 
@@ -156,7 +182,9 @@ namespace StockSharp.Algo.Storages
 	/// </summary>
 	public interface IStorageEntityList<T> : IEnumerable<T>
 	{
-		/// <summary>Write the entity.</summary>
+		/// <summary>
+		/// Write the entity.
+		/// </summary>
 		void Save(T entity);
 	}
 
@@ -165,7 +193,9 @@ namespace StockSharp.Algo.Storages
 	/// </summary>
 	public interface IExchangeBoardList : IStorageEntityList<ExchangeBoard>
 	{
-		/// <summary>The board with the code, or null.</summary>
+		/// <summary>
+		/// The board with the code, or null.
+		/// </summary>
 		ExchangeBoard ReadById(object id);
 	}
 
@@ -174,10 +204,14 @@ namespace StockSharp.Algo.Storages
 	/// </summary>
 	public interface IEntityRegistry
 	{
-		/// <summary>The exchanges.</summary>
+		/// <summary>
+		/// The exchanges.
+		/// </summary>
 		IStorageEntityList<Exchange> Exchanges { get; }
 
-		/// <summary>The boards.</summary>
+		/// <summary>
+		/// The boards.
+		/// </summary>
 		IExchangeBoardList ExchangeBoards { get; }
 	}
 
@@ -186,10 +220,14 @@ namespace StockSharp.Algo.Storages
 	/// </summary>
 	public interface ISecurityStorage
 	{
-		/// <summary>The security whose field equals the value, or null.</summary>
+		/// <summary>
+		/// The security whose field equals the value, or null.
+		/// </summary>
 		Security LoadBy(string field, object value);
 
-		/// <summary>Write the security.</summary>
+		/// <summary>
+		/// Write the security.
+		/// </summary>
 		void Save(Security security);
 	}
 }

@@ -19,13 +19,19 @@ namespace StockSharp.Algo.Strategies
 			Name = GetType().Name;
 		}
 
-		/// <summary>The name.</summary>
+		/// <summary>
+		/// The name.
+		/// </summary>
 		public string Name { get; set; }
 
-		/// <summary>The strategy the rule was added to; null before.</summary>
+		/// <summary>
+		/// The strategy the rule was added to; null before.
+		/// </summary>
 		public Strategy Strategy { get; internal set; }
 
-		/// <summary>Whether the rule leaves its strategy after the first activation.</summary>
+		/// <summary>
+		/// Whether the rule leaves its strategy after the first activation.
+		/// </summary>
 		public bool IsOnce { get; protected set; }
 
 		/// <inheritdoc />
@@ -72,7 +78,9 @@ namespace StockSharp.Algo.Strategies
 			}
 		}
 
-		/// <summary>Run the action on each activation.</summary>
+		/// <summary>
+		/// Run the action on each activation.
+		/// </summary>
 		public StrategyRule<TArg> Do(Action action)
 		{
 			if (action == null)
@@ -81,7 +89,9 @@ namespace StockSharp.Algo.Strategies
 			return Do(_ => action());
 		}
 
-		/// <summary>Run the action with the activation's value on each activation.</summary>
+		/// <summary>
+		/// Run the action with the activation's value on each activation.
+		/// </summary>
 		public StrategyRule<TArg> Do(Action<TArg> action)
 		{
 			if (action == null)
@@ -93,14 +103,18 @@ namespace StockSharp.Algo.Strategies
 			return this;
 		}
 
-		/// <summary>Leave the strategy after the first activation.</summary>
+		/// <summary>
+		/// Leave the strategy after the first activation.
+		/// </summary>
 		public StrategyRule<TArg> Once()
 		{
 			IsOnce = true;
 			return this;
 		}
 
-		/// <summary>Add the rule to the strategy.</summary>
+		/// <summary>
+		/// Add the rule to the strategy.
+		/// </summary>
 		public StrategyRule<TArg> Apply(Strategy strategy) => strategy.When(this);
 	}
 }

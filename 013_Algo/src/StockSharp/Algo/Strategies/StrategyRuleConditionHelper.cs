@@ -7,19 +7,29 @@ namespace StockSharp.Algo.Strategies
 
 	public static partial class StrategyRuleConditionHelper
 	{
-		/// <summary>The rule of the order's registration (<see cref="Registered"/>).</summary>
+		/// <summary>
+		/// The rule of the order's registration (<see cref="Registered"/>).
+		/// </summary>
 		public static StrategyRule<Order> WhenRegistered(this Order order, Connector connector) => order.Registered();
 
-		/// <summary>The rule of the order's refusal (<see cref="Failed"/>).</summary>
+		/// <summary>
+		/// The rule of the order's refusal (<see cref="Failed"/>).
+		/// </summary>
 		public static StrategyRule<OrderFail> WhenRegisterFailed(this Order order, Connector connector) => order.Failed();
 
-		/// <summary>The rule of the order's cancellation (<see cref="Canceled"/>).</summary>
+		/// <summary>
+		/// The rule of the order's cancellation (<see cref="Canceled"/>).
+		/// </summary>
 		public static StrategyRule<Order> WhenCanceled(this Order order, Connector connector) => order.Canceled();
 
-		/// <summary>The rule of the order's full match (<see cref="Matched"/>).</summary>
+		/// <summary>
+		/// The rule of the order's full match (<see cref="Matched"/>).
+		/// </summary>
 		public static StrategyRule<Order> WhenMatched(this Order order, Connector connector) => order.Matched();
 
-		/// <summary>The rule that fires for each candle the manager raises for the started series.</summary>
+		/// <summary>
+		/// The rule that fires for each candle the manager raises for the started series.
+		/// </summary>
 		public static StrategyRule<Candle> WhenCandles(this CandleManager candleManager, CandleSeries series)
 		{
 			if (candleManager == null)

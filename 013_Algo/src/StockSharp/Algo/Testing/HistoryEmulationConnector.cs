@@ -25,13 +25,19 @@ namespace StockSharp.Algo.Testing
 			AddSupportedMessage(MessageTypes.MarketData);
 		}
 
-		/// <summary>The start of the replay.</summary>
+		/// <summary>
+		/// The start of the replay.
+		/// </summary>
 		public DateTimeOffset StartDate { get; set; }
 
-		/// <summary>The end of the replay (inclusive).</summary>
+		/// <summary>
+		/// The end of the replay (inclusive).
+		/// </summary>
 		public DateTimeOffset StopDate { get; set; }
 
-		/// <summary>The step of market time.</summary>
+		/// <summary>
+		/// The step of market time.
+		/// </summary>
 		public TimeSpan MarketTimeChangedInterval { get; set; } = TimeSpan.FromMinutes(1);
 
 		internal void RegisterSource(SecurityId securityId, Func<DateTimeOffset, IEnumerable<Message>> getMessages)
@@ -127,10 +133,14 @@ namespace StockSharp.Algo.Testing
 			Adapter.InnerAdapters.Add(EmulationAdapter);
 		}
 
-		/// <summary>The adapter that replays the history.</summary>
+		/// <summary>
+		/// The adapter that replays the history.
+		/// </summary>
 		public HistoryMessageAdapter HistoryMessageAdapter { get; }
 
-		/// <summary>The adapter that executes the orders.</summary>
+		/// <summary>
+		/// The adapter that executes the orders.
+		/// </summary>
 		public EmulationMessageAdapter EmulationAdapter { get; }
 
 		/// <summary>

@@ -13,7 +13,9 @@ namespace StockSharp.Algo.Testing
 	/// </summary>
 	public class MarketEmulatorSettings
 	{
-		/// <summary>Whether a resting limit order fills when a trade only touches its price.</summary>
+		/// <summary>
+		/// Whether a resting limit order fills when a trade only touches its price.
+		/// </summary>
 		public bool MatchOnTouch { get; set; }
 	}
 
@@ -33,7 +35,9 @@ namespace StockSharp.Algo.Testing
 		private long _orderId;
 		private long _tradeId;
 
-		/// <summary>The settings.</summary>
+		/// <summary>
+		/// The settings.
+		/// </summary>
 		public MarketEmulatorSettings Settings { get; } = new MarketEmulatorSettings();
 
 		/// <summary>
@@ -208,7 +212,9 @@ namespace StockSharp.Algo.Testing
 			AddSupportedMessage(MessageTypes.OrderCancel);
 		}
 
-		/// <summary>The emulator.</summary>
+		/// <summary>
+		/// The emulator.
+		/// </summary>
 		public MarketEmulator Emulator { get; } = new MarketEmulator();
 
 		private void OnMarketData(Message message)

@@ -38,10 +38,14 @@ namespace StockSharp.Algo.Testing
 			Adapter.InnerAdapters.Add(EmulationAdapter);
 		}
 
-		/// <summary>The adapter of the market data.</summary>
+		/// <summary>
+		/// The adapter of the market data.
+		/// </summary>
 		public TUnderlyingMarketDataAdapter UnderlyingMarketDataAdapter { get; }
 
-		/// <summary>The adapter that executes the orders.</summary>
+		/// <summary>
+		/// The adapter that executes the orders.
+		/// </summary>
 		public EmulationMessageAdapter EmulationAdapter { get; }
 
 		/// <inheritdoc />

@@ -21,7 +21,9 @@ namespace StockSharp.Quik.Lua
 	/// </summary>
 	public class LuaFixMarketDataMessageAdapter : FixMessageAdapter
 	{
-		/// <summary>User-defined tags of the Lua FIX server.</summary>
+		/// <summary>
+		/// User-defined tags of the Lua FIX server.
+		/// </summary>
 		internal const int VolatilityTag = 5001, UnderlyingTag = 5002, StepPriceTag = 5003, PriceStepTag = 5004, TheorPriceTag = 5005, BidsCountTag = 5006, AsksCountTag = 5007;
 
 		private readonly Dictionary<long, MarketDataMessage> _subscriptions = new Dictionary<long, MarketDataMessage>();
@@ -36,7 +38,9 @@ namespace StockSharp.Quik.Lua
 			AddSupportedMessage(MessageTypes.MarketData);
 		}
 
-		/// <summary>Request all securities after the logon.</summary>
+		/// <summary>
+		/// Request all securities after the logon.
+		/// </summary>
 		public bool RequestAllSecurities { get; set; }
 
 		/// <inheritdoc />

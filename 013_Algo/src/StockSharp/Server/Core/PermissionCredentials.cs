@@ -10,25 +10,39 @@ namespace StockSharp.Server.Core
 	/// </summary>
 	public enum UserPermissions
 	{
-		/// <summary>Download data.</summary>
+		/// <summary>
+		/// Download data.
+		/// </summary>
 		Load,
 
-		/// <summary>Upload data.</summary>
+		/// <summary>
+		/// Upload data.
+		/// </summary>
 		Save,
 
-		/// <summary>Delete data.</summary>
+		/// <summary>
+		/// Delete data.
+		/// </summary>
 		Delete,
 
-		/// <summary>Edit securities.</summary>
+		/// <summary>
+		/// Edit securities.
+		/// </summary>
 		EditSecurities,
 
-		/// <summary>Edit boards.</summary>
+		/// <summary>
+		/// Edit boards.
+		/// </summary>
 		EditBoards,
 
-		/// <summary>Manage the server.</summary>
+		/// <summary>
+		/// Manage the server.
+		/// </summary>
 		ServerManage,
 
-		/// <summary>Trade.</summary>
+		/// <summary>
+		/// Trade.
+		/// </summary>
 		Trading,
 	}
 
@@ -40,7 +54,9 @@ namespace StockSharp.Server.Core
 		private string _email;
 		private string _password;
 
-		/// <summary>The login.</summary>
+		/// <summary>
+		/// The login.
+		/// </summary>
 		public string Email
 		{
 			get => _email;
@@ -51,7 +67,9 @@ namespace StockSharp.Server.Core
 			}
 		}
 
-		/// <summary>The password.</summary>
+		/// <summary>
+		/// The password.
+		/// </summary>
 		public string Password
 		{
 			get => _password;
@@ -62,7 +80,9 @@ namespace StockSharp.Server.Core
 			}
 		}
 
-		/// <summary>The permissions, each with its scopes (name → until when, none for ever).</summary>
+		/// <summary>
+		/// The permissions, each with its scopes (name → until when, none for ever).
+		/// </summary>
 		public IDictionary<UserPermissions, Dictionary<string, DateTime?>> Permissions { get; } = new Dictionary<UserPermissions, Dictionary<string, DateTime?>>();
 
 		/// <inheritdoc />
@@ -74,7 +94,9 @@ namespace StockSharp.Server.Core
 	/// </summary>
 	public static class Extensions
 	{
-		/// <summary>The name of the login property, for filters.</summary>
+		/// <summary>
+		/// The name of the login property, for filters.
+		/// </summary>
 		public static string LoginPropertyName => nameof(PermissionCredentials.Email);
 	}
 }

@@ -11,101 +11,161 @@ namespace StockSharp.Algo.History.IQFeed
 
 	using StockSharp.BusinessEntities;
 
-	/// <summary>Kinds of IQFeed messages.</summary>
+	/// <summary>
+	/// Kinds of IQFeed messages.
+	/// </summary>
 	public enum IQFeedMessageTypes
 	{
-		/// <summary>A lookup answer line.</summary>
+		/// <summary>
+		/// A lookup answer line.
+		/// </summary>
 		Lookup,
 
-		/// <summary>A trade.</summary>
+		/// <summary>
+		/// A trade.
+		/// </summary>
 		Trade,
 
-		/// <summary>A quote.</summary>
+		/// <summary>
+		/// A quote.
+		/// </summary>
 		Quote,
 
-		/// <summary>The end of a lookup answer.</summary>
+		/// <summary>
+		/// The end of a lookup answer.
+		/// </summary>
 		End,
 
-		/// <summary>A system or time stamp line.</summary>
+		/// <summary>
+		/// A system or time stamp line.
+		/// </summary>
 		System,
 	}
 
-	/// <summary>Fields a symbol search looks in.</summary>
+	/// <summary>
+	/// Fields a symbol search looks in.
+	/// </summary>
 	public enum IQFeedSearchField
 	{
-		/// <summary>The symbol.</summary>
+		/// <summary>
+		/// The symbol.
+		/// </summary>
 		Symbol,
 	}
 
-	/// <summary>Filters of a symbol search.</summary>
+	/// <summary>
+	/// Filters of a symbol search.
+	/// </summary>
 	public enum IQFeedFilterType
 	{
-		/// <summary>By security type ids.</summary>
+		/// <summary>
+		/// By security type ids.
+		/// </summary>
 		SecurityType,
 	}
 
-	/// <summary>A line of IQConnect's protocol.</summary>
+	/// <summary>
+	/// A line of IQConnect's protocol.
+	/// </summary>
 	public class IQFeedMessage
 	{
-		/// <summary>The kind.</summary>
+		/// <summary>
+		/// The kind.
+		/// </summary>
 		public IQFeedMessageTypes Type { get; set; }
 
-		/// <summary>The comma-separated fields.</summary>
+		/// <summary>
+		/// The comma-separated fields.
+		/// </summary>
 		public string[] Fields { get; set; }
 	}
 
-	/// <summary>A listed market: <c>id,short name,long name</c>.</summary>
+	/// <summary>
+	/// A listed market: <c>id,short name,long name</c>.
+	/// </summary>
 	public class IQFeedMarket
 	{
-		/// <summary>The id.</summary>
+		/// <summary>
+		/// The id.
+		/// </summary>
 		public int Id { get; set; }
 
-		/// <summary>The short name.</summary>
+		/// <summary>
+		/// The short name.
+		/// </summary>
 		public string ShortName { get; set; }
 
-		/// <summary>The long name.</summary>
+		/// <summary>
+		/// The long name.
+		/// </summary>
 		public string LongName { get; set; }
 	}
 
-	/// <summary>A security type: <c>id,short name</c>.</summary>
+	/// <summary>
+	/// A security type: <c>id,short name</c>.
+	/// </summary>
 	public class IQFeedSecurityType
 	{
-		/// <summary>The id.</summary>
+		/// <summary>
+		/// The id.
+		/// </summary>
 		public int Id { get; set; }
 
-		/// <summary>The short name.</summary>
+		/// <summary>
+		/// The short name.
+		/// </summary>
 		public string ShortName { get; set; }
 	}
 
-	/// <summary>A symbol: <c>symbol,market id,security type id,description</c>.</summary>
+	/// <summary>
+	/// A symbol: <c>symbol,market id,security type id,description</c>.
+	/// </summary>
 	public class IQFeedSymbol
 	{
-		/// <summary>The symbol.</summary>
+		/// <summary>
+		/// The symbol.
+		/// </summary>
 		public string Symbol { get; set; }
 
-		/// <summary>The market id.</summary>
+		/// <summary>
+		/// The market id.
+		/// </summary>
 		public int MarketId { get; set; }
 
-		/// <summary>The security type id.</summary>
+		/// <summary>
+		/// The security type id.
+		/// </summary>
 		public int SecurityTypeId { get; set; }
 
-		/// <summary>The description.</summary>
+		/// <summary>
+		/// The description.
+		/// </summary>
 		public string Description { get; set; }
 	}
 
-	/// <summary>A history tick: <c>time,last,last size,total volume,bid,ask,tick id,…</c>.</summary>
+	/// <summary>
+	/// A history tick: <c>time,last,last size,total volume,bid,ask,tick id,…</c>.
+	/// </summary>
 	public class IQFeedTick
 	{
-		/// <summary>The id.</summary>
+		/// <summary>
+		/// The id.
+		/// </summary>
 		public long Id { get; set; }
 
-		/// <summary>The time.</summary>
+		/// <summary>
+		/// The time.
+		/// </summary>
 		public DateTimeOffset Time { get; set; }
 
-		/// <summary>The price.</summary>
+		/// <summary>
+		/// The price.
+		/// </summary>
 		public decimal Price { get; set; }
 
-		/// <summary>The size.</summary>
+		/// <summary>
+		/// The size.
+		/// </summary>
 		public decimal Size { get; set; }
 	}
 
@@ -115,19 +175,29 @@ namespace StockSharp.Algo.History.IQFeed
 	/// </summary>
 	public class IQFeedTradeMessage : IQFeedMessage
 	{
-		/// <summary>The symbol.</summary>
+		/// <summary>
+		/// The symbol.
+		/// </summary>
 		public string Symbol => Fields[1];
 
-		/// <summary>The id.</summary>
+		/// <summary>
+		/// The id.
+		/// </summary>
 		public long Id => long.Parse(Fields[6], CultureInfo.InvariantCulture);
 
-		/// <summary>The time.</summary>
+		/// <summary>
+		/// The time.
+		/// </summary>
 		public DateTimeOffset Time => IQFeedWrapper.ToFeedTime(Fields[5] + " " + Fields[4], "MM/dd/yyyy HH:mm:ss.ffffff");
 
-		/// <summary>The price.</summary>
+		/// <summary>
+		/// The price.
+		/// </summary>
 		public decimal Price => decimal.Parse(Fields[2], CultureInfo.InvariantCulture);
 
-		/// <summary>The size.</summary>
+		/// <summary>
+		/// The size.
+		/// </summary>
 		public decimal Size => decimal.Parse(Fields[3], CultureInfo.InvariantCulture);
 	}
 
@@ -136,22 +206,34 @@ namespace StockSharp.Algo.History.IQFeed
 	/// </summary>
 	public class IQFeedQuoteMessage : IQFeedMessage
 	{
-		/// <summary>The symbol.</summary>
+		/// <summary>
+		/// The symbol.
+		/// </summary>
 		public string Symbol => Fields[1];
 
-		/// <summary>The market maker.</summary>
+		/// <summary>
+		/// The market maker.
+		/// </summary>
 		public string MarketMaker => Fields[2];
 
-		/// <summary>The bid price.</summary>
+		/// <summary>
+		/// The bid price.
+		/// </summary>
 		public decimal Bid => decimal.Parse(Fields[3], CultureInfo.InvariantCulture);
 
-		/// <summary>The ask price.</summary>
+		/// <summary>
+		/// The ask price.
+		/// </summary>
 		public decimal Ask => decimal.Parse(Fields[4], CultureInfo.InvariantCulture);
 
-		/// <summary>The bid size.</summary>
+		/// <summary>
+		/// The bid size.
+		/// </summary>
 		public decimal BidSize => decimal.Parse(Fields[5], CultureInfo.InvariantCulture);
 
-		/// <summary>The ask size.</summary>
+		/// <summary>
+		/// The ask size.
+		/// </summary>
 		public decimal AskSize => decimal.Parse(Fields[6], CultureInfo.InvariantCulture);
 	}
 
@@ -178,29 +260,43 @@ namespace StockSharp.Algo.History.IQFeed
 			_address = address;
 		}
 
-		/// <summary>The number of lookup requests sent.</summary>
+		/// <summary>
+		/// The number of lookup requests sent.
+		/// </summary>
 		public int Requests { get; private set; }
 
-		/// <summary>Whether the connection is open.</summary>
+		/// <summary>
+		/// Whether the connection is open.
+		/// </summary>
 		public bool IsConnected => _client != null;
 
-		/// <summary>Raised for received lines.</summary>
+		/// <summary>
+		/// Raised for received lines.
+		/// </summary>
 		public event Action<IEnumerable<IQFeedMessage>> NewMessages;
 
-		/// <summary>Raised for an error line, a line that cannot be read or a handler's error.</summary>
+		/// <summary>
+		/// Raised for an error line, a line that cannot be read or a handler's error.
+		/// </summary>
 		public event Action<Exception> ProcessingError;
 
-		/// <summary>Raised when the connection breaks.</summary>
+		/// <summary>
+		/// Raised when the connection breaks.
+		/// </summary>
 		public event Action<Exception> ConnectionError;
 
-		/// <summary>The feed's time (US Eastern) of the text.</summary>
+		/// <summary>
+		/// The feed's time (US Eastern) of the text.
+		/// </summary>
 		public static DateTimeOffset ToFeedTime(string text, string format)
 		{
 			var time = DateTime.ParseExact(text, format, CultureInfo.InvariantCulture);
 			return new DateTimeOffset(time, _feedZone.GetUtcOffset(time));
 		}
 
-		/// <summary>Open the connection and start reading.</summary>
+		/// <summary>
+		/// Open the connection and start reading.
+		/// </summary>
 		public void Connect()
 		{
 			var client = new TcpClient();
@@ -211,7 +307,9 @@ namespace StockSharp.Algo.History.IQFeed
 			new Thread(() => Read(client, reader)) { IsBackground = true }.Start();
 		}
 
-		/// <summary>Close the connection.</summary>
+		/// <summary>
+		/// Close the connection.
+		/// </summary>
 		public void Disconnect()
 		{
 			var client = _client;
@@ -289,13 +387,19 @@ namespace StockSharp.Algo.History.IQFeed
 				_writer.WriteLine(line);
 		}
 
-		/// <summary>Select the Level1 update fields that <see cref="IQFeedTradeMessage"/> reads.</summary>
+		/// <summary>
+		/// Select the Level1 update fields that <see cref="IQFeedTradeMessage"/> reads.
+		/// </summary>
 		public void Reset() => Send("S,SELECT UPDATE FIELDS,Most Recent Trade,Most Recent Trade Size,Most Recent Trade Time,Most Recent Trade Date,TickID");
 
-		/// <summary>Watch the symbol.</summary>
+		/// <summary>
+		/// Watch the symbol.
+		/// </summary>
 		public void RequestWatch(string symbol) => Send("w" + symbol);
 
-		/// <summary>Stop watching the symbol.</summary>
+		/// <summary>
+		/// Stop watching the symbol.
+		/// </summary>
 		public void Unsubscribe(string symbol) => Send("r" + symbol);
 
 		private void SendRequest(string line)
@@ -305,17 +409,25 @@ namespace StockSharp.Algo.History.IQFeed
 			Send(line);
 		}
 
-		/// <summary>Ask for the listed markets.</summary>
+		/// <summary>
+		/// Ask for the listed markets.
+		/// </summary>
 		public void RequestListedMarkets() => SendRequest("SLM");
 
-		/// <summary>Ask for the security types.</summary>
+		/// <summary>
+		/// Ask for the security types.
+		/// </summary>
 		public void RequestSecurityTypes() => SendRequest("SST");
 
-		/// <summary>Search symbols.</summary>
+		/// <summary>
+		/// Search symbols.
+		/// </summary>
 		public void RequestSymbols(IQFeedSearchField field, string text, IQFeedFilterType filterType, string[] filter)
 			=> SendRequest($"SBF,{(field == IQFeedSearchField.Symbol ? "s" : "d")},{text},{(filterType == IQFeedFilterType.SecurityType ? "t" : "e")},{string.Join(" ", filter)}");
 
-		/// <summary>Ask for the ticks of the symbol in the period (the feed's time).</summary>
+		/// <summary>
+		/// Ask for the ticks of the symbol in the period (the feed's time).
+		/// </summary>
 		public void RequestTicks(string symbol, DateTime from, DateTime to)
 			=> SendRequest(string.Format(CultureInfo.InvariantCulture, "HTT,{0},{1:yyyyMMdd HHmmss},{2:yyyyMMdd HHmmss}", symbol, from, to));
 	}
@@ -325,7 +437,9 @@ namespace StockSharp.Algo.History.IQFeed
 	/// </summary>
 	public static class IQFeedWrapperHelper
 	{
-		/// <summary>The items of every answer to the requests, once all have ended.</summary>
+		/// <summary>
+		/// The items of every answer to the requests, once all have ended.
+		/// </summary>
 		public static IEnumerable<TResult> GetItems<TItem, TResult>(IQFeedWrapper wrapper, Action<IQFeedWrapper> request, Func<TItem, TResult> convert)
 		{
 			var result = new List<TResult>();
@@ -333,7 +447,9 @@ namespace StockSharp.Algo.History.IQFeed
 			return result;
 		}
 
-		/// <summary>Send the requests and pass each answer's items to the handler, returning once all have ended.</summary>
+		/// <summary>
+		/// Send the requests and pass each answer's items to the handler, returning once all have ended.
+		/// </summary>
 		public static void ProcessItems<TItem>(IQFeedWrapper wrapper, Action<IQFeedWrapper> request, Action<TItem> handler)
 		{
 			if (wrapper == null)
@@ -418,7 +534,9 @@ namespace StockSharp.Algo.History.IQFeed
 		private readonly Dictionary<Security, Dictionary<string, IQFeedQuoteMessage>> _books = new Dictionary<Security, Dictionary<string, IQFeedQuoteMessage>>();
 		private readonly HashSet<Security> _changed = new HashSet<Security>();
 
-		/// <summary>Apply the quote to the security's book.</summary>
+		/// <summary>
+		/// Apply the quote to the security's book.
+		/// </summary>
 		public void Update(Security security, IQFeedQuoteMessage quote)
 		{
 			lock (_books)
@@ -431,7 +549,9 @@ namespace StockSharp.Algo.History.IQFeed
 			}
 		}
 
-		/// <summary>The books changed since the last call.</summary>
+		/// <summary>
+		/// The books changed since the last call.
+		/// </summary>
 		public MarketDepth[] GetMarketDepths()
 		{
 			static Quote[] Side(Security s, IEnumerable<IQFeedQuoteMessage> quotes, Sides side, Func<IQFeedQuoteMessage, decimal> price, Func<IQFeedQuoteMessage, decimal> size)
