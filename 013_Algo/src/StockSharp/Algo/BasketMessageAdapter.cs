@@ -15,7 +15,7 @@ namespace StockSharp.Algo
 	/// </summary>
 	public class BasketMessageAdapter : MessageAdapter
 	{
-		private readonly HashSet<IMessageAdapter> _connected = new();
+		private readonly HashSet<IMessageAdapter> _connected = new HashSet<IMessageAdapter>();
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="BasketMessageAdapter"/>.
@@ -26,7 +26,9 @@ namespace StockSharp.Algo
 			InnerAdapters.Added += a => a.NewOutMessage += m => OnInnerMessage(a, m);
 		}
 
-		/// <summary>The inner adapters.</summary>
+		/// <summary>
+		/// The inner adapters.
+		/// </summary>
 		public INotifyList<IMessageAdapter> InnerAdapters { get; } = new NotifyList<IMessageAdapter>();
 
 		private void OnInnerMessage(IMessageAdapter adapter, Message message)

@@ -16,16 +16,23 @@ namespace StockSharp.Algo
 		/// <param name="security">The security the data are of, if any; its id goes into a market-data message.</param>
 		public Subscription(ISubscriptionMessage subscriptionMessage, SecurityMessage security)
 		{
-			SubscriptionMessage = subscriptionMessage ?? throw new ArgumentNullException(nameof(subscriptionMessage));
+			if (subscriptionMessage == null)
+				throw new ArgumentNullException(nameof(subscriptionMessage));
+
+			SubscriptionMessage = subscriptionMessage;
 
 			if (security != null && subscriptionMessage is MarketDataMessage md)
 				md.SecurityId = security.SecurityId;
 		}
 
-		/// <summary>The message that subscribes.</summary>
+		/// <summary>
+		/// The message that subscribes.
+		/// </summary>
 		public ISubscriptionMessage SubscriptionMessage { get; }
 
-		/// <summary>The kind of data the subscription brings.</summary>
+		/// <summary>
+		/// The kind of data the subscription brings.
+		/// </summary>
 		public DataType DataType => SubscriptionMessage switch
 		{
 			MarketDataMessage md => md.DataType2,
@@ -47,7 +54,9 @@ namespace StockSharp.Algo
 	/// </summary>
 	public static class ServicesRegistry
 	{
-		/// <summary>The cache of storage drives; null until one is registered with ConfigManager.RegisterService.</summary>
+		/// <summary>
+		/// The cache of storage drives; null until one is registered with ConfigManager.RegisterService.
+		/// </summary>
 		public static Storages.DriveCache DriveCache => Ecng.Configuration.ConfigManager.TryGetService<Storages.DriveCache>();
 	}
 }

@@ -7,8 +7,10 @@ namespace StockSharp.BusinessEntities
 	/// </summary>
 	public class BasketSecurity : Security
 	{
-		/// <summary>The securities of the basket.</summary>
-		public SynchronizedList<Security> InnerSecurities { get; } = new();
+		/// <summary>
+		/// The securities of the basket.
+		/// </summary>
+		public SynchronizedList<Security> InnerSecurities { get; } = new SynchronizedList<Security>();
 	}
 
 	/// <summary>

@@ -14,7 +14,7 @@ namespace StockSharp.Logging
 	/// </summary>
 	public class LogManager : Disposable
 	{
-		private readonly NotifyList<ILogSource> _sources = new();
+		private readonly NotifyList<ILogSource> _sources = new NotifyList<ILogSource>();
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="LogManager"/>.
@@ -28,16 +28,24 @@ namespace StockSharp.Logging
 			_sources.Add(new UnhandledExceptionSource());
 		}
 
-		/// <summary>The source of the application's own messages (one of <see cref="Sources"/>).</summary>
+		/// <summary>
+		/// The source of the application's own messages (one of <see cref="Sources"/>).
+		/// </summary>
 		public ILogReceiver Application { get; } = new ApplicationReceiver();
 
-		/// <summary>Whether messages not yet written are dropped on dispose (messages are written at once here, so none are pending).</summary>
+		/// <summary>
+		/// Whether messages not yet written are dropped on dispose (messages are written at once here, so none are pending).
+		/// </summary>
 		public bool ClearPendingOnDispose { get; set; } = true;
 
-		/// <summary>The sources; an added source's messages go to the listeners.</summary>
+		/// <summary>
+		/// The sources; an added source's messages go to the listeners.
+		/// </summary>
 		public ICollection<ILogSource> Sources => _sources;
 
-		/// <summary>The listeners.</summary>
+		/// <summary>
+		/// The listeners.
+		/// </summary>
 		public ICollection<ILogListener> Listeners { get; } = new SynchronizedList<ILogListener>();
 
 		private void OnLog(LogMessage message)
@@ -95,7 +103,7 @@ namespace StockSharp.Logging
 	/// </summary>
 	public class FileLogListener : ILogListener
 	{
-		private readonly object _lock = new();
+		private readonly object _lock = new object();
 		private readonly string _fileName;
 
 		/// <summary>
@@ -103,10 +111,15 @@ namespace StockSharp.Logging
 		/// </summary>
 		public FileLogListener(string fileName)
 		{
-			_fileName = fileName ?? throw new ArgumentNullException(nameof(fileName));
+			if (fileName == null)
+				throw new ArgumentNullException(nameof(fileName));
+
+			_fileName = fileName;
 		}
 
-		/// <summary>The folder of the file; made when missing.</summary>
+		/// <summary>
+		/// The folder of the file; made when missing.
+		/// </summary>
 		public string LogDirectory { get; set; }
 
 		/// <inheritdoc />

@@ -11,8 +11,8 @@ namespace StockSharp.Algo.Candles
 	/// </summary>
 	public class CandleBuilderContainer : ICandleBuilderContainer
 	{
-		private readonly List<ICandleBuilderSourceValue> _values = new();
-		private readonly Dictionary<Candle, List<ICandleBuilderSourceValue>> _candleValues = new();
+		private readonly List<ICandleBuilderSourceValue> _values = new List<ICandleBuilderSourceValue>();
+		private readonly Dictionary<Candle, List<ICandleBuilderSourceValue>> _candleValues = new Dictionary<Candle, List<ICandleBuilderSourceValue>>();
 
 		/// <inheritdoc />
 		public IEnumerable<ICandleBuilderSourceValue> Values { get { lock (_values) return _values.ToArray(); } }
@@ -53,11 +53,16 @@ namespace StockSharp.Algo.Candles
 		/// </summary>
 		public TradeCandleBuilderSourceValue(Trade trade)
 		{
-			Trade = trade ?? throw new ArgumentNullException(nameof(trade));
+			if (trade == null)
+				throw new ArgumentNullException(nameof(trade));
+
+			Trade = trade;
 			Time = trade.Time.DateTime;
 		}
 
-		/// <summary>The trade.</summary>
+		/// <summary>
+		/// The trade.
+		/// </summary>
 		public Trade Trade { get; }
 
 		/// <inheritdoc />
@@ -79,14 +84,17 @@ namespace StockSharp.Algo.Candles
 	public class TradeCandleBuilderSource : ICandleBuilderSource
 	{
 		private readonly ITrader _trader;
-		private readonly HashSet<Security> _securities = new();
+		private readonly HashSet<Security> _securities = new HashSet<Security>();
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="TradeCandleBuilderSource"/>.
 		/// </summary>
 		public TradeCandleBuilderSource(ITrader trader)
 		{
-			_trader = trader ?? throw new ArgumentNullException(nameof(trader));
+			if (trader == null)
+				throw new ArgumentNullException(nameof(trader));
+
+			_trader = trader;
 		}
 
 		/// <inheritdoc />

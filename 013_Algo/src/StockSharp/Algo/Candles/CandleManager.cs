@@ -20,18 +20,30 @@ namespace StockSharp.Algo.Candles
 		/// </summary>
 		public CandleSeries(Type candleType, Security security, object arg)
 		{
-			CandleType = candleType ?? throw new ArgumentNullException(nameof(candleType));
-			Security = security ?? throw new ArgumentNullException(nameof(security));
+			if (candleType == null)
+				throw new ArgumentNullException(nameof(candleType));
+
+			if (security == null)
+				throw new ArgumentNullException(nameof(security));
+
+			CandleType = candleType;
+			Security = security;
 			Arg = arg;
 		}
 
-		/// <summary>The candle type.</summary>
+		/// <summary>
+		/// The candle type.
+		/// </summary>
 		public Type CandleType { get; }
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public Security Security { get; }
 
-		/// <summary>The argument (the time frame).</summary>
+		/// <summary>
+		/// The argument (the time frame).
+		/// </summary>
 		public object Arg { get; }
 
 		/// <inheritdoc />
@@ -44,7 +56,7 @@ namespace StockSharp.Algo.Candles
 	public class CandleManager : CandleBuilder, ILogReceiver
 	{
 		private readonly Connector _connector;
-		private readonly Dictionary<CandleSeries, CandleToken> _tokens = new();
+		private readonly Dictionary<CandleSeries, CandleToken> _tokens = new Dictionary<CandleSeries, CandleToken>();
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="CandleManager"/>.
@@ -68,7 +80,9 @@ namespace StockSharp.Algo.Candles
 		/// <inheritdoc />
 		public bool IsLogEnabled { get; set; } = true;
 
-		/// <summary>The lowest level written.</summary>
+		/// <summary>
+		/// The lowest level written.
+		/// </summary>
 		public LogLevels LogLevel { get; set; } = LogLevels.Info;
 
 		/// <inheritdoc />
@@ -84,7 +98,9 @@ namespace StockSharp.Algo.Candles
 				Log?.Invoke(message);
 		}
 
-		/// <summary>Start the candles of the series.</summary>
+		/// <summary>
+		/// Start the candles of the series.
+		/// </summary>
 		public void Start(CandleSeries series)
 		{
 			if (series == null)
@@ -98,7 +114,9 @@ namespace StockSharp.Algo.Candles
 			this.AddDebugLog("Started {0}", series);
 		}
 
-		/// <summary>The token of a started series.</summary>
+		/// <summary>
+		/// The token of a started series.
+		/// </summary>
 		internal CandleToken GetToken(CandleSeries series)
 		{
 			lock (_tokens)
@@ -147,7 +165,9 @@ namespace StockSharp.Algo.Candles
 	/// </summary>
 	public static class CandleHelper
 	{
-		/// <summary>True for a white candle (close above open), false for a black one (close below), null when they are equal.</summary>
+		/// <summary>
+		/// True for a white candle (close above open), false for a black one (close below), null when they are equal.
+		/// </summary>
 		public static bool? IsWhiteOrBlack(this Candle candle)
 		{
 			if (candle == null)
@@ -156,7 +176,9 @@ namespace StockSharp.Algo.Candles
 			return candle.OpenPrice == candle.ClosePrice ? null : candle.ClosePrice > candle.OpenPrice;
 		}
 
-		/// <summary>The message of the candle (its security is not needed).</summary>
+		/// <summary>
+		/// The message of the candle (its security is not needed).
+		/// </summary>
 		public static CandleMessage ToMessage(this Candle candle)
 		{
 			if (candle == null)

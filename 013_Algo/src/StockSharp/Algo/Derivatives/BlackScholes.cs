@@ -17,17 +17,34 @@ namespace StockSharp.Algo.Derivatives
 		/// <param name="option">The option.</param>
 		public BlackScholes(Security option)
 		{
-			Option = option ?? throw new ArgumentNullException(nameof(option));
-			SecurityPriceMode = s => s?.LastTrade?.Price ?? throw new InvalidOperationException("The underlying security has no last trade.");
+			if (option == null)
+				throw new ArgumentNullException(nameof(option));
+
+			Option = option;
+			SecurityPriceMode = s =>
+			{
+				var price = s?.LastTrade?.Price;
+
+				if (price == null)
+					throw new InvalidOperationException("The underlying security has no last trade.");
+
+				return price.Value;
+			};
 		}
 
-		/// <summary>The option.</summary>
+		/// <summary>
+		/// The option.
+		/// </summary>
 		public Security Option { get; }
 
-		/// <summary>The underlying security among the option's connector's securities, or null.</summary>
+		/// <summary>
+		/// The underlying security among the option's connector's securities, or null.
+		/// </summary>
 		public Security UnderlyingSecurity => Option.Trader?.Securities.FirstOrDefault(s => s.Id == Option.UnderlyingSecurityId);
 
-		/// <summary>How the underlying's price is taken; by default its last trade price.</summary>
+		/// <summary>
+		/// How the underlying's price is taken; by default its last trade price.
+		/// </summary>
 		public Func<Security, decimal> SecurityPriceMode { get; set; }
 
 		/// <summary>

@@ -14,25 +14,38 @@ namespace StockSharp.Algo.Logging
 		/// </summary>
 		public LogMessage(ILogSource source, DateTime time, LogLevels level, string message)
 		{
-			Source = source ?? throw new ArgumentNullException(nameof(source));
+			if (source == null)
+				throw new ArgumentNullException(nameof(source));
+
+			Source = source;
 			Time = time;
 			Level = level;
 			Message = message;
 		}
 
-		/// <summary>The source of the message.</summary>
+		/// <summary>
+		/// The source of the message.
+		/// </summary>
 		public ILogSource Source { get; }
 
-		/// <summary>When the message was made.</summary>
+		/// <summary>
+		/// When the message was made.
+		/// </summary>
 		public DateTime Time { get; }
 
-		/// <summary>The level of the message.</summary>
+		/// <summary>
+		/// The level of the message.
+		/// </summary>
 		public LogLevels Level { get; }
 
-		/// <summary>The text.</summary>
+		/// <summary>
+		/// The text.
+		/// </summary>
 		public string Message { get; }
 
-		/// <summary>Whether the message tells of an error.</summary>
+		/// <summary>
+		/// Whether the message tells of an error.
+		/// </summary>
 		public bool IsError => Level == LogLevels.Error;
 
 		/// <inheritdoc />

@@ -13,7 +13,7 @@ namespace StockSharp.Algo.PnL
 	/// </summary>
 	public class SecurityPosition
 	{
-		private readonly object _lock = new();
+		private readonly object _lock = new object();
 		private decimal _position;
 		private decimal _averagePrice;
 		private decimal _lastPrice;
@@ -23,13 +23,20 @@ namespace StockSharp.Algo.PnL
 		/// </summary>
 		public SecurityPosition(Security security)
 		{
-			Security = security ?? throw new ArgumentNullException(nameof(security));
+			if (security == null)
+				throw new ArgumentNullException(nameof(security));
+
+			Security = security;
 		}
 
-		/// <summary>The security.</summary>
+		/// <summary>
+		/// The security.
+		/// </summary>
 		public Security Security { get; }
 
-		/// <summary>The open position times the current price less the average price.</summary>
+		/// <summary>
+		/// The open position times the current price less the average price.
+		/// </summary>
 		public decimal UnrealizedValue
 		{
 			get
@@ -42,7 +49,9 @@ namespace StockSharp.Algo.PnL
 			}
 		}
 
-		/// <summary>Take in the trade; the profit or loss of the volume it closes.</summary>
+		/// <summary>
+		/// Take in the trade; the profit or loss of the volume it closes.
+		/// </summary>
 		public decimal ProcessMyTrade(MyTrade trade)
 		{
 			if (trade == null)
@@ -77,7 +86,9 @@ namespace StockSharp.Algo.PnL
 			}
 		}
 
-		/// <summary>Take in the trades; the sum of their realized profit and loss.</summary>
+		/// <summary>
+		/// Take in the trades; the sum of their realized profit and loss.
+		/// </summary>
 		public decimal ProcessMyTrades(IEnumerable<MyTrade> trades)
 		{
 			if (trades == null)

@@ -14,7 +14,9 @@ namespace StockSharp.Algo.Storages
 	/// </summary>
 	public interface IMarketDataDrive : Ecng.Serialization.IPersistable
 	{
-		/// <summary>The folder, or host:port of a remote drive.</summary>
+		/// <summary>
+		/// The folder, or host:port of a remote drive.
+		/// </summary>
 		string Path { get; }
 	}
 
@@ -23,16 +25,23 @@ namespace StockSharp.Algo.Storages
 	/// </summary>
 	public class LocalMarketDataDrive : IMarketDataDrive
 	{
-		/// <summary>A drive in the current folder.</summary>
+		/// <summary>
+		/// A drive in the current folder.
+		/// </summary>
 		public LocalMarketDataDrive()
 			: this(Directory.GetCurrentDirectory())
 		{
 		}
 
-		/// <summary>A drive in the folder.</summary>
+		/// <summary>
+		/// A drive in the folder.
+		/// </summary>
 		public LocalMarketDataDrive(string path)
 		{
-			Path = path ?? throw new ArgumentNullException(nameof(path));
+			if (path == null)
+				throw new ArgumentNullException(nameof(path));
+
+			Path = path;
 		}
 
 		/// <inheritdoc />
@@ -53,18 +62,27 @@ namespace StockSharp.Algo.Storages
 	/// </summary>
 	public class RemoteMarketDataDrive : IMarketDataDrive
 	{
-		/// <summary>A drive with no address yet.</summary>
+		/// <summary>
+		/// A drive with no address yet.
+		/// </summary>
 		public RemoteMarketDataDrive()
 		{
 		}
 
-		/// <summary>A drive at the server's address.</summary>
+		/// <summary>
+		/// A drive at the server's address.
+		/// </summary>
 		public RemoteMarketDataDrive(EndPoint address)
 		{
-			Address = address ?? throw new ArgumentNullException(nameof(address));
+			if (address == null)
+				throw new ArgumentNullException(nameof(address));
+
+			Address = address;
 		}
 
-		/// <summary>The server's address.</summary>
+		/// <summary>
+		/// The server's address.
+		/// </summary>
 		public EndPoint Address { get; set; }
 
 		/// <inheritdoc />
@@ -85,7 +103,7 @@ namespace StockSharp.Algo.Storages
 	/// </summary>
 	public class DriveCache
 	{
-		private readonly List<IMarketDataDrive> _drives = new();
+		private readonly List<IMarketDataDrive> _drives = new List<IMarketDataDrive>();
 		private readonly string _fileName;
 
 		/// <summary>
@@ -93,8 +111,14 @@ namespace StockSharp.Algo.Storages
 		/// </summary>
 		public DriveCache(string fileName, string defaultPath)
 		{
-			_fileName = fileName ?? throw new ArgumentNullException(nameof(fileName));
-			DefaultDrive = new LocalMarketDataDrive(defaultPath ?? throw new ArgumentNullException(nameof(defaultPath)));
+			if (fileName == null)
+				throw new ArgumentNullException(nameof(fileName));
+
+			if (defaultPath == null)
+				throw new ArgumentNullException(nameof(defaultPath));
+
+			_fileName = fileName;
+			DefaultDrive = new LocalMarketDataDrive(defaultPath);
 			_drives.Add(DefaultDrive);
 
 			if (!File.Exists(fileName))
@@ -104,24 +128,34 @@ namespace StockSharp.Algo.Storages
 				GetDrive(path);
 		}
 
-		/// <summary>Raised when a drive is made.</summary>
+		/// <summary>
+		/// Raised when a drive is made.
+		/// </summary>
 		public event Action<IMarketDataDrive> NewDriveCreated;
 
-		/// <summary>Raised when a drive is removed.</summary>
+		/// <summary>
+		/// Raised when a drive is removed.
+		/// </summary>
 		public event Action<IMarketDataDrive> DriveDeleted;
 
-		/// <summary>The drives.</summary>
+		/// <summary>
+		/// The drives.
+		/// </summary>
 		public IEnumerable<IMarketDataDrive> Drives
 		{
 			get { lock (_drives) return _drives.ToArray(); }
 		}
 
-		/// <summary>The default drive.</summary>
+		/// <summary>
+		/// The default drive.
+		/// </summary>
 		public IMarketDataDrive DefaultDrive { get; }
 
 		private static bool IsRemote(string path) => !path.Contains(System.IO.Path.DirectorySeparatorChar) && !path.Contains(System.IO.Path.AltDirectorySeparatorChar) && IPEndPoint.TryParse(path, out var ep) && ep.Port != 0;
 
-		/// <summary>The drive of the path (a folder, or host:port); made when missing.</summary>
+		/// <summary>
+		/// The drive of the path (a folder, or host:port); made when missing.
+		/// </summary>
 		public IMarketDataDrive GetDrive(string path)
 		{
 			if (path.IsEmpty())
@@ -147,7 +181,9 @@ namespace StockSharp.Algo.Storages
 			return drive;
 		}
 
-		/// <summary>Removes the drive; the default one stays.</summary>
+		/// <summary>
+		/// Removes the drive; the default one stays.
+		/// </summary>
 		public void DeleteDrive(IMarketDataDrive drive)
 		{
 			if (drive == null)
@@ -165,7 +201,9 @@ namespace StockSharp.Algo.Storages
 			DriveDeleted?.Invoke(drive);
 		}
 
-		/// <summary>Writes the drives' paths into the file.</summary>
+		/// <summary>
+		/// Writes the drives' paths into the file.
+		/// </summary>
 		public void Update() => File.WriteAllLines(_fileName, Drives.Where(d => d != DefaultDrive).Select(d => d.Path));
 	}
 }

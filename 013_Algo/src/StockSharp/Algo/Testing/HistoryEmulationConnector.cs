@@ -14,7 +14,7 @@ namespace StockSharp.Algo.Testing
 	/// </summary>
 	public class HistoryMessageAdapter : MessageAdapter
 	{
-		private readonly List<Tuple<SecurityId, Func<DateTimeOffset, IEnumerable<Message>>>> _sources = new();
+		private readonly List<Tuple<SecurityId, Func<DateTimeOffset, IEnumerable<Message>>>> _sources = new List<Tuple<SecurityId, Func<DateTimeOffset, IEnumerable<Message>>>>();
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="HistoryMessageAdapter"/>.
@@ -25,13 +25,19 @@ namespace StockSharp.Algo.Testing
 			AddSupportedMessage(MessageTypes.MarketData);
 		}
 
-		/// <summary>The start of the replay.</summary>
+		/// <summary>
+		/// The start of the replay.
+		/// </summary>
 		public DateTimeOffset StartDate { get; set; }
 
-		/// <summary>The end of the replay (inclusive).</summary>
+		/// <summary>
+		/// The end of the replay (inclusive).
+		/// </summary>
 		public DateTimeOffset StopDate { get; set; }
 
-		/// <summary>The step of market time.</summary>
+		/// <summary>
+		/// The step of market time.
+		/// </summary>
 		public TimeSpan MarketTimeChangedInterval { get; set; } = TimeSpan.FromMinutes(1);
 
 		internal void RegisterSource(SecurityId securityId, Func<DateTimeOffset, IEnumerable<Message>> getMessages)
@@ -112,8 +118,14 @@ namespace StockSharp.Algo.Testing
 		/// <param name="portfolios">The portfolios raised after the securities.</param>
 		public HistoryEmulationConnector(IEnumerable<Security> securities, IEnumerable<Portfolio> portfolios)
 		{
-			_securities = (securities ?? throw new ArgumentNullException(nameof(securities))).ToArray();
-			_portfolios = (portfolios ?? throw new ArgumentNullException(nameof(portfolios))).ToArray();
+			if (securities == null)
+				throw new ArgumentNullException(nameof(securities));
+
+			if (portfolios == null)
+				throw new ArgumentNullException(nameof(portfolios));
+
+			_securities = securities.ToArray();
+			_portfolios = portfolios.ToArray();
 
 			HistoryMessageAdapter = new HistoryMessageAdapter(TransactionIdGenerator);
 			Adapter.InnerAdapters.Add(HistoryMessageAdapter);
@@ -121,10 +133,14 @@ namespace StockSharp.Algo.Testing
 			Adapter.InnerAdapters.Add(EmulationAdapter);
 		}
 
-		/// <summary>The adapter that replays the history.</summary>
+		/// <summary>
+		/// The adapter that replays the history.
+		/// </summary>
 		public HistoryMessageAdapter HistoryMessageAdapter { get; }
 
-		/// <summary>The adapter that executes the orders.</summary>
+		/// <summary>
+		/// The adapter that executes the orders.
+		/// </summary>
 		public EmulationMessageAdapter EmulationAdapter { get; }
 
 		/// <summary>

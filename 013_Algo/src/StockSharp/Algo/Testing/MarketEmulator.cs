@@ -13,7 +13,9 @@ namespace StockSharp.Algo.Testing
 	/// </summary>
 	public class MarketEmulatorSettings
 	{
-		/// <summary>Whether a resting limit order fills when a trade only touches its price.</summary>
+		/// <summary>
+		/// Whether a resting limit order fills when a trade only touches its price.
+		/// </summary>
 		public bool MatchOnTouch { get; set; }
 	}
 
@@ -25,16 +27,18 @@ namespace StockSharp.Algo.Testing
 		private sealed class SecurityState
 		{
 			public decimal? Bid, Ask, Last;
-			public readonly List<OrderRegisterMessage> Orders = new();
+			public readonly List<OrderRegisterMessage> Orders = new List<OrderRegisterMessage>();
 		}
 
-		private readonly Dictionary<SecurityId, SecurityState> _states = new();
+		private readonly Dictionary<SecurityId, SecurityState> _states = new Dictionary<SecurityId, SecurityState>();
 		private DateTimeOffset _time;
 		private long _orderId;
 		private long _tradeId;
 
-		/// <summary>The settings.</summary>
-		public MarketEmulatorSettings Settings { get; } = new();
+		/// <summary>
+		/// The settings.
+		/// </summary>
+		public MarketEmulatorSettings Settings { get; } = new MarketEmulatorSettings();
 
 		/// <summary>
 		/// Take in a market-data message or an order request; the replies (order states, own trades) are returned.
@@ -199,14 +203,19 @@ namespace StockSharp.Algo.Testing
 		public EmulationMessageAdapter(IMessageAdapter marketDataAdapter, IdGenerator transactionIdGenerator)
 			: base(transactionIdGenerator)
 		{
-			_marketDataAdapter = marketDataAdapter ?? throw new ArgumentNullException(nameof(marketDataAdapter));
+			if (marketDataAdapter == null)
+				throw new ArgumentNullException(nameof(marketDataAdapter));
+
+			_marketDataAdapter = marketDataAdapter;
 			_marketDataAdapter.NewOutMessage += OnMarketData;
 			AddSupportedMessage(MessageTypes.OrderRegister);
 			AddSupportedMessage(MessageTypes.OrderCancel);
 		}
 
-		/// <summary>The emulator.</summary>
-		public MarketEmulator Emulator { get; } = new();
+		/// <summary>
+		/// The emulator.
+		/// </summary>
+		public MarketEmulator Emulator { get; } = new MarketEmulator();
 
 		private void OnMarketData(Message message)
 		{

@@ -23,8 +23,14 @@ namespace StockSharp.Algo.Testing
 		/// <param name="ownAdapter">Whether the adapter is disposed with the trader.</param>
 		public RealTimeEmulationTrader(TUnderlyingMarketDataAdapter underlyingMarketDataAdapter, Portfolio portfolio, bool ownAdapter)
 		{
-			UnderlyingMarketDataAdapter = underlyingMarketDataAdapter ?? throw new ArgumentNullException(nameof(underlyingMarketDataAdapter));
-			_portfolio = portfolio ?? throw new ArgumentNullException(nameof(portfolio));
+			if (underlyingMarketDataAdapter == null)
+				throw new ArgumentNullException(nameof(underlyingMarketDataAdapter));
+
+			if (portfolio == null)
+				throw new ArgumentNullException(nameof(portfolio));
+
+			UnderlyingMarketDataAdapter = underlyingMarketDataAdapter;
+			_portfolio = portfolio;
 			_ownAdapter = ownAdapter;
 
 			Adapter.InnerAdapters.Add(underlyingMarketDataAdapter);
@@ -32,10 +38,14 @@ namespace StockSharp.Algo.Testing
 			Adapter.InnerAdapters.Add(EmulationAdapter);
 		}
 
-		/// <summary>The adapter of the market data.</summary>
+		/// <summary>
+		/// The adapter of the market data.
+		/// </summary>
 		public TUnderlyingMarketDataAdapter UnderlyingMarketDataAdapter { get; }
 
-		/// <summary>The adapter that executes the orders.</summary>
+		/// <summary>
+		/// The adapter that executes the orders.
+		/// </summary>
 		public EmulationMessageAdapter EmulationAdapter { get; }
 
 		/// <inheritdoc />
