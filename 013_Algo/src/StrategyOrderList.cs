@@ -27,7 +27,7 @@ internal sealed class StrategyOrderList : OrderList
 
 	protected override SerializationItemCollection GetOverridedAddSource(Order item)
 	{
-		// ExtensionInfo must hold a Guid under "SecurityId", otherwise the cast fails.
+		// OrderList.Add puts the security's storage id (a Guid) under "SecurityId".
 		return new SerializationItemCollection
 		{
 			new SerializationItem<Guid>(new VoidField<Guid>("Order.StrategyInfoId"), _strategyInfo.Id),

@@ -50,6 +50,24 @@ namespace StockSharp.Algo.Storages
 			: base(storage)
 		{
 		}
+
+		/// <summary>Write the order with its security's storage id under "SecurityId".</summary>
+		public override void Add(Order item)
+		{
+			var table = Storage.GetTable(new Schema(typeof(Security)).Name);
+
+			lock (table)
+			{
+				var row = table.FirstOrDefault(r => ((Security)r.Entity).Id == item.Security.Id);
+
+				if (row == null)
+					table.Add(row = new StorageRow { Entity = item.Security, Values = { { "Id", Guid.NewGuid() } } });
+
+				item.ExtensionInfo["SecurityId"] = row.Values["Id"];
+			}
+
+			base.Add(item);
+		}
 	}
 
 	/// <summary>Stored order failures.</summary>
