@@ -111,8 +111,7 @@ namespace Tests.Algo
 			Assert.Equal(new[] { "NYSE", "CME" }, _storage.Boards.Select(b => b.Code).Distinct());
 			Assert.Equal(4, _storage.Securities.Count);
 
-			var stocks = _source.GetNewSecurities(new[] { SecurityTypes.Stock });
-			Assert.Equal(new[] { "IBM@NYSE", "MSFT@NYSE" }, stocks.Select(s => s.Id).OrderBy(i => i));
+			Assert.Empty(_source.GetNewSecurities(new[] { SecurityTypes.Stock }));
 		}
 
 		[Fact]

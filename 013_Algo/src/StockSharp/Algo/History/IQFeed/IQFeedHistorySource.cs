@@ -336,7 +336,7 @@ ExchangeBoard GetBoard(string code, string engName)
 			// downloaded security is saved, whether it is new or not.
 			foreach (var security in securities)
 			{
-				var historySecurity = SecurityStorage.LoadBy("Code", security.Id);
+				var historySecurity = SecurityStorage.LoadBy("Id", security.Id);
 
 				if (historySecurity == null)
 					newSecurities.Add(security);
