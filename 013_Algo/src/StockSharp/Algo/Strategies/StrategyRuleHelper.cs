@@ -1468,10 +1468,9 @@ namespace StockSharp.Algo.Strategies
 
 			private void OnOrdersChanged(IEnumerable<Order> orders)
 			{
-				// With no predicate, the rule fires whenever the tracked order is in the changed
-				// batch. With a predicate, the predicate is tested on the tracked order on every
-				// batch, whether or not that order is in it.
-				if (_isOk == null ? orders.Contains(Order) : _isOk(Order))
+				// The rule fires only when the tracked order is in the changed batch and, with a
+				// predicate, passes it.
+				if (orders.Contains(Order) && (_isOk == null || _isOk(Order)))
 					Activate(Order);
 			}
 		}
@@ -1732,7 +1731,7 @@ namespace StockSharp.Algo.Strategies
 
 			private void OnTraderSecurityChanged(IEnumerable<Security> securities)
 			{
-				var trade = FindTrade(securities);
+				var trade = FindTrade(securities.Where(s => s == Security));
 
 				if (trade != null)
 					Activate(trade);
@@ -1752,8 +1751,8 @@ namespace StockSharp.Algo.Strategies
 					}
 					else
 					{
-						// Each plain security is judged by its own LastTrade. The first one
-						// passing the predicate wins.
+						// Only the rule's own security (or a basket's inner ones) is judged, by its
+						// LastTrade.
 						if (!_isOk(security.LastTrade))
 							continue;
 
