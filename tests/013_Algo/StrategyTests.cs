@@ -27,7 +27,6 @@ namespace Tests.Algo
 			public Order Trade(Sides side, decimal price, decimal volume)
 			{
 				var order = new Order { Security = Security, Portfolio = Portfolio, Direction = side, Type = OrderTypes.Limit, Price = price, Volume = volume };
-				order.ExtensionInfo["SecurityId"] = Guid.NewGuid();
 				RegisterOrder(order);
 				return order;
 			}
@@ -154,6 +153,55 @@ namespace Tests.Algo
 
 			Assert.Equal(new[] { order }, info.Orders.ToArray());
 			Assert.Same(order, info.MyTrades.Single().Order);
+		}
+
+		[Fact]
+		public void StrategyOrderIsStoredWithItsTrade()
+		{
+			var registry = new StorageRegistry(new MemoryStorage());
+			using var monitor = new StrategyStorageMonitor(registry);
+			var strategy = CreateStrategy();
+			monitor.Strategies.Add(strategy);
+			var errors = new List<Exception>();
+			_connector.Error += e => { lock (errors) errors.Add(e); };
+			var registered = false;
+
+			var order = strategy.BuyAtLimit(100);
+			strategy.When(order.Registered()).Do(() => registered = true);
+			strategy.RegisterOrderOf(order);
+
+			var info = registry.Strategies.LoadByStrategyId(strategy.Id);
+			Waiting.Until(() => registered && info.MyTrades.Any());
+			Assert.Equal(new[] { order }, info.Orders.ToArray());
+			Assert.Same(order, info.MyTrades.Single().Order);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void RulesFollowOnlyTheirOwnSecurityAndOrder()
+		{
+			var strategy = CreateStrategy();
+			var trades = new List<Trade>();
+			strategy.When(_security.LastTradePriceMore(5m)).Do(t => { lock (trades) trades.Add(t); });
+
+			var other = new SecurityId { SecurityCode = "GAZP", BoardCode = "TQBR" };
+			_adapter.SendOutMessage(new ExecutionMessage { ExecutionType = ExecutionTypes.Tick, SecurityId = other, TradeId = _adapter.NextTradeId++, TradePrice = 200, Volume = 1, ServerTime = _time });
+			_adapter.SendOutMessage(new Level1ChangeMessage { SecurityId = other, ServerTime = _time });
+			SendTick(106, 1);
+			Waiting.Until(() => { lock (trades) return trades.Count > 0; });
+			Assert.All(trades, t => Assert.Same(_security, t.Security));
+
+			var matched = new List<Order>();
+			var first = strategy.BuyAtLimit(100);
+			strategy.When(first.Matched()).Do(o => { lock (matched) matched.Add(o); });
+			strategy.RegisterOrderOf(first);
+			Waiting.Until(() => first.State == OrderStates.Done);
+
+			var second = strategy.BuyAtLimit(100);
+			strategy.When(second.Matched()).Do(o => { lock (matched) matched.Add(o); });
+			strategy.RegisterOrderOf(second);
+			Waiting.Until(() => { lock (matched) return matched.Contains(second); });
+			Assert.Equal(new[] { first, second }, matched);
 		}
 
 		[Fact]
