@@ -84,7 +84,7 @@ namespace StClientLib
 		private readonly HashSet<string> _quotes = new HashSet<string>(), _bidAsks = new HashSet<string>(), _ticks = new HashSet<string>(), _portfolios = new HashSet<string>();
 		private readonly string[] _account;
 		private double _cash;
-		private long _lastOrderId, _lastOrderNo, _lastTradeNo;
+		private long _lastOrderNo, _lastTradeNo;
 		private bool _isConnected;
 		private _IStClient_EventProvider _events;
 
@@ -317,7 +317,7 @@ namespace StClientLib
 			lock (_sync)
 			{
 				var s = GetSymbol(symbol);
-				var order = new ServerOrder { Portfolio = portfolio, Symbol = symbol, Id = (++_lastOrderId).ToString(CultureInfo.InvariantCulture), Action = action, Type = type, Validity = validity, Price = price, Amount = amount, Stop = stop, Cookie = cookie };
+				var order = new ServerOrder { Portfolio = portfolio, Symbol = symbol, Id = (++_lastOrderNo).ToString(CultureInfo.InvariantCulture), Action = action, Type = type, Validity = validity, Price = price, Amount = amount, Stop = stop, Cookie = cookie };
 
 				string error = null;
 

@@ -108,6 +108,7 @@ namespace Tests.EcngTradingSmart
 
 			_trader.CancelOrder(order);
 
+			// The position holds the order's 15 and the fired stop's 1.
 			Waiting.Until(() => order.State == OrderStates.Done && order.CancelTime != null);
 			Assert.Equal(3, order.Balance);
 			Assert.Empty(_myTrades);
@@ -126,9 +127,13 @@ namespace Tests.EcngTradingSmart
 			Assert.DoesNotContain(stop, _trader.Orders);
 
 			// A fill at 140020 makes the last price reach the stop price.
-			Register(OrderDirections.Buy, 140020, 15);
+			var order = Register(OrderDirections.Buy, 140020, 15);
 
-			Waiting.Until(() => stop.State == OrderStates.Done && stop.Status == OrderStatus.Accepted);
+			Waiting.Until(() => stop.State == OrderStates.Done && stop.Status == OrderStatus.Accepted && stop.Balance == 0);
+			// The position holds the order's 15 and the fired stop's 1.
+			Waiting.Until(() => order.State == OrderStates.Done && _trader.GetPosition(_portfolio, _rts).CurrentValue == 16);
+			Assert.Equal(0, order.Balance);
+			Assert.Equal(new[] { 10, 5 }, _myTrades.Where(t => t.Order == order).Select(t => t.Trade.Volume));
 		}
 
 		[Fact]
