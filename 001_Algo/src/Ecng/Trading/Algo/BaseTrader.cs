@@ -13,7 +13,7 @@ namespace Ecng.Trading.Algo
 	using Wintellect.PowerCollections;
 
 	/// <summary>
-	/// The base of the traders: caches of the entities, order calls and the events.
+	/// Базовый класс для шлюзов: кэши сущностей, вызовы работы с заявками и события.
 	/// </summary>
 	public abstract class BaseTrader : Disposable, ITrader
 	{
@@ -31,137 +31,289 @@ namespace Ecng.Trading.Algo
 		private readonly object _processLock = new object();
 		private readonly List<Tuple<string, IList, Action<IList>>> _pending = new List<Tuple<string, IList, Action<IList>>>();
 
+		/// <summary>
+		/// Создать <see cref="BaseTrader"/>.
+		/// </summary>
 		protected BaseTrader()
 		{
 			TransactionIdGenerator = new IncrementTransactionIdGenerator();
 			EntityFactory = new EntityFactory();
 		}
 
-		/// <summary>Gives the transaction ids of new orders.</summary>
+		/// <summary>
+		/// Генератор идентификаторов транзакций для новых заявок.
+		/// </summary>
 		public TransactionIdGenerator TransactionIdGenerator { get; set; }
 
-		/// <summary>Creates the entities the trader does not get from a factory of its caller.</summary>
+		/// <summary>
+		/// Фабрика сущностей, которые шлюз не получает от фабрики вызывающего кода.
+		/// </summary>
 		public EntityFactory EntityFactory { get; set; }
 
+		/// <summary>
+		/// Событие появления новых портфелей.
+		/// </summary>
 		public event Action<IEnumerable<Portfolio>> NewPortfolios;
+		/// <summary>
+		/// Событие изменения портфелей.
+		/// </summary>
 		public event Action<IEnumerable<Portfolio>> PortfoliosChanged;
+		/// <summary>
+		/// Событие появления новых позиций.
+		/// </summary>
 		public event Action<IEnumerable<Position>> NewPositions;
+		/// <summary>
+		/// Событие изменения позиций.
+		/// </summary>
 		public event Action<IEnumerable<Position>> PositionsChanged;
+		/// <summary>
+		/// Событие появления новых инструментов.
+		/// </summary>
 		public event Action<IEnumerable<Security>> NewSecurities;
+		/// <summary>
+		/// Событие изменения инструментов.
+		/// </summary>
 		public event Action<IEnumerable<Security>> SecuritiesChanged;
+		/// <summary>
+		/// Событие появления новых сделок.
+		/// </summary>
 		public event Action<IEnumerable<Trade>> NewTrades;
+		/// <summary>
+		/// Событие появления новых собственных сделок.
+		/// </summary>
 		public event Action<IEnumerable<MyTrade>> NewMyTrades;
+		/// <summary>
+		/// Событие появления новых заявок.
+		/// </summary>
 		public event Action<IEnumerable<Order>> NewOrders;
+		/// <summary>
+		/// Событие изменения заявок.
+		/// </summary>
 		public event Action<IEnumerable<Order>> OrdersChanged;
+		/// <summary>
+		/// Событие ошибок заявок.
+		/// </summary>
 		public event Action<IEnumerable<OrderFail>> OrdersFailed;
+		/// <summary>
+		/// Событие появления новых стоп-заявок.
+		/// </summary>
 		public event Action<IEnumerable<Order>> NewStopOrders;
+		/// <summary>
+		/// Событие изменения стоп-заявок.
+		/// </summary>
 		public event Action<IEnumerable<Order>> StopOrdersChanged;
+		/// <summary>
+		/// Событие ошибок стоп-заявок.
+		/// </summary>
 		public event Action<IEnumerable<OrderFail>> StopOrdersFailed;
+		/// <summary>
+		/// Событие изменения стаканов.
+		/// </summary>
 		public event Action<IEnumerable<MarketDepth>> QuotesChanged;
+		/// <summary>
+		/// Событие успешного подключения.
+		/// </summary>
 		public event Action Connected;
+		/// <summary>
+		/// Событие успешного отключения.
+		/// </summary>
 		public event Action Disconnected;
+		/// <summary>
+		/// Событие ошибки подключения.
+		/// </summary>
 		public event Action<Exception> ConnectionError;
+		/// <summary>
+		/// Событие получения новых данных экспорта.
+		/// </summary>
 		public event Action NewDataExported;
+		/// <summary>
+		/// Событие ошибки обработки данных.
+		/// </summary>
 		public event Action<Exception> ProcessDataError;
 
+		/// <summary>
+		/// Все инструменты шлюза.
+		/// </summary>
 		public IEnumerable<Security> Securities
 		{
 			get { return _securities.Values; }
 		}
 
+		/// <summary>
+		/// Все портфели шлюза.
+		/// </summary>
 		public IEnumerable<Portfolio> Portfolios
 		{
 			get { return _portfolios.Values; }
 		}
 
+		/// <summary>
+		/// Все позиции шлюза.
+		/// </summary>
 		public IEnumerable<Position> Positions
 		{
 			get { return _positions.Values; }
 		}
 
+		/// <summary>
+		/// Все заявки, кроме стоп-заявок.
+		/// </summary>
 		public IEnumerable<Order> Orders
 		{
 			get { return _orders.Values.Where(o => o.Type != OrderTypes.Conditional).ToArray(); }
 		}
 
+		/// <summary>
+		/// Все стоп-заявки.
+		/// </summary>
 		public IEnumerable<Order> StopOrders
 		{
 			get { return _orders.Values.Where(o => o.Type == OrderTypes.Conditional).ToArray(); }
 		}
 
+		/// <summary>
+		/// Все ошибки заявок и стоп-заявок.
+		/// </summary>
 		public IEnumerable<OrderFail> OrderFails
 		{
 			get { return _orderFails.ToArray(); }
 		}
 
+		/// <summary>
+		/// Все сделки, полученные шлюзом.
+		/// </summary>
 		public IEnumerable<Trade> Trades
 		{
 			get { return _allTrades.ToArray(); }
 		}
 
+		/// <summary>
+		/// Все собственные сделки.
+		/// </summary>
 		public IEnumerable<MyTrade> MyTrades
 		{
 			get { return _myTrades.Values; }
 		}
 
+		/// <summary>
+		/// Смещение биржевого времени относительно локального.
+		/// </summary>
 		public TimeSpan MarketTimeOffset { get; set; }
 
-		/// <summary>The exchange clock: now plus <see cref="MarketTimeOffset"/>.</summary>
+		/// <summary>
+		/// Биржевое время: текущее время плюс <see cref="MarketTimeOffset"/>.
+		/// </summary>
 		public virtual DateTime MarketTime
 		{
 			get { return DateTime.Now + MarketTimeOffset; }
 		}
 
+		/// <summary>
+		/// Установлено ли подключение.
+		/// </summary>
 		public virtual bool IsConnected { get; protected set; }
 
+		/// <summary>
+		/// Запущен ли экспорт.
+		/// </summary>
 		public bool IsExportRunning { get; protected set; }
 
+		/// <summary>
+		/// Подключиться к торговой системе.
+		/// </summary>
 		public void Connect()
 		{
 			OnConnect();
 		}
 
+		/// <summary>
+		/// Отключиться от торговой системы.
+		/// </summary>
 		public void Disconnect()
 		{
 			OnDisconnect();
 		}
 
+		/// <summary>
+		/// Переподключиться: отключиться и подключиться снова.
+		/// </summary>
 		public void Reconnect()
 		{
 			Disconnect();
 			Connect();
 		}
 
+		/// <summary>
+		/// Выполнить подключение к торговой системе.
+		/// </summary>
 		protected abstract void OnConnect();
 
+		/// <summary>
+		/// Выполнить отключение от торговой системы.
+		/// </summary>
 		protected abstract void OnDisconnect();
 
+		/// <summary>
+		/// Запустить экспорт данных.
+		/// </summary>
 		public virtual void StartExport()
 		{
 			IsExportRunning = true;
 		}
 
+		/// <summary>
+		/// Остановить экспорт данных.
+		/// </summary>
 		public virtual void StopExport()
 		{
 			IsExportRunning = false;
 		}
 
+		/// <summary>
+		/// Перезапустить экспорт данных.
+		/// </summary>
 		public virtual void ReStartExport()
 		{
 			StopExport();
 			StartExport();
 		}
 
+		/// <summary>
+		/// Начать получать новую информацию по портфелю.
+		/// </summary>
 		public abstract void RegisterPortfolio(Portfolio portfolio);
+		/// <summary>
+		/// Остановить получение новой информации по портфелю.
+		/// </summary>
 		public abstract void UnRegisterPortfolio(Portfolio portfolio);
+		/// <summary>
+		/// Начать получать новую информацию по инструменту.
+		/// </summary>
 		public abstract void RegisterSecurity(Security security);
+		/// <summary>
+		/// Остановить получение новой информации по инструменту.
+		/// </summary>
 		public abstract void UnRegisterSecurity(Security security);
+		/// <summary>
+		/// Начать получать котировки (стакан) по инструменту.
+		/// </summary>
 		public abstract void RegisterQuotes(Security security);
+		/// <summary>
+		/// Остановить получение котировок по инструменту.
+		/// </summary>
 		public abstract void UnRegisterQuotes(Security security);
+		/// <summary>
+		/// Начать получать сделки по инструменту.
+		/// </summary>
 		public abstract void RegisterTrades(Security security);
+		/// <summary>
+		/// Остановить получение сделок по инструменту.
+		/// </summary>
 		public abstract void UnRegisterTrades(Security security);
 
-		/// <summary>Checks the order, gives it a transaction id and sends it.</summary>
+		/// <summary>
+		/// Проверить заявку, присвоить ей идентификатор транзакции и отправить её.
+		/// </summary>
 		public void RegisterOrder(Order order)
 		{
 			TraderHelper.CheckOrder(order);
@@ -170,6 +322,9 @@ namespace Ecng.Trading.Algo
 			OnRegisterOrder(order);
 		}
 
+		/// <summary>
+		/// Перерегистрировать заявку: проверить обе заявки и заменить старую новой.
+		/// </summary>
 		public void ReRegisterOrder(Order oldOrder, Order newOrder)
 		{
 			TraderHelper.CheckOrderForCancel(oldOrder);
@@ -178,6 +333,10 @@ namespace Ecng.Trading.Algo
 			_ordersByTransactionId[newOrder.TransactionId] = newOrder;
 		}
 
+		/// <summary>
+		/// Перерегистрировать заявку копией старой с новыми ценой и объемом.
+		/// </summary>
+		/// <returns>Новая заявка.</returns>
 		public Order ReRegisterOrder(Order oldOrder, double price, int volume)
 		{
 			TraderHelper.CheckOrderForCancel(oldOrder);
@@ -188,22 +347,36 @@ namespace Ecng.Trading.Algo
 			return newOrder;
 		}
 
+		/// <summary>
+		/// Проверить и снять заявку.
+		/// </summary>
 		public void CancelOrder(Order order)
 		{
 			TraderHelper.CheckOrderForCancel(order);
 			OnCancelOrder(order);
 		}
 
+		/// <summary>
+		/// Снять активные заявки, подходящие под все заданные фильтры.
+		/// </summary>
 		public virtual void CancelOrders(bool? isStopOrder = null, Portfolio portfolio = null, OrderDirections? direction = null, string classCode = null, Security security = null)
 		{
 			TraderHelper.CancelOrders(this, _orders.Values, isStopOrder, portfolio, direction, classCode, security);
 		}
 
+		/// <summary>
+		/// Отправить заявку в торговую систему.
+		/// </summary>
 		protected abstract void OnRegisterOrder(Order order);
 
+		/// <summary>
+		/// Отправить в торговую систему снятие заявки.
+		/// </summary>
 		protected abstract void OnCancelOrder(Order order);
 
-		/// <summary>By default cancels the old order and registers the new one.</summary>
+		/// <summary>
+		/// По умолчанию снимает старую заявку и регистрирует новую.
+		/// </summary>
 		protected virtual void OnReRegisterOrder(Order oldOrder, Order newOrder)
 		{
 			CancelOrder(oldOrder);
@@ -211,7 +384,9 @@ namespace Ecng.Trading.Algo
 			OnRegisterOrder(newOrder);
 		}
 
-		/// <summary>Makes a new order ready to be sent.</summary>
+		/// <summary>
+		/// Подготовить новую заявку к отправке.
+		/// </summary>
 		protected void InitNewOrder(Order order)
 		{
 			order.TransactionId = TransactionIdGenerator.GetNextId();
@@ -224,11 +399,17 @@ namespace Ecng.Trading.Algo
 				order.ExtensionInfo = new Dictionary<object, object>();
 		}
 
+		/// <summary>
+		/// Найти или создать позицию портфеля по инструменту.
+		/// </summary>
 		public Position GetPosition(Portfolio portfolio, Security security)
 		{
 			return GetPosition(portfolio, security, p => { });
 		}
 
+		/// <summary>
+		/// Получить единственный стакан инструмента, создав его при первом обращении.
+		/// </summary>
 		public MarketDepth GetMarketDepth(Security security)
 		{
 			if (security == null)
@@ -237,36 +418,57 @@ namespace Ecng.Trading.Algo
 			return _depths.SafeAdd(security, s => new MarketDepth(s));
 		}
 
+		/// <summary>
+		/// Найти или создать инструмент по идентификатору.
+		/// </summary>
 		public Security GetSecurity(string id)
 		{
 			return GetSecurity(id, s => { });
 		}
 
+		/// <summary>
+		/// Найти или создать инструмент по идентификатору и изменить его.
+		/// </summary>
 		public Security GetSecurity(string id, Action<Security> change)
 		{
 			return GetSecurity(id, key => new Security { Id = key }, change);
 		}
 
+		/// <summary>
+		/// Найти инструмент или создать его через <paramref name="create"/>, изменить и сообщить о новом или измененном инструменте.
+		/// </summary>
 		public Security GetSecurity(string id, Func<string, Security> create, Action<Security> change)
 		{
 			return GetEntity(_securities, id, create, change, s => s.Trader = this, "NewSecurities", () => NewSecurities, "SecuritiesChanged", () => SecuritiesChanged);
 		}
 
+		/// <summary>
+		/// Найти или создать портфель по названию.
+		/// </summary>
 		public Portfolio GetPortfolio(string name)
 		{
 			return GetPortfolio(name, p => { });
 		}
 
+		/// <summary>
+		/// Найти или создать портфель по названию и изменить его.
+		/// </summary>
 		public Portfolio GetPortfolio(string name, Action<Portfolio> change)
 		{
 			return GetPortfolio(name, key => new Portfolio { Name = key }, change);
 		}
 
+		/// <summary>
+		/// Найти портфель или создать его через <paramref name="create"/>, изменить и сообщить о новом или измененном портфеле.
+		/// </summary>
 		public Portfolio GetPortfolio(string name, Func<string, Portfolio> create, Action<Portfolio> change)
 		{
 			return GetEntity(_portfolios, name, create, change, p => p.Trader = this, "NewPortfolios", () => NewPortfolios, "PortfoliosChanged", () => PortfoliosChanged);
 		}
 
+		/// <summary>
+		/// Найти или создать позицию портфеля по инструменту, изменить ее и сообщить о новой или измененной позиции.
+		/// </summary>
 		public Position GetPosition(Portfolio portfolio, Security security, Action<Position> change)
 		{
 			if (portfolio == null)
@@ -278,7 +480,9 @@ namespace Ecng.Trading.Algo
 			return GetEntity(_positions, new Pair<Portfolio, Security>(portfolio, security), key => new Position { Portfolio = key.First, Security = key.Second }, change, p => { }, "NewPositions", () => NewPositions, "PositionsChanged", () => PositionsChanged);
 		}
 
-		/// <summary>Finds or creates the order of an id; a new one is announced, a known one changed.</summary>
+		/// <summary>
+		/// Найти или создать заявку по идентификатору; о новой заявке сообщается как о новой, об известной - как об измененной.
+		/// </summary>
 		public Order GetOrder(long id, Func<long, Order> create, Action<Order> change)
 		{
 			var isNew = false;
@@ -317,12 +521,17 @@ namespace Ecng.Trading.Algo
 			return order;
 		}
 
+		/// <summary>
+		/// Найти заявку по идентификатору транзакции; null, если такой заявки нет.
+		/// </summary>
 		public Order GetOrderByTransactionId(long transactionId)
 		{
 			return _ordersByTransactionId.TryGetValue(transactionId);
 		}
 
-		/// <summary>Links an order to the order of an id, now or when that order appears; returns that order when it is known, else null.</summary>
+		/// <summary>
+		/// Связать заявку с заявкой указанного идентификатора сразу или когда та появится; возвращает ту заявку, если она известна, иначе null.
+		/// </summary>
 		public Order GetDerivedOrder(long id, Order order, Action<Order, Order> link)
 		{
 			var derived = _orders.TryGetValue(id);
@@ -335,7 +544,9 @@ namespace Ecng.Trading.Algo
 			return derived;
 		}
 
-		/// <summary>Finds or creates the trade of an id; a new one is announced.</summary>
+		/// <summary>
+		/// Найти или создать сделку по идентификатору; о новой сделке сообщается.
+		/// </summary>
 		public Trade GetTrade(long id, Func<long, Trade> create)
 		{
 			var isNew = false;
@@ -353,7 +564,9 @@ namespace Ecng.Trading.Algo
 			return trade;
 		}
 
-		/// <summary>Binds a trade to the known order of an id and announces the own trade.</summary>
+		/// <summary>
+		/// Привязать сделку к известной заявке указанного идентификатора и сообщить о собственной сделке.
+		/// </summary>
 		public MyTrade GetMyTrade(long tradeId, long orderId, Func<long, Trade> create, Action<Trade> change)
 		{
 			var order = _orders.TryGetValue(orderId);
@@ -379,7 +592,7 @@ namespace Ecng.Trading.Algo
 		}
 
 		/// <summary>
-		/// Runs the action; the events it raises are gathered per kind and raised once when it returns.
+		/// Выполнить действие; вызванные им события собираются по видам и вызываются по одному разу после его завершения.
 		/// </summary>
 		public void ProcessEvents(Action action)
 		{
@@ -452,31 +665,49 @@ namespace Ecng.Trading.Algo
 				handler().SafeInvoke(batch);
 		}
 
+		/// <summary>
+		/// Вызвать событие <see cref="Connected"/>.
+		/// </summary>
 		protected void RaiseConnected()
 		{
 			Connected.SafeInvoke();
 		}
 
+		/// <summary>
+		/// Вызвать событие <see cref="Disconnected"/>.
+		/// </summary>
 		protected void RaiseDisconnected()
 		{
 			Disconnected.SafeInvoke();
 		}
 
+		/// <summary>
+		/// Вызвать событие <see cref="ConnectionError"/>.
+		/// </summary>
 		protected void RaiseConnectionError(Exception error)
 		{
 			ConnectionError.SafeInvoke(error);
 		}
 
+		/// <summary>
+		/// Вызвать событие <see cref="ProcessDataError"/>.
+		/// </summary>
 		protected void RaiseProcessDataError(Exception error)
 		{
 			ProcessDataError.SafeInvoke(error);
 		}
 
+		/// <summary>
+		/// Вызвать событие <see cref="NewDataExported"/>.
+		/// </summary>
 		protected void RaiseNewDataExported()
 		{
 			NewDataExported.SafeInvoke();
 		}
 
+		/// <summary>
+		/// Добавить сделки в <see cref="Trades"/> и вызвать событие <see cref="NewTrades"/>.
+		/// </summary>
 		protected void RaiseNewTrades(IEnumerable<Trade> trades)
 		{
 			var batch = trades.ToArray();
@@ -484,21 +715,33 @@ namespace Ecng.Trading.Algo
 			Raise("NewTrades", () => NewTrades, batch);
 		}
 
+		/// <summary>
+		/// Вызвать событие <see cref="QuotesChanged"/>.
+		/// </summary>
 		protected void RaiseQuotesChanged(IEnumerable<MarketDepth> depths)
 		{
 			Raise("QuotesChanged", () => QuotesChanged, depths);
 		}
 
+		/// <summary>
+		/// Вызвать событие <see cref="SecuritiesChanged"/>.
+		/// </summary>
 		protected void RaiseSecuritiesChanged(IEnumerable<Security> securities)
 		{
 			Raise("SecuritiesChanged", () => SecuritiesChanged, securities);
 		}
 
+		/// <summary>
+		/// Вызвать событие <see cref="OrdersChanged"/>.
+		/// </summary>
 		protected void RaiseOrdersChanged(IEnumerable<Order> orders)
 		{
 			Raise("OrdersChanged", () => OrdersChanged, orders);
 		}
 
+		/// <summary>
+		/// Добавить ошибки в <see cref="OrderFails"/> и вызвать событие <see cref="OrdersFailed"/>.
+		/// </summary>
 		protected void RaiseOrdersFailed(IEnumerable<OrderFail> fails)
 		{
 			var batch = fails.ToArray();
@@ -506,11 +749,17 @@ namespace Ecng.Trading.Algo
 			Raise("OrdersFailed", () => OrdersFailed, batch);
 		}
 
+		/// <summary>
+		/// Вызвать событие <see cref="StopOrdersChanged"/>.
+		/// </summary>
 		protected void RaiseStopOrdersChanged(IEnumerable<Order> orders)
 		{
 			Raise("StopOrdersChanged", () => StopOrdersChanged, orders);
 		}
 
+		/// <summary>
+		/// Добавить ошибки в <see cref="OrderFails"/> и вызвать событие <see cref="StopOrdersFailed"/>.
+		/// </summary>
 		protected void RaiseStopOrdersFailed(IEnumerable<OrderFail> fails)
 		{
 			var batch = fails.ToArray();
@@ -518,7 +767,9 @@ namespace Ecng.Trading.Algo
 			Raise("StopOrdersFailed", () => StopOrdersFailed, batch);
 		}
 
-		/// <summary>Announces a change of an order or a stop order.</summary>
+		/// <summary>
+		/// Сообщить об изменении заявки или стоп-заявки.
+		/// </summary>
 		protected void RaiseOrderChanged(Order order)
 		{
 			if (order.Type == OrderTypes.Conditional)
@@ -527,7 +778,9 @@ namespace Ecng.Trading.Algo
 				RaiseOrdersChanged(new[] { order });
 		}
 
-		/// <summary>Marks the order failed and announces the fail.</summary>
+		/// <summary>
+		/// Пометить заявку как ошибочную и сообщить об ошибке.
+		/// </summary>
 		protected void RaiseOrderFailed(Order order, Exception error)
 		{
 			order.State = OrderStates.Failed;
@@ -541,15 +794,21 @@ namespace Ecng.Trading.Algo
 	}
 
 	/// <summary>
-	/// Creates orders and trades of a trader.
+	/// Создает заявки и сделки шлюза.
 	/// </summary>
 	public class EntityFactory
 	{
+		/// <summary>
+		/// Создать заявку с указанным идентификатором.
+		/// </summary>
 		public virtual Order CreateOrder(long id)
 		{
 			return new Order { Id = id };
 		}
 
+		/// <summary>
+		/// Создать сделку с указанным идентификатором.
+		/// </summary>
 		public virtual Trade CreateTrade(long id)
 		{
 			return new Trade { Id = id };
@@ -557,18 +816,24 @@ namespace Ecng.Trading.Algo
 	}
 
 	/// <summary>
-	/// Gives transaction ids.
+	/// Генератор идентификаторов транзакций.
 	/// </summary>
 	public abstract class TransactionIdGenerator
 	{
+		/// <summary>
+		/// Получить следующий идентификатор.
+		/// </summary>
 		public abstract long GetNextId();
 	}
 
 	/// <summary>
-	/// Message keys of the library.
+	/// Ключи сообщений библиотеки.
 	/// </summary>
 	public static class LocalizedStrings
 	{
+		/// <summary>
+		/// Ключ сообщения о нулевом шаге цены.
+		/// </summary>
 		public static readonly string MinStepZero = "MinStepZero";
 	}
 }
