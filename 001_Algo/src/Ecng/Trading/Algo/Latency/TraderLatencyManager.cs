@@ -6,17 +6,21 @@ namespace Ecng.Trading.Algo.Latency
 	using Ecng.Trading.BusinessEntities;
 
 	/// <summary>
-	/// Counts latency.
+	/// Рассчитывает задержку.
 	/// </summary>
 	public interface ILatencyManager
 	{
 	}
 
 	/// <summary>
-	/// Counts the latency of a trader's orders.
+	/// Рассчитывает задержку заявок шлюза.
 	/// </summary>
 	public class TraderLatencyManager : BaseLatencyManager
 	{
+		/// <summary>
+		/// Создать <see cref="TraderLatencyManager"/>.
+		/// </summary>
+		/// <param name="trader">Шлюз, задержку заявок которого нужно рассчитывать.</param>
 		public TraderLatencyManager(ITrader trader)
 		{
 			if (trader == null)
@@ -26,13 +30,22 @@ namespace Ecng.Trading.Algo.Latency
 			Trader.OrdersChanged += OnOrdersChanged;
 		}
 
+		/// <summary>
+		/// Шлюз, задержку заявок которого рассчитывает менеджер.
+		/// </summary>
 		public ITrader Trader { get; private set; }
 
+		/// <summary>
+		/// Заявки шлюза.
+		/// </summary>
 		public override IEnumerable<Order> Orders
 		{
 			get { return Trader.Orders; }
 		}
 
+		/// <summary>
+		/// Отписаться от событий шлюза.
+		/// </summary>
 		protected override void DisposeManaged()
 		{
 			Trader.OrdersChanged -= OnOrdersChanged;

@@ -7,7 +7,7 @@ namespace Ecng.Trading.Algo.Logging
 	using Ecng.Trading.Algo.Strategies;
 
 	/// <summary>
-	/// Writes the messages of the strategies it holds.
+	/// Записывает сообщения стратегий, которые в нем содержатся.
 	/// </summary>
 	public abstract class StrategyLogger : Disposable
 	{
@@ -39,15 +39,30 @@ namespace Ecng.Trading.Algo.Logging
 			}
 		}
 
+		/// <summary>
+		/// Создать <see cref="StrategyLogger"/>.
+		/// </summary>
 		protected StrategyLogger()
 		{
 			Strategies = new StrategyList(this);
 		}
 
+		/// <summary>
+		/// Стратегии, сообщения которых записываются; при добавлении стратегии логгер подписывается на ее сообщения, при удалении - отписывается.
+		/// </summary>
 		public ICollection<Strategy> Strategies { get; private set; }
 
+		/// <summary>
+		/// Записать сообщение стратегии.
+		/// </summary>
+		/// <param name="strategy">Стратегия.</param>
+		/// <param name="errorState">Уровень сообщения.</param>
+		/// <param name="message">Текст сообщения.</param>
 		public abstract void WriteMessage(Strategy strategy, StrategyErrorStates errorState, string message);
 
+		/// <summary>
+		/// Отписаться от сообщений всех стратегий.
+		/// </summary>
 		protected override void DisposeManaged()
 		{
 			Strategies.Clear();

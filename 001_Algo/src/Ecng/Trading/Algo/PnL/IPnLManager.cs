@@ -1,7 +1,7 @@
 namespace Ecng.Trading.Algo.PnL
 {
 	/// <summary>
-	/// Counts a profit and loss.
+	/// Рассчитывает прибыль-убыток.
 	/// </summary>
 	public interface IPnLManager
 	{

@@ -1,7 +1,7 @@
 namespace Ecng.Trading.Algo.Slippage
 {
 	/// <summary>
-	/// Counts slippage.
+	/// Рассчитывает проскальзывание.
 	/// </summary>
 	public interface ISlippageManager
 	{
