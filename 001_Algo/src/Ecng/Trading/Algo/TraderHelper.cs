@@ -8,11 +8,13 @@ namespace Ecng.Trading.Algo
 	using Ecng.Trading.BusinessEntities;
 
 	/// <summary>
-	/// Helpers of traders, orders and trades.
+	/// Вспомогательные методы для шлюзов, заявок и сделок.
 	/// </summary>
 	public static class TraderHelper
 	{
-		/// <summary>Rounds the price to a multiple of the security's price step.</summary>
+		/// <summary>
+		/// Округлить цену до кратной шагу цены инструмента.
+		/// </summary>
 		public static double ShrinkPrice(Security security, double price, ShrinkRules rule)
 		{
 			if (security == null)
@@ -36,7 +38,9 @@ namespace Ecng.Trading.Algo
 			return decimals;
 		}
 
-		/// <summary>Tells whether the trader's market time falls in the working time; no periods means always.</summary>
+		/// <summary>
+		/// Попадает ли биржевое время шлюза в рабочее время; если периодов нет, то торговое время всегда.
+		/// </summary>
 		public static bool IsTradeTime(WorkingTime time, ITrader trader)
 		{
 			if (time == null)
@@ -48,7 +52,9 @@ namespace Ecng.Trading.Algo
 			return time.Times.Count == 0 || time.Times.Any(r => r.Contains(trader.MarketTime.TimeOfDay));
 		}
 
-		/// <summary>Throws when the order cannot be registered.</summary>
+		/// <summary>
+		/// Выбросить исключение, если заявку нельзя зарегистрировать.
+		/// </summary>
 		public static void CheckOrder(Order order)
 		{
 			if (order == null)
@@ -70,7 +76,9 @@ namespace Ecng.Trading.Algo
 				throw new ArgumentException("A stop order needs a condition.", "order");
 		}
 
-		/// <summary>Throws when the order cannot be cancelled.</summary>
+		/// <summary>
+		/// Выбросить исключение, если заявку нельзя снять.
+		/// </summary>
 		public static void CheckOrderForCancel(Order order)
 		{
 			if (order == null)
@@ -80,7 +88,9 @@ namespace Ecng.Trading.Algo
 				throw new ArgumentException("The order was never registered.", "order");
 		}
 
-		/// <summary>Cancels the active orders that match every filter given.</summary>
+		/// <summary>
+		/// Снять активные заявки, подходящие под все заданные фильтры.
+		/// </summary>
 		public static void CancelOrders(ITrader trader, IEnumerable<Order> orders, bool? isStopOrder, Portfolio portfolio, OrderDirections? direction, string classCode, Security security)
 		{
 			if (trader == null)
@@ -100,7 +110,9 @@ namespace Ecng.Trading.Algo
 				trader.CancelOrder(order);
 		}
 
-		/// <summary>The start of the frame holding the time.</summary>
+		/// <summary>
+		/// Начало тайм-фрейма, в который попадает время.
+		/// </summary>
 		public static DateTime GetFrameStart(DateTime time, TimeSpan timeFrame)
 		{
 			if (timeFrame <= TimeSpan.Zero)
@@ -109,51 +121,74 @@ namespace Ecng.Trading.Algo
 			return new DateTime(time.Ticks - time.Ticks % timeFrame.Ticks);
 		}
 
-		/// <summary>The frame holding the trader's market time.</summary>
+		/// <summary>
+		/// Тайм-фрейм, в который попадает биржевое время шлюза.
+		/// </summary>
 		public static Range<DateTime> GetCandleBounds(TimeSpan timeFrame, ITrader trader)
 		{
 			var start = GetFrameStart(trader.MarketTime, timeFrame);
 			return new Range<DateTime>(start, start + timeFrame);
 		}
 
-		/// <summary>The number of frames in the range.</summary>
+		/// <summary>
+		/// Количество тайм-фреймов в диапазоне.
+		/// </summary>
 		public static int GetTimeFrameCount(Security security, Range<DateTime> range, TimeSpan timeFrame)
 		{
 			return (int)((range.Max - range.Min).Ticks / timeFrame.Ticks);
 		}
 
+		/// <summary>
+		/// Отобрать сделки заявки.
+		/// </summary>
 		public static IEnumerable<MyTrade> Filter(this IEnumerable<MyTrade> trades, Order order)
 		{
 			return trades.Where(t => t.Order == order);
 		}
 
+		/// <summary>
+		/// Отобрать сделки по инструменту.
+		/// </summary>
 		public static IEnumerable<MyTrade> Filter(this IEnumerable<MyTrade> trades, Security security)
 		{
 			return trades.Where(t => t.Order.Security == security);
 		}
 
+		/// <summary>
+		/// Отобрать сделки по портфелю.
+		/// </summary>
 		public static IEnumerable<MyTrade> Filter(this IEnumerable<MyTrade> trades, Portfolio portfolio)
 		{
 			return trades.Where(t => t.Order.Portfolio == portfolio);
 		}
 
+		/// <summary>
+		/// Отобрать заявки по инструменту.
+		/// </summary>
 		public static IEnumerable<Order> Filter(this IEnumerable<Order> orders, Security security)
 		{
 			return orders.Where(o => o.Security == security);
 		}
 
+		/// <summary>
+		/// Отобрать заявки по портфелю.
+		/// </summary>
 		public static IEnumerable<Order> Filter(this IEnumerable<Order> orders, Portfolio portfolio)
 		{
 			return orders.Where(o => o.Portfolio == portfolio);
 		}
 
-		/// <summary>The net volume of the trades: buys plus, sells minus.</summary>
+		/// <summary>
+		/// Чистый объем сделок: покупки со знаком плюс, продажи со знаком минус.
+		/// </summary>
 		public static int GetPosition(this IEnumerable<MyTrade> trades)
 		{
 			return trades.Sum(t => t.Order.Direction == OrderDirections.Buy ? t.Trade.Volume : -t.Trade.Volume);
 		}
 
-		/// <summary>The sum of the portfolio's positions.</summary>
+		/// <summary>
+		/// Сумма позиций портфеля.
+		/// </summary>
 		public static long GetPosition(this Portfolio portfolio)
 		{
 			if (portfolio == null)
@@ -162,66 +197,91 @@ namespace Ecng.Trading.Algo
 			return portfolio.Trader.Positions.Where(p => p.Portfolio == portfolio).Sum(p => (long)p.CurrentValue);
 		}
 
-		/// <summary>The cash flow of the trades: sells plus, buys minus.</summary>
+		/// <summary>
+		/// Денежный поток сделок: продажи со знаком плюс, покупки со знаком минус.
+		/// </summary>
 		public static double GetPnL(this IEnumerable<MyTrade> trades)
 		{
 			return trades.Sum(t => (t.Order.Direction == OrderDirections.Sell ? 1 : -1) * t.Trade.Price * t.Trade.Volume);
 		}
 
-		/// <summary>The value of a position at the last price.</summary>
+		/// <summary>
+		/// Стоимость позиции по цене последней сделки.
+		/// </summary>
 		public static double GetPnL(this Security security, int position)
 		{
 			return position * security.LastTrade.Price;
 		}
 
-		/// <summary>The value of a position at its security's last price.</summary>
+		/// <summary>
+		/// Стоимость позиции по цене последней сделки ее инструмента.
+		/// </summary>
 		public static double GetPnL(this Position position)
 		{
 			return position.Security.GetPnL(position.CurrentValue);
 		}
 
-		/// <summary>The current amount less the begin amount.</summary>
+		/// <summary>
+		/// Текущая сумма за вычетом начальной.
+		/// </summary>
 		public static Currency GetPnL(this Portfolio portfolio)
 		{
 			return (Currency)((portfolio.CurrentAmount?.Value ?? 0) - (portfolio.BeginAmount?.Value ?? 0));
 		}
 
-		/// <summary>The fill price against the estimate; worse for the order is positive.</summary>
+		/// <summary>
+		/// Отклонение цены исполнения от ожидаемой; худшее для заявки отклонение положительно.
+		/// </summary>
 		public static double GetSlippage(this MyTrade trade, double estimatedPrice)
 		{
 			var diff = trade.Trade.Price - estimatedPrice;
 			return trade.Order.Direction == OrderDirections.Buy ? diff : -diff;
 		}
 
-		/// <summary>The time from registration to acceptance.</summary>
+		/// <summary>
+		/// Время от регистрации заявки до ее принятия.
+		/// </summary>
 		public static TimeSpan GetLatency(this Order order)
 		{
 			return order.Time - order.InitializationTime;
 		}
 
+		/// <summary>
+		/// Снята ли заявка: она исполнена не полностью и больше не активна.
+		/// </summary>
 		public static bool IsCanceled(this Order order)
 		{
 			return order.State == OrderStates.Done && order.Balance > 0;
 		}
 
+		/// <summary>
+		/// Исполнена ли заявка полностью.
+		/// </summary>
 		public static bool IsMatched(this Order order)
 		{
 			return order.State == OrderStates.Done && order.Balance == 0;
 		}
 
+		/// <summary>
+		/// Исполнена ли заявка частично.
+		/// </summary>
 		public static bool IsFilledPartially(this Order order)
 		{
 			return order.Balance > 0 && order.Balance < order.Volume;
 		}
 
-		/// <summary>The volume-weighted price of the trades.</summary>
+		/// <summary>
+		/// Средневзвешенная по объему цена сделок.
+		/// </summary>
 		public static double GetAveragePrice(this IEnumerable<MyTrade> trades)
 		{
 			var volume = trades.Sum(t => t.Trade.Volume);
 			return volume == 0 ? 0 : trades.Sum(t => t.Trade.Price * t.Trade.Volume) / volume;
 		}
 
-		/// <summary>One side of the security's book without the balance of an own order.</summary>
+		/// <summary>
+		/// Одна сторона стакана инструмента без остатка собственной заявки.
+		/// </summary>
 		public static IEnumerable<Quote> GetFilteredQuotes(this Security security, OrderDirections side, Order exclude)
 		{
 			if (security == null)
@@ -249,12 +309,17 @@ namespace Ecng.Trading.Algo
 			return quotes;
 		}
 
+		/// <summary>
+		/// Противоположное направление.
+		/// </summary>
 		public static OrderDirections Invert(this OrderDirections direction)
 		{
 			return direction == OrderDirections.Buy ? OrderDirections.Sell : OrderDirections.Buy;
 		}
 
-		/// <summary>The price to trade at for a side, shifted by the offset against the side.</summary>
+		/// <summary>
+		/// Цена для сделки в заданную сторону, сдвинутая на отступ против этой стороны.
+		/// </summary>
 		public static double GetMarketPrice(this MarketDepth depth, OrderDirections side, Unit offset, MarketPriceTypes type)
 		{
 			if (depth == null)
