@@ -1,83 +1,196 @@
 namespace Ecng.Trading.BusinessEntities
 {
-	/// <summary>Order side.</summary>
+	/// <summary>
+	/// Направление заявки.
+	/// </summary>
 	public enum OrderDirections
 	{
+		/// <summary>
+		/// Покупка.
+		/// </summary>
 		Buy,
+		/// <summary>
+		/// Продажа.
+		/// </summary>
 		Sell,
 	}
 
-	/// <summary>Order life-cycle state.</summary>
+	/// <summary>
+	/// Состояние заявки.
+	/// </summary>
 	public enum OrderStates
 	{
+		/// <summary>
+		/// Заявка еще не принята торговой системой.
+		/// </summary>
 		None,
+		/// <summary>
+		/// Заявка активна.
+		/// </summary>
 		Active,
+		/// <summary>
+		/// Заявка больше не активна (исполнена, снята или сработала).
+		/// </summary>
 		Done,
+		/// <summary>
+		/// Заявка не принята торговой системой.
+		/// </summary>
 		Failed,
 	}
 
-	/// <summary>Order type.</summary>
+	/// <summary>
+	/// Тип заявки.
+	/// </summary>
 	public enum OrderTypes
 	{
+		/// <summary>
+		/// Лимитная заявка.
+		/// </summary>
 		Limit,
+		/// <summary>
+		/// Рыночная заявка.
+		/// </summary>
 		Market,
+		/// <summary>
+		/// Условная (стоп) заявка.
+		/// </summary>
 		Conditional,
 	}
 
-	/// <summary>Order status reported by the trading system.</summary>
+	/// <summary>
+	/// Статус заявки, сообщенный торговой системой.
+	/// </summary>
 	public enum OrderStatus
 	{
+		/// <summary>
+		/// Заявка отправлена на сервер.
+		/// </summary>
 		SentToServer,
+		/// <summary>
+		/// Заявка получена сервером.
+		/// </summary>
 		ReceiveByServer,
+		/// <summary>
+		/// Заявка принята.
+		/// </summary>
 		Accepted,
+		/// <summary>
+		/// Заявка не принята менеджером.
+		/// </summary>
 		NotAcceptedByManager,
+		/// <summary>
+		/// Заявка снята менеджером.
+		/// </summary>
 		CanceledByManager,
+		/// <summary>
+		/// Заявка не исполнена.
+		/// </summary>
 		NotDone,
+		/// <summary>
+		/// Ошибка шлюза.
+		/// </summary>
 		GateError,
 	}
 
-	/// <summary>Order execution condition.</summary>
+	/// <summary>
+	/// Условие исполнения заявки.
+	/// </summary>
 	public enum OrderExecutionConditions
 	{
+		/// <summary>
+		/// Поставить заявку в очередь.
+		/// </summary>
 		PutInQueue,
 	}
 
-	/// <summary>Security type.</summary>
+	/// <summary>
+	/// Тип инструмента.
+	/// </summary>
 	public enum SecurityTypes
 	{
+		/// <summary>
+		/// Акция.
+		/// </summary>
 		Stock,
+		/// <summary>
+		/// Фьючерс.
+		/// </summary>
 		Future,
+		/// <summary>
+		/// Валюта.
+		/// </summary>
 		Currency,
 	}
 
-	/// <summary>Security trading state.</summary>
+	/// <summary>
+	/// Состояние торгов по инструменту.
+	/// </summary>
 	public enum SecurityStates
 	{
+		/// <summary>
+		/// Инструмент торгуется.
+		/// </summary>
 		Trading,
+		/// <summary>
+		/// Торги по инструменту остановлены.
+		/// </summary>
 		Stoped,
 	}
 
-	/// <summary>How a price is rounded to the price step.</summary>
+	/// <summary>
+	/// Способ округления цены до шага цены.
+	/// </summary>
 	public enum ShrinkRules
 	{
+		/// <summary>
+		/// До ближайшего значения.
+		/// </summary>
 		Auto,
+		/// <summary>
+		/// В меньшую сторону.
+		/// </summary>
 		Less,
+		/// <summary>
+		/// В большую сторону.
+		/// </summary>
 		More,
 	}
 
-	/// <summary>Which price of the book a market price is.</summary>
+	/// <summary>
+	/// Какая цена стакана считается рыночной.
+	/// </summary>
 	public enum MarketPriceTypes
 	{
+		/// <summary>
+		/// Лучшая цена противоположной стороны.
+		/// </summary>
 		Opposite,
+		/// <summary>
+		/// Лучшая цена своей стороны.
+		/// </summary>
 		Following,
+		/// <summary>
+		/// Середина между лучшими ценами.
+		/// </summary>
 		Middle,
 	}
 
-	/// <summary>The kind of a <see cref="Unit"/>.</summary>
+	/// <summary>
+	/// Вид <see cref="Unit"/>.
+	/// </summary>
 	public enum UnitTypes
 	{
+		/// <summary>
+		/// Абсолютное значение.
+		/// </summary>
 		Absolute,
+		/// <summary>
+		/// Процент от цены.
+		/// </summary>
 		Percent,
+		/// <summary>
+		/// Количество шагов цены инструмента.
+		/// </summary>
 		Step,
 	}
 }

@@ -1,18 +1,33 @@
 namespace Ecng.Trading.BusinessEntities
 {
+	using System;
+	using System.Collections.Generic;
+
+	using Ecng.ComponentModel;
+
 	/// <summary>
-	/// An exchange.
+	/// Биржа.
 	/// </summary>
 	public class Exchange
 	{
-		/// <summary>The RTS exchange.</summary>
+		/// <summary>
+		/// Биржа РТС.
+		/// </summary>
 		public static readonly Exchange Rts = new Exchange { Name = "RTS" };
 
-		/// <summary>The MICEX exchange.</summary>
+		/// <summary>
+		/// Биржа ММВБ.
+		/// </summary>
 		public static readonly Exchange Micex = new Exchange { Name = "MICEX" };
 
+		/// <summary>
+		/// Название биржи.
+		/// </summary>
 		public string Name { get; set; }
 
+		/// <summary>
+		/// Название биржи.
+		/// </summary>
 		public override string ToString()
 		{
 			return Name;
@@ -20,12 +35,18 @@ namespace Ecng.Trading.BusinessEntities
 	}
 
 	/// <summary>
-	/// An amount of money.
+	/// Денежная сумма.
 	/// </summary>
 	public class Currency
 	{
+		/// <summary>
+		/// Значение суммы.
+		/// </summary>
 		public double Value { get; set; }
 
+		/// <summary>
+		/// Привести число к денежной сумме.
+		/// </summary>
 		public static explicit operator Currency(double value)
 		{
 			return new Currency { Value = value };
@@ -33,10 +54,13 @@ namespace Ecng.Trading.BusinessEntities
 	}
 
 	/// <summary>
-	/// Trading hours; with no periods every time is trading time.
+	/// Время работы торгов; если периодов нет, то любое время торговое.
 	/// </summary>
 	public class WorkingTime
 	{
-		public System.Collections.Generic.List<Ecng.ComponentModel.Range<System.TimeSpan>> Times { get; } = new System.Collections.Generic.List<Ecng.ComponentModel.Range<System.TimeSpan>>();
+		/// <summary>
+		/// Периоды торгов внутри дня.
+		/// </summary>
+		public List<Range<TimeSpan>> Times { get; } = new List<Range<TimeSpan>>();
 	}
 }
