@@ -3,19 +3,25 @@ namespace Ecng.Trading.BusinessEntities
 	using System;
 
 	/// <summary>
-	/// A trade of an own order.
+	/// Сделка по собственной заявке.
 	/// </summary>
 	public class MyTrade : TradingEntity
 	{
 		private Order _order;
 		private Trade _trade;
 
+		/// <summary>
+		/// Заявка, по которой совершена сделка.
+		/// </summary>
 		public Order Order
 		{
 			get { return _order; }
 			set { Set(ref _order, value, nameof(Order)); }
 		}
 
+		/// <summary>
+		/// Сделка.
+		/// </summary>
 		public Trade Trade
 		{
 			get { return _trade; }

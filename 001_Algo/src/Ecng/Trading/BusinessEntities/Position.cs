@@ -3,7 +3,7 @@ namespace Ecng.Trading.BusinessEntities
 	using System;
 
 	/// <summary>
-	/// The holding of a portfolio in a security.
+	/// Позиция портфеля по инструменту.
 	/// </summary>
 	public class Position : TradingEntity
 	{
@@ -12,24 +12,36 @@ namespace Ecng.Trading.BusinessEntities
 		private int _currentValue;
 		private int _blockedValue;
 
+		/// <summary>
+		/// Портфель.
+		/// </summary>
 		public Portfolio Portfolio
 		{
 			get { return _portfolio; }
 			set { Set(ref _portfolio, value, nameof(Portfolio)); }
 		}
 
+		/// <summary>
+		/// Инструмент.
+		/// </summary>
 		public Security Security
 		{
 			get { return _security; }
 			set { Set(ref _security, value, nameof(Security)); }
 		}
 
+		/// <summary>
+		/// Текущий объем позиции.
+		/// </summary>
 		public int CurrentValue
 		{
 			get { return _currentValue; }
 			set { Set(ref _currentValue, value, nameof(CurrentValue)); }
 		}
 
+		/// <summary>
+		/// Заблокированный объем.
+		/// </summary>
 		public int BlockedValue
 		{
 			get { return _blockedValue; }

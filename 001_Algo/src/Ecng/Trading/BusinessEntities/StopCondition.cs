@@ -5,21 +5,29 @@ namespace Ecng.Trading.BusinessEntities
 	using System.Runtime.Serialization;
 
 	/// <summary>
-	/// The condition of a stop order; its parameters are kept by name.
+	/// Условие стоп-заявки; его параметры хранятся по имени.
 	/// </summary>
 	[Serializable]
 	[DataContract]
 	public class StopCondition
 	{
+		/// <summary>
+		/// Создать <see cref="StopCondition"/>.
+		/// </summary>
 		public StopCondition()
 		{
 			Parameters = new Dictionary<string, object>();
 		}
 
+		/// <summary>
+		/// Параметры условия по имени.
+		/// </summary>
 		[DataMember]
 		public IDictionary<string, object> Parameters { get; private set; }
 
-		/// <summary>A copy with its own parameters.</summary>
+		/// <summary>
+		/// Копия со своими параметрами.
+		/// </summary>
 		public virtual StopCondition Clone()
 		{
 			var clone = (StopCondition)MemberwiseClone();
@@ -28,8 +36,8 @@ namespace Ecng.Trading.BusinessEntities
 		}
 
 		/// <summary>
-		/// The orders to submit when the book triggers the condition; null while it does not.
-		/// A condition with no trigger of its own never fires on the emulator.
+		/// Заявки, которые нужно отправить, когда стакан выполняет условие; null, пока не выполняет.
+		/// Условие без собственного срабатывания никогда не срабатывает в эмуляторе.
 		/// </summary>
 		public virtual IEnumerable<Order> TryActivate(MarketDepth depth)
 		{

@@ -3,7 +3,7 @@ namespace Ecng.Trading.BusinessEntities
 	using System;
 
 	/// <summary>
-	/// A trade of the market.
+	/// Сделка на рынке.
 	/// </summary>
 	public class Trade : TradingEntity
 	{
@@ -14,36 +14,54 @@ namespace Ecng.Trading.BusinessEntities
 		private Security _security;
 		private OrderDirections? _orderDirection;
 
+		/// <summary>
+		/// Идентификатор сделки.
+		/// </summary>
 		public long Id
 		{
 			get { return _id; }
 			set { Set(ref _id, value, nameof(Id)); }
 		}
 
+		/// <summary>
+		/// Цена сделки.
+		/// </summary>
 		public double Price
 		{
 			get { return _price; }
 			set { Set(ref _price, value, nameof(Price)); }
 		}
 
+		/// <summary>
+		/// Объем сделки.
+		/// </summary>
 		public int Volume
 		{
 			get { return _volume; }
 			set { Set(ref _volume, value, nameof(Volume)); }
 		}
 
+		/// <summary>
+		/// Время сделки.
+		/// </summary>
 		public DateTime Time
 		{
 			get { return _time; }
 			set { Set(ref _time, value, nameof(Time)); }
 		}
 
+		/// <summary>
+		/// Инструмент.
+		/// </summary>
 		public Security Security
 		{
 			get { return _security; }
 			set { Set(ref _security, value, nameof(Security)); }
 		}
 
+		/// <summary>
+		/// Направление заявки, инициировавшей сделку, если известно.
+		/// </summary>
 		public OrderDirections? OrderDirection
 		{
 			get { return _orderDirection; }
