@@ -4,7 +4,11 @@
 /// </summary>
 internal sealed class MarketDepthSerializer : CandleStorage<Ecng.Trading.BusinessEntities.MarketDepth, System.DateTime>
 {
-	public MarketDepthSerializer(Ecng.Trading.BusinessEntities.Security security, string path, int depth) : base(security, path, d => d.LastChangeTime, d => d.Security, d => d.LastChangeTime) { SetDepth(depth); }
+	public MarketDepthSerializer(Ecng.Trading.BusinessEntities.Security security, string path, int depth)
+		: base(security, path, d => d.LastChangeTime, d => d.Security, d => d.LastChangeTime)
+	{
+		SetDepth(depth);
+	}
 
 	#region Fields
 

@@ -4,7 +4,10 @@
 /// </summary>
 internal sealed class TradeSerializer : CandleStorage<Ecng.Trading.BusinessEntities.Trade, long>
 {
-	public TradeSerializer(Ecng.Trading.BusinessEntities.Security security, string path) : base(security, path, t => t.Time, t => t.Security, t => t.Id) { }
+	public TradeSerializer(Ecng.Trading.BusinessEntities.Security security, string path)
+		: base(security, path, t => t.Time, t => t.Security, t => t.Id)
+	{
+	}
 
 	#region Properties
 

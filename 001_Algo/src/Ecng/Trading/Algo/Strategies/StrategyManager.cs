@@ -25,6 +25,9 @@ namespace Ecng.Trading.Algo.Strategies
 	{
 		private StrategyManagerStates _state;
 
+		/// <summary>
+		/// Название обработчика стратегий.
+		/// </summary>
 		public string Name { get; set; }
 
 		private readonly SynchronizedDictionary<Pair<string, string>, Strategy> _strategiesPair = new SynchronizedDictionary<Pair<string, string>, Strategy>();
