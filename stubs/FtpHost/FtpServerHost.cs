@@ -65,6 +65,10 @@ namespace FtpHost
 			catch (ObjectDisposedException)
 			{
 			}
+			catch (InvalidOperationException)
+			{
+				// stopped before the first accept
+			}
 		}
 
 		private void Serve(TcpClient client)

@@ -111,6 +111,10 @@ namespace IQConnect
 			{
 				// the listener was stopped
 			}
+			catch (InvalidOperationException)
+			{
+				// stopped before the first accept
+			}
 		}
 
 		private void Serve(TcpClient tcp, Client client)
