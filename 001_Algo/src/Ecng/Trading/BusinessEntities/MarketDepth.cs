@@ -78,7 +78,7 @@ namespace Ecng.Trading.BusinessEntities
 			}
 		}
 
-		/// <summary>Replaces both sides.</summary>
+		/// <summary>Replaces both sides with copies of the quotes.</summary>
 		public void Update(IEnumerable<Quote> bids, IEnumerable<Quote> asks, bool isSorted)
 		{
 			if (bids == null)
@@ -87,8 +87,8 @@ namespace Ecng.Trading.BusinessEntities
 			if (asks == null)
 				throw new ArgumentNullException("asks");
 
-			var newBids = bids.ToList();
-			var newAsks = asks.ToList();
+			var newBids = bids.Select(q => q.Clone()).ToList();
+			var newAsks = asks.Select(q => q.Clone()).ToList();
 
 			if (!isSorted)
 			{

@@ -313,10 +313,8 @@ namespace Ecng.Trading.Algo.Candles
 			foreach (var pair in trades.GroupBy(t => t.Security))
 			{
 				var security = pair.Key;
-				// Trades are grouped per security and routed to the first series whose security
-				// matches.
-				var token = tokens.FirstOrDefault(b => b.Security == security);
-				if (token != null)
+				// Trades are grouped per security and routed to every series of that security.
+				foreach (var token in tokens.Where(b => b.Security == security))
 				{
 					var factory = _factories.TryGetValue(token.CandleType);
 					// A series whose factory was unregistered after it was created makes the whole

@@ -41,8 +41,8 @@ namespace Ecng.Trading.Algo.Strategies
 		{
 			base.OnChildStopped(childStrategy);
 
-			// Only the AllStrategies mode marks the batch finished when a child stops.
-			if (FinishMode == BatchFinishModes.AllStrategies)
+			// A First batch is finished when its first child stops.
+			if (FinishMode == BatchFinishModes.First)
 				_finished = true;
 		}
 		

@@ -249,7 +249,7 @@ namespace Ecng.Trading.Algo.Strategies
 			return _lastTime == null || time - _lastTime.Value >= Interval;
 		}
 
-		/// <summary>One step at the market time; an exception of the step is logged as an error.</summary>
+		/// <summary>One step at the market time; an exception of the start or the step is logged as an error.</summary>
 		public void DoTime(DateTime time)
 		{
 			if (ProcessState == StrategyProcessStates.Stopped)
@@ -260,7 +260,20 @@ namespace Ecng.Trading.Algo.Strategies
 			if (!_isRunning)
 			{
 				_isRunning = true;
-				OnRunning();
+
+				// children added before this strategy had its trader, portfolio and security take them now
+				ChildStrategies.ForEach(c => c.InheritFrom(this));
+
+				try
+				{
+					OnRunning();
+				}
+				catch (Exception ex)
+				{
+					// a refused start is logged like a failed step; the next step goes on
+					AddLog(StrategyErrorStates.Error, ex.Message);
+					return;
+				}
 			}
 
 			var children = ChildStrategies.ToArray();

@@ -17,21 +17,5 @@ namespace Ecng.Trading.Algo.Testing
 			: base(idGenerator)
 		{
 		}
-
-		/// <summary>
-		/// Цена от последней сделки со случайным сдвигом; без сделок - как у <see cref="BySecurityTradeGenerator"/>.
-		/// </summary>
-		public override void Generate(Trade data, Security security, System.Collections.Generic.IEnumerable<Trade> trades)
-		{
-			var last = trades == null ? null : System.Linq.Enumerable.FirstOrDefault(trades);
-
-			if (last == null)
-			{
-				base.Generate(data, security, trades);
-				return;
-			}
-
-			data.Price = TraderHelper.ShrinkPrice(security, last.Price + RandomGen.GetInt(-Settings.MaxPriceStepCount, Settings.MaxPriceStepCount) * security.MinStepSize, ShrinkRules.Auto);
-		}
 	}
 }

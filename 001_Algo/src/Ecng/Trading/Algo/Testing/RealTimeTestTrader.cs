@@ -16,6 +16,7 @@ namespace Ecng.Trading.Algo.Testing
 		where TInnerTrader : class, ITrader
 	{
 		private readonly MarketEmulator _marketEmulator;
+		private readonly TransactionIdGenerator _transactionIdGenerator = new IncrementTransactionIdGenerator();
 		
 		/// <summary>
 		/// Throws ArgumentNullException on a null trader; it is stored before any subscription
@@ -371,6 +372,9 @@ namespace Ecng.Trading.Algo.Testing
 		{
 			TraderHelper.CheckOrder(order);
 
+			order.TransactionId = _transactionIdGenerator.GetNextId();
+			order.Balance = order.Volume;
+			order.InitializationTime = MarketTime;
 			_marketEmulator.SubmitOrder(order);
 		}
 
