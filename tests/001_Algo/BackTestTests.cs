@@ -31,20 +31,32 @@ namespace Tests.EraA
 			Assert.NotEqual(0, security.LastTrade.Price);
 		}
 
-		// J1: a strategy back-tested on stored ticks and books.
+		// J1: a strategy back-tested on stored ticks and books; a second run over the same storage gives the same fills and the storage stays as it was.
 		[Fact]
 		public void QuotingSellsOnStoredHistory()
 		{
-			var trader = Market.History(out var security, out var portfolio, i => 100 + i / 20);
+			var security = Market.NewSecurity();
+			var portfolio = new Portfolio { Name = "test" };
+			var storage = new MemoryTradingStorage(security, Market.Start, 120, i => 100 + i / 20);
+			var trader = new HistoryTestTrader(Market.Settings(security), new[] { portfolio }, storage);
 			var ticks = new List<Trade>();
 			trader.NewTrades += ticks.AddRange;
-			var strategy = new MarketQuotingStrategy(Market.NewOrder(security, portfolio, OrderDirections.Sell, 150), new Unit(), new Unit()) { PriceType = MarketPriceTypes.Opposite };
+			var fills = new List<(double, int)[]>();
 
-			Market.Run(trader, 30, (strategy, portfolio, security));
+			for (var run = 0; run < 2; run++)
+			{
+				var strategy = new MarketQuotingStrategy(Market.NewOrder(security, portfolio, OrderDirections.Sell, 150), new Unit(), new Unit()) { PriceType = MarketPriceTypes.Opposite };
 
-			Assert.Equal(-150, strategy.PositionManager.Position);
-			Assert.All(strategy.MyTrades, t => Assert.Equal(100, t.Trade.Price));
-			Assert.Equal(Enumerable.Range(1, 29).Select(i => 100.0 + i / 20), ticks.Select(t => t.Price));
+				Market.Run(trader, 30, (strategy, portfolio, security));
+
+				Assert.Equal(-150, strategy.PositionManager.Position);
+				Assert.All(strategy.MyTrades, t => Assert.Equal(100, t.Trade.Price));
+				Assert.Equal(Enumerable.Range(1, 29).Select(i => 100.0 + i / 20), ticks.Skip(29 * run).Select(t => t.Price));
+				fills.Add(strategy.MyTrades.Select(t => (t.Trade.Price, t.Trade.Volume)).ToArray());
+			}
+
+			Assert.Equal(fills[0], fills[1]);
+			Assert.All(storage.LoadMarketDepths(security, Market.Start, Market.Start.AddSeconds(120)).SelectMany(d => d), q => Assert.Equal(100, q.Volume));
 		}
 
 		// J10, and J1 with the file storage: ticks and books stop at the hidden file names; a back-test step reports it.

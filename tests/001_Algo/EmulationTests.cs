@@ -5,6 +5,7 @@ namespace Tests.EraA
 	using System.Linq;
 
 	using Ecng.Trading.Algo;
+	using Ecng.Trading.Algo.Strategies;
 	using Ecng.Trading.Algo.Testing;
 	using Ecng.Trading.BusinessEntities;
 
@@ -22,7 +23,7 @@ namespace Tests.EraA
 			paper.NewMyTrades += fills.AddRange;
 
 			inner.Reset(Market.Start);
-			paper.RegisterOrder(new Order { Security = security, Portfolio = portfolio, Direction = OrderDirections.Buy, Type = OrderTypes.Limit, Price = 102, Volume = 150, Balance = 150 });
+			paper.RegisterOrder(new Order { Security = security, Portfolio = portfolio, Direction = OrderDirections.Buy, Type = OrderTypes.Limit, Price = 102, Volume = 150 });
 
 			for (var i = 1; i <= 3; i++)
 				inner.Goto(Market.Start.AddSeconds(i));
@@ -30,6 +31,35 @@ namespace Tests.EraA
 			Assert.Equal(new[] { (101.0, 100), (102.0, 50) }, fills.Select(t => (t.Trade.Price, t.Trade.Volume)));
 			Assert.True(fills[0].Order.IsMatched());
 			Assert.Empty(inner.Orders);
+		}
+
+		// J3: strategies on paper: a taking order is sent once and filled with its own volume; a resting one is cancelled when the manager stops.
+		[Fact]
+		public void PaperQuotingSendsOnceAndCancelsOnStop()
+		{
+			var inner = Market.History(out var security, out var portfolio, i => 100);
+			var paper = new RealTimeTestTrader<HistoryTestTrader>(inner);
+			inner.Reset(Market.Start);
+			inner.Goto(Market.Start.AddSeconds(1));
+			var taker = new MarketQuotingStrategy(Market.NewOrder(security, portfolio, OrderDirections.Buy, 5), new Unit(), new Unit()) { PriceType = MarketPriceTypes.Opposite };
+			var maker = new MarketQuotingStrategy(Market.NewOrder(security, portfolio, OrderDirections.Buy, 5), new Unit(), new Unit());
+			var manager = new RealTimeStrategyManager(paper, 2);
+			manager.Register(taker, portfolio, security);
+			manager.Register(maker, portfolio, security);
+			manager.Interval = TimeSpan.FromMilliseconds(10);
+			inner.Connect();
+
+			// a step after the first finds the order already sent
+			Waiting.Until(() => taker.ErrorState != StrategyErrorStates.None && maker.ErrorState != StrategyErrorStates.None);
+			inner.Goto(Market.Start.AddSeconds(2));
+			inner.Goto(Market.Start.AddSeconds(3));
+			Waiting.Until(() => taker.ProcessState == StrategyProcessStates.Stopped);
+			manager.Stop();
+
+			Assert.All(new[] { taker, maker }, s => Assert.Equal(StrategyErrorStates.Warning, s.ErrorState));
+			Assert.Equal(5, Assert.Single(taker.MyTrades).Trade.Volume);
+			Assert.Equal(OrderStates.Done, Assert.Single(maker.Orders).State);
+			Assert.Empty(maker.MyTrades);
 		}
 
 		// J19: a random rejection stops at the hidden message.

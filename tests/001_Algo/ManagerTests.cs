@@ -52,13 +52,14 @@ namespace Tests.EraA
 			Assert.Equal(TimeSpan.FromSeconds(2), latency.Latency);
 		}
 
-		// J16: time-frame candles built from the trader's ticks.
+		// J16: time-frame candles built from the trader's ticks, for each of two series of the security.
 		[Fact]
 		public void CandlesFromTicks()
 		{
 			var trader = Market.History(out var security, out _, i => 100 + i / 10);
 			var candles = new CandleManager(trader);
 			var token = candles.RegisterCandles<TimeFrameCandle, TimeSpan>(security, TimeSpan.FromSeconds(10));
+			candles.RegisterCandles<TimeFrameCandle, TimeSpan>(security, TimeSpan.FromSeconds(20));
 			var finished = 0;
 			candles.CandlesFinished += (t, c) => finished += c.Count();
 			trader.Reset(Market.Start);
@@ -70,10 +71,11 @@ namespace Tests.EraA
 			Assert.Equal(new[] { 0, 10, 20, 30 }, all.Select(c => (int)(c.Time - Market.Start).TotalSeconds));
 			Assert.Equal(new[] { 9, 10, 10, 6 }, all.Select(c => c.TotalVolume));
 			Assert.Equal(new[] { 100.0, 101, 102, 103 }, all.Select(c => c.ClosePrice));
-			Assert.Equal(3, finished);
+			Assert.Equal(4, finished);
 			Assert.Same(all[3], candles.GetLastCandle(token));
 			Assert.Equal(10, candles.GetTrades(all[1]).Count());
 			Assert.Same(all[2], candles.GetTimeFrameCandle(security, TimeSpan.FromSeconds(10), Market.Start.AddSeconds(20)));
+			Assert.Equal(new[] { 19, 16 }, candles.GetCandles<TimeFrameCandle, TimeSpan>(security, TimeSpan.FromSeconds(20), 10).Select(c => c.TotalVolume));
 		}
 
 		// J20: transaction ids grow.

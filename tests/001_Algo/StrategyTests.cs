@@ -48,11 +48,11 @@ namespace Tests.EraA
 			Assert.Equal(3, strategy.Orders.Count());
 		}
 
-		// J7, J8: a rule buys when the price passes 101; the fill is protected and the take-profit sells it back.
+		// J7, J8: a rule buys when the price passes 101; the fill is protected and the take-profit sells it back, ending its stop-loss before the price falls to it.
 		[Fact]
 		public void RuleBuysAndTakeProfitSells()
 		{
-			var trader = Market.History(out var security, out var portfolio, i => 100 + i / 10);
+			var trader = Market.History(out var security, out var portfolio, i => i < 70 ? 100 + i / 10 : 99 + i % 2);
 			var strategy = new ActionStrategy();
 			var order = Market.NewOrder(security, portfolio, OrderDirections.Buy, 2);
 			order.Type = OrderTypes.Market;
@@ -65,6 +65,24 @@ namespace Tests.EraA
 			Assert.Equal(2, sells.Sum(t => t.Trade.Volume));
 			Assert.True(sells.Min(t => t.Trade.Price) >= strategy.MyTrades.First().Trade.Price + 3);
 			Assert.Equal(0, strategy.PositionManager.Position);
+		}
+
+		// J8: a batch started with no children is refused through its log and the run goes on; a child added before the batch was registered trades with the batch's trader, portfolio and security.
+		[Fact]
+		public void BatchRefusedWithoutChildrenAndChildInherits()
+		{
+			var trader = Market.History(out var security, out var portfolio, i => 100);
+			var empty = new BatchStrategy(BatchFinishModes.All);
+			var batch = new BatchStrategy(BatchFinishModes.All);
+			var child = new MarketQuotingStrategy(Market.NewOrder(security, portfolio, OrderDirections.Buy, 5), new Unit(), new Unit()) { PriceType = MarketPriceTypes.Opposite, IsParallel = true };
+			batch.ChildStrategies.Add(child);
+
+			var manager = Market.Run(trader, 10, (empty, portfolio, security), (batch, portfolio, security));
+
+			Assert.Equal(manager.TotalIterationCount, manager.PassedIterationCount);
+			Assert.Equal(StrategyErrorStates.Error, empty.ErrorState);
+			Assert.Equal(StrategyProcessStates.Stopped, empty.ProcessState);
+			Assert.Equal(5, batch.PositionManager.Position);
 		}
 
 		// J8: a rule opens a position with a market child strategy.
