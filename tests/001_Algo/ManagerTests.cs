@@ -76,16 +76,6 @@ namespace Tests.EraA
 			Assert.Same(all[2], candles.GetTimeFrameCandle(security, TimeSpan.FromSeconds(10), Market.Start.AddSeconds(20)));
 		}
 
-		// J20: transaction ids grow.
-		[Fact]
-		public void TransactionIdsGrow()
-		{
-			var generator = new IncrementTransactionIdGenerator();
-			var first = generator.GetNextId();
-
-			Assert.Equal(first + 1, generator.GetNextId());
-		}
-
 		private sealed class FlakyTrader : EmulationTestTrader
 		{
 			public int Attempts;

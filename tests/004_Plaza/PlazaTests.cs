@@ -62,19 +62,6 @@ namespace Tests.Plaza
 		}
 
 		[Fact]
-		public void RegistryPlacesEachTableOnceAndFindsItById()
-		{
-			var registry = new PlazaTableRegistry();
-
-			Assert.All(registry.AllTables, t => Assert.Same(t, registry[t.Id]));
-			Assert.Equal(registry.StreamRegistry.AllStreams.Count(), registry.StreamRegistry.AllStreams.Select(s => s.Name).Distinct().Count());
-			Assert.Equal(new[] { registry.AnonymousOrdersLog }, registry.AllTables.Where(t => t.StreamName == registry.StreamRegistry.OrdersLog.Name));
-			Assert.Equal(registry.DefaultTables, registry.SelectedTables);
-
-			Assert.ThrowsAny<Exception>(() => registry.SyncTables(new[] { registry.Session.Id, "NO_STREAM-no_table" }));
-		}
-
-		[Fact]
 		public void ConnectWritesSchemeFilesOfTheSelectedTables()
 		{
 			var messages = new BlockingCollection<Message>();

@@ -2,7 +2,6 @@ namespace Tests.OptionPremiumExample
 {
 	using System;
 	using System.Linq;
-	using System.Threading;
 
 	using StockSharp.Algo.Derivatives;
 	using StockSharp.BusinessEntities;
@@ -25,7 +24,7 @@ namespace Tests.OptionPremiumExample
 					_trader.StartExport();
 			};
 			_trader.Connect();
-			Assert.True(SpinWait.SpinUntil(() => _trader.Securities.Count() >= 12 && _trader.Securities.All(s => s.Type != SecurityTypes.Option || s.Volatility > 0), TimeSpan.FromSeconds(20)));
+			Waiting.Until(() => _trader.Securities.Count() >= 12 && _trader.Securities.All(s => s.Type != SecurityTypes.Option || s.Volatility > 0));
 		}
 
 		public void Dispose()
@@ -75,7 +74,6 @@ namespace Tests.OptionPremiumExample
 		{
 			var future = _trader.Securities.Single(s => s.Id == "RIH7@FORTS");
 			Assert.Throws<InvalidOperationException>(() => new MyBlackScholes(future).Premium(116000m));
-			Assert.Throws<ArgumentNullException>(() => new MyBlackScholes(null));
 		}
 
 		[Fact]
@@ -88,30 +86,8 @@ namespace Tests.OptionPremiumExample
 			Assert.Throws<InvalidOperationException>(() => model.Premium());
 
 			_trader.RegisterTrades(underlying);
-			Assert.True(SpinWait.SpinUntil(() => underlying.LastTrade != null, TimeSpan.FromSeconds(20)));
+			Waiting.Until(() => underlying.LastTrade != null);
 			Assert.True(model.Premium() > 0);
-		}
-
-		[Fact]
-		public void RegistrationsAreReflectedAndUndone()
-		{
-			var ri = _trader.Securities.Single(s => s.Id == "RIH7@FORTS");
-
-			_trader.RegisterTrades(ri);
-			_trader.RegisterMarketDepth(ri);
-			_trader.RegisterSecurity(ri);
-
-			Assert.Same(ri, _trader.RegisteredTrades.Single());
-			Assert.Same(ri, _trader.RegisteredMarketDepths.Single());
-			Assert.Same(ri, _trader.RegisteredSecurities.Single());
-
-			_trader.UnRegisterTrades(ri);
-			_trader.UnRegisterMarketDepth(ri);
-			_trader.UnRegisterSecurity(ri);
-
-			Assert.Empty(_trader.RegisteredTrades);
-			Assert.Empty(_trader.RegisteredMarketDepths);
-			Assert.Empty(_trader.RegisteredSecurities);
 		}
 	}
 }

@@ -94,8 +94,6 @@ namespace Tests.Algo
 			}
 		}
 
-		private static void Wait(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, TimeSpan.FromSeconds(20)), "timed out");
-
 		[Fact]
 		public void ListsSecuritiesFromTheApi()
 		{
@@ -141,7 +139,7 @@ namespace Tests.Algo
 
 			_source.RegisterTrades(ibm);
 			_source.RegisterMarketDepth(ibm);
-			Wait(() => trades.Count >= 3 && depths.Count >= 3);
+			Waiting.Until(() => trades.Count >= 3 && depths.Count >= 3);
 			_source.UnRegisterTrades(ibm);
 			_source.UnRegisterMarketDepth(ibm);
 

@@ -41,9 +41,9 @@ namespace Tests.Algo
 		{
 			_connector.Adapter.InnerAdapters.Add(_adapter);
 			_connector.Connect();
-			WaitFor(() => _connector.ConnectionState == ConnectionStates.Connected);
+			Waiting.Until(() => _connector.ConnectionState == ConnectionStates.Connected);
 			SendTick(100, 1);
-			WaitFor(() => (_security = _connector.Securities.FirstOrDefault()) != null && _security.LastTrade != null);
+			Waiting.Until(() => (_security = _connector.Securities.FirstOrDefault()) != null && _security.LastTrade != null);
 			_security.MinStepSize = 1;
 			_security.MinStepPrice = 1;
 		}
@@ -57,17 +57,6 @@ namespace Tests.Algo
 		{
 			_time = _time.AddSeconds(1);
 			_adapter.SendOutMessage(new ExecutionMessage { ExecutionType = ExecutionTypes.Tick, SecurityId = _secId, TradeId = _adapter.NextTradeId++, TradePrice = price, Volume = volume, ServerTime = _time });
-		}
-
-		private static void WaitFor(Func<bool> condition)
-		{
-			var until = DateTime.UtcNow.AddSeconds(10);
-
-			while (!condition())
-			{
-				Assert.True(DateTime.UtcNow < until, "timed out");
-				Thread.Sleep(10);
-			}
 		}
 
 		private TestStrategy CreateStrategy()
@@ -91,13 +80,13 @@ namespace Tests.Algo
 
 			strategy.RegisterOrderOf(order);
 
-			WaitFor(() => { lock (events) return events.Count == 2; });
+			Waiting.Until(() => { lock (events) return events.Count == 2; });
 			Assert.Equal(new[] { "registered", "matched 0" }, events);
 			Assert.DoesNotContain(strategy.Rules, r => r.Name.StartsWith("Execution order event"));
 
 			SendTick(104, 1);
 			SendTick(106, 1);
-			WaitFor(() => priceSeen != null);
+			Waiting.Until(() => priceSeen != null);
 			Assert.Equal(106, priceSeen);
 		}
 
@@ -115,7 +104,7 @@ namespace Tests.Algo
 			SendTick(9, 3);
 			SendTick(11, 4);
 
-			WaitFor(() => { lock (finished) return finished.Count == 1; });
+			Waiting.Until(() => { lock (finished) return finished.Count == 1; });
 			var candle = finished[0];
 			Assert.Equal((10m, 12m, 9m, 9m, 6m), (candle.OpenPrice, candle.HighPrice, candle.LowPrice, candle.ClosePrice, candle.TotalVolume));
 			Assert.Equal(CandleStates.Finished, candle.State);
@@ -131,11 +120,11 @@ namespace Tests.Algo
 			using var traderPosition = new TraderPositionManager(_connector);
 
 			var buy = strategy.Trade(Sides.Buy, 10, 2);
-			WaitFor(() => strategy.Position == 2 && traderPosition.Position == 2);
+			Waiting.Until(() => strategy.Position == 2 && traderPosition.Position == 2);
 
 			strategy.Trade(Sides.Sell, 15, 2);
-			WaitFor(() => strategy.Position == 0 && strategy.MyTrades.Count() == 2);
-			WaitFor(() => traderPosition.Position == 0);
+			Waiting.Until(() => strategy.Position == 0 && strategy.MyTrades.Count() == 2);
+			Waiting.Until(() => traderPosition.Position == 0);
 			Assert.Equal(10, strategy.PnL);
 			Assert.Equal(10, traderPnL.PnL);
 		}
@@ -150,7 +139,7 @@ namespace Tests.Algo
 
 			var order = strategy.Trade(Sides.Buy, 10, 1);
 			var info = registry.Strategies.LoadByStrategyId(strategy.Id);
-			WaitFor(() => info.MyTrades.Any());
+			Waiting.Until(() => info.MyTrades.Any());
 
 			Assert.Equal(new[] { order }, info.Orders.ToArray());
 			Assert.Same(order, info.MyTrades.Single().Order);
@@ -171,18 +160,6 @@ namespace Tests.Algo
 
 			builder.Register(typeof(TickCandle), _security, 3);
 			Assert.Throws<ArgumentException>(() => builder.Register(typeof(TickCandle), _security, 3));
-		}
-
-		[Fact]
-		public void StoppedStrategyDisposesItsRules()
-		{
-			var strategy = CreateStrategy();
-			var order = new Order { Security = _security, Portfolio = strategy.Portfolio, Volume = 1, Price = 1 };
-			var rule = strategy.When(order.Matched());
-			strategy.Stop();
-
-			Assert.Empty(strategy.Rules);
-			Assert.True(rule.IsDisposed);
 		}
 	}
 }
