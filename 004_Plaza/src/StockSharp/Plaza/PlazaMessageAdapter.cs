@@ -346,6 +346,7 @@ namespace StockSharp.Plaza
 				PlazaTraderHelper.SyncTables(TableRegistry, tablesIds);
 
 			TableRegistry.StreamRegistry.IsFastRepl = storage.GetValue<bool>("IsFastRepl");
+
 			var groupping = storage.GetValue<SettingsStorage>("Groupping");
 
 			if (groupping != null)
@@ -363,7 +364,6 @@ namespace StockSharp.Plaza
 				if (groupping.ContainsKey("RevisionPath"))
 					RevisionPath = groupping.GetValue<string>("RevisionPath");
 			}
-
 
 			base.Load(storage);
 		}

@@ -94,9 +94,6 @@ namespace StockSharp.Algo
 		/// <summary>Raised for an error that belongs to no request.</summary>
 		public event Action<Exception> Error;
 
-		/// <summary>Raised when a market-data subscription is refused.</summary>
-		public event Action<Security, MarketDataTypes, Exception> MarketDataSubscriptionFailed;
-
 		/// <summary>Raised for each new security.</summary>
 		public event Action<Security> NewSecurity;
 
@@ -182,9 +179,6 @@ namespace StockSharp.Algo
 
 		/// <inheritdoc />
 		public IEnumerable<Security> RegisteredMarketDepths { get { lock (_lock) return _registeredDepths.ToArray(); } }
-
-		/// <summary>Portfolios registered for changes.</summary>
-		public IEnumerable<Portfolio> RegisteredPortfolios { get { lock (_lock) return _registeredPortfolios.ToArray(); } }
 
 		/// <inheritdoc />
 		public DateTime MarketTime { get; private set; }
@@ -470,18 +464,6 @@ namespace StockSharp.Algo
 			RegisterOrder(newOrder);
 		}
 
-		/// <summary>Replace two orders with new ones.</summary>
-		public void ReRegisterOrderPair(Order oldOrder1, Order newOrder1, Order oldOrder2, Order newOrder2)
-		{
-			if (IsSupportAtomicReRegister)
-			{
-				InitOrder(newOrder1);
-				InitOrder(newOrder2);
-			}
-
-			OnReRegisterOrderPair(oldOrder1, newOrder1, oldOrder2, newOrder2);
-		}
-
 		/// <summary>Replace two orders, one after the other.</summary>
 		protected virtual void OnReRegisterOrderPair(Order oldOrder1, Order newOrder1, Order oldOrder2, Order newOrder2)
 		{
@@ -730,9 +712,7 @@ namespace StockSharp.Algo
 
 				case MarketDataMessage md when md.Error != null:
 				{
-					var security = GetSecurity(md.SecurityId);
 					this.AddErrorLog("Subscription {0} {1} failed: {2}", md.SecurityId, md.DataType, md.Error.Message);
-					MarketDataSubscriptionFailed?.Invoke(security, md.DataType, md.Error);
 					break;
 				}
 

@@ -82,9 +82,6 @@ namespace StockSharp.Logging
 		/// <summary>Log an information message made only when asked for.</summary>
 		public static void AddInfoLog(this ILogReceiver receiver, Func<string> getMessage) => receiver.AddLog(LogLevels.Info, getMessage(), null);
 
-		/// <summary>Write a warning.</summary>
-		public static void AddWarningLog(this ILogReceiver receiver, string format, params object[] args) => receiver.AddLog(LogLevels.Warning, format, args);
-
 		/// <summary>Write an error.</summary>
 		public static void AddErrorLog(this ILogReceiver receiver, string format, params object[] args) => receiver.AddLog(LogLevels.Error, format, args);
 

@@ -32,17 +32,6 @@ namespace StockSharp.Quik
 	/// </summary>
 	public class DdeTable
 	{
-		/// <summary>
-		/// Initializes a new instance of the <see cref="DdeTable"/>.
-		/// </summary>
-		public DdeTable(string caption)
-		{
-			Caption = caption;
-		}
-
-		/// <summary>The table's caption in the terminal.</summary>
-		public string Caption { get; }
-
 		/// <summary>The columns asked for.</summary>
 		public IList<DdeTableColumn> Columns { get; } = new List<DdeTableColumn>();
 	}

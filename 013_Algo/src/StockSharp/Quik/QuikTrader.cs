@@ -76,7 +76,7 @@ namespace StockSharp.Quik
 		public string Path { get; }
 
 		/// <summary>The securities table; the option fields are filled whenever the terminal's data has them.</summary>
-		public DdeTable SecuritiesTable { get; } = new("Securities");
+		public DdeTable SecuritiesTable { get; } = new();
 
 		/// <summary>The market-data link.</summary>
 		public LuaFixMarketDataMessageAdapter MarketDataAdapter { get; }

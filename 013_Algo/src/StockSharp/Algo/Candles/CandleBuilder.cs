@@ -465,7 +465,7 @@ namespace StockSharp.Algo.Candles
 		}
 
 		/// <summary>
-		/// Вызвать <see cref="CandlesStarted"/>.
+		/// Вызвать <see cref="NewCandles"/>.
 		/// </summary>
 		/// <param name="token">Токен свечей.</param>
 		/// <param name="candles">Информация о цене.</param>

@@ -17,13 +17,9 @@ namespace StockSharp.Algo.Candles
 		/// <inheritdoc />
 		public Type CandleType => typeof(TCandle);
 
-		/// <summary>The builder the factory is attached to.</summary>
-		public CandleBuilder Builder { get; private set; }
-
 		/// <inheritdoc />
 		public void Init(CandleBuilder builder)
 		{
-			Builder = builder ?? throw new ArgumentNullException(nameof(builder));
 		}
 
 		/// <inheritdoc />

@@ -15,9 +15,6 @@ namespace StockSharp.Xaml.GridControl
 	{
 		private int _updateLevel;
 
-		/// <summary>Whether a batch update is running.</summary>
-		public bool IsUpdating => _updateLevel > 0;
-
 		/// <summary>Runs the action as one batch update; the rows are refreshed once at the end.</summary>
 		public void BeginEndUpdate(Action action)
 		{

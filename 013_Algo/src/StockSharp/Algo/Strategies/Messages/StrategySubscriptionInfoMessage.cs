@@ -5,7 +5,5 @@ namespace StockSharp.Algo.Strategies.Messages
 	/// </summary>
 	public class StrategySubscriptionInfoMessage
 	{
-		/// <summary>The strategy's name.</summary>
-		public string StrategyName { get; set; }
 	}
 }
