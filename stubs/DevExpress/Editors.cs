@@ -156,9 +156,6 @@ namespace DevExpress.Xpf.Editors
 
 		/// <summary>Raised when the button is clicked.</summary>
 		public event RoutedEventHandler Click;
-
-		/// <summary>Clicks the button.</summary>
-		public void RaiseClick() => Click?.Invoke(this, new RoutedEventArgs());
 	}
 
 	/// <summary>The buttons of an editor.</summary>
@@ -183,9 +180,6 @@ namespace DevExpress.Xpf.Editors
 
 		/// <summary>Raised when the default button is clicked.</summary>
 		public event RoutedEventHandler DefaultButtonClick;
-
-		/// <summary>Clicks the default button.</summary>
-		public void RaiseDefaultButtonClick() => DefaultButtonClick?.Invoke(this, new RoutedEventArgs());
 	}
 
 	/// <summary>A drop-down list editor; its value is the selected item.</summary>

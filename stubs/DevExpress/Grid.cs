@@ -298,9 +298,6 @@ namespace DevExpress.Xpf.Grid
 			CustomSummary?.Invoke(this, args);
 			return args.TotalValue;
 		}
-
-		/// <summary>Raises the double click of the row.</summary>
-		public void RaiseItemDoubleClick(int rowHandle) => ItemDoubleClick?.Invoke(this, new ItemDoubleClickEventArgs { RowHandle = rowHandle });
 	}
 }
 
@@ -360,14 +357,6 @@ namespace DevExpress.Xpf.PropertyGrid
 
 		/// <summary>Raised to decide whether a row opens.</summary>
 		public event CustomExpandEventHandler CustomExpand;
-
-		/// <summary>Asks whether the row at the path opens.</summary>
-		public bool RaiseCustomExpand(string path, bool isInitializing)
-		{
-			var args = new CustomExpandEventArgs { Row = new RowData { FullPath = path }, IsInitializing = isInitializing };
-			CustomExpand?.Invoke(this, args);
-			return args.IsExpanded;
-		}
 	}
 }
 

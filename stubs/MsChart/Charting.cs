@@ -406,11 +406,5 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
 		/// <summary>Raised when an axis scroll bar is clicked.</summary>
 		public event EventHandler<ScrollBarEventArgs> AxisScrollBarClicked;
-
-		/// <summary>Raises <see cref="AxisViewChanged"/>.</summary>
-		protected void OnAxisViewChanged() => AxisViewChanged?.Invoke(this, new ViewEventArgs());
-
-		/// <summary>Raises <see cref="AxisScrollBarClicked"/>.</summary>
-		protected void OnAxisScrollBarClicked() => AxisScrollBarClicked?.Invoke(this, new ScrollBarEventArgs());
 	}
 }

@@ -51,17 +51,11 @@ namespace Ecng.Serialization
 		/// <summary>Initializes a new instance of the <see cref="EntityFactoryAttribute"/>.</summary>
 		public EntityFactoryAttribute(Type factoryType)
 		{
-			FactoryType = factoryType;
 		}
-
-		/// <summary>The factory type.</summary>
-		public Type FactoryType { get; }
 	}
 
 	/// <summary>Creates entities without running their constructors.</summary>
 	public class UnitializedEntityFactory<T>
 	{
-		/// <summary>A new entity.</summary>
-		public T CreateEntity() => (T)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(T));
 	}
 }
