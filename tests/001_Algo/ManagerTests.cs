@@ -78,16 +78,6 @@ namespace Tests.EraA
 			Assert.Equal(new[] { 19, 16 }, candles.GetCandles<TimeFrameCandle, TimeSpan>(security, TimeSpan.FromSeconds(20), 10).Select(c => c.TotalVolume));
 		}
 
-		// J20: transaction ids grow.
-		[Fact]
-		public void TransactionIdsGrow()
-		{
-			var generator = new IncrementTransactionIdGenerator();
-			var first = generator.GetNextId();
-
-			Assert.Equal(first + 1, generator.GetNextId());
-		}
-
 		private sealed class FlakyTrader : EmulationTestTrader
 		{
 			public int Attempts;

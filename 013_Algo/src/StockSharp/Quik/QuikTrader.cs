@@ -84,7 +84,7 @@ namespace StockSharp.Quik
 		/// <summary>
 		/// The securities table; the option fields are filled whenever the terminal's data has them.
 		/// </summary>
-		public DdeTable SecuritiesTable { get; } = new DdeTable("Securities");
+		public DdeTable SecuritiesTable { get; } = new DdeTable();
 
 		/// <summary>
 		/// The market-data link.
