@@ -64,7 +64,9 @@ namespace StockSharp.Logging
 	/// </summary>
 	public static partial class LogReceiverHelper
 	{
-		/// <summary>Write a message at the level.</summary>
+		/// <summary>
+		/// Write a message at the level.
+		/// </summary>
 		public static void AddLog(this ILogReceiver receiver, LogLevels level, string format, params object[] args)
 		{
 			if (receiver == null)
@@ -73,19 +75,29 @@ namespace StockSharp.Logging
 			receiver.AddLog(new LogMessage(receiver, DateTime.Now, level, args == null || args.Length == 0 ? format : format.Put(args)));
 		}
 
-		/// <summary>Write a debug message.</summary>
+		/// <summary>
+		/// Write a debug message.
+		/// </summary>
 		public static void AddDebugLog(this ILogReceiver receiver, string format, params object[] args) => receiver.AddLog(LogLevels.Debug, format, args);
 
-		/// <summary>Write an information message.</summary>
+		/// <summary>
+		/// Write an information message.
+		/// </summary>
 		public static void AddInfoLog(this ILogReceiver receiver, string format, params object[] args) => receiver.AddLog(LogLevels.Info, format, args);
 
-		/// <summary>Log an information message made only when asked for.</summary>
+		/// <summary>
+		/// Log an information message made only when asked for.
+		/// </summary>
 		public static void AddInfoLog(this ILogReceiver receiver, Func<string> getMessage) => receiver.AddLog(LogLevels.Info, getMessage(), null);
 
-		/// <summary>Write an error.</summary>
+		/// <summary>
+		/// Write an error.
+		/// </summary>
 		public static void AddErrorLog(this ILogReceiver receiver, string format, params object[] args) => receiver.AddLog(LogLevels.Error, format, args);
 
-		/// <summary>Write an error.</summary>
+		/// <summary>
+		/// Write an error.
+		/// </summary>
 		public static void AddErrorLog(this ILogReceiver receiver, Exception error) => receiver.AddLog(LogLevels.Error, error.ToString());
 	}
 }

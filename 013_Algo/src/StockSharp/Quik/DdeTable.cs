@@ -13,14 +13,24 @@ namespace StockSharp.Quik
 		/// </summary>
 		public DdeTableColumn(string name, Type dataType)
 		{
-			Name = name ?? throw new ArgumentNullException(nameof(name));
-			DataType = dataType ?? throw new ArgumentNullException(nameof(dataType));
+			if (name == null)
+				throw new ArgumentNullException(nameof(name));
+
+			if (dataType == null)
+				throw new ArgumentNullException(nameof(dataType));
+
+			Name = name;
+			DataType = dataType;
 		}
 
-		/// <summary>The column's name in the terminal.</summary>
+		/// <summary>
+		/// The column's name in the terminal.
+		/// </summary>
 		public string Name { get; }
 
-		/// <summary>The type of the column's values.</summary>
+		/// <summary>
+		/// The type of the column's values.
+		/// </summary>
 		public Type DataType { get; }
 
 		/// <inheritdoc />
@@ -32,7 +42,9 @@ namespace StockSharp.Quik
 	/// </summary>
 	public class DdeTable
 	{
-		/// <summary>The columns asked for.</summary>
+		/// <summary>
+		/// The columns asked for.
+		/// </summary>
 		public IList<DdeTableColumn> Columns { get; } = new List<DdeTableColumn>();
 	}
 
@@ -41,22 +53,34 @@ namespace StockSharp.Quik
 	/// </summary>
 	public static class DdeSecurityColumns
 	{
-		/// <summary>The strike.</summary>
-		public static readonly DdeTableColumn Strike = new("Strike", typeof(decimal));
+		/// <summary>
+		/// The strike.
+		/// </summary>
+		public static readonly DdeTableColumn Strike = new DdeTableColumn("Strike", typeof(decimal));
 
-		/// <summary>The volatility.</summary>
-		public static readonly DdeTableColumn Volatility = new("Volatility", typeof(decimal));
+		/// <summary>
+		/// The volatility.
+		/// </summary>
+		public static readonly DdeTableColumn Volatility = new DdeTableColumn("Volatility", typeof(decimal));
 
-		/// <summary>The underlying security.</summary>
-		public static readonly DdeTableColumn UnderlyingSecurity = new("UnderlyingSecurity", typeof(string));
+		/// <summary>
+		/// The underlying security.
+		/// </summary>
+		public static readonly DdeTableColumn UnderlyingSecurity = new DdeTableColumn("UnderlyingSecurity", typeof(string));
 
-		/// <summary>The theoretical price.</summary>
-		public static readonly DdeTableColumn TheorPrice = new("TheorPrice", typeof(decimal));
+		/// <summary>
+		/// The theoretical price.
+		/// </summary>
+		public static readonly DdeTableColumn TheorPrice = new DdeTableColumn("TheorPrice", typeof(decimal));
 
-		/// <summary>The option type.</summary>
-		public static readonly DdeTableColumn OptionType = new("OptionType", typeof(string));
+		/// <summary>
+		/// The option type.
+		/// </summary>
+		public static readonly DdeTableColumn OptionType = new DdeTableColumn("OptionType", typeof(string));
 
-		/// <summary>The expiry date.</summary>
-		public static readonly DdeTableColumn ExpiryDate = new("ExpiryDate", typeof(DateTime));
+		/// <summary>
+		/// The expiry date.
+		/// </summary>
+		public static readonly DdeTableColumn ExpiryDate = new DdeTableColumn("ExpiryDate", typeof(DateTime));
 	}
 }

@@ -26,12 +26,16 @@ namespace StockSharp.Algo.Candles
 		public ICandleFactory Clone() => (ICandleFactory)MemberwiseClone();
 
 		/// <inheritdoc />
-		public virtual CandleToken CreateToken(Security security, object arg) => new(CandleType, security, arg);
+		public virtual CandleToken CreateToken(Security security, object arg) => new CandleToken(CandleType, security, arg);
 
-		/// <summary>Whether the candle takes no more values (before the value is taken in).</summary>
+		/// <summary>
+		/// Whether the candle takes no more values (before the value is taken in).
+		/// </summary>
 		protected abstract bool IsFull(TCandle candle, ICandleBuilderSourceValue value, object arg);
 
-		/// <summary>The open time of a candle that starts at the value.</summary>
+		/// <summary>
+		/// The open time of a candle that starts at the value.
+		/// </summary>
 		protected virtual DateTime GetOpenTime(ICandleBuilderSourceValue value, object arg) => value.Time;
 
 		/// <inheritdoc />
@@ -78,7 +82,9 @@ namespace StockSharp.Algo.Candles
 		}
 	}
 
-	/// <summary>Candles of a time frame (<see cref="TimeSpan"/> argument).</summary>
+	/// <summary>
+	/// Candles of a time frame (<see cref="TimeSpan"/> argument).
+	/// </summary>
 	public class TimeFrameCandleFactory : CandleFactory<TimeFrameCandle>
 	{
 		/// <inheritdoc />
@@ -104,7 +110,9 @@ namespace StockSharp.Algo.Candles
 			=> value.Time >= candle.OpenTime.DateTime + (TimeSpan)arg;
 	}
 
-	/// <summary>Candles of a total volume (number argument).</summary>
+	/// <summary>
+	/// Candles of a total volume (number argument).
+	/// </summary>
 	public class VolumeCandleFactory : CandleFactory<VolumeCandle>
 	{
 		/// <inheritdoc />
@@ -112,7 +120,9 @@ namespace StockSharp.Algo.Candles
 			=> candle.TotalVolume >= arg.To<decimal>();
 	}
 
-	/// <summary>Candles of a number of trades (number argument).</summary>
+	/// <summary>
+	/// Candles of a number of trades (number argument).
+	/// </summary>
 	public class TickCandleFactory : CandleFactory<TickCandle>
 	{
 		/// <inheritdoc />
@@ -120,7 +130,9 @@ namespace StockSharp.Algo.Candles
 			=> candle.TotalTicks >= arg.To<int>();
 	}
 
-	/// <summary>Candles of a price range (number argument): full once high less low reaches it.</summary>
+	/// <summary>
+	/// Candles of a price range (number argument): full once high less low reaches it.
+	/// </summary>
 	public class RangeCandleFactory : CandleFactory<RangeCandle>
 	{
 		/// <inheritdoc />
@@ -128,7 +140,9 @@ namespace StockSharp.Algo.Candles
 			=> candle.HighPrice - candle.LowPrice >= arg.To<decimal>();
 	}
 
-	/// <summary>Point-and-figure columns (box size argument): a column ends when the price turns against it by a box.</summary>
+	/// <summary>
+	/// Point-and-figure columns (box size argument): a column ends when the price turns against it by a box.
+	/// </summary>
 	public class PnFCandleFactory : CandleFactory<PnFCandle>
 	{
 		/// <inheritdoc />

@@ -57,7 +57,9 @@ namespace StockSharp.Algo.Storages
 		{
 		}
 
-		/// <summary>Write the order with its security's storage id under "SecurityId".</summary>
+		/// <summary>
+		/// Write the order with its security's storage id under "SecurityId".
+		/// </summary>
 		public override void Add(Order item)
 		{
 			var table = Storage.GetTable(new Schema(typeof(Security)).Name);

@@ -49,8 +49,8 @@ namespace StockSharp.Algo.Strategies
 			}
 		}
 
-		private readonly SynchronizedList<Order> _orders = new();
-		private readonly SynchronizedList<MyTrade> _myTrades = new();
+		private readonly SynchronizedList<Order> _orders = new SynchronizedList<Order>();
+		private readonly SynchronizedList<MyTrade> _myTrades = new SynchronizedList<MyTrade>();
 		private Connector _connector;
 		private Security _security;
 		private ProcessStates _processState = ProcessStates.Stopped;
@@ -67,7 +67,9 @@ namespace StockSharp.Algo.Strategies
 			PnLManager = new StrategyPnLManager(this);
 		}
 
-		/// <summary>The connector orders go through.</summary>
+		/// <summary>
+		/// The connector orders go through.
+		/// </summary>
 		public Connector Connector
 		{
 			get => _connector;
@@ -89,7 +91,9 @@ namespace StockSharp.Algo.Strategies
 			}
 		}
 
-		/// <summary>The security traded.</summary>
+		/// <summary>
+		/// The security traded.
+		/// </summary>
 		public Security Security
 		{
 			get => _security;
@@ -101,40 +105,64 @@ namespace StockSharp.Algo.Strategies
 			}
 		}
 
-		/// <summary>The portfolio traded.</summary>
+		/// <summary>
+		/// The portfolio traded.
+		/// </summary>
 		public Portfolio Portfolio { get; set; }
 
-		/// <summary>The volume of the strategy's orders.</summary>
+		/// <summary>
+		/// The volume of the strategy's orders.
+		/// </summary>
 		public decimal Volume { get; set; }
 
-		/// <summary>Whether the strategy is disposed once it stops.</summary>
+		/// <summary>
+		/// Whether the strategy is disposed once it stops.
+		/// </summary>
 		public bool DisposeOnStop { get; set; }
 
-		/// <summary>The child strategies.</summary>
+		/// <summary>
+		/// The child strategies.
+		/// </summary>
 		public IStrategyChildStrategyList ChildStrategies { get; }
 
-		/// <summary>The rules.</summary>
+		/// <summary>
+		/// The rules.
+		/// </summary>
 		public ICollection<StrategyRule> Rules { get; }
 
-		/// <summary>The manager of the position.</summary>
+		/// <summary>
+		/// The manager of the position.
+		/// </summary>
 		public IPositionManager PositionManager { get; }
 
-		/// <summary>The manager of the profit and loss.</summary>
+		/// <summary>
+		/// The manager of the profit and loss.
+		/// </summary>
 		public IPnLManager PnLManager { get; }
 
-		/// <summary>The position (by own trades).</summary>
+		/// <summary>
+		/// The position (by own trades).
+		/// </summary>
 		public decimal Position => PositionManager.Position;
 
-		/// <summary>The profit and loss.</summary>
+		/// <summary>
+		/// The profit and loss.
+		/// </summary>
 		public decimal PnL => PnLManager.PnL;
 
-		/// <summary>The strategy's own orders.</summary>
+		/// <summary>
+		/// The strategy's own orders.
+		/// </summary>
 		public IEnumerable<Order> Orders => _orders.ToArray();
 
-		/// <summary>The strategy's own trades.</summary>
+		/// <summary>
+		/// The strategy's own trades.
+		/// </summary>
 		public IEnumerable<MyTrade> MyTrades => _myTrades.ToArray();
 
-		/// <summary>The state of the run.</summary>
+		/// <summary>
+		/// The state of the run.
+		/// </summary>
 		public ProcessStates ProcessState
 		{
 			get => _processState;
@@ -149,7 +177,9 @@ namespace StockSharp.Algo.Strategies
 			}
 		}
 
-		/// <summary>The worst level logged so far (warning or error).</summary>
+		/// <summary>
+		/// The worst level logged so far (warning or error).
+		/// </summary>
 		public ErrorTypes ErrorState
 		{
 			get => _errorState;
@@ -166,47 +196,73 @@ namespace StockSharp.Algo.Strategies
 		/// <inheritdoc />
 		public event PropertyChangedEventHandler PropertyChanged;
 
-		/// <summary>Raised when <see cref="ProcessState"/> changes.</summary>
+		/// <summary>
+		/// Raised when <see cref="ProcessState"/> changes.
+		/// </summary>
 		public event Action<Strategy> ProcessStateChanged;
 
-		/// <summary>Raised when <see cref="Connector"/> changes.</summary>
+		/// <summary>
+		/// Raised when <see cref="Connector"/> changes.
+		/// </summary>
 		public event Action TraderChanged;
 
-		/// <summary>Raised when <see cref="Security"/> changes.</summary>
+		/// <summary>
+		/// Raised when <see cref="Security"/> changes.
+		/// </summary>
 		public event Action SecurityChanged;
 
-		/// <summary>Raised when <see cref="Position"/> changes.</summary>
+		/// <summary>
+		/// Raised when <see cref="Position"/> changes.
+		/// </summary>
 		public event Action PositionChanged
 		{
 			add => PositionManager.PositionChanged += value;
 			remove => PositionManager.PositionChanged -= value;
 		}
 
-		/// <summary>Raised when an own order is accepted.</summary>
+		/// <summary>
+		/// Raised when an own order is accepted.
+		/// </summary>
 		public event Action<Order> OrderRegistered;
 
-		/// <summary>Raised when an own order changes.</summary>
+		/// <summary>
+		/// Raised when an own order changes.
+		/// </summary>
 		public event Action<Order> OrderChanged;
 
-		/// <summary>Raised when an own order is refused.</summary>
+		/// <summary>
+		/// Raised when an own order is refused.
+		/// </summary>
 		public event Action<OrderFail> OrderRegisterFailed;
 
-		/// <summary>Raised when an own stop order is accepted.</summary>
+		/// <summary>
+		/// Raised when an own stop order is accepted.
+		/// </summary>
 		public event Action<Order> NewStopOrder;
 
-		/// <summary>Raised when an own stop order changes.</summary>
+		/// <summary>
+		/// Raised when an own stop order changes.
+		/// </summary>
 		public event Action<Order> StopOrderChanged;
 
-		/// <summary>Raised when an own stop order is refused.</summary>
+		/// <summary>
+		/// Raised when an own stop order is refused.
+		/// </summary>
 		public event Action<OrderFail> StopOrderFailed;
 
-		/// <summary>Raised for each own trade, after <see cref="NewMyTrades"/>.</summary>
+		/// <summary>
+		/// Raised for each own trade, after <see cref="NewMyTrades"/>.
+		/// </summary>
 		public event Action<MyTrade> NewMyTrade;
 
-		/// <summary>Raised for each batch of own trades.</summary>
+		/// <summary>
+		/// Raised for each batch of own trades.
+		/// </summary>
 		public event Action<IEnumerable<MyTrade>> NewMyTrades;
 
-		/// <summary>Register the order through the connector as the strategy's own.</summary>
+		/// <summary>
+		/// Register the order through the connector as the strategy's own.
+		/// </summary>
 		protected internal void RegisterOrder(Order order)
 		{
 			if (order == null)
@@ -220,21 +276,27 @@ namespace StockSharp.Algo.Strategies
 			Connector.RegisterOrder(order);
 		}
 
-		/// <summary>Cancel the own orders that are active.</summary>
+		/// <summary>
+		/// Cancel the own orders that are active.
+		/// </summary>
 		protected internal void CancelActiveOrders()
 		{
 			foreach (var order in Orders.Where(o => o.State == OrderStates.Active))
 				Connector.CancelOrder(order);
 		}
 
-		/// <summary>Start the strategy.</summary>
+		/// <summary>
+		/// Start the strategy.
+		/// </summary>
 		public void Start()
 		{
 			ProcessState = ProcessStates.Started;
 			OnStarted();
 		}
 
-		/// <summary>Stop the strategy: its rules are disposed.</summary>
+		/// <summary>
+		/// Stop the strategy: its rules are disposed.
+		/// </summary>
 		public void Stop()
 		{
 			if (ProcessState != ProcessStates.Started)
@@ -255,12 +317,16 @@ namespace StockSharp.Algo.Strategies
 				Dispose();
 		}
 
-		/// <summary>Called when the strategy starts.</summary>
+		/// <summary>
+		/// Called when the strategy starts.
+		/// </summary>
 		protected virtual void OnStarted()
 		{
 		}
 
-		/// <summary>Called when the strategy has stopped.</summary>
+		/// <summary>
+		/// Called when the strategy has stopped.
+		/// </summary>
 		protected virtual void OnStopped()
 		{
 		}

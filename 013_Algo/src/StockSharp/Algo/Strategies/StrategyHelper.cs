@@ -12,18 +12,26 @@ namespace StockSharp.Algo.Strategies
 	/// </summary>
 	public static class StrategyHelper
 	{
-		private static readonly ConditionalWeakTable<Strategy, CandleManager> _candleManagers = new();
+		private static readonly ConditionalWeakTable<Strategy, CandleManager> _candleManagers = new ConditionalWeakTable<Strategy, CandleManager>();
 
-		/// <summary>A limit buy at the price, not registered yet.</summary>
+		/// <summary>
+		/// A limit buy at the price, not registered yet.
+		/// </summary>
 		public static Order BuyAtLimit(this Strategy strategy, decimal price, decimal? volume = null) => CreateOrder(strategy, Sides.Buy, OrderTypes.Limit, price, volume);
 
-		/// <summary>A market buy, not registered yet.</summary>
+		/// <summary>
+		/// A market buy, not registered yet.
+		/// </summary>
 		public static Order BuyAtMarket(this Strategy strategy, decimal? volume = null) => CreateOrder(strategy, Sides.Buy, OrderTypes.Market, 0, volume);
 
-		/// <summary>A market sell, not registered yet.</summary>
+		/// <summary>
+		/// A market sell, not registered yet.
+		/// </summary>
 		public static Order SellAtMarket(this Strategy strategy, decimal? volume = null) => CreateOrder(strategy, Sides.Sell, OrderTypes.Market, 0, volume);
 
-		/// <summary>Register a market order that closes the position; null when flat.</summary>
+		/// <summary>
+		/// Register a market order that closes the position; null when flat.
+		/// </summary>
 		public static Order ClosePosition(this Strategy strategy, decimal slippage = 0)
 		{
 			if (strategy == null)
@@ -39,7 +47,9 @@ namespace StockSharp.Algo.Strategies
 			return order;
 		}
 
-		/// <summary>Set the strategy's candle manager.</summary>
+		/// <summary>
+		/// Set the strategy's candle manager.
+		/// </summary>
 		public static void SetCandleManager(this Strategy strategy, CandleManager candleManager)
 		{
 			if (strategy == null)
@@ -48,7 +58,9 @@ namespace StockSharp.Algo.Strategies
 			_candleManagers.AddOrUpdate(strategy, candleManager);
 		}
 
-		/// <summary>The strategy's candle manager, or null.</summary>
+		/// <summary>
+		/// The strategy's candle manager, or null.
+		/// </summary>
 		public static CandleManager GetCandleManager(this Strategy strategy)
 		{
 			if (strategy == null)
