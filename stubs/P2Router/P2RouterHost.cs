@@ -2,7 +2,8 @@
 // It speaks the line protocol of ../P2ClientGate/Wire.cs: it serves the rows of its data file as
 // replication streams and answers the order transactions by message name, keeping an order book of its
 // own orders: each new or moved order goes to the orders log, matches the best opposite level of the
-// aggregated book (the trade goes to the trade table) and can be cancelled.
+// aggregated book (the trade goes to the trade table) and can be cancelled. Like a live exchange's, its
+// aggregated books keep changing while it runs: every second each live book row gets a new revision.
 //
 // Data file: one row a line, "<stream> <table> <column>=<code>:<value>…" (tab-separated, values as in
 // Wire.cs); replID, replRev and replAct are numbered by the router where a line leaves them out. Lines
@@ -70,6 +71,7 @@ namespace P2Router
 
 		private const int _lifeNum = 1;
 		private const string _ordersLog = "orders_log";
+		private const string _books = "orders_aggr";
 
 		private readonly object _sync = new object();
 		private readonly Dictionary<string, Dictionary<string, Table>> _streams = new Dictionary<string, Dictionary<string, Table>>();
@@ -77,6 +79,7 @@ namespace P2Router
 		private readonly List<Session> _sessions = new List<Session>();
 		private readonly Dictionary<long, Order> _orders = new Dictionary<long, Order>();
 		private readonly TcpListener _listener;
+		private readonly Timer _booksTimer;
 		private long _lastOrderId = 1000;
 		private long _lastDealId;
 
@@ -86,6 +89,7 @@ namespace P2Router
 		public P2RouterHost(int port, string dataFile = null)
 		{
 			_listener = new TcpListener(IPAddress.Loopback, port);
+			_booksTimer = new Timer(_ => RefreshBooks());
 
 			foreach (var line in File.ReadAllLines(dataFile ?? Path.Combine(AppContext.BaseDirectory, "p2router.txt")))
 			{
@@ -101,11 +105,13 @@ namespace P2Router
 		{
 			_listener.Start();
 			new Thread(Accept) { IsBackground = true, Name = "P2Router" }.Start();
+			_booksTimer.Change(1000, 1000);
 		}
 
 		public void Stop()
 		{
 			_listener.Stop();
+			_booksTimer.Dispose();
 
 			lock (_sync)
 			{
@@ -265,6 +271,34 @@ namespace P2Router
 					subscription.Session.Send(RowFields(subscription.Id, row.Item1, row.Item2));
 
 				subscription.Session.Send(new[] { "END", subscription.Id });
+			}
+		}
+
+		/// <summary>
+		/// Sends each live row of the aggregated books again, at the time now and with a new revision, in
+		/// place of its older revisions.
+		/// </summary>
+		private void RefreshBooks()
+		{
+			lock (_sync)
+			{
+				foreach (var stream in _streams.Where(s => s.Value.ContainsKey(_books)).ToArray())
+				{
+					var table = stream.Value[_books];
+					var rows = table.Rows.GroupBy(r => r["replID"]).Select(g => g.Last()).Where(r => (long)r["replAct"] == 0).ToArray();
+					table.Rows.Clear();
+
+					try
+					{
+						Publish(stream.Key, rows.Select(r => Tuple.Create(_books, new Row(r) { ["MOMENT"] = DateTime.Now })));
+					}
+					catch (IOException)
+					{
+					}
+					catch (ObjectDisposedException)
+					{
+					}
+				}
 			}
 		}
 

@@ -27,10 +27,6 @@ namespace Tests.Plaza
 			_trader = new PlazaTrader { Address = new IPEndPoint(IPAddress.Loopback, Port), ConfigPath = Path.Combine(Folder, "ini"), PollTimeOut = TimeSpan.FromMilliseconds(50) };
 			var r = _trader.TableRegistry;
 			r.SyncTables(new[] { r.SessionContentsFuture.Id, r.Session.Id, r.CommonFuture.Id, r.Aggregation5Future.Id, r.TradeFuture.Id, r.OrdersLogFuture.Id });
-
-			// One connection for all streams, so that the session row (which the books wait for) comes
-			// before the book rows.
-			_trader.StreamManager.ConnectionGroupping.Clear();
 		}
 
 		public override void Dispose()
@@ -65,8 +61,11 @@ namespace Tests.Plaza
 
 			Assert.Equal(new[] { "RIH4", "SiH4" }, _trader.Securities.Select(s => s.Code).OrderBy(c => c));
 			Waiting.Until(() => rts.BestBid?.Price == 109990m && rts.BestAsk?.Price == 110010m && rts.OpenInterest == 1500m);
+			var si = _trader.Securities.First(s => s.Code == "SiH4");
+			Waiting.Until(() => si.BestBid?.Price == 89990m && si.BestAsk?.Price == 90010m);
 			Waiting.Until(() => trades.Count == 3);
 			Assert.Equal(new[] { 110000m, 110010m }, trades.Where(t => t.Security == rts).Select(t => t.Price).OrderBy(p => p));
+			Assert.Equal(90000m, trades.Single(t => t.Security == si).Price);
 
 			_trader.Disconnect();
 			Waiting.Until(() => disconnected);
@@ -77,7 +76,9 @@ namespace Tests.Plaza
 		public void OrderIsRegisteredReplacedCancelledAndFilled()
 		{
 			var myTrades = new ConcurrentBag<MyTrade>();
+			var fails = new ConcurrentBag<OrderFail>();
 			_trader.NewMyTrade += myTrades.Add;
+			_trader.OrdersFailed += f => Array.ForEach(f.ToArray(), fails.Add);
 			var rts = Connect("RIH4");
 
 			var order = Register(rts, Sides.Buy, 109000m, 1);
@@ -98,6 +99,14 @@ namespace Tests.Plaza
 			Assert.Same(filled, trade.Order);
 			Assert.Equal(110010m, trade.Trade.Price);
 			Assert.Equal(2m, trade.Trade.Volume);
+
+			// The cancel of the filled order is refused (order not found); a refused order sent after it
+			// shows that the refusal has come.
+			_trader.CancelOrder(filled);
+			var refused = Register(rts, Sides.Sell, 120000m, 1);
+			Waiting.Until(() => fails.Any(f => f.Order == refused));
+			Assert.Equal(OrderStates.Done, filled.State);
+			Assert.DoesNotContain(fails, f => f.Order == filled);
 		}
 
 		[Fact]

@@ -6,6 +6,7 @@ namespace StockSharp.Algo
 	using System.Linq;
 	using System.Threading;
 
+	using Ecng.Collections;
 	using Ecng.Common;
 
 	using StockSharp.BusinessEntities;
@@ -43,6 +44,7 @@ namespace StockSharp.Algo
 		private readonly object _lock = new();
 		private readonly Dictionary<string, Security> _securities = new();
 		private readonly Dictionary<object, Security> _nativeSecurities = new();
+		private readonly Dictionary<object, List<Message>> _nativeMessages = new();
 		private readonly Dictionary<Security, SecurityId> _securityIds = new();
 		private readonly Dictionary<string, Portfolio> _portfolios = new();
 		private readonly Dictionary<Security, MarketDepth> _depths = new();
@@ -508,15 +510,24 @@ namespace StockSharp.Algo
 		/// <summary>
 		/// The security with the id, made when new; <paramref name="isNew"/> tells which.
 		/// </summary>
-		protected Security GetOrCreateSecurity(SecurityId securityId, out bool isNew)
+		protected Security GetOrCreateSecurity(SecurityId securityId, out bool isNew, Message message = null)
 		{
-			// An id with only the adapter's native id names a known security or none.
+			// An id with only the adapter's native id names a known security or none; the message of
+			// none is kept until the security with that native id comes.
 			if (securityId.SecurityCode == null && securityId.Native != null)
 			{
 				isNew = false;
 
 				lock (_lock)
-					return _nativeSecurities.TryGetValue(securityId.Native, out var known) ? known : null;
+				{
+					if (_nativeSecurities.TryGetValue(securityId.Native, out var known))
+						return known;
+
+					if (message != null)
+						_nativeMessages.SafeAdd(securityId.Native).Add(message);
+
+					return null;
+				}
 			}
 
 			var id = securityId.ToString();
@@ -623,6 +634,7 @@ namespace StockSharp.Algo
 				case SecurityMessage secMsg:
 				{
 					var security = GetOrCreateSecurity(secMsg.SecurityId, out var isNew);
+					List<Message> kept = null;
 
 					if (!secMsg.Name.IsEmpty())
 						security.Name = secMsg.Name;
@@ -643,6 +655,7 @@ namespace StockSharp.Algo
 							fullId.Plaza ??= _securityIds.TryGetValue(security, out var known) ? known.Plaza : null;
 							_securityIds[security] = fullId;
 							_nativeSecurities[fullId.Native] = security;
+							_nativeMessages.Remove(fullId.Native, out kept);
 						}
 					}
 
@@ -654,12 +667,13 @@ namespace StockSharp.Algo
 					else
 						SecuritiesChanged?.Invoke(new[] { security });
 
+					kept?.ForEach(OnProcessMessage);
 					break;
 				}
 
 				case Level1ChangeMessage l1:
 				{
-					var security = GetOrCreateSecurity(l1.SecurityId, out _);
+					var security = GetOrCreateSecurity(l1.SecurityId, out _, l1);
 
 					if (security == null)
 						break;
@@ -673,7 +687,7 @@ namespace StockSharp.Algo
 
 				case QuoteChangeMessage quotes:
 				{
-					var security = GetOrCreateSecurity(quotes.SecurityId, out _);
+					var security = GetOrCreateSecurity(quotes.SecurityId, out _, quotes);
 					MarketDepth depth;
 
 					if (security == null)
@@ -804,7 +818,7 @@ namespace StockSharp.Algo
 			{
 				case ExecutionTypes.Tick:
 				{
-					var security = GetOrCreateSecurity(exec.SecurityId, out _);
+					var security = GetOrCreateSecurity(exec.SecurityId, out _, exec);
 
 					if (security == null)
 						break;
@@ -837,7 +851,7 @@ namespace StockSharp.Algo
 					if (order == null)
 						return;
 
-					if (exec.OrderState == OrderStates.Failed)
+					if (exec.OrderState == OrderStates.Failed && order.State != OrderStates.Done)
 					{
 						OnOrderFailed(order, exec.Error ?? new InvalidOperationException("The order was refused."));
 						return;
@@ -851,7 +865,8 @@ namespace StockSharp.Algo
 					if (exec.Balance != null)
 						order.Balance = exec.Balance.Value;
 
-					// A finished order stays finished: a registration reply may come after the fill.
+					// A finished order stays finished: a registration reply may come after the fill, and
+					// a cancel may be refused after it.
 					if (exec.OrderState != null && order.State != OrderStates.Done)
 						order.State = exec.OrderState.Value;
 
