@@ -72,4 +72,10 @@ static partial class ConversionExtensions
 		// Any state not matched above is rejected rather than given a default.
 		throw new ArgumentOutOfRangeException(ResourceStrings.DecodeString(1600587469));
 	}
+
+	public static OrderDirections ToOrderDirection(this string side)
+	{
+		// Only one exact value means Buy; every other string, including null, is read as Sell.
+		return side == ResourceStrings.DecodeString(1600587282) ? OrderDirections.Buy : OrderDirections.Sell;
+	}
 }

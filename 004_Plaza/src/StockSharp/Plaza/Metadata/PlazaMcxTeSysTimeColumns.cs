@@ -32,12 +32,6 @@ namespace StockSharp.Plaza.Metadata
 		public readonly PlazaColumn TomorrowDate;
 
 		/// <summary>
-		/// <p>Микросекунды.</p>
-		/// <p>"MICROSECONDS".</p>
-		/// </summary>
-		public readonly PlazaColumn Microseconds;
-
-		/// <summary>
 		/// All four columns are created with the same flag value and read as DateTime.
 		/// </summary>
 		internal PlazaMcxTeSysTimeColumns(string rs) 
@@ -52,8 +46,6 @@ namespace StockSharp.Plaza.Metadata
 			// TomorrowDate is read with the same DateTime type as Date, so the two can be compared
 			// directly.
 			TomorrowDate = new PlazaColumn(GetTableName(), "TOMORROWDATE", typeof(DateTime), true);
-
-			Microseconds = new PlazaColumn(GetTableName(), "MICROSECONDS", typeof(Int32), true);
 
 		}
 	}
