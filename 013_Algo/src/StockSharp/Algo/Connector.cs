@@ -18,19 +18,29 @@ namespace StockSharp.Algo
 	/// </summary>
 	public enum ConnectionStates
 	{
-		/// <summary>Not connected.</summary>
+		/// <summary>
+		/// Not connected.
+		/// </summary>
 		Disconnected,
 
-		/// <summary>Disconnecting.</summary>
+		/// <summary>
+		/// Disconnecting.
+		/// </summary>
 		Disconnecting,
 
-		/// <summary>Connecting.</summary>
+		/// <summary>
+		/// Connecting.
+		/// </summary>
 		Connecting,
 
-		/// <summary>Connected.</summary>
+		/// <summary>
+		/// Connected.
+		/// </summary>
 		Connected,
 
-		/// <summary>The last connection failed.</summary>
+		/// <summary>
+		/// The last connection failed.
+		/// </summary>
 		Failed,
 	}
 
@@ -40,20 +50,20 @@ namespace StockSharp.Algo
 	/// </summary>
 	public class Connector : BaseLogReceiver, ITrader
 	{
-		private readonly BlockingCollection<Action> _actions = new();
-		private readonly object _lock = new();
-		private readonly Dictionary<string, Security> _securities = new();
-		private readonly Dictionary<object, Security> _nativeSecurities = new();
-		private readonly Dictionary<object, List<Message>> _nativeMessages = new();
-		private readonly Dictionary<Security, SecurityId> _securityIds = new();
-		private readonly Dictionary<string, Portfolio> _portfolios = new();
-		private readonly Dictionary<Security, MarketDepth> _depths = new();
-		private readonly Dictionary<long, Order> _orders = new();
-		private readonly List<MyTrade> _myTrades = new();
-		private readonly List<Security> _registeredSecurities = new();
-		private readonly List<Security> _registeredTrades = new();
-		private readonly List<Security> _registeredDepths = new();
-		private readonly List<Portfolio> _registeredPortfolios = new();
+		private readonly BlockingCollection<Action> _actions = new BlockingCollection<Action>();
+		private readonly object _lock = new object();
+		private readonly Dictionary<string, Security> _securities = new Dictionary<string, Security>();
+		private readonly Dictionary<object, Security> _nativeSecurities = new Dictionary<object, Security>();
+		private readonly Dictionary<object, List<Message>> _nativeMessages = new Dictionary<object, List<Message>>();
+		private readonly Dictionary<Security, SecurityId> _securityIds = new Dictionary<Security, SecurityId>();
+		private readonly Dictionary<string, Portfolio> _portfolios = new Dictionary<string, Portfolio>();
+		private readonly Dictionary<Security, MarketDepth> _depths = new Dictionary<Security, MarketDepth>();
+		private readonly Dictionary<long, Order> _orders = new Dictionary<long, Order>();
+		private readonly List<MyTrade> _myTrades = new List<MyTrade>();
+		private readonly List<Security> _registeredSecurities = new List<Security>();
+		private readonly List<Security> _registeredTrades = new List<Security>();
+		private readonly List<Security> _registeredDepths = new List<Security>();
+		private readonly List<Portfolio> _registeredPortfolios = new List<Portfolio>();
 		private Thread _thread;
 		private DateTime _lastMarketTimeChange;
 
@@ -67,19 +77,29 @@ namespace StockSharp.Algo
 			Adapter.NewOutMessage += m => Post(() => OnProcessMessage(m));
 		}
 
-		/// <summary>The generator of request ids.</summary>
+		/// <summary>
+		/// The generator of request ids.
+		/// </summary>
 		public IdGenerator TransactionIdGenerator { get; }
 
-		/// <summary>The adapter that holds the connector's inner adapters.</summary>
+		/// <summary>
+		/// The adapter that holds the connector's inner adapters.
+		/// </summary>
 		public BasketMessageAdapter Adapter { get; }
 
-		/// <summary>The connection state.</summary>
+		/// <summary>
+		/// The connection state.
+		/// </summary>
 		public ConnectionStates ConnectionState { get; private set; }
 
-		/// <summary>Whether level1 changes update the securities' best quotes too.</summary>
+		/// <summary>
+		/// Whether level1 changes update the securities' best quotes too.
+		/// </summary>
 		public bool UpdateSecurityByLevel1 { get; set; } = true;
 
-		/// <summary>How much market time passes between <see cref="MarketTimeChanged"/> events.</summary>
+		/// <summary>
+		/// How much market time passes between <see cref="MarketTimeChanged"/> events.
+		/// </summary>
 		public TimeSpan MarketTimeChangedInterval { get; set; } = TimeSpan.FromMinutes(1);
 
 		#region events
@@ -90,13 +110,19 @@ namespace StockSharp.Algo
 		/// <inheritdoc />
 		public event Action Disconnected;
 
-		/// <summary>Raised when the connection fails or breaks.</summary>
+		/// <summary>
+		/// Raised when the connection fails or breaks.
+		/// </summary>
 		public event Action<Exception> ConnectionError;
 
-		/// <summary>Raised for an error that belongs to no request.</summary>
+		/// <summary>
+		/// Raised for an error that belongs to no request.
+		/// </summary>
 		public event Action<Exception> Error;
 
-		/// <summary>Raised for each new security.</summary>
+		/// <summary>
+		/// Raised for each new security.
+		/// </summary>
 		public event Action<Security> NewSecurity;
 
 		/// <inheritdoc />
@@ -105,13 +131,19 @@ namespace StockSharp.Algo
 		/// <inheritdoc />
 		public event Action<IEnumerable<Security>> SecuritiesChanged;
 
-		/// <summary>Raised for each level1 change: the security, the changes, the server time and the local time.</summary>
+		/// <summary>
+		/// Raised for each level1 change: the security, the changes, the server time and the local time.
+		/// </summary>
 		public event Action<Security, IEnumerable<KeyValuePair<Level1Fields, object>>, DateTimeOffset, DateTimeOffset> ValuesChanged;
 
-		/// <summary>Raised for each new portfolio.</summary>
+		/// <summary>
+		/// Raised for each new portfolio.
+		/// </summary>
 		public event Action<Portfolio> NewPortfolio;
 
-		/// <summary>Raised for new portfolios.</summary>
+		/// <summary>
+		/// Raised for new portfolios.
+		/// </summary>
 		public event Action<IEnumerable<Portfolio>> NewPortfolios;
 
 		/// <inheritdoc />
@@ -120,13 +152,17 @@ namespace StockSharp.Algo
 		/// <inheritdoc />
 		public event Action<IEnumerable<Position>> PositionsChanged;
 
-		/// <summary>Raised for each new tick trade.</summary>
+		/// <summary>
+		/// Raised for each new tick trade.
+		/// </summary>
 		public event Action<Trade> NewTrade;
 
 		/// <inheritdoc />
 		public event Action<IEnumerable<Trade>> NewTrades;
 
-		/// <summary>Raised for each new own trade.</summary>
+		/// <summary>
+		/// Raised for each new own trade.
+		/// </summary>
 		public event Action<MyTrade> NewMyTrade;
 
 		/// <inheritdoc />
@@ -156,7 +192,9 @@ namespace StockSharp.Algo
 		/// <inheritdoc />
 		public event Action MarketTimeChanged;
 
-		/// <summary>Raised for each candle of the adapters (for the candle managers).</summary>
+		/// <summary>
+		/// Raised for each candle of the adapters (for the candle managers).
+		/// </summary>
 		internal event Action<Security, CandleMessage> CandleReceived;
 
 		#endregion
@@ -164,10 +202,14 @@ namespace StockSharp.Algo
 		/// <inheritdoc />
 		public IEnumerable<Security> Securities { get { lock (_lock) return _securities.Values.ToArray(); } }
 
-		/// <summary>All portfolios received.</summary>
+		/// <summary>
+		/// All portfolios received.
+		/// </summary>
 		public IEnumerable<Portfolio> Portfolios { get { lock (_lock) return _portfolios.Values.ToArray(); } }
 
-		/// <summary>All orders registered.</summary>
+		/// <summary>
+		/// All orders registered.
+		/// </summary>
 		public IEnumerable<Order> Orders { get { lock (_lock) return _orders.Values.ToArray(); } }
 
 		/// <inheritdoc />
@@ -194,7 +236,9 @@ namespace StockSharp.Algo
 			IsExportStarted = true;
 		}
 
-		/// <summary>Stop the export of data.</summary>
+		/// <summary>
+		/// Stop the export of data.
+		/// </summary>
 		public void StopExport()
 		{
 			IsExportStarted = false;
@@ -234,7 +278,9 @@ namespace StockSharp.Algo
 			}
 		}
 
-		/// <summary>Send a message to the adapters.</summary>
+		/// <summary>
+		/// Send a message to the adapters.
+		/// </summary>
 		public void SendInMessage(Message message)
 		{
 			Adapter.SendInMessage(message);
@@ -268,7 +314,9 @@ namespace StockSharp.Algo
 			SendInMessage(new DisconnectMessage());
 		}
 
-		/// <summary>The id of the security in messages (with the adapter's native and Plaza ids when it gave them).</summary>
+		/// <summary>
+		/// The id of the security in messages (with the adapter's native and Plaza ids when it gave them).
+		/// </summary>
 		public SecurityId GetSecurityId(Security security)
 		{
 			if (security == null)
@@ -328,7 +376,9 @@ namespace StockSharp.Algo
 		/// <inheritdoc />
 		public void UnRegisterMarketDepth(Security security) => Subscribe(security, _registeredDepths, MarketDataTypes.MarketDepth, false);
 
-		/// <summary>Subscribe to the portfolio's changes.</summary>
+		/// <summary>
+		/// Subscribe to the portfolio's changes.
+		/// </summary>
 		public void RegisterPortfolio(Portfolio portfolio)
 		{
 			if (portfolio == null)
@@ -421,22 +471,32 @@ namespace StockSharp.Algo
 			});
 		}
 
-		/// <summary>Build order books from the orders log.</summary>
+		/// <summary>
+		/// Build order books from the orders log.
+		/// </summary>
 		public virtual bool CreateDepthFromOrdersLog { get; set; }
 
-		/// <summary>Build trades from the orders log.</summary>
+		/// <summary>
+		/// Build trades from the orders log.
+		/// </summary>
 		public virtual bool CreateTradesFromOrdersLog { get; set; }
 
-		/// <summary>Whether an adapter replaces orders in one step.</summary>
+		/// <summary>
+		/// Whether an adapter replaces orders in one step.
+		/// </summary>
 		public bool IsSupportAtomicReRegister => Adapter.InnerAdapters.Any(a => a.SupportedMessages.Contains(MessageTypes.OrderReplace));
 
-		/// <summary>Cancel the orders that match the filters (null matches any).</summary>
+		/// <summary>
+		/// Cancel the orders that match the filters (null matches any).
+		/// </summary>
 		public void CancelOrders(bool? isStopOrder = null, Portfolio portfolio = null, Sides? direction = null, ExchangeBoard board = null, Security security = null)
 		{
 			OnCancelOrders(TransactionIdGenerator.GetNextId(), isStopOrder, portfolio, direction, board, security);
 		}
 
-		/// <summary>Cancel the orders that match the filters in one request.</summary>
+		/// <summary>
+		/// Cancel the orders that match the filters in one request.
+		/// </summary>
 		protected virtual void OnCancelOrders(long transactionId, bool? isStopOrder = null, Portfolio portfolio = null, Sides? direction = null, ExchangeBoard board = null, Security security = null)
 		{
 			SendInMessage(new OrderGroupCancelMessage
@@ -449,24 +509,36 @@ namespace StockSharp.Algo
 			});
 		}
 
-		/// <summary>Replace an order with a new one.</summary>
+		/// <summary>
+		/// Replace an order with a new one.
+		/// </summary>
 		public void ReRegisterOrder(Order oldOrder, Order newOrder)
 		{
+			if (oldOrder == null)
+				throw new ArgumentNullException(nameof(oldOrder));
+
+			if (newOrder == null)
+				throw new ArgumentNullException(nameof(newOrder));
+
 			// An atomic replace registers the new order in the same message.
 			if (IsSupportAtomicReRegister)
-				InitOrder(newOrder ?? throw new ArgumentNullException(nameof(newOrder)));
+				InitOrder(newOrder);
 
-			OnReRegisterOrder(oldOrder ?? throw new ArgumentNullException(nameof(oldOrder)), newOrder ?? throw new ArgumentNullException(nameof(newOrder)));
+			OnReRegisterOrder(oldOrder, newOrder);
 		}
 
-		/// <summary>Replace an order: cancel it, then register the new one.</summary>
+		/// <summary>
+		/// Replace an order: cancel it, then register the new one.
+		/// </summary>
 		protected virtual void OnReRegisterOrder(Order oldOrder, Order newOrder)
 		{
 			CancelOrder(oldOrder);
 			RegisterOrder(newOrder);
 		}
 
-		/// <summary>Replace two orders, one after the other.</summary>
+		/// <summary>
+		/// Replace two orders, one after the other.
+		/// </summary>
 		protected virtual void OnReRegisterOrderPair(Order oldOrder1, Order newOrder1, Order oldOrder2, Order newOrder2)
 		{
 			OnReRegisterOrder(oldOrder1, newOrder1);
@@ -681,7 +753,7 @@ namespace StockSharp.Algo
 							_depths.Add(security, depth = new MarketDepth(security));
 					}
 
-					Quote ToQuote(QuoteChange q, Sides side) => new() { Security = security, OrderDirection = side, Price = q.Price, Volume = q.Volume };
+					Quote ToQuote(QuoteChange q, Sides side) => new Quote { Security = security, OrderDirection = side, Price = q.Price, Volume = q.Volume };
 
 					depth.Update(quotes.Bids.Select(q => ToQuote(q, Sides.Buy)).ToArray(), quotes.Asks.Select(q => ToQuote(q, Sides.Sell)).ToArray(), quotes.ServerTime);
 					security.BestBid = depth.BestBid;
