@@ -146,6 +146,10 @@ namespace P2Router
 			catch (ObjectDisposedException)
 			{
 			}
+			catch (InvalidOperationException)
+			{
+				// stopped before the first accept
+			}
 		}
 
 		private void Serve(Session session)
