@@ -6,7 +6,7 @@ namespace Ecng.Trading.BusinessEntities
 	using System.Linq;
 
 	/// <summary>
-	/// The order book of a security: bids best (highest) first, asks best (lowest) first.
+	/// Стакан инструмента: покупки от лучшей (наибольшей) цены, продажи от лучшей (наименьшей).
 	/// </summary>
 	public class MarketDepth : IEnumerable<Quote>
 	{
@@ -14,6 +14,10 @@ namespace Ecng.Trading.BusinessEntities
 		private List<Quote> _bids = new List<Quote>();
 		private List<Quote> _asks = new List<Quote>();
 
+		/// <summary>
+		/// Создать <see cref="MarketDepth"/>.
+		/// </summary>
+		/// <param name="security">Инструмент.</param>
 		public MarketDepth(Security security)
 		{
 			if (security == null)
@@ -22,52 +26,79 @@ namespace Ecng.Trading.BusinessEntities
 			Security = security;
 		}
 
+		/// <summary>
+		/// Создать <see cref="MarketDepth"/>.
+		/// </summary>
+		/// <param name="security">Инструмент.</param>
+		/// <param name="quotes">Котировки обеих сторон.</param>
 		public MarketDepth(Security security, IEnumerable<Quote> quotes)
 			: this(security)
 		{
 			Update(quotes);
 		}
 
+		/// <summary>
+		/// Инструмент.
+		/// </summary>
 		public Security Security { get; private set; }
 
+		/// <summary>
+		/// Время последнего изменения.
+		/// </summary>
 		public DateTime LastChangeTime { get; set; }
 
-		/// <summary>A snapshot of the bids holding the live quotes.</summary>
+		/// <summary>
+		/// Снимок покупок, содержащий сами котировки стакана.
+		/// </summary>
 		public IEnumerable<Quote> Bids
 		{
 			get { lock (_sync) return _bids.ToArray(); }
 		}
 
-		/// <summary>A snapshot of the asks holding the live quotes.</summary>
+		/// <summary>
+		/// Снимок продаж, содержащий сами котировки стакана.
+		/// </summary>
 		public IEnumerable<Quote> Asks
 		{
 			get { lock (_sync) return _asks.ToArray(); }
 		}
 
-		/// <summary>The best bid, or an empty quote.</summary>
+		/// <summary>
+		/// Лучшая покупка или пустая котировка.
+		/// </summary>
 		public Quote BestBid
 		{
 			get { lock (_sync) return _bids.FirstOrDefault() ?? new Quote { Security = Security, OrderDirection = OrderDirections.Buy }; }
 		}
 
-		/// <summary>The best ask, or an empty quote.</summary>
+		/// <summary>
+		/// Лучшая продажа или пустая котировка.
+		/// </summary>
 		public Quote BestAsk
 		{
 			get { lock (_sync) return _asks.FirstOrDefault() ?? new Quote { Security = Security, OrderDirection = OrderDirections.Sell }; }
 		}
 
+		/// <summary>
+		/// Лучшая пара котировок.
+		/// </summary>
 		public MarketDepthPair BestPair
 		{
 			get { return GetTopPairs(1).FirstOrDefault() ?? new MarketDepthPair(null, null); }
 		}
 
-		/// <summary>The number of levels of the longer side.</summary>
+		/// <summary>
+		/// Количество уровней более длинной стороны.
+		/// </summary>
 		public int Depth
 		{
 			get { lock (_sync) return Math.Max(_bids.Count, _asks.Count); }
 		}
 
-		/// <summary>The first levels as pairs; a shorter side gives null.</summary>
+		/// <summary>
+		/// Первые уровни парами; у более короткой стороны null.
+		/// </summary>
+		/// <param name="depth">Количество уровней.</param>
 		public IEnumerable<MarketDepthPair> GetTopPairs(int depth)
 		{
 			lock (_sync)
@@ -78,7 +109,12 @@ namespace Ecng.Trading.BusinessEntities
 			}
 		}
 
-		/// <summary>Replaces both sides with copies of the quotes.</summary>
+		/// <summary>
+		/// Заменить обе стороны копиями котировок.
+		/// </summary>
+		/// <param name="bids">Котировки на покупку.</param>
+		/// <param name="asks">Котировки на продажу.</param>
+		/// <param name="isSorted">Котировки уже упорядочены от лучшей цены.</param>
 		public void Update(IEnumerable<Quote> bids, IEnumerable<Quote> asks, bool isSorted)
 		{
 			if (bids == null)
@@ -106,7 +142,10 @@ namespace Ecng.Trading.BusinessEntities
 				LastChangeTime = Security.Trader.MarketTime;
 		}
 
-		/// <summary>Replaces both sides from quotes of either side.</summary>
+		/// <summary>
+		/// Заменить обе стороны котировками любой из сторон.
+		/// </summary>
+		/// <param name="quotes">Котировки.</param>
 		public void Update(IEnumerable<Quote> quotes)
 		{
 			if (quotes == null)
@@ -116,7 +155,10 @@ namespace Ecng.Trading.BusinessEntities
 			Update(all.Where(q => q.OrderDirection == OrderDirections.Buy), all.Where(q => q.OrderDirection == OrderDirections.Sell), false);
 		}
 
-		/// <summary>Adds a level, or adds the volume to the level of that price.</summary>
+		/// <summary>
+		/// Добавить уровень или прибавить объем к уровню этой цены.
+		/// </summary>
+		/// <param name="quote">Котировка.</param>
 		public void AddQuote(Quote quote)
 		{
 			if (quote == null)
@@ -137,7 +179,10 @@ namespace Ecng.Trading.BusinessEntities
 			}
 		}
 
-		/// <summary>Removes a level.</summary>
+		/// <summary>
+		/// Удалить уровень.
+		/// </summary>
+		/// <param name="quote">Котировка.</param>
 		public void Remove(Quote quote)
 		{
 			if (quote == null)
@@ -150,7 +195,10 @@ namespace Ecng.Trading.BusinessEntities
 			}
 		}
 
-		/// <summary>Keeps the first levels of each side.</summary>
+		/// <summary>
+		/// Оставить первые уровни каждой стороны.
+		/// </summary>
+		/// <param name="depth">Количество уровней.</param>
 		public void Decrease(int depth)
 		{
 			lock (_sync)
@@ -163,7 +211,9 @@ namespace Ecng.Trading.BusinessEntities
 			}
 		}
 
-		/// <summary>A deep copy.</summary>
+		/// <summary>
+		/// Полная копия стакана.
+		/// </summary>
 		public MarketDepth Clone()
 		{
 			lock (_sync)
@@ -177,6 +227,9 @@ namespace Ecng.Trading.BusinessEntities
 			}
 		}
 
+		/// <summary>
+		/// Получить перечислитель котировок: сначала покупки, затем продажи.
+		/// </summary>
 		public IEnumerator<Quote> GetEnumerator()
 		{
 			return Bids.Concat(Asks).GetEnumerator();
@@ -189,21 +242,34 @@ namespace Ecng.Trading.BusinessEntities
 	}
 
 	/// <summary>
-	/// A bid and an ask of one level; either may be null.
+	/// Покупка и продажа одного уровня; любая из них может быть null.
 	/// </summary>
 	public class MarketDepthPair
 	{
+		/// <summary>
+		/// Создать <see cref="MarketDepthPair"/>.
+		/// </summary>
+		/// <param name="bid">Котировка на покупку.</param>
+		/// <param name="ask">Котировка на продажу.</param>
 		public MarketDepthPair(Quote bid, Quote ask)
 		{
 			Bid = bid;
 			Ask = ask;
 		}
 
+		/// <summary>
+		/// Котировка на покупку.
+		/// </summary>
 		public Quote Bid { get; private set; }
 
+		/// <summary>
+		/// Котировка на продажу.
+		/// </summary>
 		public Quote Ask { get; private set; }
 
-		/// <summary>Ask less bid; 0 when a side is missing.</summary>
+		/// <summary>
+		/// Цена продажи минус цена покупки; 0, если одной из сторон нет.
+		/// </summary>
 		public double SpreadPrice
 		{
 			get { return Bid == null || Ask == null ? 0 : Ask.Price - Bid.Price; }

@@ -10,49 +10,107 @@ namespace Ecng.Trading.Algo.Strategies
 	using Ecng.Trading.Algo.Positions;
 	using Ecng.Trading.BusinessEntities;
 
-	/// <summary>What a strategy step asks for.</summary>
+	/// <summary>
+	/// Чего требует шаг стратегии.
+	/// </summary>
 	public enum StrategyProcessResults
 	{
+		/// <summary>
+		/// Продолжить работу.
+		/// </summary>
 		Continue,
+		/// <summary>
+		/// Остановить стратегию.
+		/// </summary>
 		Stop,
+		/// <summary>
+		/// Завершить стратегию.
+		/// </summary>
 		End,
 	}
 
-	/// <summary>The run state of a strategy.</summary>
+	/// <summary>
+	/// Состояние работы стратегии.
+	/// </summary>
 	public enum StrategyProcessStates
 	{
+		/// <summary>
+		/// Запущена.
+		/// </summary>
 		Runned,
+		/// <summary>
+		/// Останавливается.
+		/// </summary>
 		Stopping,
+		/// <summary>
+		/// Остановлена.
+		/// </summary>
 		Stopped,
 	}
 
-	/// <summary>The worst message a strategy has logged.</summary>
+	/// <summary>
+	/// Наихудшее из сообщений, записанных стратегией в лог.
+	/// </summary>
 	public enum StrategyErrorStates
 	{
+		/// <summary>
+		/// Ни предупреждений, ни ошибок.
+		/// </summary>
 		None,
+		/// <summary>
+		/// Предупреждение.
+		/// </summary>
 		Warning,
+		/// <summary>
+		/// Ошибка.
+		/// </summary>
 		Error,
 	}
 
-	/// <summary>The run state of a strategy manager.</summary>
+	/// <summary>
+	/// Состояние работы обработчика стратегий.
+	/// </summary>
 	public enum StrategyManagerStates
 	{
+		/// <summary>
+		/// Запущен.
+		/// </summary>
 		Runned,
+		/// <summary>
+		/// Останавливается.
+		/// </summary>
 		Stopping,
+		/// <summary>
+		/// Остановлен.
+		/// </summary>
 		Stopped,
+		/// <summary>
+		/// Приостановлен.
+		/// </summary>
 		Suspended,
 	}
 
-	/// <summary>When a batch of strategies ends.</summary>
+	/// <summary>
+	/// Когда завершается пакет стратегий.
+	/// </summary>
 	public enum BatchFinishModes
 	{
+		/// <summary>
+		/// Пакет завершается, когда в нем не остается дочерних стратегий.
+		/// </summary>
 		All,
+		/// <summary>
+		/// Пакет завершается, когда завершается первая дочерняя стратегия.
+		/// </summary>
 		First,
+		/// <summary>
+		/// Пакет завершается, когда в нем не остается дочерних стратегий.
+		/// </summary>
 		AllStrategies,
 	}
 
 	/// <summary>
-	/// The children of a strategy; a child takes its parent's trader, portfolio and security.
+	/// Дочерние стратегии; дочерняя стратегия получает шлюз, портфель и инструмент родителя.
 	/// </summary>
 	public class ChildStrategyList : SynchronizedList<Strategy>
 	{
@@ -63,11 +121,27 @@ namespace Ecng.Trading.Algo.Strategies
 			_parent = parent;
 		}
 
+		/// <summary>
+		/// Событие перед добавлением дочерней стратегии.
+		/// </summary>
 		public event Action<Strategy> Adding;
+		/// <summary>
+		/// Событие добавления дочерней стратегии.
+		/// </summary>
 		public event Action<Strategy> Added;
+		/// <summary>
+		/// Событие удаления дочерней стратегии.
+		/// </summary>
 		public event Action<Strategy> Removed;
+		/// <summary>
+		/// Событие очистки списка дочерних стратегий.
+		/// </summary>
 		public event Action Cleared;
 
+		/// <summary>
+		/// Вызывается перед добавлением: сообщает о нем, назначает стратегии родителя и передает ей шлюз, портфель и инструмент родителя.
+		/// </summary>
+		/// <param name="item">Добавляемая стратегия.</param>
 		protected override void OnAdding(Strategy item)
 		{
 			Adding.SafeInvoke(item);
@@ -76,18 +150,29 @@ namespace Ecng.Trading.Algo.Strategies
 			base.OnAdding(item);
 		}
 
+		/// <summary>
+		/// Вызывается после добавления стратегии.
+		/// </summary>
+		/// <param name="item">Добавленная стратегия.</param>
 		protected override void OnAdded(Strategy item)
 		{
 			base.OnAdded(item);
 			Added.SafeInvoke(item);
 		}
 
+		/// <summary>
+		/// Вызывается при удалении стратегии.
+		/// </summary>
+		/// <param name="item">Удаляемая стратегия.</param>
 		protected override void OnRemoving(Strategy item)
 		{
 			base.OnRemoving(item);
 			Removed.SafeInvoke(item);
 		}
 
+		/// <summary>
+		/// Вызывается при очистке списка.
+		/// </summary>
 		protected override void OnClearing()
 		{
 			base.OnClearing();
@@ -96,7 +181,7 @@ namespace Ecng.Trading.Algo.Strategies
 	}
 
 	/// <summary>
-	/// A trading algorithm stepped by a strategy manager.
+	/// Торговый алгоритм, шаги которого вызывает обработчик стратегий.
 	/// </summary>
 	public abstract class Strategy : Disposable, INotifyPropertyChanged
 	{
@@ -108,6 +193,9 @@ namespace Ecng.Trading.Algo.Strategies
 		private DateTime? _lastTime;
 		private bool _isRunning;
 
+		/// <summary>
+		/// Создать <see cref="Strategy"/>.
+		/// </summary>
 		protected Strategy()
 		{
 			Id = Guid.NewGuid();
@@ -117,21 +205,53 @@ namespace Ecng.Trading.Algo.Strategies
 			PositionManager = new StrategyPositionManager(this);
 		}
 
+		/// <summary>
+		/// Событие изменения свойства.
+		/// </summary>
 		public event PropertyChangedEventHandler PropertyChanged;
 
+		/// <summary>
+		/// Событие появления новой заявки стратегии.
+		/// </summary>
 		public event Action<Order> NewOrder;
+		/// <summary>
+		/// Событие изменения заявки стратегии.
+		/// </summary>
 		public event Action<Order> OrderChanged;
+		/// <summary>
+		/// Событие появления новой стоп-заявки стратегии.
+		/// </summary>
 		public event Action<Order> NewStopOrder;
+		/// <summary>
+		/// Событие изменения стоп-заявки стратегии.
+		/// </summary>
 		public event Action<Order> StopOrderChanged;
+		/// <summary>
+		/// Событие ошибки заявки стратегии.
+		/// </summary>
 		public event Action<OrderFail> OrderFailed;
+		/// <summary>
+		/// Событие ошибки стоп-заявки стратегии.
+		/// </summary>
 		public event Action<OrderFail> StopOrderFailed;
+		/// <summary>
+		/// Событие появления новых собственных сделок стратегии.
+		/// </summary>
 		public event Action<IEnumerable<MyTrade>> NewMyTrades;
 
-		/// <summary>Raised for every logged message.</summary>
+		/// <summary>
+		/// Событие, возникающее для каждого записанного в лог сообщения.
+		/// </summary>
 		public event Action<Strategy, StrategyErrorStates, string> Log;
 
+		/// <summary>
+		/// Уникальный идентификатор стратегии.
+		/// </summary>
 		public Guid Id { get; private set; }
 
+		/// <summary>
+		/// Название стратегии (по умолчанию имя ее типа).
+		/// </summary>
 		public string Name
 		{
 			get { return _name; }
@@ -142,6 +262,9 @@ namespace Ecng.Trading.Algo.Strategies
 			}
 		}
 
+		/// <summary>
+		/// Шлюз для работы с торговой системой.
+		/// </summary>
 		public ITrader Trader
 		{
 			get { return _trader; }
@@ -162,15 +285,29 @@ namespace Ecng.Trading.Algo.Strategies
 			}
 		}
 
+		/// <summary>
+		/// Портфель.
+		/// </summary>
 		public Portfolio Portfolio { get; set; }
 
+		/// <summary>
+		/// Инструмент.
+		/// </summary>
 		public Security Security { get; set; }
 
+		/// <summary>
+		/// Обработчик стратегий.
+		/// </summary>
 		public StrategyManager StrategyManager { get; set; }
 
-		/// <summary>The strategy this one is a child of.</summary>
+		/// <summary>
+		/// Стратегия, дочерней для которой является эта.
+		/// </summary>
 		public Strategy Parent { get; internal set; }
 
+		/// <summary>
+		/// Состояние работы стратегии.
+		/// </summary>
 		public StrategyProcessStates ProcessState
 		{
 			get { return _processState; }
@@ -181,6 +318,9 @@ namespace Ecng.Trading.Algo.Strategies
 			}
 		}
 
+		/// <summary>
+		/// Наихудшее из сообщений, записанных стратегией в лог.
+		/// </summary>
 		public StrategyErrorStates ErrorState
 		{
 			get { return _errorState; }
@@ -191,27 +331,47 @@ namespace Ecng.Trading.Algo.Strategies
 			}
 		}
 
-		/// <summary>The market time between two steps.</summary>
+		/// <summary>
+		/// Рыночное время между двумя шагами.
+		/// </summary>
 		public TimeSpan Interval { get; set; }
 
-		/// <summary>Stepped together with its siblings instead of after them.</summary>
+		/// <summary>
+		/// Шаг делается вместе с соседними стратегиями, а не после них.
+		/// </summary>
 		public bool IsParallel { get; set; }
 
+		/// <summary>
+		/// Объем.
+		/// </summary>
 		public int Volume { get; set; }
 
+		/// <summary>
+		/// Дочерние стратегии.
+		/// </summary>
 		public ChildStrategyList ChildStrategies { get; private set; }
 
+		/// <summary>
+		/// Собственные сделки стратегии.
+		/// </summary>
 		public SynchronizedList<MyTrade> MyTrades { get; private set; }
 
+		/// <summary>
+		/// Заявки стратегии, включая заявки ее дочерних стратегий.
+		/// </summary>
 		public IEnumerable<Order> Orders
 		{
 			get { return _orders.ToArray(); }
 		}
 
-		/// <summary>The position of the strategy's fills, its children's included, counted from its creation.</summary>
+		/// <summary>
+		/// Позиция по сделкам стратегии, включая сделки дочерних стратегий, считая с момента ее создания.
+		/// </summary>
 		public IPositionManager PositionManager { get; private set; }
 
-		/// <summary>Asks the strategy to finish; it stops when its step says so.</summary>
+		/// <summary>
+		/// Попросить стратегию завершиться; она останавливается, когда этого потребует ее шаг.
+		/// </summary>
 		public virtual void Stop()
 		{
 			if (ProcessState == StrategyProcessStates.Runned)
@@ -220,7 +380,10 @@ namespace Ecng.Trading.Algo.Strategies
 			ChildStrategies.ForEach(c => c.Stop());
 		}
 
-		/// <summary>Stops the strategy, gives it one last step and ends it.</summary>
+		/// <summary>
+		/// Остановить стратегию, дать ей последний шаг и завершить ее.
+		/// </summary>
+		/// <param name="time">Рыночное время.</param>
 		public virtual void ForceClosePositions(DateTime time)
 		{
 			Stop();
@@ -234,7 +397,9 @@ namespace Ecng.Trading.Algo.Strategies
 				Finish();
 		}
 
-		/// <summary>Takes the parent's trader, portfolio and security where unset, down to its own children.</summary>
+		/// <summary>
+		/// Взять у родителя шлюз, портфель и инструмент, если они не заданы, и передать их своим дочерним стратегиям.
+		/// </summary>
 		internal void InheritFrom(Strategy parent)
 		{
 			Trader = Trader ?? parent.Trader;
@@ -243,13 +408,19 @@ namespace Ecng.Trading.Algo.Strategies
 			ChildStrategies.ForEach(c => c.InheritFrom(this));
 		}
 
-		/// <summary>Tells whether <see cref="Interval"/> has passed since the last step.</summary>
+		/// <summary>
+		/// Проверить, прошел ли <see cref="Interval"/> с последнего шага.
+		/// </summary>
+		/// <param name="time">Рыночное время.</param>
 		public bool IsTime(DateTime time)
 		{
 			return _lastTime == null || time - _lastTime.Value >= Interval;
 		}
 
-		/// <summary>One step at the market time; an exception of the start or the step is logged as an error.</summary>
+		/// <summary>
+		/// Сделать один шаг на рыночное время; исключение запуска или шага записывается в лог как ошибка.
+		/// </summary>
+		/// <param name="time">Рыночное время.</param>
 		public void DoTime(DateTime time)
 		{
 			if (ProcessState == StrategyProcessStates.Stopped)
@@ -301,11 +472,19 @@ namespace Ecng.Trading.Algo.Strategies
 				Finish();
 		}
 
+		/// <summary>
+		/// Проверить, пора ли делать шаг (то же, что <see cref="IsTime"/>).
+		/// </summary>
+		/// <param name="time">Рыночное время.</param>
 		public bool ShouldProcess(DateTime time)
 		{
 			return IsTime(time);
 		}
 
+		/// <summary>
+		/// Сделать шаг (то же, что <see cref="DoTime"/>).
+		/// </summary>
+		/// <param name="time">Рыночное время.</param>
 		public void Process(DateTime time)
 		{
 			DoTime(time);
@@ -324,25 +503,48 @@ namespace Ecng.Trading.Algo.Strategies
 			}
 		}
 
+		/// <summary>
+		/// Шаг стратегии; результат, отличный от <see cref="StrategyProcessResults.Continue"/>, завершает ее.
+		/// </summary>
 		protected abstract StrategyProcessResults OnProcess();
 
+		/// <summary>
+		/// Вызывается перед первым шагом; исключение записывается в лог как ошибка, и этот шаг пропускается.
+		/// </summary>
 		protected virtual void OnRunning()
 		{
 		}
 
+		/// <summary>
+		/// Вызывается, когда дочерняя стратегия завершилась.
+		/// </summary>
+		/// <param name="childStrategy">Завершившаяся дочерняя стратегия.</param>
 		protected virtual void OnChildStopped(Strategy childStrategy)
 		{
 		}
 
+		/// <summary>
+		/// Загрузить параметры стратегии.
+		/// </summary>
+		/// <param name="settings">Параметры.</param>
 		protected internal virtual void Load(IDictionary<string, string> settings)
 		{
 		}
 
+		/// <summary>
+		/// Сохранить параметры стратегии.
+		/// </summary>
+		/// <param name="settings">Параметры.</param>
 		protected internal virtual void Save(IDictionary<string, string> settings)
 		{
 		}
 
-		/// <summary>An order of the strategy's security and portfolio.</summary>
+		/// <summary>
+		/// Создать заявку по инструменту и портфелю стратегии.
+		/// </summary>
+		/// <param name="direction">Направление заявки.</param>
+		/// <param name="price">Цена заявки; при 0 заявка рыночная.</param>
+		/// <param name="volume">Объем заявки.</param>
 		public Order CreateOrder(OrderDirections direction, double price, int volume)
 		{
 			return new Order
@@ -358,6 +560,10 @@ namespace Ecng.Trading.Algo.Strategies
 			};
 		}
 
+		/// <summary>
+		/// Зарегистрировать заявку стратегии.
+		/// </summary>
+		/// <param name="order">Заявка.</param>
 		public void RegisterOrder(Order order)
 		{
 			if (order == null)
@@ -367,6 +573,11 @@ namespace Ecng.Trading.Algo.Strategies
 			Trader.RegisterOrder(order);
 		}
 
+		/// <summary>
+		/// Перерегистрировать заявку стратегии.
+		/// </summary>
+		/// <param name="oldOrder">Заменяемая заявка.</param>
+		/// <param name="newOrder">Новая заявка.</param>
 		public void ReRegisterOrder(Order oldOrder, Order newOrder)
 		{
 			if (newOrder == null)
@@ -376,7 +587,13 @@ namespace Ecng.Trading.Algo.Strategies
 			Trader.ReRegisterOrder(oldOrder, newOrder);
 		}
 
-		/// <summary>Moves the order to a new price and volume; null when that fails.</summary>
+		/// <summary>
+		/// Перенести заявку на новые цену и объем; null, если это не удалось.
+		/// </summary>
+		/// <param name="order">Заявка.</param>
+		/// <param name="price">Новая цена.</param>
+		/// <param name="volume">Новый объем.</param>
+		/// <param name="isForts">Перерегистрировать заявку, а не снять ее и зарегистрировать новую.</param>
 		public Order ReRegisterOrder(Order order, Func<double> price, Func<int> volume, bool isForts)
 		{
 			if (order == null)
@@ -416,7 +633,12 @@ namespace Ecng.Trading.Algo.Strategies
 				NewOrder.SafeInvoke(order);
 		}
 
-		/// <summary>Logs a formatted message and keeps the worst state.</summary>
+		/// <summary>
+		/// Записать в лог форматированное сообщение и запомнить наихудшее состояние.
+		/// </summary>
+		/// <param name="state">Состояние сообщения.</param>
+		/// <param name="message">Сообщение или строка формата.</param>
+		/// <param name="args">Аргументы формата.</param>
 		public void AddLog(StrategyErrorStates state, string message, params object[] args)
 		{
 			if (state > ErrorState)
@@ -425,6 +647,10 @@ namespace Ecng.Trading.Algo.Strategies
 			Log?.Invoke(this, state, args == null || args.Length == 0 ? message : message.Put(args));
 		}
 
+		/// <summary>
+		/// Вызвать событие <see cref="PropertyChanged"/>.
+		/// </summary>
+		/// <param name="propertyName">Название свойства.</param>
 		public void NotifyPropertyChanged(string propertyName)
 		{
 			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
@@ -481,12 +707,18 @@ namespace Ecng.Trading.Algo.Strategies
 			NewMyTrades.SafeInvoke(own);
 		}
 
+		/// <summary>
+		/// Освободить занятые ресурсы.
+		/// </summary>
 		protected override void DisposeManaged()
 		{
 			Trader = null;
 			base.DisposeManaged();
 		}
 
+		/// <summary>
+		/// Название стратегии.
+		/// </summary>
 		public override string ToString()
 		{
 			return Name;
