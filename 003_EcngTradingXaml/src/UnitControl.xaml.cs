@@ -46,8 +46,8 @@ namespace Ecng.Trading.Xaml
 		/// </summary>
 		public bool IsUnitEnabled
 		{
-			get { return _unitText.IsReadOnly; }
-			set { _unitText.IsReadOnly = value; }
+			get { return !_unitText.IsReadOnly; }
+			set { _unitText.IsReadOnly = !value; }
 		}
 
 		private EventHandler<EventArgs> _unitChanged;

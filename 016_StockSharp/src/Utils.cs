@@ -164,7 +164,7 @@ sealed class PortfolioPosition : Position, IPortfolioPositionView
                 return;
 
             _state = value;
-            NotifyChanged(nameof(PortfolioStates));
+            NotifyChanged(nameof(State));
         }
     }
 

@@ -141,7 +141,7 @@ var adapterStorageName = adapter.StorageName;
 column.Binding = new System.Windows.Data.Binding
 {
 Path = new("Message.Mappings", Array.Empty<object>()),
-Converter = new SecurityCodeConverter(adapterStorageName, f.Name.Contains(nameof(SecurityId.BoardCode))),
+Converter = new SecurityCodeConverter(adapterStorageName, f.Name.Contains(nameof(SecurityId.SecurityCode))),
 };
 
 column.Header = $"{adapterStorageName} - {column.Header}";

@@ -326,11 +326,10 @@ public partial class SubscriptionPanel : IPersistable, ISubscriptionsView
 	}
 
 	/// <summary>
-	/// Adding requires a selected subscription, although AddBtn_OnClick itself only uses the
-	/// selected session.
+	/// Adding requires a selected session, the one AddBtn_OnClick uses.
 	/// </summary>
 	private void SubscriptionGrid_OnSelectionChanged(object sender, GridSelectionChangedEventArgs e)
-		=> addButton.IsEnabled = SubscriptionAdding != null && GetSelectedSubscription() != null;
+		=> addButton.IsEnabled = SubscriptionAdding != null && SelectedSession != null;
 
 	private void SubscriptionGrid_OnItemDoubleClick(object sender, ItemDoubleClickEventArgs e)
 		=> EditBtn_OnClick(sender, null);

@@ -15,9 +15,9 @@ namespace StockSharp.Xaml.Converters
 	{
 		object IValueConverter.Convert(object value, Type targetType, object parameter, CultureInfo culture)
 		{
-			// The count is inserted into a localized format string, so any value, including null,
-			// is formatted as given.
-			return LocalizedStrings.Str1852Params.Put(value);
+			// The editors bind their whole collection; its item count is inserted into a localized
+			// format string, and no collection counts as none.
+			return LocalizedStrings.Str1852Params.Put((value as System.Collections.IEnumerable)?.Cast<object>().Count() ?? 0);
 		}
 
 		object IValueConverter.ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
