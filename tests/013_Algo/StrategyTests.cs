@@ -3,6 +3,7 @@ namespace Tests.Algo
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
+	using System.Reflection;
 	using System.Threading;
 
 	using Ecng.Serialization;
@@ -191,6 +192,52 @@ namespace Tests.Algo
 			strategy.RegisterOrderOf(second);
 			Waiting.Until(() => { lock (matched) return matched.Contains(second); });
 			Assert.Equal(new[] { first, second }, matched);
+		}
+
+		/// <summary>
+		/// A trader that raises a batch of trades at once, as an <see cref="ITrader"/> may.
+		/// </summary>
+		public class BatchTrader : DispatchProxy
+		{
+			public Action<IEnumerable<Trade>> NewTrades;
+
+			protected override object Invoke(MethodInfo targetMethod, object[] args)
+			{
+				if (targetMethod.Name == "add_NewTrades")
+					NewTrades += (Action<IEnumerable<Trade>>)args[0];
+
+				return null;
+			}
+		}
+
+		[Fact]
+		public void RulesJudgeTheirOwnCandleAndEveryTradeOfABatch()
+		{
+			var strategy = CreateStrategy();
+			using var builder = new CandleBuilder(_connector) { IsSyncRegister = true };
+			var token = builder.Register(typeof(TimeFrameCandle), _security, TimeSpan.FromMinutes(1));
+			_time = new DateTimeOffset(_time.Date.AddDays(1).AddHours(10), TimeSpan.Zero);
+			SendTick(50, 1);
+			Candle candle = null;
+			Waiting.Until(() => (candle = token.GetCandle())?.ClosePrice == 50);
+
+			var fired = new List<Candle>();
+			var changes = 0;
+			strategy.When(candle.ClosePriceMoreAbsolute(51)).Do(c => { lock (fired) fired.Add(c); });
+			builder.CandlesChanged += (t, c) => Interlocked.Increment(ref changes);
+			SendTick(52, 1);
+			_time = _time.AddMinutes(1);
+			SendTick(53, 1);
+			SendTick(54, 1);
+			Waiting.Until(() => Volatile.Read(ref changes) == 2);
+			Assert.Equal(new[] { candle }, fired);
+
+			var trader = DispatchProxy.Create<ITrader, BatchTrader>();
+			var security = new Security { Id = "LKOH@TQBR", Trader = trader, LastTrade = new Trade { Price = 100 } };
+			Trade seen = null;
+			strategy.When(security.LastTradePriceMoreAbsolute(105)).Do(t => seen = t);
+			((BatchTrader)(object)trader).NewTrades(new[] { 100m, 106m, 104m }.Select(p => new Trade { Security = security, Price = p }).ToArray());
+			Assert.Equal(106, seen?.Price);
 		}
 
 		[Fact]

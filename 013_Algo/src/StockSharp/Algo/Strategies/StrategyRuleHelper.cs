@@ -1539,10 +1539,9 @@ namespace StockSharp.Algo.Strategies
 				// The source serves many tokens, so events for other tokens are ignored.
 				if (token == Candle.Token)
 				{
-					// Without a predicate, the rule fires only when this candle is in the changed
-					// batch. With one, the predicate is tested on the tracked candle on every
-					// change for the token.
-					if (_isOk == null ? candles.Contains(Candle) : _isOk(Candle))
+					// The rule fires only when this candle is in the changed batch and, with a
+					// predicate, passes it.
+					if (candles.Contains(Candle) && (_isOk == null || _isOk(Candle)))
 						Activate(Candle);
 				}
 			}
@@ -1784,11 +1783,10 @@ namespace StockSharp.Algo.Strategies
 				}
 				else
 				{
-					// Only the first trade of the security in the batch is tested. A later trade
-					// in the same batch that would pass is not considered.
-					var trade = trades.FirstOrDefault(t => t.Security == security);
+					// The first trade of the security in the batch that passes is taken.
+					var trade = trades.FirstOrDefault(t => t.Security == security && _isOk(t));
 
-					if (trade != null && _isOk(trade))
+					if (trade != null)
 						return trade;
 				}
 
