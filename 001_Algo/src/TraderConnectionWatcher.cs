@@ -78,14 +78,14 @@ sealed class TraderConnectionWatcher : Disposable
 	}
 
 	/// <summary>
-	/// A disconnect during connect monitoring just ends that monitoring and marks the trader
+	/// A disconnect during connect monitoring just ends that monitoring, with the trader not
 	/// connected; a repeated disconnect is ignored.
 	/// </summary>
 	public void Disconnect(Action onTimeOut)
 	{
 		switch (_state)
 		{
-			case ConnectionState.Connect: StopMonitoring(true); return;
+			case ConnectionState.Connect: StopMonitoring(false); return;
 			case ConnectionState.DisConnect: return;
 			default: _state = ConnectionState.DisConnect; break;
 		}

@@ -112,5 +112,22 @@ namespace Tests.EraA
 			Thread.Sleep(200);
 			Assert.Equal(2, trader.Attempts);
 		}
+
+		// J18: a disconnect while a connect is watched leaves the trader unconnected, so a later error brings no reconnect.
+		[Fact]
+		public void WatcherDoesNotReconnectAfterDisconnectDuringConnect()
+		{
+			var trader = new FlakyTrader(Market.NewSecurity());
+			using var watcher = new TraderConnectionWatcher(trader, () => { }, e => { }, () => { });
+			watcher.GetReConnectionSettings().ReConnectingAttemptCount = 3;
+			watcher.GetReConnectionSettings().Interval = TimeSpan.FromMilliseconds(50);
+
+			watcher.Connect2(() => { });
+			watcher.Disconnect(() => { });
+			trader.Connect();
+
+			Thread.Sleep(300);
+			Assert.Equal(1, trader.Attempts);
+		}
 	}
 }

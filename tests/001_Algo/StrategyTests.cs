@@ -9,6 +9,7 @@ namespace Tests.EraA
 	using Ecng.Serialization;
 	using Ecng.Trading.Algo;
 	using Ecng.Trading.Algo.Strategies;
+	using Ecng.Trading.Algo.Testing;
 	using Ecng.Trading.BusinessEntities;
 
 	using Xunit;
@@ -65,6 +66,52 @@ namespace Tests.EraA
 			Assert.Equal(2, sells.Sum(t => t.Trade.Volume));
 			Assert.True(sells.Min(t => t.Trade.Price) >= strategy.MyTrades.First().Trade.Price + 3);
 			Assert.Equal(0, strategy.PositionManager.Position);
+		}
+
+		// J7: a "less" price condition sits below the price; two orders filled in one paper pass both report new trades.
+		[Fact]
+		public void ConditionsFollowLessPriceAndEveryFilledOrder()
+		{
+			var inner = Market.History(out var security, out var portfolio, i => 100);
+			var paper = new RealTimeTestTrader<HistoryTestTrader>(inner);
+			inner.Reset(Market.Start);
+			inner.Goto(Market.Start.AddSeconds(1));
+			Assert.False(security.LastTradePriceLess((Unit)5.0)());
+
+			var orders = new[] { 101.0, 102.0 }.Select(p => new Order { Trader = paper, Security = security, Portfolio = portfolio, Direction = OrderDirections.Buy, Type = OrderTypes.Limit, Price = p, Volume = 1 }).ToArray();
+			var newTrades = orders.Select(o => o.NewTrades()).ToArray();
+			Array.ForEach(orders, paper.RegisterOrder);
+			inner.Goto(Market.Start.AddSeconds(2));
+			inner.Goto(Market.Start.AddSeconds(3));
+
+			Assert.All(newTrades, n => Assert.True(n()));
+		}
+
+		// J6: a quoting order bigger than the book, with Volume as large, ends at its own volume on either side.
+		[Fact]
+		public void QuotingEndsAtOrderVolumeOnBothSides()
+		{
+			var trader = Market.History(out var security, out var portfolio, i => 100);
+			var sell = new MarketQuotingStrategy(Market.NewOrder(security, portfolio, OrderDirections.Sell, 150), new Unit(), new Unit()) { PriceType = MarketPriceTypes.Opposite, Volume = 150 };
+			var buy = new MarketQuotingStrategy(Market.NewOrder(security, portfolio, OrderDirections.Buy, 150), new Unit(), new Unit()) { PriceType = MarketPriceTypes.Opposite, Volume = 150 };
+
+			Market.Run(trader, 30, (sell, portfolio, security), (buy, portfolio, security));
+
+			Assert.Equal((-150, 150), (sell.PositionManager.Position, buy.PositionManager.Position));
+		}
+
+		// J8: a trailing stop-loss follows the price up before it fires and exits on the way back, two below the top.
+		[Fact]
+		public void TrailingStopFollowsPriceBeforeItFires()
+		{
+			var trader = Market.History(out var security, out var portfolio, i => i < 6 ? 104 + i : Math.Max(108, 110 - (i - 6)));
+			var trade = new MyTrade { Order = Market.NewOrder(security, portfolio, OrderDirections.Buy, 1), Trade = new Trade { Security = security, Price = 104, Volume = 1 } };
+			var stop = new StopLossStrategy(trade, (Unit)2.0) { IsTrailing = true, IsMarket = true };
+
+			Market.Run(trader, 20, (stop, portfolio, security));
+
+			Assert.Equal(-1, stop.PositionManager.Position);
+			Assert.Equal(108, Assert.Single(stop.MyTrades).Trade.Price);
 		}
 
 		// J8: a batch started with no children is refused through its log and the run goes on; a child added before the batch was registered trades with the batch's trader, portfolio and security.

@@ -159,7 +159,7 @@ namespace Ecng.Trading.Algo.Strategies
 			{
 				var order = trade.Order;
 
-				var found = _newOrderTrades.SyncGet(d =>
+				_newOrderTrades.SyncGet(d =>
 				{
 					if (_newOrderTrades.ContainsKey(order))
 					{
@@ -169,9 +169,6 @@ namespace Ecng.Trading.Algo.Strategies
 
 					return false;
 				});
-
-				if (found)
-					break;
 			}
 		}
 
@@ -318,10 +315,10 @@ namespace Ecng.Trading.Algo.Strategies
 				throw new ArgumentException("Цена не может быть отрицательной.", "price");
 
 			// The limit is fixed when the condition is built: the price read at that moment plus
-			// the offset. For example, with a current price of 100 and an offset that adds 5, the
-			// limit is 105. A "less" condition then holds while the price is below 105, and a
-			// "more" condition holds while it is above 105.
-			var limit = (double)((Unit)getPrice() + price);
+			// the offset for "more", minus it for "less". For example, with a current price of 100
+			// and an offset of 5, a "more" condition holds while the price is above 105 and a
+			// "less" condition while it is below 95.
+			var limit = (double)(less ? (Unit)getPrice() - price : (Unit)getPrice() + price);
 
 			if (less)
 				return () => getPrice() < limit;

@@ -74,9 +74,9 @@ namespace Ecng.Trading.Algo.Strategies
 		/// </summary>
 		public int LeftPosition
 		{
-			// Remaining volume: remembered balance minus the position so far, e.g. balance 10,
-			// position 4 gives 6.
-			get { return (int)(_orderBalance - PositionManager.Position); }
+			// Remaining volume: remembered balance minus the units traded so far on either side,
+			// e.g. balance 10, position 4 (or -4 for a sell) gives 6.
+			get { return (int)(_orderBalance - Math.Abs(PositionManager.Position)); }
 		}
 
 		protected virtual bool CanRegister()
@@ -252,9 +252,9 @@ namespace Ecng.Trading.Algo.Strategies
 
 					_reRegisterCount++;
 					AddLog(StrategyErrorStates.None, "Заявка ({0}) {1} {2}@{3} перерегистрирована.", order.TransactionId, order.Direction, order.Price, order.Volume);
-					// Storing the replacement resets the remembered balance to the new order's
-					// balance.
-					Order = order;
+					// The replacement is stored without resetting the remembered balance, which the
+					// position counts against from the first order.
+					_order = order;
 				}
 
 				return StrategyProcessResults.Continue;

@@ -47,9 +47,9 @@ namespace Ecng.Trading.Algo.Strategies
 		{
 			Ecng.Trading.BusinessEntities.OrderDirections direction = Trade.Order.Direction;
 			double tradePrice = base.GetTradePrice();			
-			// While no order exists, the reference is reset to the trade price. After that,
-			// trailing only moves it toward better prices, never back.
-			if (Order == null)
+			// The reference starts at the trade price. After that, trailing only moves it toward
+			// better prices, never back, before and after the exit order exists.
+			if (_stopLossed == 0)
 				_stopLossed = tradePrice;
 			else if (IsTrailing)
 			{
