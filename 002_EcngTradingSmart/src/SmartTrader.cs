@@ -223,9 +223,9 @@ namespace Ecng.Trading.Smart
 
 			var token = RegisterHistoryData(security, timeFrame, new Range<DateTime>(from, MarketTime));
 
-			// Holds the end of the current candle bound, which CheckConnectionErrors takes as the
-			// start of the next candle to poll for.
-			_realTimeTokens.Add(token, TraderHelper.GetCandleBounds((TimeSpan)timeFrame, this).Max);
+			// Holds the start of the current candle, which CheckConnectionErrors requests once it
+			// has ended.
+			_realTimeTokens.Add(token, TraderHelper.GetCandleBounds((TimeSpan)timeFrame, this).Min);
 
 			return token;
 		}
@@ -442,10 +442,10 @@ namespace Ecng.Trading.Smart
 			// OnWrapperOrderChanged.
 			_orders.SyncDo(d =>
 			{
-				BindOrder(newOrder, smartId);
-
 				if (!d.Contains(smartId, oldOrder))
 					d.Add(smartId, oldOrder);
+
+				BindOrder(newOrder, smartId);
 			});
 
 			Wrapper.ReRegisterOrder(newOrder.Portfolio.Name, newOrder.Price, smartId);

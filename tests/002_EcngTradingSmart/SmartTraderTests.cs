@@ -167,6 +167,23 @@ namespace Tests.EcngTradingSmart
 		}
 
 		[Fact]
+		public void LiveBarsRequestTheCandleInProgressOnceItEnds()
+		{
+			ConnectAndExport();
+			var candles = new ConcurrentQueue<TimeFrameCandle>();
+			_trader.NewHistoryCandle += (t, c) => candles.Enqueue(c);
+
+			// Market time five seconds before the end of a minute.
+			var now = DateTime.Now;
+			_trader.MarketTimeOffset = -TimeSpan.FromMilliseconds(now.Second * 1000 + now.Millisecond + 5000);
+			var time = _trader.MarketTime;
+			_trader.RegisterHistoryRealTimeData(_rts, SmartTimeFrames.Minute1);
+
+			Waiting.Until(() => candles.Any());
+			Assert.Equal(time.AddTicks(-(time.Ticks % TimeSpan.TicksPerMinute)), Assert.Single(candles).Time);
+		}
+
+		[Fact]
 		public void RefusedOrderFailsThroughTraderEvents()
 		{
 			ConnectAndExport();
