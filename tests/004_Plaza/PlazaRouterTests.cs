@@ -6,6 +6,7 @@ namespace Tests.Plaza
 	using System.Linq;
 	using System.Net;
 
+	using Ecng.Collections;
 
 	using StockSharp.BusinessEntities;
 	using StockSharp.Messages;
@@ -56,11 +57,17 @@ namespace Tests.Plaza
 			var disconnected = false;
 			_trader.NewTrade += trades.Add;
 			_trader.Disconnected += () => disconnected = true;
+			var common = _trader.TableRegistry.ColumnRegistry.CommonFuture;
+			_trader.TableRegistry.CommonFuture.Columns.AddRange(new[] { common.BestBuy, common.AmountToBuy, common.BestSell, common.AmountToSell });
+
+			var level1 = new ConcurrentDictionary<Level1Fields, object>();
+			_trader.ValuesChanged += (s, changes, t1, t2) => Array.ForEach(changes.ToArray(), c => level1[c.Key] = c.Value);
 
 			var rts = Connect("RIH4");
 
 			Assert.Equal(new[] { "RIH4", "SiH4" }, _trader.Securities.Select(s => s.Code).OrderBy(c => c));
-			Waiting.Until(() => rts.BestBid?.Price == 109990m && rts.BestAsk?.Price == 110010m && rts.OpenInterest == 1500m);
+			Waiting.Until(() => rts.BestBid?.Price == 109990m && rts.BestAsk?.Price == 110010m && level1.ContainsKey(Level1Fields.OpenInterest));
+			Assert.Equal((5m, 3m), ((decimal)level1[Level1Fields.BestBidVolume], (decimal)level1[Level1Fields.BestAskVolume]));
 			var si = _trader.Securities.First(s => s.Code == "SiH4");
 			Waiting.Until(() => si.BestBid?.Price == 89990m && si.BestAsk?.Price == 90010m);
 			Waiting.Until(() => trades.Count == 3);

@@ -143,30 +143,25 @@ namespace StockSharp.Plaza.Metadata
 			IsinId = new PlazaColumn(Name, "isin_id", typeof(int), true);
 			SessionId = new PlazaColumn(Name, "sess_id", typeof(int), true);
 			BestSell = new PlazaColumn(Name, "best_sell", typeof(decimal), false);
-			// Several counts are created under names ending in _isnull: amount_to_sell,
-			// amount_to_buy, amount, deal_count, orders_sell and orders_buy. Their summaries give
-			// the plain names, but the column is created with the string passed here.
-			AmountToSell = new PlazaColumn(Name, "amount_to_sell_isnull", typeof(int), false);
+			AmountToSell = new PlazaColumn(Name, "amount_to_sell", typeof(int), false);
 			BestBuy = new PlazaColumn(Name, "best_buy", typeof(decimal), false);
-			AmountToBuy = new PlazaColumn(Name, "amount_to_buy_isnull", typeof(int), false);
+			AmountToBuy = new PlazaColumn(Name, "amount_to_buy", typeof(int), false);
 			Price = new PlazaColumn(Name, "price", typeof(decimal), false);
 			Trend = new PlazaColumn(Name, "trend", typeof(decimal), false);
-			Amount = new PlazaColumn(Name, "amount_isnull", typeof(int), false);
+			Amount = new PlazaColumn(Name, "amount", typeof(int), false);
 			DealTime = new PlazaColumn(Name, "deal_time", typeof(System.DateTime), false);
 			MinPrice = new PlazaColumn(Name, "min_price", typeof(decimal), false);
 			MaxPrice = new PlazaColumn(Name, "max_price", typeof(decimal), false);
 			AvgPrice = new PlazaColumn(Name, "avg_price", typeof(decimal), false);
 			PreviousPrice = new PlazaColumn(Name, "previous_price", typeof(decimal), false);
-			DealCount = new PlazaColumn(Name, "deal_count_isnull", typeof(int), false);
+			DealCount = new PlazaColumn(Name, "deal_count", typeof(int), false);
 			ContractCount = new PlazaColumn(Name, "contract_count", typeof(int), false);
 			Capital = new PlazaColumn(Name, "capital", typeof(decimal), false);
 			Position = new PlazaColumn(Name, "position", typeof(int), true);
 			ModificationTime = new PlazaColumn(Name, "modt_time", typeof(System.DateTime), true);
-			OrdersSellQuantity = new PlazaColumn(Name, "orders_sell_isnull", typeof(int), false);
-			// orders_sell_amount and orders_buy_amount keep the plain name, unlike the counts
-			// beside them.
+			OrdersSellQuantity = new PlazaColumn(Name, "orders_sell", typeof(int), false);
 			OrdersSellAmount = new PlazaColumn(Name, "orders_sell_amount", typeof(int), false);
-			OrdersBuyQuantity = new PlazaColumn(Name, "orders_buy_isnull", typeof(int), false);
+			OrdersBuyQuantity = new PlazaColumn(Name, "orders_buy", typeof(int), false);
 			OrdersBuyAmount = new PlazaColumn(Name, "orders_buy_amount", typeof(int), false);
 			OpeningPrice = new PlazaColumn(Name, "openval", typeof(decimal), false);
 			ClosingPrice = new PlazaColumn(Name, "closeval", typeof(decimal), false);

@@ -144,10 +144,8 @@ namespace StockSharp.Plaza.Metadata
 			// order.
 			HedgeSell	    = new PlazaColumn(GetTableName(), "HEDGESELL",			typeof(bool),									false);
 			HedgeBuy 	    = new PlazaColumn(GetTableName(), "HEDGEBUY",				typeof(bool),									false);
-			// Each field here is bound to the stream column named in the string, so SellFee reads
-			// BROKERCOMBUY and BuyFee reads BROKERCOMSELL.
-			SellFee 		= new PlazaColumn(GetTableName(), "BROKERCOMBUY",			typeof(decimal),								false);
-			BuyFee 		    = new PlazaColumn(GetTableName(), "BROKERCOMSELL",		typeof(decimal),								false);
+			SellFee 		= new PlazaColumn(GetTableName(), "BROKERCOMSELL",		typeof(decimal),								false);
+			BuyFee 		    = new PlazaColumn(GetTableName(), "BROKERCOMBUY",			typeof(decimal),								false);
 			LoginSell 	    = new PlazaColumn(GetTableName(), "LOGINSELL",			typeof(string),									false);
 			LoginBuy 	    = new PlazaColumn(GetTableName(), "LOGINBUY",				typeof(string),									false);
 			SellRtsCode 	= new PlazaColumn(GetTableName(), "SELLRTS_CODE",			"c25",											false);
