@@ -100,6 +100,38 @@ namespace Tests.EraA
 			Assert.Equal((-150, 150), (sell.PositionManager.Position, buy.PositionManager.Position));
 		}
 
+		private sealed class RefusingTrader : HistoryTestTrader
+		{
+			private int _registrations;
+
+			public RefusingTrader(Security security, Portfolio portfolio)
+				: base(Market.Settings(security), new[] { portfolio }, new MemoryTradingStorage(security, Market.Start, 120, i => 100))
+			{
+			}
+
+			protected override void OnRegisterOrder(Order order)
+			{
+				if (++_registrations == 2)
+					throw new InvalidOperationException("refused");
+
+				base.OnRegisterOrder(order);
+			}
+		}
+
+		// J6: after a refused replacement, the fresh order is for what is left, so the quoting order still ends at its own volume.
+		[Fact]
+		public void QuotingAfterRefusedReplacementEndsAtOrderVolume()
+		{
+			var security = Market.NewSecurity();
+			var portfolio = new Portfolio { Name = "test" };
+			var trader = new RefusingTrader(security, portfolio);
+			var buy = new MarketQuotingStrategy(Market.NewOrder(security, portfolio, OrderDirections.Buy, 150), new Unit(), new Unit()) { PriceType = MarketPriceTypes.Opposite, Volume = 150 };
+
+			Market.Run(trader, 30, (buy, portfolio, security));
+
+			Assert.Equal((150, 0), (buy.PositionManager.Position, buy.LeftPosition));
+		}
+
 		// J8: a trailing stop-loss follows the price up before it fires and exits on the way back, two below the top.
 		[Fact]
 		public void TrailingStopFollowsPriceBeforeItFires()

@@ -246,7 +246,7 @@ namespace Ecng.Trading.Algo.Strategies
 							return StrategyProcessResults.Stop;
 						}
 
-						Order = CreateOrder(Order.Direction, Order.Price, LeftPosition);
+						_order = CreateOrder(Order.Direction, Order.Price, LeftPosition);
 						return StrategyProcessResults.Continue;
 					}
 
