@@ -352,9 +352,9 @@ abstract class CandleStorage<T, TId>
 
 			var count = (int)(info.TryGetValue(GetMetaFileName()) ?? 0);
 
-			// Deleting exactly the stored count clears the day without decoding; otherwise the day
+			// A day with no stored count is cleared without decoding; otherwise the day
 			// is read, matched by id and rewritten. Candles sharing an id make ToDictionary throw.
-			if (count != group.Count())
+			if (count != 0)
 			{
 				var items = Read(day).ToDictionary(_getId, c => c);
 
