@@ -94,31 +94,42 @@ namespace Tests.EraA
 
 		private static object[] Deal(string isin, long id, double price, string time) => new object[] { isin, id, 2, price, _day, time };
 
-		// Puts the day's archive (a ZIP named .rar, as the source opens it) into the served folder.
-		private void ServeDay(params object[][] deals)
+		// Puts the day's files into the served folder, packed in the day's archive (a ZIP named .rar, as the source opens it) or one by one.
+		private void ServeDay(bool packed, params object[][] deals)
 		{
 			const string dealColumns = "ISIN:C ID_DEAL:N VOLUME:N PRICE:N TIME:D SYSTIME:C";
 			var folder = Path.Combine(_root, "ftp", "collective", "FORTS", "20240305");
 			Directory.CreateDirectory(folder);
 			Directory.CreateDirectory(Path.Combine(_root, "ftp", "collective", "FORTS", "20240304"));
 
-			using var zip = ZipFile.Open(Path.Combine(folder, "20240305.rar"), ZipArchiveMode.Create);
-
-			void Add(string name, byte[] data)
+			var files = new Dictionary<string, byte[]>
 			{
-				using var entry = zip.CreateEntry(name).Open();
-				entry.Write(data);
+				["instruments_f.dbf"] = Dbf("INSTRID:C SHORTNAME:C LOWERLIMIT:N MINSTEP:N LOTSIZE:N", new object[] { "RIH4", "RTS-3.24", 10, 10, 1 }),
+				["deals_f.dbf"] = Dbf(dealColumns, deals),
+				["deals_M_f.dbf"] = Dbf(dealColumns, Deal("UNKNOWN", 9, 1, "10:00:09")),
+			};
+
+			if (!packed)
+			{
+				foreach (var file in files)
+					File.WriteAllBytes(Path.Combine(folder, file.Key), file.Value);
+
+				return;
 			}
 
-			Add("instruments_f.dbf", Dbf("INSTRID:C SHORTNAME:C LOWERLIMIT:N MINSTEP:N LOTSIZE:N", new object[] { "RIH4", "RTS-3.24", 10, 10, 1 }));
-			Add("deals_f.dbf", Dbf(dealColumns, deals));
-			Add("deals_M_f.dbf", Dbf(dealColumns, Deal("UNKNOWN", 9, 1, "10:00:09")));
+			using var zip = ZipFile.Open(Path.Combine(folder, "20240305.rar"), ZipArchiveMode.Create);
+
+			foreach (var file in files)
+			{
+				using var entry = zip.CreateEntry(file.Key).Open();
+				entry.Write(file.Value);
+			}
 		}
 
 		[Fact]
 		public void DownloadsDayAndReadsInstrumentsAndDeals()
 		{
-			ServeDay(Deal("RIH4", 1, 150000, "10:00:01"), Deal("RIH4", 2, 0, "10:00:02"), Deal("RIH4", 3, 150010, "10:00:03"));
+			ServeDay(true, Deal("RIH4", 1, 150000, "10:00:01"), Deal("RIH4", 2, 0, "10:00:02"), Deal("RIH4", 3, 150010, "10:00:03"));
 			var source = Source();
 
 			var trades = source.GetTrades(_day);
@@ -135,9 +146,19 @@ namespace Tests.EraA
 		}
 
 		[Fact]
+		public void DownloadsDayServedAsSeparateFiles()
+		{
+			ServeDay(false, Deal("RIH4", 1, 150000, "10:00:01"));
+
+			var trades = Source().GetTrades(_day);
+
+			Assert.Equal(1, Assert.Single(Assert.Single(trades).Value).Id);
+		}
+
+		[Fact]
 		public void DealOfUnknownInstrumentAbortsTheDayUnlessStored()
 		{
-			ServeDay(Deal("RIH4", 1, 150000, "10:00:01"), Deal("SiH4", 2, 90000, "10:00:02"));
+			ServeDay(true, Deal("RIH4", 1, 150000, "10:00:01"), Deal("SiH4", 2, 90000, "10:00:02"));
 
 			Assert.Throws<InvalidOperationException>(() => Source().GetTrades(_day));
 

@@ -143,7 +143,7 @@ namespace Ecng.Trading.Algo.History.Rts
 						if (!Directory.Exists(folder))
 							Directory.CreateDirectory(folder);
 
-						files.ForEach(f =>
+						items.Where(i => Path.GetExtension(i.Name).CompareIgnoreCase(".dbf")).ForEach(f =>
 						{
 							var file = GetLocalPath(folder, f.Name);
 
