@@ -42,8 +42,8 @@ namespace Ecng.Trading.Algo.Latency
 		}
 
 		/// <summary>
-		/// Keeps a running total of order latencies; each order's first latency is stored and added
-		/// once.
+		/// Keeps a running total of order latencies; each order's latest latency is stored and only
+		/// its change is added.
 		/// </summary>
 		protected virtual void OnOrdersChanged(IEnumerable<Order> orders)
 		{
@@ -61,7 +61,10 @@ namespace Ecng.Trading.Algo.Latency
 						dict.Add(order, latency);
 					}
 					else
+					{
 						Latency += (latency - prev.Value);
+						dict[order] = latency;
+					}
 				}
 			});
 		}
