@@ -155,7 +155,7 @@ namespace Ecng.Trading.Algo.Storages
 			private bool IsEnabled(TraderStorageFilters filter)
 			{
 				// Contains tests a single flag of the combined Filter value.
-				return _monitor.Filter.Contains(filter);
+				return !_monitor.IsSuspended && _monitor.Filter.Contains(filter);
 			}
 		}
 
