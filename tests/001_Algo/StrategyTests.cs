@@ -100,6 +100,19 @@ namespace Tests.EraA
 			Assert.Equal((-150, 150), (sell.PositionManager.Position, buy.PositionManager.Position));
 		}
 
+		// J6: an opposite quote is moved by its delta toward the other side, so a buy goes above the best ask and fills.
+		[Fact]
+		public void OppositeQuotingMovesByDeltaTowardTheOtherSide()
+		{
+			var trader = Market.History(out var security, out var portfolio, i => 100);
+			var buy = new MarketQuotingStrategy(Market.NewOrder(security, portfolio, OrderDirections.Buy, 5), new Unit(), (Unit)1.0) { PriceType = MarketPriceTypes.Opposite };
+
+			Market.Run(trader, 10, (buy, portfolio, security));
+
+			Assert.Equal(102, buy.Orders.First().Price);
+			Assert.Equal(5, buy.PositionManager.Position);
+		}
+
 		private sealed class RefusingTrader : HistoryTestTrader
 		{
 			private int _registrations;

@@ -50,8 +50,8 @@ namespace Ecng.Trading.Algo.Strategies
 					var quotes = Security.GetFilteredQuotes(Order.Direction.Invert(), Order);
 
 					newPrice = Order.Direction == OrderDirections.Buy
-					           	? (Unit)quotes.Min(q => q.Price) - PriceDelta
-					           	: ((Unit)quotes.Max(q => q.Price) + PriceDelta);
+					           	? (Unit)quotes.Min(q => q.Price) + PriceDelta
+					           	: ((Unit)quotes.Max(q => q.Price) - PriceDelta);
 					break;
 				case MarketPriceTypes.Following:
 					// Following starts from the best price of the order's own side.
