@@ -216,6 +216,7 @@ internal sealed class MarketDepthSerializer : CandleStorage<Ecng.Trading.Busines
 			marketDepth = new Ecng.Trading.BusinessEntities.MarketDepth(GetSecurity(), quotes);
 			marketDepth.LastChangeTime = lastTime;
 			depths.Add(marketDepth);
+			middlePrice = (decimal) GetMiddlePrice(marketDepth);
 			if (i == batchEnd - 1)
 			{
 				AlignToByte(reader);
