@@ -461,7 +461,7 @@ internal sealed class MarketEmulator
 				Price = (double)((Unit)quote.Price + new Unit
 				{
 					Type = GetSettings().Slippage.Type,
-					Value = (decimal)RandomGen.GetDouble() * (GetSettings().Slippage.Value / 1.0m)
+					Value = (order.Direction == OrderDirections.Sell ? -1 : 1) * (decimal)RandomGen.GetDouble() * (GetSettings().Slippage.Value / 1.0m)
 				}),
 			}
 		};

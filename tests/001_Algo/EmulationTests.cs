@@ -62,6 +62,26 @@ namespace Tests.EraA
 			Assert.Empty(maker.MyTrades);
 		}
 
+		// J19: slippage makes a fill worse on either side: a buy above the ask, a sell below the bid.
+		[Fact]
+		public void SlippageWorsensFillsOnBothSides()
+		{
+			var trader = Market.History(out var security, out var portfolio, i => 100);
+			var fills = new List<MyTrade>();
+			trader.NewMyTrades += fills.AddRange;
+			trader.Reset(Market.Start);
+			trader.MarketEmulatorSettings.Slippage = (Unit)1.0;
+
+			foreach (var (direction, price) in new[] { (OrderDirections.Buy, 101.0), (OrderDirections.Sell, 100.0) })
+				trader.RegisterOrder(new Order { Security = security, Portfolio = portfolio, Direction = direction, Type = OrderTypes.Limit, Price = price, Volume = 1 });
+
+			trader.Goto(Market.Start.AddSeconds(1));
+			trader.Goto(Market.Start.AddSeconds(2));
+
+			Assert.InRange(fills.Single(t => t.Order.Direction == OrderDirections.Buy).Trade.Price, 101, 102);
+			Assert.InRange(fills.Single(t => t.Order.Direction == OrderDirections.Sell).Trade.Price, 99, 100);
+		}
+
 		// J19: a random rejection stops at the hidden message.
 		[Fact]
 		public void RejectionStopsAtHiddenString()
