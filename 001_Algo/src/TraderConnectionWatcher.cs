@@ -134,6 +134,7 @@ sealed class TraderConnectionWatcher : Disposable
 		// without end.
 		if (isConnectMon && GetReConnectionSettings().ConnectingAttemptCount != 0)
 		{
+			_connectingAttemptCount = 0;
 			_waitingConnected = true;
 			_connectionTimer = ThreadHelper.CreateTimer(GetReConnectionSettings().Interval, () =>
 			{
@@ -270,7 +271,7 @@ sealed class TraderConnectionWatcher : Disposable
 			{
 				// Restarts only a running export that has been silent for longer than the
 				// interval.
-				if (GetTrader().IsExportRunning && DateTime.Now - _currentTime > timeSpan)
+				if (GetTrader().IsExportRunning && DateTime.Now - _currentTime > GetReConnectionSettings().ExportTimeOutInterval)
 				{
 					_noDataNotify();
 					GetTrader().ReStartExport();
@@ -323,6 +324,7 @@ sealed class TraderConnectionWatcher : Disposable
 		StopMontoringExportData();
 		StopConnectionMonitoring();
 		StopReConnectionMonitoring();
+		StopMonitoring(false);
 
 		GetTrader().NewDataExported -= OnTraderNewDataExported;
 		GetTrader().ConnectionError -= OnConnectionError;

@@ -81,15 +81,17 @@ namespace Tests.EraA
 		private sealed class FlakyTrader : EmulationTestTrader
 		{
 			public int Attempts;
+			private readonly int[] _failing;
 
-			public FlakyTrader(Security security)
+			public FlakyTrader(Security security, params int[] failing)
 				: base(Market.Settings(security), new[] { new Portfolio { Name = "test" } })
 			{
+				_failing = failing;
 			}
 
 			protected override void OnConnect()
 			{
-				if (++Attempts == 1)
+				if (_failing.Contains(++Attempts))
 					RaiseConnectionError(new InvalidOperationException());
 				else
 					base.OnConnect();
@@ -100,7 +102,7 @@ namespace Tests.EraA
 		[Fact]
 		public void WatcherRetriesFailedConnect()
 		{
-			var trader = new FlakyTrader(Market.NewSecurity());
+			var trader = new FlakyTrader(Market.NewSecurity(), 1);
 			using var watcher = new TraderConnectionWatcher(trader, () => { }, e => { }, () => { });
 			watcher.GetReConnectionSettings().ConnectingAttemptCount = 3;
 			watcher.GetReConnectionSettings().Interval = TimeSpan.FromMilliseconds(50);
@@ -113,11 +115,33 @@ namespace Tests.EraA
 			Assert.Equal(2, trader.Attempts);
 		}
 
+		// J18: a later round of failed connects gets its own attempts, whatever the first round used.
+		[Fact]
+		public void WatcherRetriesAgainInALaterRound()
+		{
+			var trader = new FlakyTrader(Market.NewSecurity(), 1, 3, 4);
+			using var watcher = new TraderConnectionWatcher(trader, () => { }, e => { }, () => { });
+			watcher.GetReConnectionSettings().ConnectingAttemptCount = 1;
+			watcher.GetReConnectionSettings().Interval = TimeSpan.FromMilliseconds(50);
+
+			watcher.Connect2(() => { });
+			trader.Connect();
+			Assert.True(SpinWait.SpinUntil(() => trader.IsConnected, TimeSpan.FromSeconds(5)));
+			Thread.Sleep(200);
+			trader.Disconnect();
+
+			watcher.Connect2(() => { });
+			trader.Connect();
+
+			Assert.True(SpinWait.SpinUntil(() => trader.IsConnected, TimeSpan.FromSeconds(5)));
+			Assert.Equal(5, trader.Attempts);
+		}
+
 		// J18: a disconnect while a connect is watched leaves the trader unconnected, so a later error brings no reconnect.
 		[Fact]
 		public void WatcherDoesNotReconnectAfterDisconnectDuringConnect()
 		{
-			var trader = new FlakyTrader(Market.NewSecurity());
+			var trader = new FlakyTrader(Market.NewSecurity(), 1);
 			using var watcher = new TraderConnectionWatcher(trader, () => { }, e => { }, () => { });
 			watcher.GetReConnectionSettings().ReConnectingAttemptCount = 3;
 			watcher.GetReConnectionSettings().Interval = TimeSpan.FromMilliseconds(50);
