@@ -1,6 +1,7 @@
 namespace Ecng.Trading.Xaml
 {
 	using System;
+	using System.Windows;
 	using System.Windows.Threading;
 
 	using Ecng.Xaml;
@@ -45,9 +46,10 @@ namespace Ecng.Trading.Xaml
 
 		public override void WriteMessage(Strategy strategy, StrategyErrorStates state, string message)
 		{
-			// Runs on the dispatcher of the calling thread, so it must be called from a thread
-			// that owns the controls for them to be updated.
-			Dispatcher.CurrentDispatcher.GuiSync(() =>
+			// Runs on the dispatcher that owns the target controls, so it may be called from any thread.
+			var dispatcher = _control != null ? _control.Dispatcher : (_window != null ? _window.Dispatcher : Application.Current.Dispatcher);
+
+			dispatcher.GuiSync(() =>
 			{
 				var entry = new LogEntry { ErrorState = state, Message = message, Time = DateTime.Now, Strategy = strategy };
 
