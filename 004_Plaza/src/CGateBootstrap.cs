@@ -128,14 +128,16 @@ internal sealed partial class CGateBootstrap : Disposable, ITransactionConnector
 			// Must name the same file as the last Save in the matching branch above.
 			var cgateName = Is64Bit ? StringDecoder.DecodeString(-1919196821) : StringDecoder.DecodeString(-1919196992);
 
-			_cgate = new CGateApi(Path.Combine(path, cgateName));
+			var cgate = new CGateApi(Path.Combine(path, cgateName));
 
-			var envOpen = _cgate.EnvOpen();
+			var envOpen = cgate.EnvOpen();
 			// The environment parameters carry the main config path and the library path, which
 			// may still be null if SetLibraryPath was never called.
 			var envParams = StringDecoder.DecodeString(-1919196944).Put(settingsPath, GetLibraryPath());
 
 			PlazaErrorExtensions.ThrowIfError(envOpen.Invoke(envParams), LocalizedStrings.Str2771, new object[0]);
+
+			_cgate = cgate;
 		}
 
 		return _cgate;
@@ -559,7 +561,9 @@ internal sealed partial class CGateBootstrap : Disposable, ITransactionConnector
 
 		void IConnectionBase.Connect(string settings)
 		{
-			GetInstance().ListenerOpen().Invoke(_handle, settings);
+			var retVal = GetInstance().ListenerOpen().Invoke(_handle, settings);
+
+			PlazaErrorExtensions.ThrowIfError(retVal, LocalizedStrings.Str2786Params, new object[] { _name });
 		}
 
 		public void Start()
