@@ -14,7 +14,7 @@ using StockSharp.Plaza;
 static class ErrorMessages
 {
 	/// <summary>
-	/// The key is the category taken from bits 12-15 of the error code. The position of a string in
+	/// The key is the category taken from bits 12-16 of the error code. The position of a string in
 	/// its list is the detail code from bits 0-11. Order inside each list is the mapping itself:
 	/// inserting or removing an entry shifts the message of every later detail code in that
 	/// category. Gaps between keys are allowed, and codes whose category is not a key get the
@@ -458,9 +458,9 @@ static class ErrorMessages
 
 		// ErrorCode is a signed HRESULT, so failure codes are negative here.
 		var code = ex.ErrorCode;
-		// Only the low 16 bits count, so the sign and facility bits of the HRESULT are dropped.
-		// Example: 0x80041003 & 0xFFFF = 0x1003, which gives category 1 and detail 3.
-		var category = (code & 0xFFFF) >> 12;
+		// Only the low 17 bits count, so the sign and upper facility bits of the HRESULT are dropped.
+		// Example: 0x80041003 & 0x1FFFF = 0x1003, which gives category 1 and detail 3.
+		var category = (code & 0x1FFFF) >> 12;
 		// Detail is masked to 12 bits, so it is never negative. Only the upper bound needs
 		// checking below.
 		var detail = code & 0xFFF;
