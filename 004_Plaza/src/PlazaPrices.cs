@@ -135,7 +135,7 @@ internal struct TimerSlot
 	public IntPtr Pointer;
 }
 
-[StructLayout(LayoutKind.Explicit, Size = 4)]
+[StructLayout(LayoutKind.Explicit, Size = 8)]
 internal struct TickValue
 {
 	[FieldOffset(0)]
@@ -214,7 +214,7 @@ internal unsafe struct QuoteRecord
 	public PackedTimestamp Extension;
 }
 
-[StructLayout(LayoutKind.Explicit, Size = 12)]
+[StructLayout(LayoutKind.Explicit, Size = 16)]
 internal struct SequenceRecord
 {
 	[FieldOffset(0)]
