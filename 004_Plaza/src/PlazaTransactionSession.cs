@@ -76,7 +76,7 @@ internal sealed class PlazaTransactionSession : Disposable, ITransactionFeed
 
 				oldTransaction = _transactions.TryGetValue(transactionResult.TransactionId);
 				// Replies for ids not submitted through this session are dropped silently.
-				if (oldTransaction == null)
+				if (oldTransaction == null || !_transactions.Remove(transactionResult.TransactionId))
 					return;
 
 				answerTransaction = new Transaction();
@@ -125,7 +125,7 @@ internal sealed class PlazaTransactionSession : Disposable, ITransactionFeed
 				var timeout = (TimeoutMessage)message;
 
 				oldTransaction = _transactions.TryGetValue(timeout.TransactionId);
-				if (oldTransaction == null)
+				if (oldTransaction == null || !_transactions.Remove(timeout.TransactionId))
 					return;
 
 				answerTransaction = new Transaction();
