@@ -230,6 +230,19 @@ namespace StockSharp.Plaza.Metadata
 
 			column.SetIndex(index);
 
+			switch (column.Name)
+			{
+				case PlazaTable.ReplID:
+					SetReplId(column);
+					break;
+				case PlazaTable.ReplRev:
+					SetReplRev(column);
+					break;
+				case PlazaTable.ReplAct:
+					SetReplAct(column);
+					break;
+			}
+
 			return base.OnInserting(index, column);
 		}
 
