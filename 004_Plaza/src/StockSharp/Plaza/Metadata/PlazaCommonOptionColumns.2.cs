@@ -12,7 +12,7 @@ namespace StockSharp.Plaza.Metadata
         public readonly PlazaColumn IsinIsSpec;
         
         internal PlazaCommonOptionColumns()
-            : base(PlazaTable.CommonFuture)
+            : base(PlazaTable.CommonOption)
         {
             IsinIsSpec = new PlazaColumn(this.GetTableName(), "isin_id_is_spec", typeof(bool), false);
         }
