@@ -176,7 +176,7 @@ namespace StockSharp.Plaza.Metadata
 			IsinId = new PlazaColumn(base.Name, "isin_id", typeof(int), true);
 			ShortIsin = new PlazaColumn(base.Name, "short_isin", typeof(string), true);
 			Isin = new PlazaColumn(base.Name, "isin", typeof(string), true);
-			Name = new PlazaColumn(base.Name, "name_bsafi", typeof(decimal), true);
+			Name = new PlazaColumn(base.Name, "name_bsafi", typeof(string), true);
 			InstTerm = new PlazaColumn(base.Name, "inst_term", typeof(int), true);
 			CodeVcb = new PlazaColumn(base.Name, "code_vcb", typeof(string), true);
 
