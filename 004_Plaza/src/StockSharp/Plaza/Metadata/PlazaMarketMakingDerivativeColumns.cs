@@ -158,7 +158,7 @@ namespace StockSharp.Plaza.Metadata
 			FillMin = new PlazaColumn(Name, "fillmin_perc", typeof(decimal), true);
 			FillPartial = new PlazaColumn(Name, "execpart_rule", typeof(decimal), true);
 			FillTotal = new PlazaColumn(Name, "execfull_rule", typeof(decimal), true);
-			IsFillMin = new PlazaColumn(Name, "fillmin_percsign", typeof(bool), true);
+			IsFillMin = new PlazaColumn(Name, "fillmin_perc_sign", typeof(bool), true);
 			IsFillPartial = new PlazaColumn(Name, "execpart_rule_sign", typeof(bool), true);
 			IsFillTotal = new PlazaColumn(Name, "execfull_rule_sign", typeof(bool), true);
 		}
