@@ -250,13 +250,13 @@ namespace StockSharp.Plaza.Metadata
 			// Each column gets the table name, the exchange column name, the CLR type its value is
 			// read as, and a flag. Changing the type changes how every reader of this column
 			// converts the value.
-			SecCode = new PlazaColumn(GetTableName(), "SECCODE", typeof(Decimal), true);
+			SecCode = new PlazaColumn(GetTableName(), "SECCODE", typeof(string), true);
 
-			SecName = new PlazaColumn(GetTableName(), "SECNAME", typeof(PlazaDecimal), true);
+			SecName = new PlazaColumn(GetTableName(), "SECNAME", typeof(string), true);
 
 			Remarks = new PlazaColumn(GetTableName(), "REMARKS", typeof(PlazaBit), false);
 
-			ShortName = new PlazaColumn(GetTableName(), "SECSHORTNAME", typeof(Int64), true);
+			ShortName = new PlazaColumn(GetTableName(), "SECSHORTNAME", typeof(string), true);
 
 			Status = new PlazaColumn(GetTableName(), "STATUS", typeof(string), true);
 
@@ -316,11 +316,11 @@ namespace StockSharp.Plaza.Metadata
 
 			QuoteBasis = new PlazaColumn(GetTableName(), "QUOTEBASIS", typeof(string), false);
 
-			Isin = new PlazaColumn(GetTableName(), "ISIN", typeof(Decimal), false);
+			Isin = new PlazaColumn(GetTableName(), "ISIN", typeof(string), false);
 
-			LatName = new PlazaColumn(GetTableName(), "LATNAME", typeof(PlazaDecimal), false);
+			LatName = new PlazaColumn(GetTableName(), "LATNAME", typeof(string), false);
 
-			RegNumber = new PlazaColumn(GetTableName(), "REGNUMBER", typeof(PlazaDecimal), false);
+			RegNumber = new PlazaColumn(GetTableName(), "REGNUMBER", typeof(string), false);
 
 			PrevLegalClosePrice = new PlazaColumn(GetTableName(), "PREVLEGALCLOSEPRICE", typeof(PlazaDouble), false);
 
