@@ -38,9 +38,9 @@ namespace StockSharp.Plaza.Metadata
 		internal PlazaMcxSettleCodesColumns(string rs) 
 			: base(rs)
 		{
-			SettleCode = new PlazaColumn(GetTableName(), "SETTLECODE", typeof(Decimal), true);
+			SettleCode = new PlazaColumn(GetTableName(), "SETTLECODE", typeof(string), true);
 
-			Description = new PlazaColumn(GetTableName(), "DESCRIPTION", typeof(PlazaDecimal), true);
+			Description = new PlazaColumn(GetTableName(), "DESCRIPTION", typeof(string), true);
 
 			SettleDate = new PlazaColumn(GetTableName(), "SETTLEDATE", typeof(DateTime), true);
 
