@@ -65,9 +65,8 @@ namespace StockSharp.Plaza.Metadata
 
 			Status = new PlazaColumn(GetTableName(), "STATUS", typeof(string), true);
 
-			// SecCode is read as Decimal, the same type as SecCode in the securities and trades
-			// tables.
-			SecCode = new PlazaColumn(GetTableName(), "SECCODE", typeof(Decimal), true);
+			// SecCode is read as string, since instrument codes may be alphabetic.
+			SecCode = new PlazaColumn(GetTableName(), "SECCODE", typeof(string), true);
 
 			MarketId = new PlazaColumn(GetTableName(), "MARKETID", typeof(string), true);
 
