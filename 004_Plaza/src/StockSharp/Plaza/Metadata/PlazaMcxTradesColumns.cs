@@ -87,7 +87,7 @@ namespace StockSharp.Plaza.Metadata
 
 			SecBoard = new PlazaColumn(GetTableName(), "SECBOARD", typeof(string), true);
 
-			SecCode = new PlazaColumn(GetTableName(), "SECCODE", typeof(Decimal), true);
+			SecCode = new PlazaColumn(GetTableName(), "SECCODE", typeof(string), true);
 
 			Price = new PlazaColumn(GetTableName(), "PRICE", typeof(PlazaDouble), true);
 
@@ -101,7 +101,7 @@ namespace StockSharp.Plaza.Metadata
 
 			// SettleCode uses the same type as the column of the same name in the settlement codes
 			// table, so the two can be matched directly.
-			SettleCode = new PlazaColumn(GetTableName(), "SETTLECODE", typeof(Decimal), false);
+			SettleCode = new PlazaColumn(GetTableName(), "SETTLECODE", typeof(string), false);
 
 			Microseconds = new PlazaColumn(GetTableName(), "MICROSECONDS", typeof(Int32), true);
 
