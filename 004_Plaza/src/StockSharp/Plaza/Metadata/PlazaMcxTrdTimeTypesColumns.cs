@@ -28,7 +28,7 @@ namespace StockSharp.Plaza.Metadata
 		{
 			Type = new PlazaColumn(GetTableName(), "TYPE", typeof(string), true);
 
-			Description = new PlazaColumn(GetTableName(), "DESCRIPTION", typeof(PlazaDecimal), true);
+			Description = new PlazaColumn(GetTableName(), "DESCRIPTION", typeof(string), true);
 
 		}
 	}
