@@ -187,7 +187,7 @@ namespace StockSharp.Plaza.Metadata
 
 			SellExternalId = new PlazaColumn(GetTableName(), "SELLEXTERNALID", typeof(Int32), true);
 
-			SellComment = new PlazaColumn(GetTableName(), "SELLCOMMENT", typeof(PlazaDecimal), true);
+			SellComment = new PlazaColumn(GetTableName(), "SELLCOMMENT", typeof(string), true);
 
 			// The trust, hedge and no-system flags are all read as bool.
 			SellTrust = new PlazaColumn(GetTableName(), "SELLTRUST", typeof(bool), true);
@@ -198,7 +198,7 @@ namespace StockSharp.Plaza.Metadata
 
 			BuyExternalId = new PlazaColumn(GetTableName(), "BUYEXTERNALID", typeof(Int32), true);
 
-			BuyComment = new PlazaColumn(GetTableName(), "BUYCOMMENT", typeof(PlazaDecimal), true);
+			BuyComment = new PlazaColumn(GetTableName(), "BUYCOMMENT", typeof(string), true);
 
 			BuyTrust = new PlazaColumn(GetTableName(), "BUYTRUST", typeof(bool), true);
 
