@@ -29,13 +29,6 @@ namespace StockSharp.Plaza.Metadata
 	}
 
 	/// <summary>
-	/// Десятичное число с 4 знаками (тип колонки).
-	/// </summary>
-	public sealed class PlazaDecimal4
-	{
-	}
-
-	/// <summary>
 	/// Бит (тип колонки).
 	/// </summary>
 	public sealed class PlazaBit

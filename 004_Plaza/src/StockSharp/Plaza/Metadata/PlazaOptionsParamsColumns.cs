@@ -67,13 +67,11 @@ namespace StockSharp.Plaza.Metadata
 		/// </summary>
 		internal PlazaOptionsParamsColumns() : base(@"options_params")
 		{
-			// Isin and IsinBase are read as PlazaDecimal4, a type used nowhere else in these
-			// tables.
-			Isin = new PlazaColumn(GetTableName(), "ISIN", typeof(PlazaDecimal4), true);
+			Isin = new PlazaColumn(GetTableName(), "ISIN", typeof(string), true);
 
 			IsinId = new PlazaColumn(GetTableName(), "ISINID", typeof(Int32), true);
 
-			IsinBase = new PlazaColumn(GetTableName(), "ISINBASE", typeof(PlazaDecimal4), true);
+			IsinBase = new PlazaColumn(GetTableName(), "ISINBASE", typeof(string), true);
 
 			Strike = new PlazaColumn(GetTableName(), "STRIKE", typeof(PlazaDecimal), true);
 
