@@ -83,7 +83,7 @@ namespace StockSharp.Plaza.Metadata
 			// ClientCode, ExtId and DateOrderExpiration are created with the flag set to true.
 			ClientCode = new PlazaColumn(GetTableName(), "CLIENTCODE", typeof(char), true);
 
-			Comment = new PlazaColumn(GetTableName(), "COMMENT", typeof(PlazaDecimal), true);
+			Comment = new PlazaColumn(GetTableName(), "COMMENT", typeof(char), true);
 
 			// Hedge and Trust are read as bool and created with the false flag.
 			Hedge = new PlazaColumn(GetTableName(), "HEDGE", typeof(bool), false);
@@ -92,7 +92,7 @@ namespace StockSharp.Plaza.Metadata
 
 			ExtId = new PlazaColumn(GetTableName(), "EXTID", typeof(Int32), true);
 
-			LoginFrom = new PlazaColumn(GetTableName(), "LOGINFROM", typeof(PlazaDecimal), false);
+			LoginFrom = new PlazaColumn(GetTableName(), "LOGINFROM", typeof(char), false);
 
 			BrokerTo = new PlazaColumn(GetTableName(), "BROKERTO", typeof(char), false);
 
