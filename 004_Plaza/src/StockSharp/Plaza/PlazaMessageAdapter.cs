@@ -702,14 +702,15 @@ namespace StockSharp.Plaza
 				_createTradesFromOrdersLog = value;
 
 				// Enabling adds the anonymous orders log and drops both trade tables. Disabling
-				// removes only the orders log and does not restore the trade tables.
+				// removes only the orders log, unless depth building still uses it, and does not
+				// restore the trade tables.
 				if (value)
 				{
 					Tables.Add(TableRegistry.AnonymousOrdersLog);
 					Tables.Remove(TableRegistry.TradeFuture);
 					Tables.Remove(TableRegistry.TradeOption);
 				}
-				else
+				else if (!_createDepthFromOrdersLog)
 				{
 					Tables.Remove(TableRegistry.AnonymousOrdersLog);
 				}
@@ -741,7 +742,7 @@ namespace StockSharp.Plaza
 					DefaultFutureDepthTable = null;
 					DefaultOptionDepthTable = null;
 				}
-				else
+				else if (!_createTradesFromOrdersLog)
 				{
 					Tables.Remove(TableRegistry.AnonymousOrdersLog);
 				}
