@@ -472,7 +472,7 @@ namespace StockSharp.Plaza
 		/// <returns>Транзакция.</returns>
 		public Transaction CreateChangeMoneyLimit()
 		{
-			return CreateTransaction("FutAddOrder");
+			return CreateTransaction("FutAddLimit");
 		}
 
 		/// <summary>
