@@ -271,8 +271,8 @@ namespace StockSharp.Plaza
 
 		private void OnMessageDispatcherAsyncSendEvent(IGatewayMessage message, uint errorCode, long transactionId)
 		{
-			// Single throws if the id has no entry or more than one.
-			var transaction = GetTransactions(transactionId).Single();
+			// First throws if the id has no entry. The request is registered before any answer, so it comes first.
+			var transaction = GetTransactions(transactionId).First();
 
 			// A nonzero code means the send itself failed, so no answer is handled.
 			if (errorCode != 0)
