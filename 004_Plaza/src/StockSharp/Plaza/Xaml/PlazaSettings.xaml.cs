@@ -104,12 +104,17 @@ namespace StockSharp.Plaza.Xaml
 			var t = (PlazaTrader)trader;
 			t.Address = Address;
 
-			// Credentials are written only with authorization on. Otherwise the trader keeps its
-			// previous login and password.
+			// Credentials are written only with authorization on. Otherwise the trader's login and
+			// password are cleared.
 			if (IsAutorization)
 			{
 				t.Login = Login;
 				t.Password = Password;
+			}
+			else
+			{
+				t.Login = string.Empty;
+				t.Password = string.Empty;
 			}
 
 			t.AppName = AppName;
