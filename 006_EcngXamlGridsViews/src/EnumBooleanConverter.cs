@@ -27,8 +27,8 @@ namespace Ecng.Xaml.Grids.Views
 		object IValueConverter.ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
 		{
 			var param = parameter as string;
-			// ConvertBack ignores value, so unchecking still yields the option.
-			return param == null ? DependencyProperty.UnsetValue : Enum.Parse(targetType, param);
+			// Unchecking leaves the source as it is; checking yields the option.
+			return param == null ? DependencyProperty.UnsetValue : Equals(value, false) ? Binding.DoNothing : Enum.Parse(targetType, param);
 		}
 	}
 }
