@@ -66,8 +66,8 @@ namespace TestBag01
 		}
 		private void button_Click(object sender, RoutedEventArgs e)
 		{
-			// The lookup uses the exact Id "RIH7@FORTS", and a null result falls through to the
-			// strategy with no Security.
+			// The lookup uses the exact Id "RIH7@FORTS", and a null result returns before the
+			// strategy is built.
 			_ri = this._trader.Securities.FirstOrDefault(security => security.Id == "RIH7@FORTS");
 			if (this._ri != null)
 			{
@@ -78,6 +78,7 @@ namespace TestBag01
 			else
 			{
 				Console.WriteLine("Инструмент не найден");
+				return;
 			}
 
 
