@@ -94,10 +94,15 @@ namespace TestBag02
 
         private void btStartStrategy_Click(object sender, RoutedEventArgs e)
         {
+            if (_portfolio == null || _security == null)
+            {
+                Console.WriteLine("Портфель или инструмент ещё не получены");
+                return;
+            }
             try
             {
-                // Portfolio and Security are whatever has arrived so far and may still be null if
-                // the button is pressed too early.
+                // Portfolio and Security are whatever has arrived so far; both are known to be set
+                // at this point.
                 _strategy = new Strategy03
                 {
                     Connector = _connector,
