@@ -181,6 +181,12 @@ namespace TestBag02
             // отменяем активные заявки
             CancelActiveOrders();
 
+            Connector.NewTrades -= Connector_NewTrades;
+
+            Connector.ValuesChanged -= Connector_ValuesChanged;
+
+            Connector.NewMyTrades -= Connector_NewMyTrades;
+
             // закрываем позиции по инструменту
             this.ClosePosition();
 
