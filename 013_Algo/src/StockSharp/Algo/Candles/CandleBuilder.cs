@@ -184,19 +184,22 @@ namespace StockSharp.Algo.Candles
 			if (token == null)
 				throw new ArgumentNullException(nameof(token));
 
-			// Only a registered token can be removed; an unknown token raises ArgumentException.
-			if (!_tokenSource.RemoveByValue(token))
-				throw new ArgumentException(LocalizedStrings.Str2156, nameof(token));
-
-			var secTokens = _sourcesEx[token.Security];
-			secTokens.Remove(token);
-
-			// Sources stop delivering an instrument's data only when its last token is removed.
-			if (secTokens.Count == 0)
+			lock (_syncRoot)
 			{
-				_sourcesEx.Remove(token.Security);
+				// Only a registered token can be removed; an unknown token raises ArgumentException.
+				if (!_tokenSource.RemoveByValue(token))
+					throw new ArgumentException(LocalizedStrings.Str2156, nameof(token));
 
-				Sources.SyncDo(d => d.ForEach(s => s.UnRegister(token.Security)));
+				var secTokens = _sourcesEx[token.Security];
+				secTokens.Remove(token);
+
+				// Sources stop delivering an instrument's data only when its last token is removed.
+				if (secTokens.Count == 0)
+				{
+					_sourcesEx.Remove(token.Security);
+
+					Sources.SyncDo(d => d.ForEach(s => s.UnRegister(token.Security)));
+				}
 			}
 		}
 
