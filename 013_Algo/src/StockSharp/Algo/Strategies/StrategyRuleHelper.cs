@@ -1752,7 +1752,7 @@ namespace StockSharp.Algo.Strategies
 					{
 						// Only the rule's own security (or a basket's inner ones) is judged, by its
 						// LastTrade.
-						if (!_isOk(security.LastTrade))
+						if (security.LastTrade == null || !_isOk(security.LastTrade))
 							continue;
 
 						return security.LastTrade;
@@ -2379,6 +2379,8 @@ namespace StockSharp.Algo.Strategies
 
 			protected override void DisposeManaged()
 			{
+				((System.ComponentModel.INotifyPropertyChanged) Order).PropertyChanged -= OnOrderPropertyChanged;
+
 				// Unsubscribes only when a trader is present, mirroring the condition under which
 				// SubscribeTrader runs.
 				if (Order.Trader != null)
