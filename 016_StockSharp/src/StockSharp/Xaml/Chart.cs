@@ -606,6 +606,11 @@ namespace StockSharp.Xaml
 					NativeArea.AxisX.ScaleView.Scroll(ScrollType.Last);
 			}
 
+			public void RemoveAllSeries()
+			{
+				_elements.ToArray().ForEach(RemoveSeries);
+			}
+
 			public void UpdateYMinMax()
 			{
 				double? maxY;
@@ -986,6 +991,7 @@ namespace StockSharp.Xaml
 
 			private void RemoveArea(ChartArea item)
 			{
+				_info[item].RemoveAllSeries();
 				_chart.MsChart.ChartAreas.Remove(_info[item].NativeArea);
 				_info.Remove(item);
 			}
