@@ -26,6 +26,14 @@ namespace StockSharp.Xaml
 		public event Action<IMarketDataDrive, bool> Changed;
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="DriveComboBox"/>.
+		/// </summary>
+		public DriveComboBox()
+		{
+			EditValueChanged += (s, e) => SetCurrentValue(SelectedDriveProperty, SelectedItem as IMarketDataDrive);
+		}
+
+		/// <summary>
 		/// To create editor settings.
 		/// </summary>
 		/// <returns>Editor settings.</returns>
@@ -62,7 +70,7 @@ namespace StockSharp.Xaml
 
 			// The property is written back through SelectedItem, keeping the dependency property
 			// and the combo box selection in step.
-			comboBox.SelectedDrive = newValue;
+			comboBox.SelectedItem = newValue;
 		}
 
 		/// <summary>
@@ -70,10 +78,9 @@ namespace StockSharp.Xaml
 		/// </summary>
 		public IMarketDataDrive SelectedDrive
 		{
-			// The getter reads SelectedItem, not the dependency property, so it can differ from
-			// the bound value until the change callback runs.
-			get => (IMarketDataDrive)SelectedItem;
-			set => SelectedItem = value;
+			// The value is kept in the dependency property, which follows the combo box selection.
+			get => (IMarketDataDrive)GetValue(SelectedDriveProperty);
+			set => SetValue(SelectedDriveProperty, value);
 		}
 	}
 }
