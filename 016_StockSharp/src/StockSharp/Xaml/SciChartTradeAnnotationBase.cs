@@ -25,7 +25,7 @@ namespace StockSharp.Xaml
 
 		public string BuySell
 		{
-			get { return _trade.Trade.OrderDirection.ToString(); }
+			get { return _trade.Order.Direction.ToString(); }
 		}
 
 		public string Quantity
