@@ -466,15 +466,14 @@ internal static class ComErrorMessages
     if (exception == null)
       throw new ArgumentNullException(ResourceStrings.DecodeString(1600587041));
     int errorCode = exception.ErrorCode;
-    // Only the low 16 bits of the error code are used. Bits 12 to 15 pick the category and bits 0
-    // to 11 pick the message within it, so any high bits, including the sign bit of a failure
-    // HRESULT, are ignored. For example, 0x00003005 gives category (0x3005 & 0xFFFF) >> 12 = 3 and
+    // Only the low 17 bits of the error code are used. Bits 12 to 16 pick the category and bits 0
+    // to 11 pick the message within it, so any higher bits, including the sign bit of a failure
+    // HRESULT, are ignored. For example, 0x00003005 gives category (0x3005 & 0x1FFFF) >> 12 = 3 and
     // code 5.
-    int facility = (errorCode & 65535) >> 12;
+    int facility = (errorCode & 131071) >> 12;
     // The code is in the range 0 to 4095, so it can never be negative and index the list from
     // below.
     int code = errorCode & 4095;
-    // Categories run from 0 to 15 after the shift, so the table can never hold keys 18 to 21.
     // Category 17 and any other category with no entry fall through to the generic text with the
     // raw code.
     if (messagesByFacility.ContainsKey(facility))
