@@ -14,7 +14,7 @@ namespace Tests.EraA
 
 	public class BackTestTests
 	{
-		// J2: a strategy back-tested on generated ticks and books.
+		// A strategy back-tested on generated ticks and books.
 		[Fact]
 		public void QuotingBuysOnGeneratedData()
 		{
@@ -31,7 +31,7 @@ namespace Tests.EraA
 			Assert.NotEqual(0, security.LastTrade.Price);
 		}
 
-		// J1: a strategy back-tested on stored ticks and books; a second run over the same storage gives the same fills and the storage stays as it was.
+		// A strategy back-tested on stored ticks and books; a second run over the same storage gives the same fills and the storage stays as it was.
 		[Fact]
 		public void QuotingSellsOnStoredHistory()
 		{
@@ -59,7 +59,7 @@ namespace Tests.EraA
 			Assert.All(storage.LoadMarketDepths(security, Market.Start, Market.Start.AddSeconds(120)).SelectMany(d => d), q => Assert.Equal(100, q.Volume));
 		}
 
-		// J10, and J1 with the file storage: ticks and books stop at the hidden file names; a back-test step reports it.
+		// Ticks and books in the file storage, and a back-test over it, stop at the hidden file names; a back-test step reports it.
 		[Fact]
 		public void FileStorageStopsAtHiddenStrings()
 		{

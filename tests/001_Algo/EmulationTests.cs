@@ -13,7 +13,7 @@ namespace Tests.EraA
 
 	public class EmulationTests
 	{
-		// J3, J19: paper trading fills an order against the inner trader's live book.
+		// Paper trading fills an order against the inner trader's live book.
 		[Fact]
 		public void PaperTradingFillsAgainstLiveBook()
 		{
@@ -33,7 +33,7 @@ namespace Tests.EraA
 			Assert.Empty(inner.Orders);
 		}
 
-		// J3: strategies on paper: a taking order is sent once and filled with its own volume; a resting one is cancelled when the manager stops.
+		// Strategies on paper: a taking order is sent once and filled with its own volume; a resting one is cancelled when the manager stops.
 		[Fact]
 		public void PaperQuotingSendsOnceAndCancelsOnStop()
 		{
@@ -62,7 +62,7 @@ namespace Tests.EraA
 			Assert.Empty(maker.MyTrades);
 		}
 
-		// J19: slippage makes a fill worse on either side: a buy above the ask, a sell below the bid.
+		// Slippage makes a fill worse on either side: a buy above the ask, a sell below the bid.
 		[Fact]
 		public void SlippageWorsensFillsOnBothSides()
 		{
@@ -82,7 +82,7 @@ namespace Tests.EraA
 			Assert.InRange(fills.Single(t => t.Order.Direction == OrderDirections.Sell).Trade.Price, 99, 100);
 		}
 
-		// J19: a random rejection stops at the hidden message.
+		// A random rejection stops at the hidden message.
 		[Fact]
 		public void RejectionStopsAtHiddenString()
 		{
@@ -92,7 +92,7 @@ namespace Tests.EraA
 			Market.IsHiddenStringStop(Record.Exception(() => paper.RegisterOrder(new Order { Security = security, Portfolio = portfolio, Price = 100, Volume = 1 })));
 		}
 
-		// J19: a book with one side empty stops at the hidden message, reported by the step.
+		// A book with one side empty stops at the hidden message, reported by the step.
 		[Fact]
 		public void OneSidedBookStopsAtHiddenString()
 		{

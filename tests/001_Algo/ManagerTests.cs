@@ -25,7 +25,7 @@ namespace Tests.EraA
 			return order;
 		}
 
-		// J13: a round trip through the back-test trader, measured by the trader's managers.
+		// A round trip through the back-test trader, measured by the trader's managers.
 		[Fact]
 		public void ManagersMeasureRoundTrip()
 		{
@@ -52,7 +52,7 @@ namespace Tests.EraA
 			Assert.Equal(TimeSpan.FromSeconds(2), latency.Latency);
 		}
 
-		// J16: time-frame candles built from the trader's ticks, for each of two series of the security.
+		// Time-frame candles built from the trader's ticks, for each of two series of the security.
 		[Fact]
 		public void CandlesFromTicks()
 		{
@@ -98,7 +98,7 @@ namespace Tests.EraA
 			}
 		}
 
-		// J18: the watcher retries a connection that failed until the trader is connected.
+		// The watcher retries a connection that failed until the trader is connected.
 		[Fact]
 		public void WatcherRetriesFailedConnect()
 		{
@@ -115,7 +115,7 @@ namespace Tests.EraA
 			Assert.Equal(2, trader.Attempts);
 		}
 
-		// J18: a later round of failed connects gets its own attempts, whatever the first round used.
+		// A later round of failed connects gets its own attempts, whatever the first round used.
 		[Fact]
 		public void WatcherRetriesAgainInALaterRound()
 		{
@@ -137,7 +137,7 @@ namespace Tests.EraA
 			Assert.Equal(5, trader.Attempts);
 		}
 
-		// J18: a disconnect while a connect is watched leaves the trader unconnected, so a later error brings no reconnect.
+		// A disconnect while a connect is watched leaves the trader unconnected, so a later error brings no reconnect.
 		[Fact]
 		public void WatcherDoesNotReconnectAfterDisconnectDuringConnect()
 		{

@@ -16,7 +16,7 @@ namespace Tests.EraA
 
 	using Xunit;
 
-	// J17: FORTS deals of a day from an FTP server (the stand-in, on a free loopback port).
+	// FORTS deals of a day from an FTP server (the stand-in, on a free loopback port).
 	public class RtsHistorySourceTests : IDisposable
 	{
 		private static readonly DateTime _day = new(2024, 3, 5);

@@ -21,7 +21,7 @@ namespace Tests.EraA
 			protected override StrategyProcessResults OnProcess() => StrategyProcessResults.Continue;
 		}
 
-		// J6: a buy quoted at the best bid follows a rising bid and is cancelled at the end.
+		// A buy quoted at the best bid follows a rising bid and is cancelled at the end.
 		[Fact]
 		public void QuotingFollowsBestBid()
 		{
@@ -37,7 +37,7 @@ namespace Tests.EraA
 			Assert.Equal(0, strategy.PositionManager.Position);
 		}
 
-		// J6: past the re-registration limit the strategy stops.
+		// Past the re-registration limit the strategy stops.
 		[Fact]
 		public void QuotingStopsAtReRegisterLimit()
 		{
@@ -49,7 +49,7 @@ namespace Tests.EraA
 			Assert.Equal(3, strategy.Orders.Count());
 		}
 
-		// J7, J8: a rule buys when the price passes 101; the fill is protected and the take-profit sells it back, ending its stop-loss before the price falls to it.
+		// A rule buys when the price passes 101; the fill is protected and the take-profit sells it back, ending its stop-loss before the price falls to it.
 		[Fact]
 		public void RuleBuysAndTakeProfitSells()
 		{
@@ -68,7 +68,7 @@ namespace Tests.EraA
 			Assert.Equal(0, strategy.PositionManager.Position);
 		}
 
-		// J7: a "less" price condition sits below the price; two orders filled in one paper pass both report new trades.
+		// A "less" price condition sits below the price; two orders filled in one paper pass both report new trades.
 		[Fact]
 		public void ConditionsFollowLessPriceAndEveryFilledOrder()
 		{
@@ -87,7 +87,7 @@ namespace Tests.EraA
 			Assert.All(newTrades, n => Assert.True(n()));
 		}
 
-		// J6: a quoting order bigger than the book, with Volume as large, ends at its own volume on either side.
+		// A quoting order bigger than the book, with Volume as large, ends at its own volume on either side.
 		[Fact]
 		public void QuotingEndsAtOrderVolumeOnBothSides()
 		{
@@ -100,7 +100,7 @@ namespace Tests.EraA
 			Assert.Equal((-150, 150), (sell.PositionManager.Position, buy.PositionManager.Position));
 		}
 
-		// J6: an opposite quote is moved by its delta toward the other side, so a buy goes above the best ask and fills.
+		// An opposite quote is moved by its delta toward the other side, so a buy goes above the best ask and fills.
 		[Fact]
 		public void OppositeQuotingMovesByDeltaTowardTheOtherSide()
 		{
@@ -131,7 +131,7 @@ namespace Tests.EraA
 			}
 		}
 
-		// J6: after a refused replacement, the fresh order is for what is left, so the quoting order still ends at its own volume.
+		// After a refused replacement, the fresh order is for what is left, so the quoting order still ends at its own volume.
 		[Fact]
 		public void QuotingAfterRefusedReplacementEndsAtOrderVolume()
 		{
@@ -145,7 +145,7 @@ namespace Tests.EraA
 			Assert.Equal((150, 0), (buy.PositionManager.Position, buy.LeftPosition));
 		}
 
-		// J8: a trailing stop-loss follows the price up before it fires and exits on the way back, two below the top.
+		// A trailing stop-loss follows the price up before it fires and exits on the way back, two below the top.
 		[Fact]
 		public void TrailingStopFollowsPriceBeforeItFires()
 		{
@@ -159,7 +159,7 @@ namespace Tests.EraA
 			Assert.Equal(108, Assert.Single(stop.MyTrades).Trade.Price);
 		}
 
-		// J8: a batch started with no children is refused through its log and the run goes on; a child added before the batch was registered trades with the batch's trader, portfolio and security.
+		// A batch started with no children is refused through its log and the run goes on; a child added before the batch was registered trades with the batch's trader, portfolio and security.
 		[Fact]
 		public void BatchRefusedWithoutChildrenAndChildInherits()
 		{
@@ -177,7 +177,7 @@ namespace Tests.EraA
 			Assert.Equal(5, batch.PositionManager.Position);
 		}
 
-		// J8: a rule opens a position with a market child strategy.
+		// A rule opens a position with a market child strategy.
 		[Fact]
 		public void RuleOpensPosition()
 		{
@@ -190,7 +190,7 @@ namespace Tests.EraA
 			Assert.Equal(3, strategy.PositionManager.Position);
 		}
 
-		// J5, J9: saving a strategy set and naming a time frame stop at the hidden strings.
+		// Saving a strategy set and naming a time frame stop at the hidden strings.
 		[Fact]
 		public void SaveAndTimeFrameStopAtHiddenStrings()
 		{
