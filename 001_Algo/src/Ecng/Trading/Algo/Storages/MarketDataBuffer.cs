@@ -33,12 +33,12 @@ namespace Ecng.Trading.Algo.Storages
 		/// Returns nothing until the buffer holds more than count entries; then it returns
 		/// everything and clears the buffer.
 		/// </summary>
-		public MultiDictionary<Security, TMarketData> Get(int сount)
+		public MultiDictionary<Security, TMarketData> Get(int count)
 		{
 			var result = new MultiDictionary<Security, TMarketData>(false);
 
 			// если буфер больше заданного размера, то отдаем его
-			if (_data.Count > сount)
+			if (_data.Count > count)
 				result.AddRange(_data.SyncGet(d =>
 				{
 					// Copying and clearing inside one lock prevents adds between them from being
