@@ -8,7 +8,7 @@ namespace Ecng.Trading.Algo.Testing
 {
 	public abstract class TradeGenerator : MarketDataGenerator<Trade, MarketDataGeneratorSettings>
 	{
-		private readonly IdGenerator bio;
+		private readonly IdGenerator _idGenerator;
 
 		protected TradeGenerator(IdGenerator idGenerator)
 			: this(idGenerator, new MarketDataGeneratorSettings())
@@ -21,7 +21,7 @@ namespace Ecng.Trading.Algo.Testing
 			if (idGenerator == null)
 				throw new ArgumentNullException("idGenerator");
 
-			bio = idGenerator;
+			_idGenerator = idGenerator;
 		}
 
 		public virtual Trade Generate(Security security, DateTime time, IEnumerable<Trade> trades)
@@ -32,7 +32,7 @@ namespace Ecng.Trading.Algo.Testing
 			Trade trade = new Trade
 			{
 				Security = security,
-				Id = bio.Next,
+				Id = _idGenerator.Next,
 				Time = time,
 				OrderDirection = !RandomGen.GetBool() ? RandomGen.GetEnum<OrderDirections>() : (OrderDirections?)null,
 				Volume = RandomGen.GetInt(1, Settings.MaxVolume)
