@@ -65,7 +65,7 @@ namespace Ecng.Trading.Algo.Slippage
 				_newOrder = order;
 			}
 
-			public double GetEstimatedPrice2()
+			public double GetEstimatedPrice()
 			{
 				return _estimatedPrice;
 			}
@@ -188,7 +188,7 @@ namespace Ecng.Trading.Algo.Slippage
 		public double GetEstimatedPrice(Order order)
 		{
 			var info = GetOrderInfo(order);
-			return info.GetEstimatedPrice2();
+			return info.GetEstimatedPrice();
 		}
 
 		public double GetSlippage(MyTrade trade)
