@@ -57,7 +57,7 @@ namespace Ecng.Trading.Smart
 		/// Port 8090 is the default when only an address is given.
 		/// </summary>
 		public SmartTrader(string login, string password, IPAddress address)
-			: this(login, password, new IPEndPoint(address, 8090))
+			: this(login, password, new IPEndPoint(address, SmartAddresses.DefaultPort))
 		{
 		}
 
@@ -252,8 +252,7 @@ namespace Ecng.Trading.Smart
 			// A range is turned into a bar count read backward from its end.
 			var count = TraderHelper.GetTimeFrameCount(security, range, (TimeSpan)timeFrame);
 
-			// The count is cast from the helper's result to int, which cuts off any fraction.
-			return RegisterHistoryData(security, timeFrame, range.Max, (int)count, SmartHistoryDirections.Backward);
+			return RegisterHistoryData(security, timeFrame, range.Max, count, SmartHistoryDirections.Backward);
 		}
 
 		public CandleToken RegisterHistoryData(Security security, SmartTimeFrames timeFrame, DateTime from, int count, SmartHistoryDirections direction)
