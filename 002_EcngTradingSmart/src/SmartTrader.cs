@@ -37,8 +37,8 @@ namespace Ecng.Trading.Smart
 		private bool _isFirstOrderFound;
 		private bool _isOrdersChanged;
 		private Timer _saveOrdersTimer;
-		private readonly object _syncLog = new object();
-		private readonly Timer _connectionErrorTimer;
+		private readonly object _ordersFileLock = new object();
+		private readonly Timer _realTimeCandlesTimer;
 		private readonly RefPair<SecurityTypes, Exchange> _dummyRefPair = new RefPair<SecurityTypes, Exchange>(SecurityTypes.Future, Exchange.Micex);
 		private bool _hasRegisteredOrders;
 		private readonly SynchronizedDictionary<string, Action> _waitForOrderId = new SynchronizedDictionary<string, Action>();
@@ -117,7 +117,7 @@ namespace Ecng.Trading.Smart
 
 			NewPortfolios += RegisterPortfolios;
 
-			_connectionErrorTimer = ThreadHelper.CreateTimer(TimeSpan.FromSeconds(3), CheckConnectionErrors);
+			_realTimeCandlesTimer = ThreadHelper.CreateTimer(TimeSpan.FromSeconds(3), RequestFinishedCandles);
 		}
 
 		private void RegisterPortfolios(IEnumerable<Portfolio> portfolios)
@@ -223,7 +223,7 @@ namespace Ecng.Trading.Smart
 
 			var token = RegisterHistoryData(security, timeFrame, new Range<DateTime>(from, MarketTime));
 
-			// Holds the start of the current candle, which CheckConnectionErrors requests once it
+			// Holds the start of the current candle, which RequestFinishedCandles requests once it
 			// has ended.
 			_realTimeTokens.Add(token, TraderHelper.GetCandleBounds((TimeSpan)timeFrame, this).Min);
 
@@ -523,7 +523,7 @@ namespace Ecng.Trading.Smart
 			_registeredSubscriptions.Remove(SubscriptionTypes.Portfolios, portfolio);
 		}
 
-		private void OnWrapperNewPortfolio(int uid, int transId, string number, string firmCode)
+		private void OnWrapperNewPortfolio(int row, int rowCount, string number, string firmCode)
 		{
 		    GetPortfolio(number, p =>
 		    {
@@ -533,9 +533,9 @@ namespace Ecng.Trading.Smart
 		    });
 		}
 
-		private void OnWrapperPortfolioChanged(string uid, double buyingPower, double leverage, double commission, double profitLoss)
+		private void OnWrapperPortfolioChanged(string portfolioName, double buyingPower, double leverage, double commission, double profitLoss)
 		{
-			GetPortfolio(uid, p =>
+			GetPortfolio(portfolioName, p =>
 			{
 				p.Leverage = leverage;
 				p.Commission = commission;
@@ -558,7 +558,7 @@ namespace Ecng.Trading.Smart
 			});
 		}
 
-		private void OnWrapperNewHistoryTrade(int i, int j, string smartId, DateTime time, double price, int volume, long tradeId, StOrder_Action action)
+		private void OnWrapperNewHistoryTrade(int row, int rowCount, string smartId, DateTime time, double price, int volume, long tradeId, StOrder_Action action)
 		{
 			var security = _registeredSecurities.TryGetValue(smartId);
 
@@ -575,7 +575,7 @@ namespace Ecng.Trading.Smart
 			NewHistoryTrade.SafeInvoke(GetToken(security, SmartTimeFrames.Tick), trade);
 		}
 
-		private void OnWrapperNewBar(int i, int j, string smartId, SmartTimeFrames timeFrame, DateTime date, double open, double high, double low, double close, int volume)
+		private void OnWrapperNewBar(int row, int rowCount, string smartId, SmartTimeFrames timeFrame, DateTime date, double open, double high, double low, double close, int volume)
 		{
 			var security = _registeredSecurities.TryGetValue(smartId);
 
@@ -640,9 +640,9 @@ namespace Ecng.Trading.Smart
 			throw new InvalidOperationException(ResourceStrings.Lookup(1352994652).Put(order.Id, order.TransactionId));
 		}
 
-		private void OnWrapperNewMyTrade(string securityCode, string classCode, long orderId, double price, int volume, DateTime time, long tradeId)
+		private void OnWrapperNewMyTrade(string portfolioName, string smartId, long orderId, double price, int volume, DateTime time, long tradeId)
 		{
-			ProcessSecurity(classCode, security =>
+			ProcessSecurity(smartId, security =>
 			{
 				GetMyTrade(tradeId, orderId, id =>
 				{
@@ -745,7 +745,7 @@ namespace Ecng.Trading.Smart
 
 				if (IsAutoSaveOrders)
 				{
-					lock (_syncLog)
+					lock (_ordersFileLock)
 					{
 						// This return leaves the whole handler, which is harmless only because it
 						// is the final step.
@@ -1320,7 +1320,7 @@ namespace Ecng.Trading.Smart
 			// last, after anything still queued.
 			NewPortfolios -= RegisterPortfolios;
 
-			_connectionErrorTimer.Dispose();
+			_realTimeCandlesTimer.Dispose();
 			IsAutoSaveOrders = false;
 
 			try
@@ -1385,7 +1385,7 @@ namespace Ecng.Trading.Smart
 		/// one opened at 10:00 with a 5 minute frame once market time passes 10:05, it requests
 		/// that candle's history and moves the mark to 10:05.
 		/// </summary>
-		private void CheckConnectionErrors()
+		private void RequestFinishedCandles()
 		{
 			if (!IsConnected)
 				return;
@@ -1411,7 +1411,7 @@ namespace Ecng.Trading.Smart
 
 		private void OnSmartDispatcherSave()
 		{
-			lock (_syncLog)
+			lock (_ordersFileLock)
 			{
 				if (_isOrdersChanged && _isFirstOrderFound)
 				{
@@ -1444,8 +1444,7 @@ namespace Ecng.Trading.Smart
 							new XElement("DerivedOrderId", ord.DerivedOrder != null ? ord.DerivedOrder.Id.ToString() : string.Empty)
 						)));
 
-					var root = new XDocument(doc);
-					root.Save("Orders.xml");
+					new XDocument(doc).Save("Orders.xml");
 				}
 			}
 		}
