@@ -135,7 +135,7 @@ abstract class CandleStorage<T, TId>
 		return _version;
 	}
 
-	private string GetMetaFileName()
+	private string GetCountKey()
 	{
 		// The meta key for the record count is the data file name without extension plus "Count",
 		// e.g. "Candles.bin" gives "CandlesCount".
@@ -196,10 +196,10 @@ abstract class CandleStorage<T, TId>
 		}
 
 		{
-			var metaFileName = GetMetaFileName();
+			var countKey = GetCountKey();
 			if (isRewrite)
-				info[metaFileName] = candles.Count();
-			else info[metaFileName] = (int)(info.TryGetValue(metaFileName) ?? 0) + candles.Count();
+				info[countKey] = candles.Count();
+			else info[countKey] = (int)(info.TryGetValue(countKey) ?? 0) + candles.Count();
 
 			info[GetVersionKey()] = GetFormatVersion().ToString();
 
@@ -229,11 +229,11 @@ abstract class CandleStorage<T, TId>
 	/// <summary>
 	/// Записать разницу значений в виде количества шагов.
 	/// </summary>
-	/// <param name="num">Результирующий список битов.</param>
+	/// <param name="bits">Результирующий список битов.</param>
 	/// <param name="currentValue">Текущее значение.</param>
 	/// <param name="previousValue">Предыдущее значение.</param>
 	/// <param name="step">Шаг.</param>
-	protected void WriteDelta(List<bool> num, double currentValue, double previousValue, double step)
+	protected void WriteDelta(List<bool> bits, double currentValue, double previousValue, double step)
 	{
 		// Stored as sign, length flags and magnitude in steps: a move of -0.3 with step 0.1 is -3,
 		// giving bits 0, 0 and 3 in 8 bits, 10 bits in all. Over 255 steps uses 16 bits, over
@@ -241,26 +241,26 @@ abstract class CandleStorage<T, TId>
 		int temp = (int)MathHelper.Round((currentValue - previousValue) / step);
 		// Zero is written with the sign bit clear, so it reads back as negative zero, which is
 		// still zero.
-		num.Add(temp > 0);
+		bits.Add(temp > 0);
 		temp = MathHelper.Abs(temp);
 		if (temp > 255)
 		{
-			num.Add(true);
+			bits.Add(true);
 			if (temp > 65535)
 			{
-				num.Add(true);
-				num.AddRange(CollectionHelper.ToBits(temp, 32));
+				bits.Add(true);
+				bits.AddRange(CollectionHelper.ToBits(temp, 32));
 			}
 			else
 			{
-				num.Add(false);
-				num.AddRange(CollectionHelper.ToBits(temp, 16));
+				bits.Add(false);
+				bits.AddRange(CollectionHelper.ToBits(temp, 16));
 			}
 		}
 		else
 		{
-			num.Add(false);
-			num.AddRange(CollectionHelper.ToBits(temp, 8));
+			bits.Add(false);
+			bits.AddRange(CollectionHelper.ToBits(temp, 8));
 		}
 	}
 
@@ -311,12 +311,11 @@ abstract class CandleStorage<T, TId>
 		var dataFile = GetDataFile(day);
 		if (File.Exists(dataFile))
 		{
-			var stm = File.ReadAllBytes(dataFile);
-			var reader = new BitArrayReader(stm);
+			var reader = new BitArrayReader(File.ReadAllBytes(dataFile));
 			var info = GetInfo(day);
 			
 			// A missing count means nothing is decoded, even when the data file exists.
-			var msgcount = (int)(info.TryGetValue(GetMetaFileName()) ?? 0);
+			var msgcount = (int)(info.TryGetValue(GetCountKey()) ?? 0);
 
 			if (msgcount > 0)
 			{
@@ -350,7 +349,7 @@ abstract class CandleStorage<T, TId>
 			if (info.IsEmpty())
 				continue;
 
-			var count = (int)(info.TryGetValue(GetMetaFileName()) ?? 0);
+			var count = (int)(info.TryGetValue(GetCountKey()) ?? 0);
 
 			// A day with no stored count is cleared without decoding; otherwise the day
 			// is read, matched by id and rewritten. Candles sharing an id make ToDictionary throw.

@@ -86,7 +86,7 @@ internal sealed class TradeSerializer : CandleStorage<Ecng.Trading.BusinessEntit
 			if (Ecng.Common.MathHelper.Abs(idDiff) >= 1024)
 			{
 				bits.Add(true);
-				if (trade.Id >= 2147483647)
+				if (trade.Id >= int.MaxValue)
 				{
 					bits.Add(true);
 					bits.AddRange(Ecng.Collections.CollectionHelper.ToBits(trade.Id, 63));
