@@ -436,11 +436,11 @@ internal sealed class MarketEmulator
 	{
 		// Fill size is the smaller of the remaining balance and the quote volume, e.g. balance 10
 		// against a quote of 4 trades 4 and leaves 6 on the order.
-		var trade = Math.Min(order.Balance, quote.Volume);
+		var volume = Math.Min(order.Balance, quote.Volume);
 
-		order.Balance -= trade;
+		order.Balance -= volume;
 
-		quote.Volume -= trade;
+		quote.Volume -= volume;
 		if (quote.Volume == 0)
 		{
 			// The consumed level is taken out of the shared depth, so later orders in the same
@@ -457,7 +457,7 @@ internal sealed class MarketEmulator
 				Id = GetSettings().tradeIdGenerator.Next,
 				Time = _trader.MarketTime,
 				OrderDirection = order.Direction,
-				Volume = trade,
+				Volume = volume,
 				Price = (double)((Unit)quote.Price + new Unit
 				{
 					Type = GetSettings().Slippage.Type,

@@ -29,7 +29,7 @@ sealed class TraderConnectionWatcher : Disposable
 	private bool _waitingReconnected;
 	private int _connectingAttemptCount;
 	private int _reconnectingAttemptCount;
-	private DateTime _currentTime;
+	private DateTime _lastDataTime;
 
 	public TraderConnectionWatcher(ITrader trader, Action printCurrDayStat, Action<Exception> errorLog, Action noDataNotify)
 	{
@@ -248,7 +248,7 @@ sealed class TraderConnectionWatcher : Disposable
 	private void OnTraderNewDataExported()
 	{
 		// Time of the last export, compared with the no-data interval by the watchdog.
-		_currentTime = DateTime.Now;
+		_lastDataTime = DateTime.Now;
 	}
 
 	/// <summary>
@@ -271,7 +271,7 @@ sealed class TraderConnectionWatcher : Disposable
 			{
 				// Restarts only a running export that has been silent for longer than the
 				// interval.
-				if (GetTrader().IsExportRunning && DateTime.Now - _currentTime > GetReConnectionSettings().ExportTimeOutInterval)
+				if (GetTrader().IsExportRunning && DateTime.Now - _lastDataTime > GetReConnectionSettings().ExportTimeOutInterval)
 				{
 					_noDataNotify();
 					GetTrader().ReStartExport();

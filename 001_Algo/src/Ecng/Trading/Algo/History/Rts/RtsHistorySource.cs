@@ -26,7 +26,7 @@ namespace Ecng.Trading.Algo.History.Rts
 		private readonly Dictionary<string, Security>
 			_securities = new Dictionary<string, Security>();
 
-		private readonly CultureInfo _invariantCulture;
+		private readonly CultureInfo _dbfCulture;
 
 		public RtsHistorySource(ISecurityStorage securityStorage)
 		{
@@ -43,7 +43,7 @@ namespace Ecng.Trading.Algo.History.Rts
 
 			var ci = new CultureInfo(Thread.CurrentThread.CurrentCulture.Name);
 			ci.NumberFormat.NumberDecimalSeparator = ".";
-			_invariantCulture = ci;
+			_dbfCulture = ci;
 		}
 
 		public string Host { get; set; }
@@ -164,13 +164,13 @@ namespace Ecng.Trading.Algo.History.Rts
 			var currentCulture = Thread.CurrentThread.CurrentCulture;
 			// The DBF values are parsed under a culture that uses '.' as the decimal separator;
 			// the old culture is restored in finally, even on failure.
-			Thread.CurrentThread.CurrentCulture = _invariantCulture;
+			Thread.CurrentThread.CurrentCulture = _dbfCulture;
 
 			try
 			{
-				foreach (var fileInfo in Directory.GetFiles(folder, "instruments_*.dbf"))
+				foreach (var filePath in Directory.GetFiles(folder, "instruments_*.dbf"))
 				{
-					var filename = Path.GetFileName(fileInfo);
+					var filename = Path.GetFileName(filePath);
 
 					if (filename == null)
 						throw new InvalidOperationException();
@@ -179,11 +179,11 @@ namespace Ecng.Trading.Algo.History.Rts
 					// get a lot size of 1.
 					var isFirstType = !filename.Contains("A1");
 
-					using (var reader = new DBFReader(fileInfo))
+					using (var reader = new DBFReader(filePath))
 					{
 						// First throws if a file lacks any of these columns.
-						var colCode = reader.Fields.IndexOf(reader.Fields.First(f => f.Name == "INSTRID"));
-						var colName = reader.Fields.IndexOf(reader.Fields.First(f => f.Name == "SHORTNAME"));
+						var colInstrId = reader.Fields.IndexOf(reader.Fields.First(f => f.Name == "INSTRID"));
+						var colShortName = reader.Fields.IndexOf(reader.Fields.First(f => f.Name == "SHORTNAME"));
 						var colMinStep = reader.Fields.IndexOf(reader.Fields.First(f => f.Name == "LOWERLIMIT"));
 						var colStepPrice = reader.Fields.IndexOf(reader.Fields.First(f => f.Name == "MINSTEP"));
 					
@@ -202,11 +202,11 @@ namespace Ecng.Trading.Algo.History.Rts
 							// The id and Code come from SHORTNAME and Name comes from INSTRID,
 							// while the deal files look instruments up by their ISIN text through
 							// this Name.
-							var code = ((string) record[colName]).Trim();
+							var code = ((string) record[colShortName]).Trim();
 
 							var securityId = code + "@RTS";
 
-							var name = ((string) record[colCode]).Trim();
+							var name = ((string) record[colInstrId]).Trim();
 
 							var security = SecurityStorage.LoadById(securityId);
 
@@ -236,13 +236,13 @@ namespace Ecng.Trading.Algo.History.Rts
 					}
 				}
 
-				foreach (var fileInfo in Directory.GetFiles(folder, "deals_*.dbf"))
+				foreach (var filePath in Directory.GetFiles(folder, "deals_*.dbf"))
 				{
 					// Deal files whose name contains "_M_" are not read.
-					if (fileInfo.Contains("_M_"))
+					if (filePath.Contains("_M_"))
 						continue;
 
-					using (var reader = new DBFReader(fileInfo))
+					using (var reader = new DBFReader(filePath))
 					{
 						var colCode = reader.Fields.IndexOf(reader.Fields.First(f => f.Name == "ISIN"));
 						var colId = reader.Fields.IndexOf(reader.Fields.First(f => f.Name == "ID_DEAL"));
