@@ -278,8 +278,7 @@ namespace Ecng.Trading.Algo.Strategies
 
 			private void OnNewTrades()
 			{
-				var trades = Trader.MyTrades.Filter(_order);
-				OnNewTrades(trades);
+				OnNewTrades(Trader.MyTrades.Filter(_order));
 			}
 
 			private void OnNewTrades(IEnumerable<MyTrade> trades)
@@ -306,12 +305,12 @@ namespace Ecng.Trading.Algo.Strategies
 				// first finisher, so a take-profit hit ends its stop-loss and the reverse.
 				var batch = new BatchStrategy(BatchFinishModes.All) { IsParallel = true };
 
-				batch.ChildStrategies.AddRange(trades.Select(to =>
+				batch.ChildStrategies.AddRange(trades.Select(trade =>
 				{
 					var childBatch = new BatchStrategy(BatchFinishModes.First) { IsParallel = true };
 
-					var takeProfitStrategy = _takeProfit(to);
-					var stopLossStrategy = _stopLoss(to);
+					var takeProfitStrategy = _takeProfit(trade);
+					var stopLossStrategy = _stopLoss(trade);
 
 					takeProfitStrategy.IsParallel = stopLossStrategy.IsParallel = true;
 

@@ -557,14 +557,10 @@ namespace Ecng.Trading.Algo.Strategies
 		{
 			foreach (var candle in candles)
 			{
-				// The local copy gives the lambda its own variable for each iteration. In the C#
-				// version this project uses, a captured foreach variable is shared across
-				// iterations.
-				var candle1 = candle;
 				_candlesChanged.SyncDo(d =>
 				{
-					if (d.ContainsKey(candle1))
-						d[candle1] = true;
+					if (d.ContainsKey(candle))
+						d[candle] = true;
 				});
 			}
 		}

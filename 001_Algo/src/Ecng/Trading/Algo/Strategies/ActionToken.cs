@@ -11,7 +11,7 @@ namespace Ecng.Trading.Algo.Strategies
 	/// </summary>
 	public class ActionToken
 	{
-		private Func<bool> _action;
+		private Func<bool> _condition;
 		private Action _doAction;
 		private Func<object> _doFuncAction;
 		private Action _activatedAction;
@@ -31,12 +31,12 @@ namespace Ecng.Trading.Algo.Strategies
 
 		internal Func<bool> GetInitialCondition()
 		{
-			return _action;
+			return _condition;
 		}
 
 		private void SetInitialCondition(Func<bool> value)
 		{
-			_action = value;
+			_condition = value;
 		}
 
 		internal Action GetAction()

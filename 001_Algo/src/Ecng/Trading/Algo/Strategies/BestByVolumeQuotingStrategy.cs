@@ -32,15 +32,15 @@ namespace Ecng.Trading.Algo.Strategies
 		{
 			// The sign flips the comparison so one filter serves both sides: for a buy, quotes
 			// priced above the order; for a sell, quotes priced below it.
-			var km = Order.Direction == OrderDirections.Buy ? 1 : -1;
+			var sign = Order.Direction == OrderDirections.Buy ? 1 : -1;
 
 			var sum = FilteredQuotes
-			          	.Where(q => q.Price*km > Order.Price*km)
+			          	.Where(q => q.Price*sign > Order.Price*sign)
 			          	.Sum(q => q.Volume);
 
 			// Re-registers when the volume ahead exceeds the order balance plus VolumeExchange,
 			// e.g. balance 10, exchange 5: 16 ahead re-registers, 15 does not.
-			return (decimal)sum > (decimal)((Unit)(decimal)Order.Balance + VolumeExchange);
+			return sum > (decimal)((Unit)(decimal)Order.Balance + VolumeExchange);
 		}
 	}
 }

@@ -97,9 +97,9 @@ namespace Ecng.Trading.Algo.Strategies
 				if (Trader.IsConnected && State != StrategyManagerStates.Suspended)
 				{
 					// находим свободную стратегию на момент работы
-					var strategy = strategies.SyncGet(_ =>
+					var strategy = strategies.SyncGet(list =>
 					{
-						if (_.Count == 0)
+						if (list.Count == 0)
 							return null;
 
 						Strategy firstStrategy = null;
@@ -124,11 +124,11 @@ namespace Ecng.Trading.Algo.Strategies
 							// Claiming happens under the pair set's lock, so a strategy already
 							// held by another thread is skipped and two threads never process the
 							// same strategy at once.
-							if (tempStrategy.ShouldProcess(Trader.MarketTime) && _selectedStrategies.SyncGet(__ =>
+							if (tempStrategy.ShouldProcess(Trader.MarketTime) && _selectedStrategies.SyncGet(selected =>
 							{
-								if (!__.ContainsValue(tempStrategy))
+								if (!selected.ContainsValue(tempStrategy))
 								{
-									__.Add(thread, tempStrategy);
+									selected.Add(thread, tempStrategy);
 									return true;
 								}
 								return false;

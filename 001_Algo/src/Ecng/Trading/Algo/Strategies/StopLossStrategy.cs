@@ -9,7 +9,7 @@ namespace Ecng.Trading.Algo.Strategies
 	/// </summary>   
 	public class StopLossStrategy : ProtectiveStrategy
 	{
-		private double _stopLossed;
+		private double _referencePrice;
 		private bool _bTrailing = false;
 		public StopLossStrategy(Ecng.Trading.BusinessEntities.MyTrade trade, Ecng.Trading.BusinessEntities.Unit protectiveDelta) : base(trade, protectiveDelta)
 		{
@@ -49,25 +49,25 @@ namespace Ecng.Trading.Algo.Strategies
 			double tradePrice = base.GetTradePrice();			
 			// The reference starts at the trade price. After that, trailing only moves it toward
 			// better prices, never back, before and after the exit order exists.
-			if (_stopLossed == 0)
-				_stopLossed = tradePrice;
+			if (_referencePrice == 0)
+				_referencePrice = tradePrice;
 			else if (IsTrailing)
 			{
 				double newPrice = base.GetNewPrice();
 				if (direction == Ecng.Trading.BusinessEntities.OrderDirections.Buy)
 				{
-					if (_stopLossed < newPrice)
-						_stopLossed = newPrice;
+					if (_referencePrice < newPrice)
+						_referencePrice = newPrice;
 				}
 				else
 				{
-					if (_stopLossed > newPrice)
-						_stopLossed = newPrice;
+					if (_referencePrice > newPrice)
+						_referencePrice = newPrice;
 				}
 			}				
 			// Buy stops sit ProtectiveDelta below the reference price and sell stops sit above it.
 			// For example, a reference of 100 with a delta of 2 gives 98 for a buy.
-			return direction == Ecng.Trading.BusinessEntities.OrderDirections.Buy ? (double)((Ecng.Trading.BusinessEntities.Unit)_stopLossed - ProtectiveDelta) : (double)((Ecng.Trading.BusinessEntities.Unit)_stopLossed + ProtectiveDelta);			
+			return direction == Ecng.Trading.BusinessEntities.OrderDirections.Buy ? (double)((Ecng.Trading.BusinessEntities.Unit)_referencePrice - ProtectiveDelta) : (double)((Ecng.Trading.BusinessEntities.Unit)_referencePrice + ProtectiveDelta);			
 		}
 	}
 }

@@ -16,10 +16,10 @@ namespace Ecng.Trading.Algo.Strategies
 
 			// This calls the override below, the target price; base.GetNewPrice gives the general
 			// protective price it is compared against.
-			var protectiveStopPrice = GetNewPrice(); 
-			var protectiveTakePrice = base.GetNewPrice();
+			var targetPrice = GetNewPrice(); 
+			var protectivePrice = base.GetNewPrice();
 
-			return Trade.Order.Direction != OrderDirections.Buy ? protectiveTakePrice <= protectiveStopPrice : protectiveTakePrice >= protectiveStopPrice;
+			return Trade.Order.Direction != OrderDirections.Buy ? protectivePrice <= targetPrice : protectivePrice >= targetPrice;
 		}
 
 		protected override double GetNewPrice()
