@@ -209,7 +209,7 @@ namespace Ecng.Trading.Algo.Testing
 		private sealed class SecurityHistory
 		{
 			private readonly DateTime _startTime;
-			private readonly DataSlot[] _days;
+			private readonly DataSlot[] _slots;
 			private Security _security;
 
 			public SecurityHistory(Security security, DateTime startTime, DateTime endTime)
@@ -228,9 +228,9 @@ namespace Ecng.Trading.Algo.Testing
 				// Slots are indexed by whole seconds from the start date, one per second of the
 				// range plus spare ones. For a single-day range the end becomes the last tick of
 				// that day, so the arrays hold 86400 + 2 slots.
-				_days = new DataSlot[diffSeconds + 1];
+				_slots = new DataSlot[diffSeconds + 1];
 				for (var i = 0; i <= diffSeconds; i++)
-					_days[i] = new DataSlot();
+					_slots[i] = new DataSlot();
 			}
 
 			public Security GetSecurity()
@@ -248,26 +248,26 @@ namespace Ecng.Trading.Algo.Testing
 				if (data == null)
 					throw new ArgumentNullException("data");
 
-				DataSlot day;
+				DataSlot slot;
 
 				foreach (var depth in data.GetDepths())
 				{
-					day = this[depth.LastChangeTime];
+					slot = this[depth.LastChangeTime];
 
-					if (day.GetDepths() == null)
-						day.SetDepths(new List<MarketDepth>());
+					if (slot.GetDepths() == null)
+						slot.SetDepths(new List<MarketDepth>());
 
-					day.GetDepths().Add(depth);
+					slot.GetDepths().Add(depth);
 				}
 
 				foreach (var trade in data.GetTrades())
 				{
-					day = this[trade.Time];
+					slot = this[trade.Time];
 
-					if (day.GetTrades() == null)
-						day.SetTrades(new List<Trade>());
+					if (slot.GetTrades() == null)
+						slot.SetTrades(new List<Trade>());
 
-					day.GetTrades().Add(trade);
+					slot.GetTrades().Add(trade);
 				}
 			}
 
@@ -282,29 +282,29 @@ namespace Ecng.Trading.Algo.Testing
 				var start = GetIndex(prevTime + TimeSpan.FromTicks(1)) + 1;
 				var end = GetIndex(currentTime);
 
-				var returnDay = new DataSlot();
-				returnDay.SetDepths(new List<MarketDepth>());
-				returnDay.SetTrades(new List<Trade>());
+				var result = new DataSlot();
+				result.SetDepths(new List<MarketDepth>());
+				result.SetTrades(new List<Trade>());
 
-				DataSlot day;
+				DataSlot slot;
 
 				for (var i = start; i <= end; i++)
 				{
-					day = _days[i];
+					slot = _slots[i];
 
-					if (day.GetDepths() != null)
-						returnDay.GetDepths().AddRange(day.GetDepths());
+					if (slot.GetDepths() != null)
+						result.GetDepths().AddRange(slot.GetDepths());
 
-					if (day.GetTrades() != null)
-						returnDay.GetTrades().AddRange(day.GetTrades());
+					if (slot.GetTrades() != null)
+						result.GetTrades().AddRange(slot.GetTrades());
 				}
 
-				return returnDay;
+				return result;
 			}
 
 			private DataSlot this[DateTime time]
 			{
-				get { return _days[GetIndex(time)]; }
+				get { return _slots[GetIndex(time)]; }
 			}
 
 			private int GetIndex(DateTime time)

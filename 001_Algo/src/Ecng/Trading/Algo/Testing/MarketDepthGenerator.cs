@@ -64,7 +64,7 @@ namespace Ecng.Trading.Algo.Testing
 			// Sell quotes go above the start price and buy quotes below it, by 1 to
 			// MaxPriceStepCount steps. Example: start 100, step 0.5, 3 steps, sell gives 101.5.
 			// The result is then rounded to the price step.
-			var quote = new Quote
+			return new Quote
 			{
 				OrderDirection = direction,
 				Price = TraderHelper.ShrinkPrice(security, startPrice +
@@ -73,8 +73,6 @@ namespace Ecng.Trading.Algo.Testing
 				Security = security,
 				Volume = RandomGen.GetInt(1, Settings.MaxVolume),
 			};
-
-			return quote;
 		}
 	}
 

@@ -29,34 +29,34 @@ namespace Ecng.Trading.Algo.Testing
 
 			Trader = trader;
 
-			((ITrader)Trader).NewSecurities += OnNewSecurities;
-			((ITrader)Trader).SecuritiesChanged += OnSecuritiesChanged;
+			Trader.NewSecurities += OnNewSecurities;
+			Trader.SecuritiesChanged += OnSecuritiesChanged;
 
-			((ITrader)Trader).NewPortfolios += OnNewPortfolios;
-			((ITrader)Trader).PortfoliosChanged += OnPortfoliosChanged;
+			Trader.NewPortfolios += OnNewPortfolios;
+			Trader.PortfoliosChanged += OnPortfoliosChanged;
 
-			((ITrader)Trader).NewPositions += OnNewPositions;
-			((ITrader)Trader).PositionsChanged += OnPositionsChanged;
+			Trader.NewPositions += OnNewPositions;
+			Trader.PositionsChanged += OnPositionsChanged;
 
-			((ITrader)Trader).NewTrades += OnNewTrades;
-			((ITrader)Trader).NewMyTrades += OnNewMyTrades;
+			Trader.NewTrades += OnNewTrades;
+			Trader.NewMyTrades += OnNewMyTrades;
 
-			((ITrader)Trader).NewOrders += OnNewOrders;
-			((ITrader)Trader).OrdersChanged += OnOrdersChanged;
-			((ITrader)Trader).OrdersFailed += OnOrdersFailed;
+			Trader.NewOrders += OnNewOrders;
+			Trader.OrdersChanged += OnOrdersChanged;
+			Trader.OrdersFailed += OnOrdersFailed;
 
-			((ITrader)Trader).NewStopOrders += OnNewStopOrders;
-			((ITrader)Trader).StopOrdersChanged += OnStopOrdersChanged;
-			((ITrader)Trader).StopOrdersFailed += OnStopOrdersFailed;
+			Trader.NewStopOrders += OnNewStopOrders;
+			Trader.StopOrdersChanged += OnStopOrdersChanged;
+			Trader.StopOrdersFailed += OnStopOrdersFailed;
 
-			((ITrader)Trader).QuotesChanged += OnQuotesChanged;
+			Trader.QuotesChanged += OnQuotesChanged;
 
-			((ITrader)Trader).Connected += OnConnected;
-			((ITrader)Trader).Disconnected += OnDisconnected;
-			((ITrader)Trader).ConnectionError += OnConnectionError;
+			Trader.Connected += OnConnected;
+			Trader.Disconnected += OnDisconnected;
+			Trader.ConnectionError += OnConnectionError;
 
-			((ITrader)Trader).NewDataExported += OnNewDataExported;
-			((ITrader)Trader).ProcessDataError += OnProcessDataError;
+			Trader.NewDataExported += OnNewDataExported;
+			Trader.ProcessDataError += OnProcessDataError;
 
 			// Created after the inner trader's subscriptions and given this wrapper rather than
 			// the inner trader.
@@ -401,7 +401,7 @@ namespace Ecng.Trading.Algo.Testing
 			newOrder.Price = price;
 			newOrder.Volume = volume;
 
-			(this as ITrader).ReRegisterOrder(oldOrder, newOrder);
+			ReRegisterOrder(oldOrder, newOrder);
 
 			return newOrder;
 		}
@@ -466,34 +466,34 @@ namespace Ecng.Trading.Algo.Testing
 			_marketEmulator.RemoveStopOrderFailedHandler(OnStopOrdersFailed);
 			_marketEmulator.RemoveNewMyTradesHandler(OnNewMyTrades);
 
-			((ITrader)Trader).NewSecurities -= OnNewSecurities;
-			((ITrader)Trader).SecuritiesChanged -= OnSecuritiesChanged;
+			Trader.NewSecurities -= OnNewSecurities;
+			Trader.SecuritiesChanged -= OnSecuritiesChanged;
 
-			((ITrader)Trader).NewPortfolios -= OnNewPortfolios;
-			((ITrader)Trader).PortfoliosChanged -= OnPortfoliosChanged;
+			Trader.NewPortfolios -= OnNewPortfolios;
+			Trader.PortfoliosChanged -= OnPortfoliosChanged;
 
-			((ITrader)Trader).NewPositions -= OnNewPositions;
-			((ITrader)Trader).PositionsChanged -= OnPositionsChanged;
+			Trader.NewPositions -= OnNewPositions;
+			Trader.PositionsChanged -= OnPositionsChanged;
 
-			((ITrader)Trader).NewTrades -= OnNewTrades;
-			((ITrader)Trader).NewMyTrades -= OnNewMyTrades;
+			Trader.NewTrades -= OnNewTrades;
+			Trader.NewMyTrades -= OnNewMyTrades;
 
-			((ITrader)Trader).NewOrders -= OnNewOrders;
-			((ITrader)Trader).OrdersChanged -= OnOrdersChanged;
-			((ITrader)Trader).OrdersFailed -= OnOrdersFailed;
+			Trader.NewOrders -= OnNewOrders;
+			Trader.OrdersChanged -= OnOrdersChanged;
+			Trader.OrdersFailed -= OnOrdersFailed;
 
-			((ITrader)Trader).NewStopOrders -= OnNewStopOrders;
-			((ITrader)Trader).StopOrdersChanged -= OnStopOrdersChanged;
-			((ITrader)Trader).StopOrdersFailed -= OnStopOrdersFailed;
+			Trader.NewStopOrders -= OnNewStopOrders;
+			Trader.StopOrdersChanged -= OnStopOrdersChanged;
+			Trader.StopOrdersFailed -= OnStopOrdersFailed;
 
-			((ITrader)Trader).QuotesChanged -= OnQuotesChanged;
+			Trader.QuotesChanged -= OnQuotesChanged;
 
-			((ITrader)Trader).Connected -= OnConnected;
-			((ITrader)Trader).Disconnected -= OnDisconnected;
-			((ITrader)Trader).ConnectionError -= OnConnectionError;
+			Trader.Connected -= OnConnected;
+			Trader.Disconnected -= OnDisconnected;
+			Trader.ConnectionError -= OnConnectionError;
 
-			((ITrader)Trader).NewDataExported -= OnNewDataExported;
-			((ITrader)Trader).ProcessDataError -= OnProcessDataError;
+			Trader.NewDataExported -= OnNewDataExported;
+			Trader.ProcessDataError -= OnProcessDataError;
 
 			base.DisposeManaged();
 		}
