@@ -234,9 +234,8 @@ namespace StockSharp.Algo.Strategies
 			if (portfolio == null)
 				throw new ArgumentNullException("portfolio");
 
-			Portfolio p = portfolio;
 			// Example: baseline 1000 and money 100 fire once the balance exceeds 1100.
-			var last = p.CurrentValue;
+			var last = portfolio.CurrentValue;
 			return new PortfolioStrategyRule(portfolio, pt => pt.CurrentValue - last > money) { Name = "{0} Money > {1}".Put(portfolio, money) };
 		}
 
@@ -312,9 +311,8 @@ namespace StockSharp.Algo.Strategies
 			if (position == null)
 				throw new ArgumentNullException("position");
 
-			Position p = position;
 			// Example: baseline 10 and value 3 fire once the position exceeds 13.
-			var last = p.CurrentValue;
+			var last = position.CurrentValue;
 			return new PositionRule(position, pt => pt.CurrentValue - last > value) { Name = "{0} Position > {1}".Put(position, value) };
 		}
 
@@ -538,28 +536,28 @@ namespace StockSharp.Algo.Strategies
 
 		#region Create Lambdas
 
-		private static Func<Security, bool> CreatePriceMoreCondition(Unit n, Func<Quote> getBid, bool isLess)
+		private static Func<Security, bool> CreatePriceMoreCondition(Unit price, Func<Quote> getQuote, bool isLess)
 		{
-			if (n == null)
-				throw new ArgumentNullException("n");
+			if (price == null)
+				throw new ArgumentNullException("price");
 			
-			if (getBid == null)
-				throw new ArgumentNullException("getBid");
+			if (getQuote == null)
+				throw new ArgumentNullException("getQuote");
 
 			// A zero or negative offset is rejected, so a relative rule always needs a strictly
 			// positive distance from the starting price.
-			if (n.Value == 0)
-				throw new ArgumentException("value", "n");
+			if (price.Value == 0)
+				throw new ArgumentException("value", "price");
 
-			if (n.Value < 0)
-				throw new ArgumentException("n", "n");
+			if (price.Value < 0)
+				throw new ArgumentException("n", "price");
 
 			// The current quote is read once to fix the threshold. With no quote at creation, the
 			// rule cannot be built and an exception is thrown.
-			var bid = getBid();
+			var current = getQuote();
 
-			if (bid == null)
-				throw new ArgumentException("n", "getBid");
+			if (current == null)
+				throw new ArgumentException("n", "getQuote");
 
 			if (isLess)
 			{
@@ -567,59 +565,59 @@ namespace StockSharp.Algo.Strategies
 				// follow later quotes. Example: bid 100 and offset 5 give a rule that fires when
 				// the bid drops below 95. The subtraction uses Unit arithmetic, so the offset's
 				// unit type decides how it applies.
-				var p = (decimal)(bid.Price - n);
+				var p = (decimal)(current.Price - price);
 				return security =>
 				{
 					// The quote is re-read on every check. While the book side is empty, the
 					// condition is false and the rule does not fire.
-					var quote = getBid();
+					var quote = getQuote();
 					return quote != null && quote.Price < p;
 				};
 			}
 			else
 			{
 				// Example: ask 100 with offset 5 fires once the ask rises above 105.
-				var p = (decimal)(bid.Price + n);
+				var p = (decimal)(current.Price + price);
 				return security =>
 				{
-					var quote = getBid();
+					var quote = getQuote();
 					return quote != null && quote.Price > p;
 				};
 			}
 		}
 
-		private static Func<Security, bool> CreatePriceMoreCondition(decimal n, Func<Quote> getBid, bool isLess)
+		private static Func<Security, bool> CreatePriceMoreCondition(decimal price, Func<Quote> getQuote, bool isLess)
 		{
 			// The absolute variant also rejects zero and negatives, so an absolute price level
 			// must be positive.
-			if (n == 0)
+			if (price == 0)
 				throw new ArgumentException("value", "price");
 
-			if (n < 0)
+			if (price < 0)
 				throw new ArgumentException("n", "price");
 
-			if (getBid == null)
-				throw new ArgumentNullException("getBid");
+			if (getQuote == null)
+				throw new ArgumentNullException("getQuote");
 
 			if (isLess)
 				return security =>
 				{
-					var quote = getBid();
+					var quote = getQuote();
 					// The comparison is against the fixed absolute price. A missing quote never
 					// satisfies it.
-					return quote != null && quote.Price < n;
+					return quote != null && quote.Price < price;
 				};
 			else
 				return security =>
 				{
-					var quote = getBid();
-					return quote != null && quote.Price > n;
+					var quote = getQuote();
+					return quote != null && quote.Price > price;
 				};
 		}
 
-		private static Func<Trade, bool> CreateLastTradeMoreCondition(Security n, Unit price, bool isLess)
+		private static Func<Trade, bool> CreateLastTradeMoreCondition(Security security, Unit price, bool isLess)
 		{
-			if (n == null)
+			if (security == null)
 				throw new ArgumentNullException("security");
 
 			if (price == null)
@@ -633,7 +631,7 @@ namespace StockSharp.Algo.Strategies
 
 			// The security needs a last trade to supply the starting price for the offset. The
 			// absolute overload performs the same check even though it does not use that price.
-			if (n.LastTrade == null)
+			if (security.LastTrade == null)
 				throw new ArgumentException("this", "security");
 
 			Func<Trade, decimal> getPrice = t => t.Price;
@@ -642,19 +640,19 @@ namespace StockSharp.Algo.Strategies
 			{
 				// Baseline is the security's last trade price at creation. Example: last 50 and
 				// offset 2 fire on the first qualifying trade below 48.
-				var p = (decimal)(getPrice(n.LastTrade) - price);
+				var p = (decimal)(getPrice(security.LastTrade) - price);
 				return t => getPrice(t) < p;
 			}
 			else
 			{
-				var p = (decimal)(getPrice(n.LastTrade) + price);
+				var p = (decimal)(getPrice(security.LastTrade) + price);
 				return t => getPrice(t) > p;
 			}
 		}
 
-		private static Func<Trade, bool> CreateLastTradeMoreCondition(Security n, decimal price, bool isLess)
+		private static Func<Trade, bool> CreateLastTradeMoreCondition(Security security, decimal price, bool isLess)
 		{
-			if (n == null)
+			if (security == null)
 				throw new ArgumentNullException("security");
 
 			if (price == 0)
@@ -663,7 +661,7 @@ namespace StockSharp.Algo.Strategies
 			if (price < 0)
 				throw new ArgumentException("price", "price");
 
-			if (n.LastTrade == null)
+			if (security.LastTrade == null)
 				throw new ArgumentException("this", "security");
 
 			Func<Trade, decimal> getPrice = t => t.Price;
@@ -766,8 +764,7 @@ namespace StockSharp.Algo.Strategies
 		/// <returns>Rule to price rise on the best ask.</returns>
 		public static StrategyRule<MarketDepth> BestAskPriceMore(this MarketDepth depth, Unit price)
 		{
-			var rule = new AnonymousMarketDepthStrategyRule(depth, CreateDepthPriceCondition(price, () => depth.BestAsk, false)) { Name = "{0} Best ask price > {1}".Put(depth.Security, price) };
-			return rule;
+			return new AnonymousMarketDepthStrategyRule(depth, CreateDepthPriceCondition(price, () => depth.BestAsk, false)) { Name = "{0} Best ask price > {1}".Put(depth.Security, price) };
 		}
 
 		#endregion
@@ -789,44 +786,44 @@ namespace StockSharp.Algo.Strategies
 
 		#region Create Conditions
 
-		private static Func<MarketDepth, bool> CreateDepthPriceCondition(Unit n, Func<Quote> price, bool isLess)
+		private static Func<MarketDepth, bool> CreateDepthPriceCondition(Unit price, Func<Quote> getQuote, bool isLess)
 		{
-			if (n == null)
-				throw new ArgumentNullException("n");
-
 			if (price == null)
 				throw new ArgumentNullException("price");
 
-			if (n.Value == 0)
-				throw new ArgumentException("value", "n");
+			if (getQuote == null)
+				throw new ArgumentNullException("getQuote");
 
-			if (n.Value < 0)
-				throw new ArgumentException("n", "n");
+			if (price.Value == 0)
+				throw new ArgumentException("value", "price");
+
+			if (price.Value < 0)
+				throw new ArgumentException("n", "price");
 
 			// The threshold comes from the book's best quote at creation. An empty side at that
 			// moment makes construction throw.
-			var current = price();
+			var current = getQuote();
 
 			if (current == null)
-				throw new ArgumentException("n", "price");
+				throw new ArgumentException("n", "getQuote");
 
 			if (isLess)
 			{
 				// Example: best quote 100 and offset 1 fire when the best price falls below 99. It
 				// is re-read on every quote change, and an empty side never fires.
-				var p = (decimal)(current.Price - n);
+				var p = (decimal)(current.Price - price);
 				return depth =>
 				{
-					var quote = price();
+					var quote = getQuote();
 					return quote != null && quote.Price < p;
 				};
 			}
 			else
 			{
-				var p = (decimal)(current.Price + n);
+				var p = (decimal)(current.Price + price);
 				return depth =>
 				{
-					var quote = price();
+					var quote = getQuote();
 					return quote != null && quote.Price > p;
 				};
 			}
@@ -892,10 +889,10 @@ namespace StockSharp.Algo.Strategies
 			return new AnonymousCandleStrategyRule(candle, candle.CreatePriceMoreCondition(price, c => c.ClosePrice, true)) { Name = "{0} Close Price < {1}".Put(candle, price) };
 		}
 
-		private static Func<Candle, bool> CreatePriceMoreCondition(this Candle n, Unit price, Func<Candle, decimal> getPrice, bool isLess)
+		private static Func<Candle, bool> CreatePriceMoreCondition(this Candle candle, Unit price, Func<Candle, decimal> getPrice, bool isLess)
 		{
-			if (n == null)
-				throw new ArgumentNullException("n");
+			if (candle == null)
+				throw new ArgumentNullException("candle");
 
 			if (price == null)
 				throw new ArgumentNullException("price");
@@ -913,20 +910,20 @@ namespace StockSharp.Algo.Strategies
 			{
 				// The candle's price at creation is the baseline. Example: close 20 and offset 1
 				// fire when the close drops below 19.
-				var p = (decimal)(getPrice(n) - price);
+				var p = (decimal)(getPrice(candle) - price);
 				return c => getPrice(c) < p;
 			}
 			else
 			{
-				var p = (decimal)(getPrice(n) + price);
+				var p = (decimal)(getPrice(candle) + price);
 				return c => getPrice(c) > p;
 			}
 		}
 
-		private static Func<Candle, bool> CreatePriceMoreCondition(this Candle n, decimal price, Func<Candle, decimal> getPrice, bool isLess)
+		private static Func<Candle, bool> CreatePriceMoreCondition(this Candle candle, decimal price, Func<Candle, decimal> getPrice, bool isLess)
 		{
-			if (n == null)
-				throw new ArgumentNullException("n");
+			if (candle == null)
+				throw new ArgumentNullException("candle");
 
 			if (getPrice == null)
 				throw new ArgumentNullException("getPrice");
@@ -1849,13 +1846,13 @@ namespace StockSharp.Algo.Strategies
 
 			private IEnumerable<MarketDepth> FindDepth(Security security, IEnumerable<MarketDepth> depths)
 			{
-				var synch = security as BasketSecurity;
+				var basket = security as BasketSecurity;
 
-				if (synch != null)
+				if (basket != null)
 				{
 					// Each inner security may itself be a basket, so the search recurses until
 					// plain securities are reached.
-					return synch.InnerSecurities.SyncGet(sc => sc.SelectMany(id => FindDepth(id, depths)));
+					return basket.InnerSecurities.SyncGet(inner => inner.SelectMany(s => FindDepth(s, depths)));
 				}
 
 				return depths.Where(d => d.Security == security);
@@ -1949,7 +1946,7 @@ namespace StockSharp.Algo.Strategies
 				this._position.Portfolio.Trader.PositionsChanged += OnTraderPositionChanged;
 			}
 
-			private void OnTraderPositionChanged(IEnumerable<Position> position)
+			private void OnTraderPositionChanged(IEnumerable<Position> positions)
 			{
 				// The changed positions are ignored. The condition is checked for the tracked
 				// position on every batch.
@@ -2340,7 +2337,7 @@ namespace StockSharp.Algo.Strategies
 				Order = order;
 
 				if (order.Trader == null)
-					((System.ComponentModel.INotifyPropertyChanged) order).PropertyChanged += OnOrderPropertyChanged;
+					order.PropertyChanged += OnOrderPropertyChanged;
 			}
 
 			private void OnOrderPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
@@ -2351,7 +2348,7 @@ namespace StockSharp.Algo.Strategies
 				if (!CheckTraderSubscribed())
 					return;
 
-				((System.ComponentModel.INotifyPropertyChanged) Order).PropertyChanged -= OnOrderPropertyChanged;
+				Order.PropertyChanged -= OnOrderPropertyChanged;
 			}
 
 			protected Order Order
@@ -2379,7 +2376,7 @@ namespace StockSharp.Algo.Strategies
 
 			protected override void DisposeManaged()
 			{
-				((System.ComponentModel.INotifyPropertyChanged) Order).PropertyChanged -= OnOrderPropertyChanged;
+				Order.PropertyChanged -= OnOrderPropertyChanged;
 
 				// Unsubscribes only when a trader is present, mirroring the condition under which
 				// SubscribeTrader runs.
