@@ -77,7 +77,7 @@ namespace StockSharp.Algo.Candles
 			Sources.Add(source);
 		}
 
-		private readonly SynchronizedDictionary<Security, SynchronizedList<CandleToken>> _sourcesEx = new SynchronizedDictionary<Security, SynchronizedList<CandleToken>>();
+		private readonly SynchronizedDictionary<Security, SynchronizedList<CandleToken>> _securityTokens = new SynchronizedDictionary<Security, SynchronizedList<CandleToken>>();
 
 		/// <summary>
 		/// Источники данных.
@@ -190,13 +190,13 @@ namespace StockSharp.Algo.Candles
 				if (!_tokenSource.RemoveByValue(token))
 					throw new ArgumentException(LocalizedStrings.Str2156, nameof(token));
 
-				var secTokens = _sourcesEx[token.Security];
+				var secTokens = _securityTokens[token.Security];
 				secTokens.Remove(token);
 
 				// Sources stop delivering an instrument's data only when its last token is removed.
 				if (secTokens.Count == 0)
 				{
-					_sourcesEx.Remove(token.Security);
+					_securityTokens.Remove(token.Security);
 
 					Sources.SyncDo(d => d.ForEach(s => s.UnRegister(token.Security)));
 				}
@@ -234,7 +234,7 @@ namespace StockSharp.Algo.Candles
 
 				// Sources are asked to deliver data for an instrument only when its first token is
 				// added.
-				_sourcesEx.SafeAdd(token.Security, k =>
+				_securityTokens.SafeAdd(token.Security, k =>
 				{
 					Sources.SyncDo(d => d.ForEach(s => s.Register(k)));
 					return new SynchronizedList<CandleToken>();
@@ -301,7 +301,7 @@ namespace StockSharp.Algo.Candles
 							token.IsTimeFrame = false;
 					}
 					else
-						ProcessSecurityTokens(_sourcesEx, markets, firstInit, changed, finished);
+						ProcessSecurityTokens(_securityTokens, markets, firstInit, changed, finished);
 				}
 
 				// Events are raised outside the lock and in a fixed order: started, then changed,
@@ -559,19 +559,19 @@ namespace StockSharp.Algo.Candles
 
 			public bool Remove(Type type)
 			{
-				var candle = this.FirstOrDefault(c => c.CandleType == type);
-				return candle != null && Remove(candle);
+				var factory = this.FirstOrDefault(f => f.CandleType == type);
+				return factory != null && Remove(factory);
 			}
 
 			/// <summary>
 			/// Every factory is bound to this builder as it is added, including the default ones
 			/// added in the constructor.
 			/// </summary>
-			protected override void OnAdding(ICandleFactory candle)
+			protected override void OnAdding(ICandleFactory factory)
 			{
-				base.OnAdding(candle);
+				base.OnAdding(factory);
 
-				candle.Init(_parent);
+				factory.Init(_parent);
 			}
 		}
 
@@ -608,8 +608,8 @@ namespace StockSharp.Algo.Candles
 
 			protected override void OnClearing()
 			{
-				foreach (var box in this)
-					UnHandle(box);
+				foreach (var source in this)
+					UnHandle(source);
 
 				base.OnClearing();
 			}

@@ -18,7 +18,7 @@ namespace StockSharp.Algo.PnL
 		/// One position per instrument, created on its first trade; the dictionary's lock is held
 		/// while trades are folded in and while PnL sums it.
 		/// </summary>
-		private readonly SynchronizedDictionary<Security, SecurityPosition> _securityManagers = new SynchronizedDictionary<Security, SecurityPosition>();
+		private readonly SynchronizedDictionary<Security, SecurityPosition> _positions = new SynchronizedDictionary<Security, SecurityPosition>();
 		private DateTime _lastTime;
 		private decimal _relatedValue;
 		private TimeSpan _interval;
@@ -55,7 +55,7 @@ namespace StockSharp.Algo.PnL
 		{
 			// Unrealized value is in price steps' terms scaled by MinStepPrice / MinStepSize; e.g.
 			// step 10, step price 5 and unrealized 100 give 50.
-			get { return RelatedValue + _securityManagers.SyncGet(m => m.Sum(p => p.Key.MinStepPrice / p.Key.MinStepSize * p.Value.UnrealizedValue)); }
+			get { return RelatedValue + _positions.SyncGet(m => m.Sum(p => p.Key.MinStepPrice / p.Key.MinStepSize * p.Value.UnrealizedValue)); }
 			set
 			{
 				// Setting PnL overwrites only the related value; the unrealized part is still
@@ -90,9 +90,9 @@ namespace StockSharp.Algo.PnL
 			if (trades == null)
 				throw new ArgumentNullException(nameof(trades));
 
-			var unrealizedSeurityTrades = new Dictionary<MyTrade, decimal>();
+			var tradePnLs = new Dictionary<MyTrade, decimal>();
 
-			lock (_securityManagers.SyncRoot)
+			lock (_positions.SyncRoot)
 			{
 				// Realized value of each trade is scaled per instrument and accumulated into the
 				// related value under the lock.
@@ -100,15 +100,15 @@ namespace StockSharp.Algo.PnL
 					.GroupBy(t => t.Order.Security)
 					.Sum(g =>
 					{
-						var mngr = _securityManagers.SafeAdd(g.Key, key => new SecurityPosition(key));
+						var position = _positions.SafeAdd(g.Key, key => new SecurityPosition(key));
 
 						return g.Sum(t =>
 						{
-							var v = g.Key.MinStepPrice / g.Key.MinStepSize * mngr.ProcessMyTrade(t);
+							var pnl = g.Key.MinStepPrice / g.Key.MinStepSize * position.ProcessMyTrade(t);
 							// A trade seen twice in one batch throws here, since the dictionary
 							// refuses duplicate keys.
-							unrealizedSeurityTrades.Add(t, v);
-							return v;
+							tradePnLs.Add(t, pnl);
+							return pnl;
 						});
 					});
 			}
@@ -117,7 +117,7 @@ namespace StockSharp.Algo.PnL
 			// on it.
 			RaisePnLChanged();
 
-			unrealizedSeurityTrades.ForEach(n => RaiseNewMyTrade(n.Key, n.Value));
+			tradePnLs.ForEach(n => RaiseNewMyTrade(n.Key, n.Value));
 		}
 
 		/// <summary>

@@ -22,7 +22,7 @@ namespace StockSharp.Algo.Positions
 				throw new ArgumentNullException(nameof(portfolio));
 
 			Portfolio = portfolio;
-			((INotifyPropertyChanged)Portfolio).PropertyChanged += OnPortfolioPropertyChanged;
+			Portfolio.PropertyChanged += OnPortfolioPropertyChanged;
 		}
 
 		/// <summary>
@@ -60,7 +60,7 @@ namespace StockSharp.Algo.Positions
 		/// </summary>
 		protected override void DisposeManaged()
 		{
-			((INotifyPropertyChanged)Portfolio).PropertyChanged -= OnPortfolioPropertyChanged;
+			Portfolio.PropertyChanged -= OnPortfolioPropertyChanged;
 			base.DisposeManaged();
 		}
 	}

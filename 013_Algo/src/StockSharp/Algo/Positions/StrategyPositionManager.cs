@@ -78,23 +78,23 @@ namespace StockSharp.Algo.Positions
 			// order are not counted twice.
 			Position += _orders.SyncGet(c =>
 			{
-				var prevMatchedVolume = order.GetPosition();
+				var orderPosition = order.GetPosition();
 
 				decimal oldValue;
 
 				if (c.TryGetValue(order, out oldValue))
 				{
-					if (prevMatchedVolume != oldValue)
-						c[order] = prevMatchedVolume;
+					if (orderPosition != oldValue)
+						c[order] = orderPosition;
 
 					// E.g. stored 3 and now 5 adds 2; unchanged volume adds 0.
-					return prevMatchedVolume - oldValue;
+					return orderPosition - oldValue;
 				}
 				else
 				{
-					c.Add(order, prevMatchedVolume);
+					c.Add(order, orderPosition);
 
-					return prevMatchedVolume;
+					return orderPosition;
 				}
 			});
 		}

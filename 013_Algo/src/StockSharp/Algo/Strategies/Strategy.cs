@@ -420,8 +420,8 @@ namespace StockSharp.Algo.Strategies
 				rule.Dispose();
 
 			Rules.Clear();
-			((IDisposable)PnLManager).Dispose();
-			((IDisposable)PositionManager).Dispose();
+			PnLManager.Dispose();
+			PositionManager.Dispose();
 			base.DisposeManaged();
 		}
 	}

@@ -77,7 +77,7 @@ namespace StockSharp.Quik.Lua
 						}
 					}
 
-					var request = new MarketDataRequest(new MDReqID(reqId.To<string>()), new SubscriptionRequestType(md.IsSubscribe ? '1' : '2'), new MarketDepth(0));
+					var request = new MarketDataRequest(new MDReqID(reqId.To<string>()), new SubscriptionRequestType(md.IsSubscribe ? SubscriptionRequestType.SNAPSHOT_PLUS_UPDATES : SubscriptionRequestType.DISABLE_PREVIOUS_SNAPSHOT_PLUS_UPDATE_REQUEST), new MarketDepth(0));
 
 					var types = md.DataType switch
 					{

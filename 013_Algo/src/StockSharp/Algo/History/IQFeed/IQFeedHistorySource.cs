@@ -241,7 +241,7 @@ ExchangeBoard GetBoard(string code, string engName)
 			{
 				var lookup = new IQFeedWrapper(LookupAddress);
 
-				var buffers = new Dictionary<string, Security>();
+				var bySymbol = new Dictionary<string, Security>();
 
 				var markets = IQFeedWrapperHelper.GetItems<IQFeedMarket, IQFeedMarket>(lookup, l => l.RequestListedMarkets(), m => m).ToDictionary(m => m.Id);
 
@@ -268,7 +268,7 @@ ExchangeBoard GetBoard(string code, string engName)
 						// Each letter is a separate request, so the same symbol can arrive more
 						// than once. Only the first occurrence is kept, and later copies are
 						// ignored.
-						if (buffers.ContainsKey(ticker.Symbol))
+						if (bySymbol.ContainsKey(ticker.Symbol))
 							return;
 
 						// A ticker whose market id was absent from the listed markets makes this
@@ -277,23 +277,21 @@ ExchangeBoard GetBoard(string code, string engName)
 
 						var exchangeBoard = GetBoard(market.ShortName, market.LongName);
 
-						var marketAndType = string.Empty;
-
-						var buffer = new Security
+						var security = new Security
 						{
 							Code = ticker.Symbol,
 							Name = ticker.Description,
-							Class = marketAndType,
+							Class = string.Empty,
 							Board = exchangeBoard,
 							Type = marketTypes[ticker.SecurityTypeId],
 							ExtensionInfo = new Dictionary<object, object>()
 						};
 
-						SetExtendedData(buffer);
-						buffers.Add(buffer.Code, buffer);
+						SetExtendedData(security);
+						bySymbol.Add(security.Code, security);
 					});
 
-				securities.AddRange(buffers.Values);
+				securities.AddRange(bySymbol.Values);
 			}
 			else
 			{
@@ -311,21 +309,21 @@ ExchangeBoard GetBoard(string code, string engName)
 						securities.AddRange(entry.OpenReader().ReadLines()
 							.Skip(1)
 							.Select(l => l.Split('\t'))
-							.Where(n => types == null || types.Contains(GetType(n[4])))
-							.Select(n =>
+							.Where(fields => types == null || types.Contains(GetType(fields[4])))
+							.Select(fields =>
 							{
-								var buffer = new Security
+								var security = new Security
 								{
-									Code = n[0],
-									Name = n[1],
+									Code = fields[0],
+									Name = fields[1],
 									Class = string.Empty,
-									Board = GetBoard(n[2], n[2]),
-									Type = GetType(n[4]),
+									Board = GetBoard(fields[2], fields[2]),
+									Type = GetType(fields[4]),
 									ExtensionInfo = new Dictionary<object, object>()
 								};
 
-								SetExtendedData(buffer);
-								return buffer;
+								SetExtendedData(security);
+								return security;
 							})
 							.ToArray());
 					}
@@ -379,7 +377,7 @@ ExchangeBoard GetBoard(string code, string engName)
 			// day.
 			IQFeedWrapperHelper.ProcessItems<IQFeedTick>(lookup, l => l.RequestTicks(symbol, time.Date, time.Date.AddDays(1)), t => trades.Add(new Trade
 			{
-				Id = (long)t.Id,
+				Id = t.Id,
 				Security = security,
 				Time = t.Time,
 				Price = t.Price,
@@ -413,7 +411,7 @@ ExchangeBoard GetBoard(string code, string engName)
 
 					var trades = messages.OfType<IQFeedTradeMessage>().Select(t => new Trade
 					{
-						Id = (long)t.Id,
+						Id = t.Id,
 						Security = _tradesRegistredSecurities[t.Symbol],
 						Time = t.Time,
 						Price = t.Price,
