@@ -35,26 +35,25 @@ namespace StockSharp.Plaza.Metadata
 		/// Shared by TimeChangedCurr and TimeChangedSpot. The two subclasses add nothing and only
 		/// pass their stream name. All four columns are required.
 		/// </summary>
-		internal PlazaMcxTeSysTimeColumns(String n)
-			: base(n)
+		internal PlazaMcxTeSysTimeColumns(String tableName)
+			: base(tableName)
 		{
-			// Each column gets the object returned by GetStream(), which is called after base(n)
-			// has run with the stream name. The cast (PlazaType)typeof(...) relies on an explicit
-			// conversion that PlazaType itself must declare, since System.Type declares none to
-			// it. The empty initializer sets nothing, so the name, type and required flag come
-			// only from the constructor arguments.
-			Time = new PlazaColumn(GetStream(), "Время", (PlazaType)typeof(System.DateTime), true) 
+			// Each column gets the object returned by GetStream(), which is called after
+			// base(tableName) has run with the stream name. The type goes through PlazaType's
+			// implicit conversion from Type. The empty initializer sets nothing, so the name, type
+			// and required flag come only from the constructor arguments.
+			Time = new PlazaColumn(GetStream(), "Время", typeof(System.DateTime), true) 
 			{
 			};
-			Date = new PlazaColumn(GetStream(), "Дата", (PlazaType)typeof(System.DateTime), true) 
+			Date = new PlazaColumn(GetStream(), "Дата", typeof(System.DateTime), true) 
 			{
 			};
 			// Time, Date and Microseconds are three distinct columns, and the date of the next
 			// trading day is a fourth DateTime.
-			Microseconds = new PlazaColumn(GetStream(), "Микросекунды", (PlazaType)typeof(int), true) 
+			Microseconds = new PlazaColumn(GetStream(), "Микросекунды", typeof(int), true) 
 			{
 			};
-			TomorrowDate = new PlazaColumn(GetStream(), "Дата торгов следующего дня", (PlazaType)typeof(System.DateTime), true) 
+			TomorrowDate = new PlazaColumn(GetStream(), "Дата торгов следующего дня", typeof(System.DateTime), true) 
 			{
 			};
 		}
@@ -161,45 +160,45 @@ namespace StockSharp.Plaza.Metadata
 		/// Shared by the CurrTrades and SpotTrades streams. The base constructor runs before a
 		/// subclass adds its own columns, so these eleven are always created first.
 		/// </summary>
-		internal PlazaMcxTradesColumns(String n)
-			: base(n)
+		internal PlazaMcxTradesColumns(String tableName)
+			: base(tableName)
 		{
-			TradeId = new PlazaColumn(GetStream(), "Номер или код сделки", (PlazaType)typeof(System.Int64), true) 
+			TradeId = new PlazaColumn(GetStream(), "Номер или код сделки", typeof(System.Int64), true) 
 			{
 			};
-			TradeTime = new PlazaColumn(GetStream(), "Время заключения", (PlazaType)typeof(System.DateTime), true) 
+			TradeTime = new PlazaColumn(GetStream(), "Время заключения", typeof(System.DateTime), true) 
 			{
 			};
-			SecBoard = new PlazaColumn(GetStream(), "Код режима торгов", (PlazaType)typeof(System.String), true) 
+			SecBoard = new PlazaColumn(GetStream(), "Код режима торгов", typeof(System.String), true) 
 			{
 			};
-			SecCode = new PlazaColumn(GetStream(), "Код финансового инструмента", (PlazaType)typeof(System.String), true) 
+			SecCode = new PlazaColumn(GetStream(), "Код финансового инструмента", typeof(System.String), true) 
 			{
 			};
-			Price = new PlazaColumn(GetStream(), "Цена", (PlazaType)typeof(System.Double), true) 
+			Price = new PlazaColumn(GetStream(), "Цена", typeof(System.Double), true) 
 			{
 			};
 			// Quantity here is Int64, while the derivative streams carry their Amount columns as
 			// int.
-			Quantity = new PlazaColumn(GetStream(), "Количество", (PlazaType)typeof(System.Int64), true) 
+			Quantity = new PlazaColumn(GetStream(), "Количество", typeof(System.Int64), true) 
 			{
 			};
 			// Period, SettleCode and Value are the only columns in the shared trade set marked not
 			// required.
-			Period = new PlazaColumn(GetStream(), "Код периода обращения", (PlazaType)typeof(System.String), false) 
+			Period = new PlazaColumn(GetStream(), "Код периода обращения", typeof(System.String), false) 
 			{
 			};
-			SettleCode = new PlazaColumn(GetStream(), "Код расчета по сделке", (PlazaType)typeof(System.String), false) 
+			SettleCode = new PlazaColumn(GetStream(), "Код расчета по сделке", typeof(System.String), false) 
 			{
 			};
 			// Sub-second precision lives in this separate int column rather than inside TradeTime.
-			Microseconds = new PlazaColumn(GetStream(), "Микросекунды", (PlazaType)typeof(int), true) 
+			Microseconds = new PlazaColumn(GetStream(), "Микросекунды", typeof(int), true) 
 			{
 			};
-			BuySell = new PlazaColumn(GetStream(), "Знак сделки (B-покупка, S-продажа)", (PlazaType)typeof(System.String), true) 
+			BuySell = new PlazaColumn(GetStream(), "Знак сделки (B-покупка, S-продажа)", typeof(System.String), true) 
 			{
 			};
-			Value = new PlazaColumn(GetStream(), "Сумма", (PlazaType)typeof(System.Double), false) 
+			Value = new PlazaColumn(GetStream(), "Сумма", typeof(System.Double), false) 
 			{
 			};
 		}
@@ -225,7 +224,7 @@ namespace StockSharp.Plaza.Metadata
 		{
 			// Accruedint is declared separately in each trades subclass rather than in
 			// PlazaMcxTradesColumns. Code that holds only the base type cannot reach it.
-			Accruedint = new PlazaColumn(GetStream(), "Накопленный купонный доход", (PlazaType)typeof(System.Double), false) 
+			Accruedint = new PlazaColumn(GetStream(), "Накопленный купонный доход", typeof(System.Double), false) 
 			{
 			};
 		}
@@ -293,28 +292,28 @@ namespace StockSharp.Plaza.Metadata
 		{
 			// Every column the spot stream adds beyond the shared trade set is marked not
 			// required, as is Accruedint in the currency stream.
-			Accruedint = new PlazaColumn(GetStream(), "Накопленный купонный доход", (PlazaType)typeof(System.Double), false) 
+			Accruedint = new PlazaColumn(GetStream(), "Накопленный купонный доход", typeof(System.Double), false) 
 			{
 			};
-			Yield = new PlazaColumn(GetStream(), "Доходность", (PlazaType)typeof(System.Double), false) 
+			Yield = new PlazaColumn(GetStream(), "Доходность", typeof(System.Double), false) 
 			{
 			};
-			RepoRate = new PlazaColumn(GetStream(), "Зафиксированная плавающая процентная ставка", (PlazaType)typeof(System.Double), false) 
+			RepoRate = new PlazaColumn(GetStream(), "Зафиксированная плавающая процентная ставка", typeof(System.Double), false) 
 			{
 			};
-			RepoValue = new PlazaColumn(GetStream(), "Полная дисконтированная стоимость обеспечения первой части РЕПО", (PlazaType)typeof(System.Double), false) 
+			RepoValue = new PlazaColumn(GetStream(), "Полная дисконтированная стоимость обеспечения первой части РЕПО", typeof(System.Double), false) 
 			{
 			};
-			Repo2Value = new PlazaColumn(GetStream(), "Полная дисконтированная стоимость обеспечения второй части РЕПО", (PlazaType)typeof(System.Double), false) 
+			Repo2Value = new PlazaColumn(GetStream(), "Полная дисконтированная стоимость обеспечения второй части РЕПО", typeof(System.Double), false) 
 			{
 			};
-			RepoTerm = new PlazaColumn(GetStream(), "Срок РЕПО в календарных днях", (PlazaType)typeof(int), false) 
+			RepoTerm = new PlazaColumn(GetStream(), "Срок РЕПО в календарных днях", typeof(int), false) 
 			{
 			};
-			SettleDate = new PlazaColumn(GetStream(), "Дата расчетов", (PlazaType)typeof(System.DateTime), false) 
+			SettleDate = new PlazaColumn(GetStream(), "Дата расчетов", typeof(System.DateTime), false) 
 			{
 			};
-			Open = new PlazaColumn(GetStream(), "Цена открытия", (PlazaType)typeof(System.Double), false) 
+			Open = new PlazaColumn(GetStream(), "Цена открытия", typeof(System.Double), false) 
 			{
 			};
 		}
@@ -371,28 +370,28 @@ namespace StockSharp.Plaza.Metadata
 		/// Shared by CurrTradeTime and SpotTradeTime. All seven columns are required, and all but
 		/// Time are declared as strings.
 		/// </summary>
-		internal PlazaMcxTradeTimeColumns(String n)
-			: base(n)
+		internal PlazaMcxTradeTimeColumns(String tableName)
+			: base(tableName)
 		{
-			Time = new PlazaColumn(GetStream(), "Время", (PlazaType)typeof(System.DateTime), true) 
+			Time = new PlazaColumn(GetStream(), "Время", typeof(System.DateTime), true) 
 			{
 			};
-			InstrId = new PlazaColumn(GetStream(), "Числовой код торгуемого финансового инструмента", (PlazaType)typeof(System.String), true) 
+			InstrId = new PlazaColumn(GetStream(), "Числовой код торгуемого финансового инструмента", typeof(System.String), true) 
 			{
 			};
-			BoardId = new PlazaColumn(GetStream(), "Числовой код режима торгов", (PlazaType)typeof(System.String), true) 
+			BoardId = new PlazaColumn(GetStream(), "Числовой код режима торгов", typeof(System.String), true) 
 			{
 			};
-			Type = new PlazaColumn(GetStream(), "Тип режима торгов", (PlazaType)typeof(System.String), true) 
+			Type = new PlazaColumn(GetStream(), "Тип режима торгов", typeof(System.String), true) 
 			{
 			};
-			Status = new PlazaColumn(GetStream(), "Состояние режима торгов", (PlazaType)typeof(System.String), true) 
+			Status = new PlazaColumn(GetStream(), "Состояние режима торгов", typeof(System.String), true) 
 			{
 			};
-			SecCode = new PlazaColumn(GetStream(), "Код финансового инструмента", (PlazaType)typeof(System.String), true) 
+			SecCode = new PlazaColumn(GetStream(), "Код финансового инструмента", typeof(System.String), true) 
 			{
 			};
-			MarketId = new PlazaColumn(GetStream(), "Числовой код рынка", (PlazaType)typeof(System.String), true) 
+			MarketId = new PlazaColumn(GetStream(), "Числовой код рынка", typeof(System.String), true) 
 			{
 			};
 		}
@@ -440,13 +439,13 @@ namespace StockSharp.Plaza.Metadata
 		/// <summary>
 		/// Shared by CurrTrdTimeTypes and SpotTrdTimeTypes. Both columns are required strings.
 		/// </summary>
-		internal PlazaMcxTrdTimeTypesColumns(String n)
-			: base(n)
+		internal PlazaMcxTrdTimeTypesColumns(String tableName)
+			: base(tableName)
 		{
-			Type = new PlazaColumn(GetStream(), "Тип режима торгов", (PlazaType)typeof(System.String), true) 
+			Type = new PlazaColumn(GetStream(), "Тип режима торгов", typeof(System.String), true) 
 			{
 			};
-			Description = new PlazaColumn(GetStream(), "Описание режима торгов", (PlazaType)typeof(System.String), true) 
+			Description = new PlazaColumn(GetStream(), "Описание режима торгов", typeof(System.String), true) 
 			{
 			};
 		}
@@ -639,81 +638,81 @@ namespace StockSharp.Plaza.Metadata
 		{
 			// Deal and order ids in this stream are Int64, while the session, instrument and
 			// amount columns are int.
-			DealId = new PlazaColumn(GetStream(), "Номер сделки", (PlazaType)typeof(System.Int64), true) 
+			DealId = new PlazaColumn(GetStream(), "Номер сделки", typeof(System.Int64), true) 
 			{
 			};
-			SessionId = new PlazaColumn(GetStream(), "Номер торговой сессии", (PlazaType)typeof(int), true) 
+			SessionId = new PlazaColumn(GetStream(), "Номер торговой сессии", typeof(int), true) 
 			{
 			};
-			IsinId = new PlazaColumn(GetStream(), "Идентификатор инструмента", (PlazaType)typeof(int), true) 
+			IsinId = new PlazaColumn(GetStream(), "Идентификатор инструмента", typeof(int), true) 
 			{
 			};
-			Price = new PlazaColumn(GetStream(), "Цена", (PlazaType)typeof(System.Double), true) 
+			Price = new PlazaColumn(GetStream(), "Цена", typeof(System.Double), true) 
 			{
 			};
-			Amount = new PlazaColumn(GetStream(), "Количество", (PlazaType)typeof(int), true) 
+			Amount = new PlazaColumn(GetStream(), "Количество", typeof(int), true) 
 			{
 			};
-			Moment = new PlazaColumn(GetStream(), "Время сделки (UTC)", (PlazaType)typeof(System.DateTime), true) 
+			Moment = new PlazaColumn(GetStream(), "Время сделки (UTC)", typeof(System.DateTime), true) 
 			{
 			};
-			SellCode = new PlazaColumn(GetStream(), "Код клиента продавца", (PlazaType)typeof(System.String), true) 
+			SellCode = new PlazaColumn(GetStream(), "Код клиента продавца", typeof(System.String), true) 
 			{
 			};
-			BuyCode = new PlazaColumn(GetStream(), "Код клиента покупателя", (PlazaType)typeof(System.String), true) 
+			BuyCode = new PlazaColumn(GetStream(), "Код клиента покупателя", typeof(System.String), true) 
 			{
 			};
-			SellOrderId = new PlazaColumn(GetStream(), "Номер заявки на второй стадии", (PlazaType)typeof(System.Int64), true) 
+			SellOrderId = new PlazaColumn(GetStream(), "Номер заявки на второй стадии", typeof(System.Int64), true) 
 			{
 			};
-			SellExternalId = new PlazaColumn(GetStream(), "Внутренний код участника продавца", (PlazaType)typeof(int), true) 
+			SellExternalId = new PlazaColumn(GetStream(), "Внутренний код участника продавца", typeof(int), true) 
 			{
 			};
 			// The comment is declared Byte[], not String as in the order streams, so the value is
 			// typed as bytes rather than text. BuyComment follows the same rule.
-			SellComment = new PlazaColumn(GetStream(), "Содержимое поля Comment заявки продавца", (PlazaType)typeof(System.Byte[]), true) 
+			SellComment = new PlazaColumn(GetStream(), "Содержимое поля Comment заявки продавца", typeof(System.Byte[]), true) 
 			{
 			};
-			SellTrust = new PlazaColumn(GetStream(), "Признак передачи заявки продавца в торговую систему через внутреннюю систему участника", (PlazaType)typeof(bool), true) 
+			SellTrust = new PlazaColumn(GetStream(), "Признак передачи заявки продавца в торговую систему через внутреннюю систему участника", typeof(bool), true) 
 			{
 			};
-			SellStatus = new PlazaColumn(GetStream(), "Статус заявки продавца", (PlazaType)typeof(int), true) 
+			SellStatus = new PlazaColumn(GetStream(), "Статус заявки продавца", typeof(int), true) 
 			{
 			};
-			BuyOrderId = new PlazaColumn(GetStream(), "Номер заявки на первой стадии", (PlazaType)typeof(System.Int64), true) 
+			BuyOrderId = new PlazaColumn(GetStream(), "Номер заявки на первой стадии", typeof(System.Int64), true) 
 			{
 			};
-			BuyExternalId = new PlazaColumn(GetStream(), "Внутренний код участника покупателя", (PlazaType)typeof(int), true) 
+			BuyExternalId = new PlazaColumn(GetStream(), "Внутренний код участника покупателя", typeof(int), true) 
 			{
 			};
-			BuyComment = new PlazaColumn(GetStream(), "Содержимое поля Comment заявки покупателя", (PlazaType)typeof(System.Byte[]), true) 
+			BuyComment = new PlazaColumn(GetStream(), "Содержимое поля Comment заявки покупателя", typeof(System.Byte[]), true) 
 			{
 			};
-			BuyTrust = new PlazaColumn(GetStream(), "Признак передачи заявки покупателя в торговую систему через внутреннюю систему участника", (PlazaType)typeof(bool), true) 
+			BuyTrust = new PlazaColumn(GetStream(), "Признак передачи заявки покупателя в торговую систему через внутреннюю систему участника", typeof(bool), true) 
 			{
 			};
-			BuyStatus = new PlazaColumn(GetStream(), "Статус заявки покупателя", (PlazaType)typeof(int), true) 
+			BuyStatus = new PlazaColumn(GetStream(), "Статус заявки покупателя", typeof(int), true) 
 			{
 			};
-			NoSystem = new PlazaColumn(GetStream(), "Признак сделки, совершенной  вне торгово-клиринговой системы", (PlazaType)typeof(bool), true) 
+			NoSystem = new PlazaColumn(GetStream(), "Признак сделки, совершенной  вне торгово-клиринговой системы", typeof(bool), true) 
 			{
 			};
-			RatePrice = new PlazaColumn(GetStream(), "Ставка для расчета доходности", (PlazaType)typeof(System.Double), true) 
+			RatePrice = new PlazaColumn(GetStream(), "Ставка для расчета доходности", typeof(System.Double), true) 
 			{
 			};
-			SwapPrice = new PlazaColumn(GetStream(), "Своп-ставка", (PlazaType)typeof(System.Double), true) 
+			SwapPrice = new PlazaColumn(GetStream(), "Своп-ставка", typeof(System.Double), true) 
 			{
 			};
-			HedgeSell = new PlazaColumn(GetStream(), "Признак клиринга по хеджирующим позициям продавца", (PlazaType)typeof(bool), true) 
+			HedgeSell = new PlazaColumn(GetStream(), "Признак клиринга по хеджирующим позициям продавца", typeof(bool), true) 
 			{
 			};
-			HedgeBuy = new PlazaColumn(GetStream(), "Признак клиринга по хеджирующим позициям покупателя", (PlazaType)typeof(bool), true) 
+			HedgeBuy = new PlazaColumn(GetStream(), "Признак клиринга по хеджирующим позициям покупателя", typeof(bool), true) 
 			{
 			};
-			SellCodeRts = new PlazaColumn(GetStream(), "Код клиента продавца в RTS_STANDARD и MICEX_INET_STAR", (PlazaType)typeof(System.String), true) 
+			SellCodeRts = new PlazaColumn(GetStream(), "Код клиента продавца в RTS_STANDARD и MICEX_INET_STAR", typeof(System.String), true) 
 			{
 			};
-			BuyCodeRts = new PlazaColumn(GetStream(), "Код клиента покупателя в RTS_STANDARD и MICEX_INET_STAR", (PlazaType)typeof(System.String), true) 
+			BuyCodeRts = new PlazaColumn(GetStream(), "Код клиента покупателя в RTS_STANDARD и MICEX_INET_STAR", typeof(System.String), true) 
 			{
 			};
 		}
@@ -754,16 +753,16 @@ namespace StockSharp.Plaza.Metadata
 		internal PlazaMultiLegFutureColumns()
 			: base("MultiLegFuture")
 		{
-			SessionId = new PlazaColumn(GetStream(), "Номер торговой сессии", (PlazaType)typeof(int), true) 
+			SessionId = new PlazaColumn(GetStream(), "Номер торговой сессии", typeof(int), true) 
 			{
 			};
-			IsinId = new PlazaColumn(GetStream(), "Идентификатор инструмента", (PlazaType)typeof(int), true) 
+			IsinId = new PlazaColumn(GetStream(), "Идентификатор инструмента", typeof(int), true) 
 			{
 			};
-			IsinIdLeg = new PlazaColumn(GetStream(), "Идентификатор связанного инструмента", (PlazaType)typeof(int), true) 
+			IsinIdLeg = new PlazaColumn(GetStream(), "Идентификатор связанного инструмента", typeof(int), true) 
 			{
 			};
-			QtyRatio = new PlazaColumn(GetStream(), "Отношение количества контрактов в данной ноге к количеству контрактов в ноге по базовому активу", (PlazaType)typeof(int), true) 
+			QtyRatio = new PlazaColumn(GetStream(), "Отношение количества контрактов в данной ноге к количеству контрактов в ноге по базовому активу", typeof(int), true) 
 			{
 			};
 		}
@@ -794,10 +793,10 @@ namespace StockSharp.Plaza.Metadata
 		internal PlazaMultiLegOrdersLogFutureColumns()
 			: base("MultiLegOrdersLogFuture")
 		{
-			RatePrice = new PlazaColumn(GetStream(), "Ставка для расчета доходности", (PlazaType)typeof(System.Double), true) 
+			RatePrice = new PlazaColumn(GetStream(), "Ставка для расчета доходности", typeof(System.Double), true) 
 			{
 			};
-			SwapPrice = new PlazaColumn(GetStream(), "Своп-ставка", (PlazaType)typeof(System.Double), true) 
+			SwapPrice = new PlazaColumn(GetStream(), "Своп-ставка", typeof(System.Double), true) 
 			{
 			};
 		}
@@ -869,33 +868,33 @@ namespace StockSharp.Plaza.Metadata
 		internal PlazaOptionsParamsColumns()
 			: base("OptionsParams")
 		{
-			Isin = new PlazaColumn(GetStream(), "Код срочного контракта", (PlazaType)typeof(System.String), true) 
+			Isin = new PlazaColumn(GetStream(), "Код срочного контракта", typeof(System.String), true) 
 			{
 			};
-			IsinId = new PlazaColumn(GetStream(), "Идентификатор инструмента", (PlazaType)typeof(int), true) 
+			IsinId = new PlazaColumn(GetStream(), "Идентификатор инструмента", typeof(int), true) 
 			{
 			};
-			IsinBase = new PlazaColumn(GetStream(), "Код базового актива", (PlazaType)typeof(System.String), true) 
+			IsinBase = new PlazaColumn(GetStream(), "Код базового актива", typeof(System.String), true) 
 			{
 			};
-			Strike = new PlazaColumn(GetStream(), "Цена исполнения", (PlazaType)typeof(System.Double), true) 
+			Strike = new PlazaColumn(GetStream(), "Цена исполнения", typeof(System.Double), true) 
 			{
 			};
-			OptType = new PlazaColumn(GetStream(), "Тип опциона", (PlazaType)typeof(System.Byte), true) 
+			OptType = new PlazaColumn(GetStream(), "Тип опциона", typeof(System.Byte), true) 
 			{
 			};
-			SettlPrice = new PlazaColumn(GetStream(), "Расчетная цена", (PlazaType)typeof(System.Double), true) 
+			SettlPrice = new PlazaColumn(GetStream(), "Расчетная цена", typeof(System.Double), true) 
 			{
 			};
 			// The three ГО columns are decimal, while Strike and SettlPrice are double. Arithmetic
 			// that mixes them needs an explicit conversion.
-			BaseGOSell = new PlazaColumn(GetStream(), "ГО 1/2", (PlazaType)typeof(System.Decimal), true) 
+			BaseGOSell = new PlazaColumn(GetStream(), "ГО 1/2", typeof(System.Decimal), true) 
 			{
 			};
-			SynthBaseGO = new PlazaColumn(GetStream(), "ГО 3/4", (PlazaType)typeof(System.Decimal), true) 
+			SynthBaseGO = new PlazaColumn(GetStream(), "ГО 3/4", typeof(System.Decimal), true) 
 			{
 			};
-			BaseGOBuy = new PlazaColumn(GetStream(), "ГО 5/6", (PlazaType)typeof(System.Decimal), true) 
+			BaseGOBuy = new PlazaColumn(GetStream(), "ГО 5/6", typeof(System.Decimal), true) 
 			{
 			};
 		}
@@ -928,16 +927,16 @@ namespace StockSharp.Plaza.Metadata
 		/// Shared by OrderBookInfoFuture and OrderBookInfoOption. InfoId and LogRevision are Int64,
 		/// and all three columns are required.
 		/// </summary>
-		internal PlazaOrderBookInfoDerivativeColumns(String n)
-			: base(n)
+		internal PlazaOrderBookInfoDerivativeColumns(String tableName)
+			: base(tableName)
 		{
-			InfoId = new PlazaColumn(GetStream(), "Инкрементный номер информационного кадра в потоке", (PlazaType)typeof(System.Int64), true) 
+			InfoId = new PlazaColumn(GetStream(), "Инкрементный номер информационного кадра в потоке", typeof(System.Int64), true) 
 			{
 			};
-			LogRevision = new PlazaColumn(GetStream(), "Ревизия в последней транзакции перед моментом формирования кадра", (PlazaType)typeof(System.Int64), true) 
+			LogRevision = new PlazaColumn(GetStream(), "Ревизия в последней транзакции перед моментом формирования кадра", typeof(System.Int64), true) 
 			{
 			};
-			Moment = new PlazaColumn(GetStream(), "Время обновления кадра (UTC)", (PlazaType)typeof(System.DateTime), true) 
+			Moment = new PlazaColumn(GetStream(), "Время обновления кадра (UTC)", typeof(System.DateTime), true) 
 			{
 			};
 		}
@@ -991,13 +990,13 @@ namespace StockSharp.Plaza.Metadata
 		/// PlazaOrdersDerivativeColumns. The Future and Option subclasses differ only by the stream
 		/// name they pass in.
 		/// </summary>
-		internal PlazaOrderBookOrdersDerivativeColumns(String n)
-			: base(n)
+		internal PlazaOrderBookOrdersDerivativeColumns(String tableName)
+			: base(tableName)
 		{
-			InitMoment = new PlazaColumn(GetStream(), "Время размещения заявки (UTC)", (PlazaType)typeof(System.DateTime), true) 
+			InitMoment = new PlazaColumn(GetStream(), "Время размещения заявки (UTC)", typeof(System.DateTime), true) 
 			{
 			};
-			InitAmount = new PlazaColumn(GetStream(), "Начальное количество контрактов в котировке", (PlazaType)typeof(int), true) 
+			InitAmount = new PlazaColumn(GetStream(), "Начальное количество контрактов в котировке", typeof(int), true) 
 			{
 			};
 		}
@@ -1106,45 +1105,45 @@ namespace StockSharp.Plaza.Metadata
 		/// before any created here. Every order stream subclass inherits these eleven columns:
 		/// order book, order log and multi-leg order log.
 		/// </summary>
-		internal PlazaOrdersDerivativeColumns(String n)
-			: base(n)
+		internal PlazaOrdersDerivativeColumns(String tableName)
+			: base(tableName)
 		{
 			// ClientCode and Comment are required strings. Hedge and Trust, created next, are
 			// optional bools.
-			ClientCode = new PlazaColumn(GetStream(), "Код клиента", (PlazaType)typeof(System.String), true) 
+			ClientCode = new PlazaColumn(GetStream(), "Код клиента", typeof(System.String), true) 
 			{
 			};
-			Comment = new PlazaColumn(GetStream(), "Заполняемое клиентом поле комментария", (PlazaType)typeof(System.String), true) 
+			Comment = new PlazaColumn(GetStream(), "Заполняемое клиентом поле комментария", typeof(System.String), true) 
 			{
 			};
-			Hedge = new PlazaColumn(GetStream(), "Признак передачи заявки в торговую систему для хеджирования", (PlazaType)typeof(bool), false) 
+			Hedge = new PlazaColumn(GetStream(), "Признак передачи заявки в торговую систему для хеджирования", typeof(bool), false) 
 			{
 			};
-			Trust = new PlazaColumn(GetStream(), "Флаг признак использования", (PlazaType)typeof(bool), false) 
+			Trust = new PlazaColumn(GetStream(), "Флаг признак использования", typeof(bool), false) 
 			{
 			};
-			ExtId = new PlazaColumn(GetStream(), "Внутренний код участника", (PlazaType)typeof(int), true) 
+			ExtId = new PlazaColumn(GetStream(), "Внутренний код участника", typeof(int), true) 
 			{
 			};
-			LoginFrom = new PlazaColumn(GetStream(), "Логин, с которым была отправлена транзакция", (PlazaType)typeof(System.String), false) 
+			LoginFrom = new PlazaColumn(GetStream(), "Логин, с которым была отправлена транзакция", typeof(System.String), false) 
 			{
 			};
-			BrokerTo = new PlazaColumn(GetStream(), "Идентификатор брокера, в интересах которого отправлена транзакция", (PlazaType)typeof(System.String), false) 
+			BrokerTo = new PlazaColumn(GetStream(), "Идентификатор брокера, в интересах которого отправлена транзакция", typeof(System.String), false) 
 			{
 			};
-			BrokerToRts = new PlazaColumn(GetStream(), "Идентификатор брокера, в интересах которого отправлена транзакция", (PlazaType)typeof(System.String), false) 
+			BrokerToRts = new PlazaColumn(GetStream(), "Идентификатор брокера, в интересах которого отправлена транзакция", typeof(System.String), false) 
 			{
 			};
 			// DateOrderExpiration is required, while the login and broker columns around it are
 			// not.
-			DateOrderExpiration = new PlazaColumn(GetStream(), "Дата окончания жизни заявки", (PlazaType)typeof(System.DateTime), true) 
+			DateOrderExpiration = new PlazaColumn(GetStream(), "Дата окончания жизни заявки", typeof(System.DateTime), true) 
 			{
 			};
 			// OrderId1 is Int64, like the order ids elsewhere, and is marked not required.
-			OrderId1 = new PlazaColumn(GetStream(), "Номер первичной заявки", (PlazaType)typeof(System.Int64), false) 
+			OrderId1 = new PlazaColumn(GetStream(), "Номер первичной заявки", typeof(System.Int64), false) 
 			{
 			};
-			BrokerFromRts = new PlazaColumn(GetStream(), "Идентификатор брокера, с которого была отправлена транзакция", (PlazaType)typeof(System.String), false) 
+			BrokerFromRts = new PlazaColumn(GetStream(), "Идентификатор брокера, с которого была отправлена транзакция", typeof(System.String), false) 
 			{
 			};
 		}
@@ -1172,13 +1171,13 @@ namespace StockSharp.Plaza.Metadata
 		/// appear only in reply transactions. All other order-log columns come from
 		/// PlazaOrdersDerivativeColumns.
 		/// </summary>
-		internal PlazaOrdersLogDerivativeColumns(String n)
-			: base(n)
+		internal PlazaOrdersLogDerivativeColumns(String tableName)
+			: base(tableName)
 		{
-			DealId = new PlazaColumn(GetStream(), "Идентификатор сделки, список которых был получен в ответ на транзакцию", (PlazaType)typeof(System.Int64), false) 
+			DealId = new PlazaColumn(GetStream(), "Идентификатор сделки, список которых был получен в ответ на транзакцию", typeof(System.Int64), false) 
 			{
 			};
-			DealPrice = new PlazaColumn(GetStream(), "Цена последней сделки, список которых был получен в ответ на транзакцию", (PlazaType)typeof(System.Double), false) 
+			DealPrice = new PlazaColumn(GetStream(), "Цена последней сделки, список которых был получен в ответ на транзакцию", typeof(System.Double), false) 
 			{
 			};
 		}

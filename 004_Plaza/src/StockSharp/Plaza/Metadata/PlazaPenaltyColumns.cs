@@ -27,10 +27,10 @@ namespace StockSharp.Plaza.Metadata
 		internal PlazaPenaltyAllColumns()
 			: base("PenaltyAll")
 		{
-			Points = new PlazaColumn(GetStream(), "Чать баллов назначенных штрафов", (PlazaType)typeof(int), true) 
+			Points = new PlazaColumn(GetStream(), "Чать баллов назначенных штрафов", typeof(int), true) 
 			{
 			};
-			Fee = new PlazaColumn(GetStream(), "Размер понесенных штрафов (в рублях)", (PlazaType)typeof(System.Double), true) 
+			Fee = new PlazaColumn(GetStream(), "Размер понесенных штрафов (в рублях)", typeof(System.Double), true) 
 			{
 			};
 		}
@@ -62,18 +62,18 @@ namespace StockSharp.Plaza.Metadata
 		/// <summary>
 		/// Shared by PenaltyAll and PenaltyDetails. All three columns here are required.
 		/// </summary>
-		internal PlazaPenaltyColumns(String n)
-			: base(n)
+		internal PlazaPenaltyColumns(String tableName)
+			: base(tableName)
 		{
 			// Declared Int64 rather than int because a millisecond count soon outgrows an int. An
 			// int holds at most 2,147,483,647, which is only about 24.8 days of milliseconds.
-			Time = new PlazaColumn(GetStream(), "Время обновления записи (в милисекундах прошедших с 1 янв 1970 г.)", (PlazaType)typeof(System.Int64), true) 
+			Time = new PlazaColumn(GetStream(), "Время обновления записи (в милисекундах прошедших с 1 янв 1970 г.)", typeof(System.Int64), true) 
 			{
 			};
-			Login = new PlazaColumn(GetStream(), "Идентификатор логина", (PlazaType)typeof(System.String), true) 
+			Login = new PlazaColumn(GetStream(), "Идентификатор логина", typeof(System.String), true) 
 			{
 			};
-			SesionId = new PlazaColumn(GetStream(), "Номер торговой сессии", (PlazaType)typeof(int), true) 
+			SesionId = new PlazaColumn(GetStream(), "Номер торговой сессии", typeof(int), true) 
 			{
 			};
 		}
@@ -109,13 +109,13 @@ namespace StockSharp.Plaza.Metadata
 		internal PlazaPenaltyDetailsColumns()
 			: base("PenaltyDetails")
 		{
-			Type = new PlazaColumn(GetStream(), "Тип штрафа", (PlazaType)typeof(int), true) 
+			Type = new PlazaColumn(GetStream(), "Тип штрафа", typeof(int), true) 
 			{
 			};
-			ErrorCode = new PlazaColumn(GetStream(), "Код ошибки", (PlazaType)typeof(int), true) 
+			ErrorCode = new PlazaColumn(GetStream(), "Код ошибки", typeof(int), true) 
 			{
 			};
-			Count = new PlazaColumn(GetStream(), "Число ошибок", (PlazaType)typeof(int), true) 
+			Count = new PlazaColumn(GetStream(), "Число ошибок", typeof(int), true) 
 			{
 			};
 		}

@@ -153,82 +153,82 @@ namespace StockSharp.Plaza.Metadata
 		internal PlazaPortfolioColumns()
 			: base("Portfolio")
 		{
-			ClientCode = new PlazaColumn(GetStream(), "Код клиента", (PlazaType)typeof(String), true) 
+			ClientCode = new PlazaColumn(GetStream(), "Код клиента", typeof(String), true) 
 			{
 			};
 			// The two coefficients are double, unlike the decimal money columns below. Only
 			// CoeffGo is required.
-			CoeffGo = new PlazaColumn(GetStream(), "Коэффициент ГО", (PlazaType)typeof(double), true) 
+			CoeffGo = new PlazaColumn(GetStream(), "Коэффициент ГО", typeof(double), true) 
 			{
 			};
-			CoeffLiquidity = new PlazaColumn(GetStream(), "Коэффициент ликвидности", (PlazaType)typeof(double), false) 
+			CoeffLiquidity = new PlazaColumn(GetStream(), "Коэффициент ликвидности", typeof(double), false) 
 			{
 			};
 			// Money amounts in this stream use decimal, which stores base-10 fractions exactly.
 			// For example, 0.1 + 0.2 gives exactly 0.3 in decimal but 0.30000000000000004 in
 			// double.
-			MoneyOld = new PlazaColumn(GetStream(), "Входящий остаток по денежным средствам", (PlazaType)typeof(decimal), true) 
+			MoneyOld = new PlazaColumn(GetStream(), "Входящий остаток по денежным средствам", typeof(decimal), true) 
 			{
 			};
-			MoneyAmount = new PlazaColumn(GetStream(), "Денежные средства", (PlazaType)typeof(decimal), true) 
+			MoneyAmount = new PlazaColumn(GetStream(), "Денежные средства", typeof(decimal), true) 
 			{
 			};
-			MoneyFree = new PlazaColumn(GetStream(), "Чистые свободные денежные средства", (PlazaType)typeof(decimal), false) 
+			MoneyFree = new PlazaColumn(GetStream(), "Чистые свободные денежные средства", typeof(decimal), false) 
 			{
 			};
-			MoneyBlocked = new PlazaColumn(GetStream(), "Заблокированные денежные средства", (PlazaType)typeof(decimal), false) 
+			MoneyBlocked = new PlazaColumn(GetStream(), "Заблокированные денежные средства", typeof(decimal), false) 
 			{
 			};
-			PledgeOld = new PlazaColumn(GetStream(), "Входящий остаток по обеспечению в виде ценных бумаг", (PlazaType)typeof(decimal), false) 
+			PledgeOld = new PlazaColumn(GetStream(), "Входящий остаток по обеспечению в виде ценных бумаг", typeof(decimal), false) 
 			{
 			};
-			PledgeAmount = new PlazaColumn(GetStream(), "Сумма обеспечения в виде ценных бумаг", (PlazaType)typeof(decimal), false) 
+			PledgeAmount = new PlazaColumn(GetStream(), "Сумма обеспечения в виде ценных бумаг", typeof(decimal), false) 
 			{
 			};
-			PledgeFree = new PlazaColumn(GetStream(), "Свободное обеспечение в виде ценных бумаг", (PlazaType)typeof(decimal), false) 
+			PledgeFree = new PlazaColumn(GetStream(), "Свободное обеспечение в виде ценных бумаг", typeof(decimal), false) 
 			{
 			};
-			PledgeBlocked = new PlazaColumn(GetStream(), "Заблокированное обеспечение в виде ценных бумаг", (PlazaType)typeof(decimal), false) 
+			PledgeBlocked = new PlazaColumn(GetStream(), "Заблокированное обеспечение в виде ценных бумаг", typeof(decimal), false) 
 			{
 			};
-			VmReserve = new PlazaColumn(GetStream(), "Гарантийное обеспечения", (PlazaType)typeof(decimal), false) 
+			VmReserve = new PlazaColumn(GetStream(), "Гарантийное обеспечения", typeof(decimal), false) 
 			{
 			};
-			VmInterClearing = new PlazaColumn(GetStream(), "Промежуточный клиринговый коэффициент", (PlazaType)typeof(decimal), true) 
+			VmInterClearing = new PlazaColumn(GetStream(), "Промежуточный клиринговый коэффициент", typeof(decimal), true) 
 			{
 			};
-			Fee = new PlazaColumn(GetStream(), "Оценка неттинга в рублях", (PlazaType)typeof(decimal), true) 
+			Fee = new PlazaColumn(GetStream(), "Оценка неттинга в рублях", typeof(decimal), true) 
 			{
 			};
-			FeeReserve = new PlazaColumn(GetStream(), "Комиссия за операции торговой системы (в рублях)", (PlazaType)typeof(decimal), false) 
+			FeeReserve = new PlazaColumn(GetStream(), "Комиссия за операции торговой системы (в рублях)", typeof(decimal), false) 
 			{
 			};
-			LimitSpotBuy = new PlazaColumn(GetStream(), "Лимит покупки ценных бумаг в режиме основные торги", (PlazaType)typeof(decimal), false) 
+			LimitSpotBuy = new PlazaColumn(GetStream(), "Лимит покупки ценных бумаг в режиме основные торги", typeof(decimal), false) 
 			{
 			};
-			LimitSpotBuyUsed = new PlazaColumn(GetStream(), "Лимит покупки, занятый на незаключенные сделки", (PlazaType)typeof(decimal), false) 
+			LimitSpotBuyUsed = new PlazaColumn(GetStream(), "Лимит покупки, занятый на незаключенные сделки", typeof(decimal), false) 
 			{
 			};
 			// The four flag columns are bool and are marked not required.
-			IsAutoUpdateLimit = new PlazaColumn(GetStream(), "Признак установки лимитов клиенту по принципу 100% ГО", (PlazaType)typeof(bool), false) 
+			IsAutoUpdateLimit = new PlazaColumn(GetStream(), "Признак установки лимитов клиенту по принципу 100% ГО", typeof(bool), false) 
 			{
 			};
-			IsAutoUpdateSpotLimit = new PlazaColumn(GetStream(), "Признак установки лимитов на режиме основные торги клиенту по принципу 100% стоимости сделки", (PlazaType)typeof(bool), false) 
+			IsAutoUpdateSpotLimit = new PlazaColumn(GetStream(), "Признак установки лимитов на режиме основные торги клиенту по принципу 100% стоимости сделки", typeof(bool), false) 
 			{
 			};
-			NoFutDiscount = new PlazaColumn(GetStream(), "Признак отсутствия скидки на вариационную маржу по фьючерсным контрактам", (PlazaType)typeof(bool), false) 
+			NoFutDiscount = new PlazaColumn(GetStream(), "Признак отсутствия скидки на вариационную маржу по фьючерсным контрактам", typeof(bool), false) 
 			{
 			};
-			LimitsSet = new PlazaColumn(GetStream(), "Контроль лимита установлен", (PlazaType)typeof(bool), false) 
+			LimitsSet = new PlazaColumn(GetStream(), "Контроль лимита установлен", typeof(bool), false) 
 			{
 			};
-			Premium = new PlazaColumn(GetStream(), "Премия по опционным контрактам", (PlazaType)typeof(decimal), false) 
+			Premium = new PlazaColumn(GetStream(), "Премия по опционным контрактам", typeof(decimal), false) 
 			{
 			};
 			// Declared double, while the other money columns in this stream are decimal. C# has no
 			// implicit conversion between double and decimal, so code that combines this value
 			// with them needs an explicit cast.
-			PremiumOrderReserve = new PlazaColumn(GetStream(), "Гарантийное обеспечение по опциону на покупку (для продавца) (в рублях)", (PlazaType)typeof(double), false) 
+			PremiumOrderReserve = new PlazaColumn(GetStream(), "Гарантийное обеспечение по опциону на покупку (для продавца) (в рублях)", typeof(double), false) 
 			{
 			};
 		}

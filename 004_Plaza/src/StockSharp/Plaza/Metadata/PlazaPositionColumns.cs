@@ -68,33 +68,33 @@ namespace StockSharp.Plaza.Metadata
 		internal PlazaPositionColumns()
 			: base("Position")
 		{
-			IsinId = new PlazaColumn(GetStream(), "Идентификатор инструмента", (PlazaType)typeof(int), true) 
+			IsinId = new PlazaColumn(GetStream(), "Идентификатор инструмента", typeof(int), true) 
 			{
 			};
-			ClientCode = new PlazaColumn(GetStream(), "Код клиента", (PlazaType)typeof(String), true) 
+			ClientCode = new PlazaColumn(GetStream(), "Код клиента", typeof(String), true) 
 			{
 			};
-			OpenQty = new PlazaColumn(GetStream(), "Открытый лимит", (PlazaType)typeof(int), true) 
+			OpenQty = new PlazaColumn(GetStream(), "Открытый лимит", typeof(int), true) 
 			{
 			};
-			BuysQty = new PlazaColumn(GetStream(), "Количество ценных бумаг в совершённых сделках покупкок", (PlazaType)typeof(int), false) 
+			BuysQty = new PlazaColumn(GetStream(), "Количество ценных бумаг в совершённых сделках покупкок", typeof(int), false) 
 			{
 			};
-			SellsQty = new PlazaColumn(GetStream(), "Количество ценных бумаг в совершённых сделках продажах", (PlazaType)typeof(int), false) 
+			SellsQty = new PlazaColumn(GetStream(), "Количество ценных бумаг в совершённых сделках продажах", typeof(int), false) 
 			{
 			};
-			Pos = new PlazaColumn(GetStream(), "Текущая позиция выраженная в количестве ценных бумаг, (указанных в параметре", (PlazaType)typeof(int), true) 
+			Pos = new PlazaColumn(GetStream(), "Текущая позиция выраженная в количестве ценных бумаг, (указанных в параметре", typeof(int), true) 
 			{
 			};
-			NetVolumeRur = new PlazaColumn(GetStream(), "Сумма сделок в валюте цены", (PlazaType)typeof(decimal), false) 
+			NetVolumeRur = new PlazaColumn(GetStream(), "Сумма сделок в валюте цены", typeof(decimal), false) 
 			{
 			};
 			// Int64, like the trade ids in the trade streams, while the quantity columns in this
 			// stream are int.
-			LastTradeId = new PlazaColumn(GetStream(), "Номер последней сделки по инструменту", (PlazaType)typeof(System.Int64), false) 
+			LastTradeId = new PlazaColumn(GetStream(), "Номер последней сделки по инструменту", typeof(System.Int64), false) 
 			{
 			};
-			AveragePrice = new PlazaColumn(GetStream(), "Средняя цена на открытом остатке", (PlazaType)typeof(double), true) 
+			AveragePrice = new PlazaColumn(GetStream(), "Средняя цена на открытом остатке", typeof(double), true) 
 			{
 			};
 		}

@@ -109,56 +109,56 @@ namespace StockSharp.Plaza.Metadata
 		/// here. All sixteen columns are marked required. RejectedOrdersFuture and
 		/// RejectedOrdersOption share this set and differ only by stream name.
 		/// </summary>
-		internal PlazaRejectedOrdersDerivativeColumns(String n)
-			: base(n)
+		internal PlazaRejectedOrdersDerivativeColumns(String tableName)
+			: base(tableName)
 		{
-			OrderId = new PlazaColumn(GetStream(), "Номер заявки в торговой системе", (PlazaType)typeof(System.Int64), true) 
+			OrderId = new PlazaColumn(GetStream(), "Номер заявки в торговой системе", typeof(System.Int64), true) 
 			{
 			};
-			SessionId = new PlazaColumn(GetStream(), "Номер торговой сессии", (PlazaType)typeof(int), true) 
+			SessionId = new PlazaColumn(GetStream(), "Номер торговой сессии", typeof(int), true) 
 			{
 			};
-			ClientCode = new PlazaColumn(GetStream(), "Код клиента", (PlazaType)typeof(System.String), true) 
+			ClientCode = new PlazaColumn(GetStream(), "Код клиента", typeof(System.String), true) 
 			{
 			};
-			Moment = new PlazaColumn(GetStream(), "Время размещения заявки (UTC)", (PlazaType)typeof(System.DateTime), true) 
+			Moment = new PlazaColumn(GetStream(), "Время размещения заявки (UTC)", typeof(System.DateTime), true) 
 			{
 			};
-			RejectMoment = new PlazaColumn(GetStream(), "Время отвержения заявки", (PlazaType)typeof(System.DateTime), true) 
+			RejectMoment = new PlazaColumn(GetStream(), "Время отвержения заявки", typeof(System.DateTime), true) 
 			{
 			};
-			IsinId = new PlazaColumn(GetStream(), "Идентификатор инструмента", (PlazaType)typeof(int), true) 
+			IsinId = new PlazaColumn(GetStream(), "Идентификатор инструмента", typeof(int), true) 
 			{
 			};
-			Direction = new PlazaColumn(GetStream(), "Направление заявки", (PlazaType)typeof(bool), true) 
+			Direction = new PlazaColumn(GetStream(), "Направление заявки", typeof(bool), true) 
 			{
 			};
-			Amount = new PlazaColumn(GetStream(), "Количество", (PlazaType)typeof(int), true) 
+			Amount = new PlazaColumn(GetStream(), "Количество", typeof(int), true) 
 			{
 			};
-			Price = new PlazaColumn(GetStream(), "Цена", (PlazaType)typeof(System.Double), true) 
+			Price = new PlazaColumn(GetStream(), "Цена", typeof(System.Double), true) 
 			{
 			};
-			ExpirationDate = new PlazaColumn(GetStream(), "Дата окончания жизни заявки", (PlazaType)typeof(System.DateTime), true) 
+			ExpirationDate = new PlazaColumn(GetStream(), "Дата окончания жизни заявки", typeof(System.DateTime), true) 
 			{
 			};
 			// Int64 like OrderId, so either column can hold a value of the other.
-			FirstOrderId = new PlazaColumn(GetStream(), "Первоначальный номер заявки", (PlazaType)typeof(System.Int64), true) 
+			FirstOrderId = new PlazaColumn(GetStream(), "Первоначальный номер заявки", typeof(System.Int64), true) 
 			{
 			};
-			ReturnCode = new PlazaColumn(GetStream(), "Код ошибки", (PlazaType)typeof(int), true) 
+			ReturnCode = new PlazaColumn(GetStream(), "Код ошибки", typeof(int), true) 
 			{
 			};
-			ReturnMessage = new PlazaColumn(GetStream(), "Текст о причине ошибки сделки", (PlazaType)typeof(System.String), true) 
+			ReturnMessage = new PlazaColumn(GetStream(), "Текст о причине ошибки сделки", typeof(System.String), true) 
 			{
 			};
-			Comment = new PlazaColumn(GetStream(), "Содержимое поля Comment", (PlazaType)typeof(System.String), true) 
+			Comment = new PlazaColumn(GetStream(), "Содержимое поля Comment", typeof(System.String), true) 
 			{
 			};
-			LoginFrom = new PlazaColumn(GetStream(), "Логин", (PlazaType)typeof(System.String), true) 
+			LoginFrom = new PlazaColumn(GetStream(), "Логин", typeof(System.String), true) 
 			{
 			};
-			ExtId = new PlazaColumn(GetStream(), "Внутренний код участника", (PlazaType)typeof(int), true) 
+			ExtId = new PlazaColumn(GetStream(), "Внутренний код участника", typeof(int), true) 
 			{
 			};
 		}
