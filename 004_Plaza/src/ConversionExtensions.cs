@@ -6,32 +6,30 @@ using StockSharp.Messages;
 internal static partial class ConversionExtensions
 {
 	/// <summary>
-	/// Decodes a decimal-packed timestamp YYYYMMDDhhmmssfff. The local names do not match the
-	/// DateTime constructor's order of month, day, hour, minute, second, millisecond. Example:
-	/// 20140315103045123 gives 2014-03-15 10:30:45.123. Out-of-range parts, or zero, make DateTime
-	/// throw.
+	/// Decodes a decimal-packed timestamp YYYYMMDDhhmmssfff. Example: 20140315103045123 gives
+	/// 2014-03-15 10:30:45.123. Out-of-range parts, or zero, make DateTime throw.
 	/// </summary>
 	public static DateTime ToDateTime(this ulong value)
 	{
-		var ms = (int)(value % 1000);
+		var millisecond = (int)(value % 1000);
 		value /= 1000;
 
-		var mcs = (int)(value % 100);
+		var second = (int)(value % 100);
 		value /= 100;
 
-		var s = (int)(value % 100);
+		var minute = (int)(value % 100);
 		value /= 100;
 
-		var m = (int)(value % 100);
+		var hour = (int)(value % 100);
 		value /= 100;
 
-		var h = (int)(value % 100);
+		var day = (int)(value % 100);
 		value /= 100;
 
-		var d = (int)(value % 100);
+		var month = (int)(value % 100);
 		value /= 100;
 
-		return new DateTime((int)value, d, h, m, s, mcs, ms);
+		return new DateTime((int)value, month, day, hour, minute, second, millisecond);
 	}
 
 	/// <summary>

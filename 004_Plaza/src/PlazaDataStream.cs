@@ -11,23 +11,19 @@ using StockSharp.Plaza.Metadata;
 /// </summary>
 internal sealed class PlazaDataStream : Disposable, IPlazaTableStream
 {
-	/// <summary>
-	/// State value 3 raises EndOfClearDeleted in place of StateChanged.
-	/// </summary>
-	private const P2ClientGateMTA64.TDataStreamState _finishedState = (P2ClientGateMTA64.TDataStreamState)3;
 
 	private readonly P2ClientGateMTA64.CP2ConnectionClass _connection;
 	private readonly P2ClientGateMTA64.CP2DataStream _dataStream;
 	private readonly PlazaStream _plazaStream;
 	private readonly IEnumerable<PlazaTable> _tableSet;
 
-	private event Action EndOfOnline;
-	private event Action EndOfReply;
+	private event Action DataBegin;
+	private event Action DataEnd;
 	private event Action<PlazaTable, long> TableRevisionChanged;
 	private event Action<ConnectionState2> StateChanged;
 	private event Action<PlazaTable, IValueLookup> NewMessage;
-	private event Action<int> LifeNumRejected;
-	private event Action EndOfClearDeleted;
+	private event Action<int> LifeNumChanged;
+	private event Action Online;
 
 	public PlazaDataStream(P2ClientGateMTA64.CP2ConnectionClass connection, PlazaStream stream, IEnumerable<PlazaTable> tables)
 	{
@@ -38,10 +34,10 @@ internal sealed class PlazaDataStream : Disposable, IPlazaTableStream
 		_dataStream = new P2ClientGateMTA64.CP2DataStreamClass { StreamName = stream.Name, type = (P2ClientGateMTA64.TRequestType)stream.ReplicationType, TableSet = new P2ClientGateMTA64.CP2TableSetClass() };
 		_dataStream.TableSet.InitFromIni2(stream.ConfigFileName, stream.GetStatusText());
 
-		_dataStream.StreamDataBegin += OnEOD;
-		_dataStream.StreamDataEnd += OnEOR;
+		_dataStream.StreamDataBegin += OnDataBegin;
+		_dataStream.StreamDataEnd += OnDataEnd;
 		_dataStream.StreamStateChanged += OnStateChanged;
-		_dataStream.StreamLifeNumChanged += OnLifeNumRejected;
+		_dataStream.StreamLifeNumChanged += OnLifeNumChanged;
 		_dataStream.StreamDataDeleted += OnTableUpdate;
 		_dataStream.StreamDataInserted += OnRecord;
 	}
@@ -86,22 +82,22 @@ internal sealed class PlazaDataStream : Disposable, IPlazaTableStream
 
 	public void AddOpenedHandler(Action handler)
 	{
-		EndOfOnline += handler;
+		DataBegin += handler;
 	}
 
 	public void RemoveOpenedHandler(Action handler)
 	{
-		EndOfOnline -= handler;
+		DataBegin -= handler;
 	}
 
 	public void AddClosedHandler(Action handler)
 	{
-		EndOfReply += handler;
+		DataEnd += handler;
 	}
 
 	public void RemoveClosedHandler(Action handler)
 	{
-		EndOfReply -= handler;
+		DataEnd -= handler;
 	}
 
 	public void AddTableUpdateHandler(Action<PlazaTable, long> handler)
@@ -136,22 +132,22 @@ internal sealed class PlazaDataStream : Disposable, IPlazaTableStream
 
 	public void AddErrorCodeHandler(Action<int> handler)
 	{
-		LifeNumRejected += handler;
+		LifeNumChanged += handler;
 	}
 
 	public void RemoveErrorCodeHandler(Action<int> handler)
 	{
-		LifeNumRejected -= handler;
+		LifeNumChanged -= handler;
 	}
 
 	public void AddFinishedHandler(Action handler)
 	{
-		EndOfClearDeleted += handler;
+		Online += handler;
 	}
 
 	public void RemoveFinishedHandler(Action handler)
 	{
-		EndOfClearDeleted -= handler;
+		Online -= handler;
 	}
 
 	protected override void DisposeManaged()
@@ -161,33 +157,33 @@ internal sealed class PlazaDataStream : Disposable, IPlazaTableStream
 		base.DisposeManaged();
 	}
 
-	private void OnEOD(P2ClientGateMTA64.CP2DataStream sender)
+	private void OnDataBegin(P2ClientGateMTA64.CP2DataStream sender)
 	{
 		// The event is invoked without a null check, so a handler must be added before the stream
 		// raises it.
-		EndOfOnline();
+		DataBegin();
 	}
 
-	private void OnEOR(P2ClientGateMTA64.CP2DataStream sender)
+	private void OnDataEnd(P2ClientGateMTA64.CP2DataStream sender)
 	{
-		EndOfReply();
+		DataEnd();
 	}
 
 	private void OnStateChanged(P2ClientGateMTA64.CP2DataStream sender, P2ClientGateMTA64.TDataStreamState state)
 	{
 		// This state returns before StateChanged, so state handlers never see it.
-		if (state == _finishedState)
+		if (state == P2ClientGateMTA64.TDataStreamState.DS_STATE_ONLINE)
 		{
-			EndOfClearDeleted();
+			Online();
 			return;
 		}
 
 		StateChanged(ConnectionStateConverter.FromStreamState(state));
 	}
 
-	private void OnLifeNumRejected(P2ClientGateMTA64.CP2DataStream sender, int newLifeNum)
+	private void OnLifeNumChanged(P2ClientGateMTA64.CP2DataStream sender, int newLifeNum)
 	{
-		LifeNumRejected(newLifeNum);
+		LifeNumChanged(newLifeNum);
 	}
 
 	private void OnTableUpdate(P2ClientGateMTA64.CP2DataStream sender, string tname, long newValue)

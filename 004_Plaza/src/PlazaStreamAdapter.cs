@@ -15,16 +15,16 @@ sealed class PlazaStreamAdapter : Disposable, IPlazaTableStream
 {
 	private readonly CP2ConnectionClass _connection;
 	private readonly CP2DataStream _stream;
-	private readonly PlazaStream _listenerHelper;
+	private readonly PlazaStream _plazaStream;
 	private readonly IEnumerable<PlazaTable> _tables;
 
-	private Action _open;
-	private Action _close;
-	private Action<PlazaTable, long> _deleteRecord;
+	private Action _dataBegin;
+	private Action _dataEnd;
+	private Action<PlazaTable, long> _clearDeleted;
 	private Action<ConnectionState2> _stateChanged;
 	private Action<PlazaTable, IValueLookup> _recordRead;
 	private Action<int> _lifeNumberChanged;
-	private Action _eob;
+	private Action _online;
 
 	public PlazaStreamAdapter(CP2ConnectionClass connection, PlazaStream plazaStream, IEnumerable<PlazaTable> tables)
 	{
@@ -33,7 +33,7 @@ sealed class PlazaStreamAdapter : Disposable, IPlazaTableStream
 
 		_connection = connection;
 		_stream = new CP2DataStreamClass();
-		_listenerHelper = plazaStream;
+		_plazaStream = plazaStream;
 		_tables = tables;
 
 		_stream.StreamName = plazaStream.Name;
@@ -43,7 +43,7 @@ sealed class PlazaStreamAdapter : Disposable, IPlazaTableStream
 
 		_stream.StreamDataBegin += OnOpen;
 		_stream.StreamDataEnd += OnClose;
-		_stream.StreamStateChanged += OnInfo;
+		_stream.StreamStateChanged += OnStateChanged;
 		_stream.StreamLifeNumChanged += OnLifeNumChanged;
 
 		var relay = new TableEventRelay { owner = this, stream = plazaStream };
@@ -63,7 +63,7 @@ sealed class PlazaStreamAdapter : Disposable, IPlazaTableStream
 
 	public void Open()
 	{
-		_stream.TableSet.LifeNum = _listenerHelper.GetRevision();
+		_stream.TableSet.LifeNum = _plazaStream.GetRevision();
 
 		foreach (var plazaTable in _tables)
 			_stream.TableSet.set_rev(plazaTable.Name, plazaTable.GetNextRevision());
@@ -88,32 +88,32 @@ sealed class PlazaStreamAdapter : Disposable, IPlazaTableStream
 
 	public void AddOpenedHandler(Action value)
 	{
-		_open += value;
+		_dataBegin += value;
 	}
 
 	public void RemoveOpenedHandler(Action value)
 	{
-		_open -= value;
+		_dataBegin -= value;
 	}
 
 	public void AddClosedHandler(Action value)
 	{
-		_close += value;
+		_dataEnd += value;
 	}
 
 	public void RemoveClosedHandler(Action value)
 	{
-		_close -= value;
+		_dataEnd -= value;
 	}
 
 	public void AddTableUpdateHandler(Action<PlazaTable, long> value)
 	{
-		_deleteRecord += value;
+		_clearDeleted += value;
 	}
 
 	public void RemoveTableUpdateHandler(Action<PlazaTable, long> value)
 	{
-		_deleteRecord -= value;
+		_clearDeleted -= value;
 	}
 
 	public void AddStateChangedHandler(Action<ConnectionState2> value)
@@ -148,12 +148,12 @@ sealed class PlazaStreamAdapter : Disposable, IPlazaTableStream
 
 	public void AddFinishedHandler(Action value)
 	{
-		_eob += value;
+		_online += value;
 	}
 
 	public void RemoveFinishedHandler(Action value)
 	{
-		_eob -= value;
+		_online -= value;
 	}
 
 	protected override void DisposeManaged()
@@ -164,20 +164,20 @@ sealed class PlazaStreamAdapter : Disposable, IPlazaTableStream
 
 	private void OnOpen(CP2DataStream input)
 	{
-		_open();
+		_dataBegin();
 	}
 
 	private void OnClose(CP2DataStream input)
 	{
-		_close();
+		_dataEnd();
 	}
 
-	private void OnInfo(CP2DataStream input, TDataStreamState infoCode)
+	private void OnStateChanged(CP2DataStream input, TDataStreamState state)
 	{
-		if (infoCode == TDataStreamState.DS_STATE_ONLINE)
-			_eob();
+		if (state == TDataStreamState.DS_STATE_ONLINE)
+			_online();
 		else
-			_stateChanged(ConnectionStateConverter.ToConnectionState(infoCode));
+			_stateChanged(ConnectionStateConverter.ToConnectionState(state));
 	}
 
 	private void OnLifeNumChanged(CP2DataStream input, int value)
@@ -192,7 +192,7 @@ sealed class PlazaStreamAdapter : Disposable, IPlazaTableStream
 
 		public void OnTableUpdated(CP2DataStream input, string tableName, long replID)
 		{
-			owner._deleteRecord(stream.Tables[tableName], replID == long.MaxValue ? 0 : replID - 1);
+			owner._clearDeleted(stream.Tables[tableName], replID == long.MaxValue ? 0 : replID - 1);
 		}
 
 		public void OnRecordReceived(CP2DataStream input, string tableName, CP2Record rec)

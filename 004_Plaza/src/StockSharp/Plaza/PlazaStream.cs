@@ -152,10 +152,10 @@ namespace StockSharp.Plaza
 					_replStream.Dispose();
 					_replStream.RemoveOpenedHandler(OnConnected);
 					_replStream.RemoveClosedHandler(OnDisconnected);
-					_replStream.RemoveTableUpdateHandler(OnProcessed);
-					_replStream.RemoveStateChangedHandler(OnError);
+					_replStream.RemoveTableUpdateHandler(OnClearDeleted);
+					_replStream.RemoveStateChangedHandler(OnStateChanged);
 					_replStream.RemoveTableRecordHandler(OnRecExec);
-					_replStream.RemoveErrorCodeHandler(OnReplies);
+					_replStream.RemoveErrorCodeHandler(OnLifeNumChanged);
 					_replStream.RemoveFinishedHandler(OnOnline);
 					// Clearing the field lets a later call attach a new connection and makes
 					// GetConnection throw again.
@@ -167,10 +167,10 @@ namespace StockSharp.Plaza
 				_replStream = replStream;
 				_replStream.AddOpenedHandler(OnConnected);
 				_replStream.AddClosedHandler(OnDisconnected);
-				_replStream.AddTableUpdateHandler(OnProcessed);
-				_replStream.AddStateChangedHandler(OnError);
+				_replStream.AddTableUpdateHandler(OnClearDeleted);
+				_replStream.AddStateChangedHandler(OnStateChanged);
 				_replStream.AddTableRecordHandler(OnRecExec);
-				_replStream.AddErrorCodeHandler(OnReplies);
+				_replStream.AddErrorCodeHandler(OnLifeNumChanged);
 				_replStream.AddFinishedHandler(OnOnline);
 			}
 		}
@@ -240,14 +240,14 @@ namespace StockSharp.Plaza
 			_tableMessage = (Action<PlazaTable, IValueLookup>)Delegate.Remove(_tableMessage, action);
 		}
 
-		private void OnProcessed(PlazaTable table, long state)
+		private void OnClearDeleted(PlazaTable table, long revision)
 		{
-			RaiseLog(StringDecoder.DecodeString(-1919217220).Put(table, state));
+			RaiseLog(StringDecoder.DecodeString(-1919217220).Put(table, revision));
 
-			// Row subscribers run before the table's own OnCleared call with the same state.
-			_tableRow.SafeInvoke(table, state);
+			// Row subscribers run before the table's own OnCleared call with the same revision.
+			_tableRow.SafeInvoke(table, revision);
 
-			table.OnCleared(state);
+			table.OnCleared(revision);
 		}
 
 		private void OnConnected()
@@ -264,19 +264,19 @@ namespace StockSharp.Plaza
 		/// Any state change reported by the connection clears the online flag. Only the finished
 		/// event sets it back.
 		/// </summary>
-		private void OnError(ConnectionState2 error)
+		private void OnStateChanged(ConnectionState2 state)
 		{
-			RaiseLog(StringDecoder.DecodeString(-1919217195).Put(error));
+			RaiseLog(StringDecoder.DecodeString(-1919217195).Put(state));
 			SetIsOnline(false);
 		}
 
-		private void OnReplies(int state)
+		private void OnLifeNumChanged(int lifeNum)
 		{
-			RaiseLog(StringDecoder.DecodeString(-1919217175).Put(state));
+			RaiseLog(StringDecoder.DecodeString(-1919217175).Put(lifeNum));
 
 			// The revision is stored before resumed handlers run, so they read the new value
 			// through GetRevision.
-			SetRevision(state);
+			SetRevision(lifeNum);
 			_resumed.SafeInvoke();
 		}
 
