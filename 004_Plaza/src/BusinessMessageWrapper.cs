@@ -9,31 +9,31 @@ using StockSharp.Plaza.Native.ClientGate;
 /// </summary>
 internal sealed class BusinessMessageWrapper : IDataStore
 {
-	private readonly P2ClientGateMTA64.CP2BLMessage _router;
+	private readonly P2ClientGateMTA64.CP2BLMessage _message;
 
-	public BusinessMessageWrapper(P2ClientGateMTA64.CP2BLMessage router)
+	public BusinessMessageWrapper(P2ClientGateMTA64.CP2BLMessage message)
 	{
-		_router = router;
+		_message = message;
 	}
 
 	string IDataStore.GetName()
 	{
-		return _router.DestAddr;
+		return _message.DestAddr;
 	}
 
 	void IDataStore.SetName(string value)
 	{
-		_router.DestAddr = value;
+		_message.DestAddr = value;
 	}
 
 	void IDataStore.SetProperty(string name, object value)
 	{
-		_router.set_Field(name, value);
+		_message.set_Field(name, value);
 	}
 
 	object IDataStore.GetProperty(string name)
 	{
-		return _router.get_Field(name);
+		return _message.get_Field(name);
 	}
 
 	void IDataStore.Load(IStreamSession connection, long timeOut, MessageDispatcher messageDispatcher, long userParam)
@@ -46,7 +46,7 @@ internal sealed class BusinessMessageWrapper : IDataStore
 		if (timeOut < 0)
 			throw new ArgumentException(LocalizedStrings.Str2796, nameof(timeOut));
 
-		_router.SendAsync2((P2ClientGateMTA64.CP2Connection)clientConnection.Connection, (uint)timeOut, messageDispatcher, userParam);
+		_message.SendAsync2((P2ClientGateMTA64.CP2Connection)clientConnection.Connection, (uint)timeOut, messageDispatcher, userParam);
 	}
 
 	IDataStore IDataStore.Send(IStreamSession connection, long timeOut)
@@ -57,6 +57,6 @@ internal sealed class BusinessMessageWrapper : IDataStore
 			throw new ArgumentException(LocalizedStrings.Str2796, nameof(timeOut));
 
 		// The reply comes back wrapped in a new wrapper.
-		return new BusinessMessageWrapper(_router.Send((P2ClientGateMTA64.CP2Connection)clientConnection.Connection, (uint)timeOut));
+		return new BusinessMessageWrapper(_message.Send((P2ClientGateMTA64.CP2Connection)clientConnection.Connection, (uint)timeOut));
 	}
 }

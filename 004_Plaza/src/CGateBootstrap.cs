@@ -98,10 +98,10 @@ internal sealed partial class CGateBootstrap : Disposable, ITransactionConnector
 			if (!File.Exists(settingsPath))
 				File.WriteAllText(settingsPath, ConfigTemplates.GetMainConfig(), Encoding.Default);
 
-			var seedPath = Path.Combine(path, StringDecoder.DecodeString(-1919195790));
+			var auxConfigPath = Path.Combine(path, StringDecoder.DecodeString(-1919195790));
 
-			if (!File.Exists(seedPath))
-				File.WriteAllText(seedPath, ConfigTemplates.GetAuxConfig(), Encoding.Default);
+			if (!File.Exists(auxConfigPath))
+				File.WriteAllText(auxConfigPath, ConfigTemplates.GetAuxConfig(), Encoding.Default);
 
 			// The library set must match the process bitness, because a 32-bit process cannot load
 			// 64-bit libraries and the reverse. The five dependencies are loaded before the
@@ -159,7 +159,7 @@ internal sealed partial class CGateBootstrap : Disposable, ITransactionConnector
 			{
 				PlazaErrorExtensions.ThrowIfError(_cgate.EnvClose().Invoke(), LocalizedStrings.Str2772, new object[0]);
 
-				((Disposable)_cgate).Dispose();
+				_cgate.Dispose();
 				_cgate = null;
 			}
 			else
@@ -309,11 +309,11 @@ internal sealed partial class CGateBootstrap : Disposable, ITransactionConnector
 
 		private Action _opened;
 		private Action _closed;
-		private Action<PlazaTable, long> _tableUpdate;
+		private Action<PlazaTable, long> _clearDeleted;
 		private Action<ConnectionState2> _stateChanged;
 		private Action<PlazaTable, IValueLookup> _tableRecord;
-		private Action<int> _errorCode;
-		private Action _finished;
+		private Action<int> _lifeNumChanged;
+		private Action _online;
 
 		public PlazaStreamReplicator(IConnectionFactory factory, PlazaStream replStream, IEnumerable<PlazaTable> replTables)
 		{
@@ -400,12 +400,12 @@ internal sealed partial class CGateBootstrap : Disposable, ITransactionConnector
 
 		public void AddTableUpdateHandler(Action<PlazaTable, long> handler)
 		{
-			_tableUpdate += handler;
+			_clearDeleted += handler;
 		}
 
 		public void RemoveTableUpdateHandler(Action<PlazaTable, long> handler)
 		{
-			_tableUpdate -= handler;
+			_clearDeleted -= handler;
 		}
 
 		public void AddStateChangedHandler(Action<ConnectionState2> handler)
@@ -430,22 +430,22 @@ internal sealed partial class CGateBootstrap : Disposable, ITransactionConnector
 
 		public void AddErrorCodeHandler(Action<int> handler)
 		{
-			_errorCode += handler;
+			_lifeNumChanged += handler;
 		}
 
 		public void RemoveErrorCodeHandler(Action<int> handler)
 		{
-			_errorCode -= handler;
+			_lifeNumChanged -= handler;
 		}
 
 		public void AddFinishedHandler(Action handler)
 		{
-			_finished += handler;
+			_online += handler;
 		}
 
 		public void RemoveFinishedHandler(Action handler)
 		{
-			_finished -= handler;
+			_online -= handler;
 		}
 
 		/// <summary>
@@ -466,7 +466,7 @@ internal sealed partial class CGateBootstrap : Disposable, ITransactionConnector
 				{
 					var m = (StreamDataMessage)msg;
 
-					_tableRecord(_replStream.Tables[m.Name], (IValueLookup)m);
+					_tableRecord(_replStream.Tables[m.Name], m);
 					break;
 				}
 				case MessageType.MsgTnBegin:
@@ -478,7 +478,7 @@ internal sealed partial class CGateBootstrap : Disposable, ITransactionConnector
 				case MessageType.MsgP2ReplLifeNum:
 					// The unsigned life number is cast unchecked to int. For example, 3000000000
 					// arrives as -1294967296.
-					_errorCode((int)((LifeNumMessage)msg).GetLifeNum());
+					_lifeNumChanged((int)((LifeNumMessage)msg).GetLifeNum());
 					break;
 				case MessageType.MsgP2ReplClearDeleted:
 				{
@@ -486,11 +486,11 @@ internal sealed partial class CGateBootstrap : Disposable, ITransactionConnector
 
 					// TableId is used as a position in the scheme's table keys; that key is then
 					// looked up in the stream's tables. An id past the end throws.
-					_tableUpdate(_replStream.Tables[_listener.GetTableSet().GetTables().Keys.ElementAt((int)m.TableId)], m.Revision);
+					_clearDeleted(_replStream.Tables[_listener.GetTableSet().GetTables().Keys.ElementAt((int)m.TableId)], m.Revision);
 					break;
 				}
 				case MessageType.MsgP2ReplOnline:
-					_finished();
+					_online();
 					break;
 				// These message types are ignored. Any type not listed throws, so new types must
 				// be added here.

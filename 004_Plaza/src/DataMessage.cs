@@ -2,11 +2,11 @@ using System;
 
 internal sealed class DataMessage : MessageBase
 {
-	public DataMessage(string request, IMessageSender parser, IntPtr message, uint replId)
+	public DataMessage(string request, IMessageSender parser, IntPtr message, uint transactionId)
 		: base(request, MessageType.MsgData, parser, message)
 	{
 		// The replication id serves as the transaction id used to match submitted requests.
-		TransactionId = replId;
+		TransactionId = transactionId;
 	}
 
 	public uint TransactionId { get; private set; }

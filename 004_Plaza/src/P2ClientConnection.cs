@@ -31,15 +31,15 @@ sealed class P2ClientConnection : ConnectionBase<CP2ConnectionClass>, IClientGat
 	}
 
 	/// <summary>
-	/// A null extOrder uses the plain Connect; any other value, including an empty string, goes to
+	/// A null serviceAddress uses the plain Connect; any other value, including an empty string, goes to
 	/// Connect2.
 	/// </summary>
-	protected override void ConnectTo(string extOrder)
+	protected override void ConnectTo(string serviceAddress)
 	{
-		if (extOrder is null)
+		if (serviceAddress is null)
 			GetNative().Connect();
 		else
-			GetNative().Connect2(extOrder);
+			GetNative().Connect2(serviceAddress);
 	}
 
 	/// <summary>

@@ -10,8 +10,8 @@ using StockSharp.Plaza.Metadata;
 /// </summary>
 internal sealed class PlazaConnection : ConnectionBase<P2ClientGateMTA32.CP2ConnectionClass>, IClientGateway, IStreamSession
 {
-	public PlazaConnection(IConnectionSettings connectionParamsRegistry)
-		: base(connectionParamsRegistry)
+	public PlazaConnection(IConnectionSettings settings)
+		: base(settings)
 	{
 	}
 

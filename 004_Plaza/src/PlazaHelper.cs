@@ -20,7 +20,7 @@ static class ErrorMessages
 	/// category. Gaps between keys are allowed, and codes whose category is not a key get the
 	/// generic text instead.
 	/// </summary>
-	private static readonly Dictionary<int, List<string>> _res = new()
+	private static readonly Dictionary<int, List<string>> _messagesByCategory = new()
 	{
 		{
 			0,
@@ -466,16 +466,16 @@ static class ErrorMessages
 		var detail = code & 0xFFF;
 
 		// A category missing from the table is handled by the fallback after this block.
-		if (_res.ContainsKey(category))
+		if (_messagesByCategory.ContainsKey(category))
 		{
-			var dic = _res[category];
+			var messages = _messagesByCategory[category];
 
 			// A detail beyond the known list for a known category uses its own fallback text
 			// rather than indexing out of range.
-			if (detail >= dic.Count)
+			if (detail >= messages.Count)
 				return StringDecoder.DecodeString(-1919215531).Put(code);
 
-			return dic[detail];
+			return messages[detail];
 		}
 
 		// This fallback covers categories with no list at all. Both fallbacks embed the numeric

@@ -23,18 +23,18 @@ sealed class TableConfigWriter
 		if (stream == null)
 			throw new ArgumentNullException("stream");
 
-		var stuffDebugInfo = new StringBuilder();
-		WriteTablesList(stuffDebugInfo, stream, tables);
+		var config = new StringBuilder();
+		WriteTablesList(config, stream, tables);
 
 		foreach (var plazaTable in tables)
 		{
-			stuffDebugInfo.AppendLine()
+			config.AppendLine()
 				.AppendLine("Tables = {0} {1}".Put(plazaTable.GetStream().GetStatusText(), plazaTable.Name));
 
 			foreach (var plazaColumn in plazaTable.Columns)
-				stuffDebugInfo.AppendLine("\t{0} {1}".Put(plazaColumn.Name, plazaColumn.PlazaType));
+				config.AppendLine("\t{0} {1}".Put(plazaColumn.Name, plazaColumn.PlazaType));
 		}
 
-		File.WriteAllText(stream.ConfigFileName, stuffDebugInfo.ToString());
+		File.WriteAllText(stream.ConfigFileName, config.ToString());
 	}
 }

@@ -3,10 +3,10 @@ internal sealed class TimeoutMessage : PlazaMessage
 	/// <summary>
 	/// Carries only the id of the request whose reply timed out.
 	/// </summary>
-	public TimeoutMessage(uint replId)
+	public TimeoutMessage(uint transactionId)
 		: base(MessageType.MsgP2MQTimeout)
 	{
-		TransactionId = replId;
+		TransactionId = transactionId;
 	}
 
 	public uint TransactionId { get; private set; }

@@ -22,7 +22,7 @@ public class PlazaStreamManager : PlazaBaseManager
 	/// <summary>
 	/// One core rights value per worker thread, fetched again only when the group count changes.
 	/// </summary>
-	private int[] _gcRights;
+	private int[] _streamCpus;
 
 	/// <summary>
 	/// Streams registry.
@@ -113,10 +113,10 @@ public class PlazaStreamManager : PlazaBaseManager
 		}
 
 		// With no orders log requested, this yields a default pair whose Key is null.
-		var firstPair = tables.FirstOrDefault(p => ReferenceEquals(p.Key, p.Key.GetRegistry().OrdersLog));
+		var ordersLogPair = tables.FirstOrDefault(p => ReferenceEquals(p.Key, p.Key.GetRegistry().OrdersLog));
 
 		PlazaStream anonymousOrdersBook = null;
-		var ordersLogStream = firstPair.Key;
+		var ordersLogStream = ordersLogPair.Key;
 		long? ordersLogRevision = null;
 
 		// Switch only when the orders log comes with an order-book stream carrying
@@ -144,14 +144,14 @@ public class PlazaStreamManager : PlazaBaseManager
 		{
 			var entries = g.Select(CreateStreamEntry).ToArray();
 
-			if (_gcRights == null || _gcRights.Length != connGrouping.Length)
-				_gcRights = Connections.GetProcessorCoreRightForStreams(connGrouping.Length);
+			if (_streamCpus == null || _streamCpus.Length != connGrouping.Length)
+				_streamCpus = Connections.GetProcessorCoreRightForStreams(connGrouping.Length);
 
 			// The title drops name suffixes, e.g. "FUTTRADE_FAST, DEALS_REPL" gives "FUTTRADE,
 			// DEALS". Groups take core rights values in order.
 			CreateThread(GroupKind.Stream,
 				"{0}".Put(entries.Select(p => p.First.Name.Replace("_FAST", string.Empty).Replace("_REPL", string.Empty)).Join(", ")),
-				_gcRights[index++],
+				_streamCpus[index++],
 				OpenStreams, ProcessStreamStates, CloseStreams);
 
 			// The local functions capture entries, so after the switch replaces it they open, poll
@@ -236,7 +236,7 @@ public class PlazaStreamManager : PlazaBaseManager
 
 								CloseStream(entry);
 
-								var ordersLogEntry = new RefQuadruple<PlazaStream, PlazaTable[], int, ConnectionState2>(ordersLogStream, firstPair.Value, 0, ConnectionState2.Closed);
+								var ordersLogEntry = new RefQuadruple<PlazaStream, PlazaTable[], int, ConnectionState2>(ordersLogStream, ordersLogPair.Value, 0, ConnectionState2.Closed);
 
 								// The running foreach keeps the old array, so the new entry is
 								// polled from the next call.

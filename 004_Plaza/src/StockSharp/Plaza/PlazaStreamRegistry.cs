@@ -260,7 +260,7 @@ public class PlazaStreamRegistry
 
 		// Only these streams follow IsFastRepl. All others keep their "_REPL" names whatever the
 		// setting.
-		_multiStreams =
+		_fastReplStreams =
 		[
 			TradeFuture,
 			TradeOption,
@@ -280,7 +280,7 @@ public class PlazaStreamRegistry
 	internal PlazaTableRegistry GetTableRegistry() => _tableRegistry;
 
 	private readonly PlazaTableRegistry _tableRegistry;
-	private readonly PlazaStream[] _multiStreams;
+	private readonly PlazaStream[] _fastReplStreams;
 
 	/// <summary>
 	/// Starts false, matching the "_REPL" names given in the constructor.
@@ -306,7 +306,7 @@ public class PlazaStreamRegistry
 
 			// Names change in place. StartStreams reads Name when it builds config file names, so
 			// a change made after start does not rename files already written.
-			foreach (var s in _multiStreams)
+			foreach (var s in _fastReplStreams)
 			{
 				// Example: "FUTTRADE_REPL" becomes "FUTTRADE_FAST" when enabled and back again
 				// when disabled. Replace acts on every occurrence, so each name should carry the

@@ -18,7 +18,7 @@ namespace StockSharp.Plaza
 		/// left-pads with zeros to 16 characters. For example, 1234.5 becomes "00000000001234.5".
 		/// Longer results are not truncated.
 		/// </summary>
-		private static string To_16(this decimal number)
+		private static string ToPaddedPrice(this decimal number)
 		{
 			return number.ToString(@"0.#########", CultureInfo.InvariantCulture).PadLeft(16, '0');
 		}
@@ -36,7 +36,7 @@ namespace StockSharp.Plaza
 		/// Keeps only the last three characters: "ABC1234" gives "234". A value shorter than three
 		/// characters makes Substring throw ArgumentOutOfRangeException.
 		/// </summary>
-		private static string To_03(this string value)
+		private static string ToClientCode(this string value)
 		{
 			if (value == null)
 				throw new ArgumentNullException("value");
@@ -85,7 +85,7 @@ namespace StockSharp.Plaza
 		/// <returns>Transaction.</returns>
 		public static Transaction SetPrice(this Transaction transaction, decimal price)
 		{
-			transaction.Price = price.To_16();
+			transaction.Price = price.ToPaddedPrice();
 			return transaction;
 		}
 
@@ -97,7 +97,7 @@ namespace StockSharp.Plaza
 		/// <returns>Transaction.</returns>
 		public static Transaction SetFirstPrice(this Transaction transaction, decimal price)
 		{
-			transaction.FirstPrice = price.To_16();
+			transaction.FirstPrice = price.ToPaddedPrice();
 			return transaction;
 		}
 
@@ -109,7 +109,7 @@ namespace StockSharp.Plaza
 		/// <returns>Transaction.</returns>
 		public static Transaction SetSecondPrice(this Transaction transaction, decimal price)
 		{
-			transaction.SecondPrice = price.To_16();
+			transaction.SecondPrice = price.ToPaddedPrice();
 			return transaction;
 		}
 
@@ -254,7 +254,7 @@ namespace StockSharp.Plaza
 		/// <returns>Transaction.</returns>
 		public static Transaction SetClientCode(this Transaction transaction, string portfolio)
 		{
-			transaction.ClientCode = portfolio.To_03();
+			transaction.ClientCode = portfolio.ToClientCode();
 			return transaction;
 		}
 
@@ -402,7 +402,7 @@ namespace StockSharp.Plaza
 		/// <returns>Transaction.</returns>
 		public static Transaction SetRatePrice(this Transaction transaction, decimal ratePrice)
 		{
-			transaction.RatePrice = ratePrice.To_16();
+			transaction.RatePrice = ratePrice.ToPaddedPrice();
 			return transaction;
 		}
 

@@ -22,7 +22,7 @@ namespace StockSharp.Plaza
 		private sealed class TransactionWorker
 		{
 			private readonly TransactionManager manager;
-			private ITransactionFeed connection;
+			private ITransactionFeed feed;
 
 			public TransactionWorker(TransactionManager manager)
 			{
@@ -32,8 +32,8 @@ namespace StockSharp.Plaza
 			public void Initialize(IConnectionSettings settings, ITransactionConnector connector)
 			{
 				// The feed is created on the pipe's own thread and lives until Release.
-				connection = connector.CreateTransactionFeed(settings, manager);
-				connection.SubscribeUpdates(manager.AddTransactions);
+				feed = connector.CreateTransactionFeed(settings, manager);
+				feed.SubscribeUpdates(manager.AddTransactions);
 			}
 
 			/// <summary>
@@ -49,7 +49,7 @@ namespace StockSharp.Plaza
 					if (transaction == null)
 						return;
 
-					connection.Submit(transaction);
+					feed.Submit(transaction);
 				}
 			}
 
@@ -57,8 +57,8 @@ namespace StockSharp.Plaza
 			{
 				// Unsubscribes before disposing, so no update reaches the manager through a
 				// disposed feed.
-				connection.UnsubscribeUpdates(manager.AddTransactions);
-				connection.Dispose();
+				feed.UnsubscribeUpdates(manager.AddTransactions);
+				feed.Dispose();
 			}
 		}
 

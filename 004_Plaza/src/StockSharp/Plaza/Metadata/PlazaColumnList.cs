@@ -21,7 +21,7 @@ namespace StockSharp.Plaza.Metadata
 		/// Holds only the non-fake columns of this list. GetOwnColumns returns it, so fake columns
 		/// never appear there.
 		/// </summary>
-		private readonly SynchronizedSet<PlazaColumn> _writes = new SynchronizedSet<PlazaColumn>();
+		private readonly SynchronizedSet<PlazaColumn> _ownColumns = new SynchronizedSet<PlazaColumn>();
 
 		internal PlazaColumnList()
 		{
@@ -96,7 +96,7 @@ namespace StockSharp.Plaza.Metadata
 
 		internal IEnumerable<PlazaColumn> GetOwnColumns()
 		{
-			return _writes;
+			return _ownColumns;
 		}
 
 		/// <summary>
@@ -138,7 +138,7 @@ namespace StockSharp.Plaza.Metadata
 
 			// Fake columns get an index but are never recorded among the own columns.
 			if (!column.IsFake())
-				_writes.Add(column);
+				_ownColumns.Add(column);
 
 			// The index is set to Count before the base add, so it equals the slot the column is
 			// appended to. For example, a list of three columns gives the new one index 3.
@@ -187,7 +187,7 @@ namespace StockSharp.Plaza.Metadata
 			if (column.IsFake())
 				throw new ArgumentException(LocalizedStrings.Str1209Params.Put(column.Name));
 
-			_writes.Remove(column);
+			_ownColumns.Remove(column);
 
 			// Columns after the removed one move down by one. Removing index 1 from indexes 0..3
 			// turns 2 and 3 into 1 and 2.
@@ -218,7 +218,7 @@ namespace StockSharp.Plaza.Metadata
 				VerifyColumn(column, GetParentTable());
 
 			if (!column.IsFake())
-				_writes.Add(column);
+				_ownColumns.Add(column);
 
 			// Columns at or after the target slot move up before the new column takes that slot.
 			// Inserting at 1 into 0..2 turns 1 and 2 into 2 and 3.

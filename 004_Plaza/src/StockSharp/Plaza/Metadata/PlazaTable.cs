@@ -197,16 +197,16 @@ namespace StockSharp.Plaza.Metadata
 		public bool LogTableData { get; set; }
 
 		/// <summary>
-		/// isExist is true when the file is absent. The header of column names is written only
+		/// isNewFile is true when the file is absent. The header of column names is written only
 		/// then, and data rows are appended after it.
 		/// </summary>
 		private void LogData(string fileName, PlazaRecord record)
 		{
-			var isExist = !File.Exists(fileName);
+			var isNewFile = !File.Exists(fileName);
 
 			using (var writer = new StreamWriter(fileName, true))
 			{
-				if (isExist)
+				if (isNewFile)
 				{
 					foreach(var column in Columns)
 					{
