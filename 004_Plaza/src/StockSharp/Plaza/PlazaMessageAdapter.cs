@@ -49,7 +49,7 @@ namespace StockSharp.Plaza
 
 		public const string DemoCGateKey = "11111111";
 
-		private EndPoint _address = new IPEndPoint(IPAddress.Loopback, 4001);
+		private EndPoint _address = new IPEndPoint(IPAddress.Loopback, PlazaAddresses.DefaultPlaza2Port);
 		private string _appName = "STOCKSHARP";
 		private string _cgateKey = DemoCGateKey;
 		private TimeSpan _pollTimeOut = TimeSpan.FromMilliseconds(10);
@@ -507,11 +507,11 @@ namespace StockSharp.Plaza
 
 				case MessageTypes.Time:
 				{
-					var transaction = (TimeMessage)message;
+					var timeMessage = (TimeMessage)message;
 
 					// The id is converted to int; a bare Transaction carrying only this id is
 					// sent, with no message attached.
-					_transactionManager.SendTransaction(new Transaction(transaction.TransactionId.To<int>()));
+					_transactionManager.SendTransaction(new Transaction(timeMessage.TransactionId.To<int>()));
 					break;
 				}
 
@@ -2227,7 +2227,7 @@ namespace StockSharp.Plaza
 			_transactionManager.SendTransaction(transaction);
 		}
 
-		private Transaction ProcessGroupCancelOrderMessage(OrderGroupCancelMessage message, long newTransactionId)
+		private Transaction ProcessGroupCancelOrderMessage(OrderGroupCancelMessage message, long orderTransactionId)
 		{
 			var transaction = _transactionManager.Factory.CreateCancelGroup(message);
 
@@ -2239,8 +2239,8 @@ namespace StockSharp.Plaza
 				message.Side),
 			null);
 
-			if (newTransactionId != 0)
-				TransactionHelper.SetExternalId(transaction, newTransactionId);
+			if (orderTransactionId != 0)
+				TransactionHelper.SetExternalId(transaction, orderTransactionId);
 
 			if (message.PortfolioName != null)
 				TransactionHelper.SetClientCode(transaction, message.PortfolioName);
