@@ -514,10 +514,7 @@ sealed class ConnectionFactory : Disposable, ITransactionConnector
 	IStreamSession ITransactionConnector.CreateSession(IConnectionSettings settings)
 	{
 		if (_isX86)
-		{
-			IStreamSession session = new PlazaConnection(settings);
-			return session;
-		}
+			return new PlazaConnection(settings);
 		else
 			return new P2ClientConnection(settings);
 	}

@@ -62,9 +62,7 @@ internal sealed class PlazaTransactionSession : Disposable, ITransactionFeed
 		Transaction answerTransaction;
 		Transaction oldTransaction;
 
-		var answerType = message.MessageType;
-
-		switch (answerType)
+		switch (message.MessageType)
 		{
 			// Open and close notifications carry no transaction and raise no update.
 			case MessageType.MsgOpen:

@@ -2106,9 +2106,7 @@ namespace StockSharp.Plaza
 
 		private void ProcessOrderGroupCancelMessage(OrderGroupCancelMessage message)
 		{
-			var transaction = ProcessGroupCancelOrderMessage(message, 0);
-
-			_transactionManager.SendTransaction(transaction);
+			_transactionManager.SendTransaction(ProcessGroupCancelOrderMessage(message, 0));
 		}
 
 		private void ProcessCancelOrderMessage(OrderCancelMessage message)
@@ -2125,9 +2123,7 @@ namespace StockSharp.Plaza
 					PortfolioName = message.PortfolioName,
 				};
 
-				var transaction = ProcessGroupCancelOrderMessage(groupMessage, message.OrderTransactionId);
-
-				_transactionManager.SendTransaction(transaction);
+				_transactionManager.SendTransaction(ProcessGroupCancelOrderMessage(groupMessage, message.OrderTransactionId));
 				return;
 			}
 
