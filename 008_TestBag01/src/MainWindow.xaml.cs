@@ -28,10 +28,10 @@ namespace TestBag01
 
 		public MainWindow()
 		{
-			var lin = 1000*1000;
+			var beginValue = 1000*1000;
 			this.InitializeComponent();
 
-			_portfolio = new Portfolio() { Name = "test", BeginValue = lin };
+			_portfolio = new Portfolio() { Name = "test", BeginValue = beginValue };
 
 			// Market data comes from the terminal over FIX via Lua, while orders are executed by
 			// emulation against _portfolio, which starts at 1,000,000.
@@ -46,7 +46,7 @@ namespace TestBag01
 				RequestAllSecurities = true
 			}, _portfolio, true);
 			
-			_trader.Connected += b;
+			_trader.Connected += _trader_Connected;
 			_trader.NewSecurities += _trader_NewSecurities;
 			
 			// Connect does not block, so the security list may still be empty when the button is
@@ -55,7 +55,7 @@ namespace TestBag01
 			
 		}
 
-		private void b()
+		private void _trader_Connected()
 		{
 			Console.WriteLine("Соединение установлено!");
 		}

@@ -69,7 +69,7 @@ namespace TestBag02
 
         private void InitDemoConnect()
         {
-            _connector = new RealTimeEmulationTrader<IMessageAdapter>(new QuikTrader { LuaFixServerAddress = "127.0.0.1:5001".To<System.Net.EndPoint>(), LuaLogin = "quik", LuaPassword = "quik".To<System.Security.SecureString>() }.MarketDataAdapter, new Portfolio { Name = "Симулятор", BeginValue = 100000 }, true);
+            _connector = new RealTimeEmulationTrader<IMessageAdapter>(new QuikTrader { LuaFixServerAddress = QuikTrader.DefaultLuaAddress, LuaLogin = "quik", LuaPassword = "quik".To<System.Security.SecureString>() }.MarketDataAdapter, new Portfolio { Name = "Симулятор", BeginValue = 100000 }, true);
         }
 
         private void _connector_NewSecurities(IEnumerable<Security> securities)
