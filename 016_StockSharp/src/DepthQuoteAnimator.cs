@@ -75,18 +75,18 @@ sealed partial class DepthQuoteAnimator : FrameworkContentElement, IDisposable
 
 	private sealed class DecimalTextConverter : IValueConverter
 	{
-		private readonly Func<decimal, string> _action;
+		private readonly Func<decimal, string> _format;
 
 		public DecimalTextConverter(Func<decimal, string> action = null)
 		{
-			_action = action;
+			_format = action;
 		}
 
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
 			// Zero and non-decimal values give null so the bound text disappears; with no
 			// formatter the decimal is converted with the default string conversion.
-			return value is decimal vol && vol != 0 ? _action?.Invoke(vol) ?? Ecng.Common.Converter.To<string>(vol) : null;
+			return value is decimal vol && vol != 0 ? _format?.Invoke(vol) ?? Ecng.Common.Converter.To<string>(vol) : null;
 		}
 
 		object IValueConverter.ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
@@ -244,17 +244,17 @@ sealed partial class DepthQuoteAnimator : FrameworkContentElement, IDisposable
 	/// Adds or removes the timeline so that storyboard membership matches the flag, and returns the
 	/// flag so callers can skip setup when it is false.
 	/// </summary>
-	private bool SettingStoryboard(Storyboard storyboard, Timeline needValue, bool value)
+	private bool SettingStoryboard(Storyboard storyboard, Timeline timeline, bool include)
 	{
-		if (storyboard.Children.Contains(needValue) == value)
-			return value;
+		if (storyboard.Children.Contains(timeline) == include)
+			return include;
 
-		if (value)
-			storyboard.Children.Add(needValue);
+		if (include)
+			storyboard.Children.Add(timeline);
 		else
-			storyboard.Children.Remove(needValue);
+			storyboard.Children.Remove(timeline);
 
-		return value;
+		return include;
 	}
 
 	/// <summary>
@@ -284,7 +284,7 @@ sealed partial class DepthQuoteAnimator : FrameworkContentElement, IDisposable
 		private OrderEntry? _active;
 
 		private readonly Storyboard _storyboard;
-		private AnimationTimeline[] _actions;
+		private AnimationTimeline[] _timelines;
 		private readonly List<OrderEntry> _pending = new List<OrderEntry>();
 
 		public OrderStoryboardQueue(DepthQuoteAnimator parent, Action<OrderStoryboardQueue, OrderAnimation, decimal, TimeSpan> applyAction)
@@ -311,12 +311,12 @@ sealed partial class DepthQuoteAnimator : FrameworkContentElement, IDisposable
 
 		public AnimationTimeline[] GetTimelines()
 		{
-			return _actions;
+			return _timelines;
 		}
 
 		public void SetTimelines(AnimationTimeline[] value)
 		{
-			_actions = value;
+			_timelines = value;
 		}
 
 		public void Enqueue(OrderEntry action)
@@ -348,13 +348,13 @@ sealed partial class DepthQuoteAnimator : FrameworkContentElement, IDisposable
 			if (!_pending.Any())
 				return;
 
-			var actualActions = _pending[0];
+			var first = _pending[0];
 
 			// While an animation runs, only entries of the same kind join it; a different kind
 			// waits for completion.
 			if (_active != null)
 			{
-				if (_active.Value.GetKind() != actualActions.GetKind())
+				if (_active.Value.GetKind() != first.GetKind())
 					return;
 			}
 
@@ -362,14 +362,14 @@ sealed partial class DepthQuoteAnimator : FrameworkContentElement, IDisposable
 
 			// Errors play one at a time; other kinds take every pending entry of that kind in one
 			// batch.
-			if (actualActions.GetKind() == OrderAnimation.Error)
+			if (first.GetKind() == OrderAnimation.Error)
 			{
-				actions = new[] { actualActions, };
+				actions = new[] { first, };
 				_pending.RemoveAt(0);	
 			}
 			else
 			{
-				actions = _pending.RemoveWhere(d => d.GetKind() == actualActions.GetKind()).ToArray();
+				actions = _pending.RemoveWhere(d => d.GetKind() == first.GetKind()).ToArray();
 			}
 
 			var act = actions[0].GetKind();

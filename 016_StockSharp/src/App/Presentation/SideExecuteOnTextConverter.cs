@@ -23,16 +23,16 @@ namespace App.Presentation
 
 			var pattern = values[0] as string;
 
-			var exchange = values[1] as Sides?;
+			var side = values[1] as Sides?;
 			var execute = values[2] as MarketDepthExecuteOn?;
 
 			if (!pattern.IsEmptyOrWhiteSpace())
 				return pattern;
 
-			if (exchange == null || execute == null)
+			if (side == null || execute == null)
 				return null;
 
-			return Ecng.ComponentModel.Extensions.GetDisplayName(exchange.Value) + @":" + Ecng.ComponentModel.Extensions.GetDisplayName(execute.Value);
+			return Ecng.ComponentModel.Extensions.GetDisplayName(side.Value) + @":" + Ecng.ComponentModel.Extensions.GetDisplayName(execute.Value);
 		}
 
 		object[] IMultiValueConverter.ConvertBack(object value, Type[] targetType, object parameter, CultureInfo culture)

@@ -337,7 +337,7 @@ namespace StockSharp.Xaml
 					var complex = pair.Value as ComplexIndicatorValue;
 
 					if (complex != null)
-						minMax.AddRange(DrawIndicatorValues(elem, isFormed, x, ((ComplexIndicatorValue)pair.Value).InnerValues));
+						minMax.AddRange(DrawIndicatorValues(elem, isFormed, x, complex.InnerValues));
 					else
 					{
 						var value = pair.Value.GetValue<decimal>();
@@ -493,9 +493,9 @@ namespace StockSharp.Xaml
 
 									if (myTrade == null)
 									{
-										foreach (var trade in list)
+										foreach (var subSeries in list)
 										{
-											trade.Points.Add(new DataPoint
+											subSeries.Points.Add(new DataPoint
 											{
 												XValue = chartTime,
 												YValues = new double[1],
@@ -732,7 +732,7 @@ namespace StockSharp.Xaml
 
 					const int pixelStep = 10;
 
-					var oneStepPixels = (float)height / pixelStep;
+					var oneStepPixels = height / pixelStep;
 
 					// Value units per 10 pixels. Example: a range of 2000 over 200 px gives 20
 					// steps, so step is 100.
@@ -1135,9 +1135,9 @@ namespace StockSharp.Xaml
 			{
 				ProcessDraw(() =>
 				{
-					foreach (var pair in _info.Values)
+					foreach (var info in _info.Values)
 					{
-						pair.Reset(elements);
+						info.Reset(elements);
 					}
 				});
 			}

@@ -62,10 +62,10 @@ if (item is SecurityMappingMessage mapping)
 secIds.SafeAdd(mapping.Mapping.StockSharpId, key => new()).GetMappings()[mapping.StorageName] = mapping.Mapping;
 else
 {
-if (item is SecurityMessage execMsg)
+if (item is SecurityMessage secMsg)
 {
-var info = secIds.SafeAdd(execMsg.SecurityId, key => new());
-info.Message = execMsg;
+var info = secIds.SafeAdd(secMsg.SecurityId, key => new());
+info.Message = secMsg;
 // The item is added each time its security message appears, so a repeated id adds the same object
 // again.
 items.Add(info);
@@ -110,11 +110,11 @@ AllowSorting = DefaultBoolean.True,
 
 // A name like "X[key]" binds through the dictionary converter with key "key"; for
 // "Mappings[Nasdaq]" the key is "Nasdaq".
-var importIndex = name.IndexOf('[');
-if (importIndex != -1)
+var startIndex = name.IndexOf('[');
+if (startIndex != -1)
 {
 var endIndex = name.IndexOf(']');
-name = name.Substring(importIndex + 1, endIndex - importIndex - 1);
+name = name.Substring(startIndex + 1, endIndex - startIndex - 1);
 column.FieldName = name;
 
 column.Binding = new System.Windows.Data.Binding

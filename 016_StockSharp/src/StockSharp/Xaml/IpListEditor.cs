@@ -40,11 +40,11 @@ namespace StockSharp.Xaml
 			count.SetValue(MarginProperty, new Thickness(5, 0, 0, 0));
 
 			// The template is sealed before use because shared templates must be immutable.
-			var temp = new ControlTemplate { VisualTree = count };
-			temp.Seal();
+			var template = new ControlTemplate { VisualTree = count };
+			template.Seal();
 
 			IsTextEditable = false;
-			EditNonEditableTemplate = temp;
+			EditNonEditableTemplate = template;
 			var button = new ButtonInfo
 			{
 				GlyphKind = GlyphKind.Ellipsis,

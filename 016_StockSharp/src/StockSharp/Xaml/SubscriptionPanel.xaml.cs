@@ -37,9 +37,9 @@ public partial class SubscriptionPanel : IPersistable, ISubscriptionsView
 
 		private SubscriptionRow ToItem(SubscriptionInfo s)
 		{
-			var e = _connections.TryGetValue(s.Session.Id);
+			var session = _connections.TryGetValue(s.Session.Id);
 
-			return e != null ? new(e, s) : null;
+			return session != null ? new(session, s) : null;
 		}
 
 		private void UpdateAll()
@@ -73,7 +73,7 @@ public partial class SubscriptionPanel : IPersistable, ISubscriptionsView
 			// Must be evaluated before UpdateAll: after it, the new subscription's row exists and
 			// the "no real rows yet" check would always fail. True only when the first new item
 			// belongs to a known session that had only its placeholder row.
-			var containsStateContainer
+			var isFirstSubscription
 				= e.NewItems?.Count > 0
 				  && e.NewItems[0] is SubscriptionInfo info
 				  && (session = _connections.TryGetValue(info.Session.Id)) != null
@@ -83,7 +83,7 @@ public partial class SubscriptionPanel : IPersistable, ISubscriptionsView
 
 			// Raised after UpdateAll so the group holding the session's first subscription already
 			// exists when the handler expands it.
-			if (containsStateContainer)
+			if (isFirstSubscription)
 				_sessionAdded?.Invoke(session);
 		}
 
@@ -142,7 +142,7 @@ public partial class SubscriptionPanel : IPersistable, ISubscriptionsView
 
 		// When a session gets its first subscription, its group is expanded; on every other
 		// change, groups holding only a placeholder are collapsed.
-		source.SubscribeSessionAdded(suspendInfo => UpdateGroupsCollapseState(suspendInfo));
+		source.SubscribeSessionAdded(session => UpdateGroupsCollapseState(session));
 		source.CollectionChanged += (_, _) => UpdateGroupsCollapseState(null);
 
 		gridControl.GroupSummary.Clear();
