@@ -79,7 +79,7 @@ namespace QuikTerminal
 			{
 				var report = new FIX44.CollateralReport();
 				report.CollRptID = new CollRptID(account.Name + "-" + Interlocked.Increment(ref _responseId));
-				report.CollStatus = new CollStatus(3);
+				report.CollStatus = new CollStatus(CollStatus.ASSIGNED);
 				report.Account = new QuickFix.Fields.Account(account.Name);
 				report.TotalNetValue = new TotalNetValue(account.Money);
 				report.Currency = new Currency("RUB");
@@ -138,7 +138,7 @@ namespace QuikTerminal
 				var definition = new FIX44.SecurityDefinition();
 				definition.SecurityReqID = new SecurityReqID(reqId);
 				definition.SecurityResponseID = new SecurityResponseID(responseId);
-				definition.SecurityResponseType = new SecurityResponseType(4);
+				definition.SecurityResponseType = new SecurityResponseType(SecurityResponseType.LIST_OF_SECURITIES_RETURNED_PER_REQUEST);
 				definition.Symbol = new Symbol(instrument.Code);
 				definition.SecurityExchange = new SecurityExchange(instrument.Board);
 				definition.SecurityType = new SecurityType(ToSecurityType(instrument.Type));
@@ -146,7 +146,7 @@ namespace QuikTerminal
 				if (instrument.Type == "option")
 				{
 					definition.StrikePrice = new StrikePrice(instrument.Strike);
-					definition.PutOrCall = new PutOrCall(instrument.OptionType == "call" ? 1 : 0);
+					definition.PutOrCall = new PutOrCall(instrument.OptionType == "call" ? PutOrCall.CALL : PutOrCall.PUT);
 					definition.MaturityDate = new MaturityDate(instrument.Expiry);
 					definition.SetField(new DecimalField(5005, instrument.Price));
 				}
@@ -165,7 +165,7 @@ namespace QuikTerminal
 			var end = new FIX44.SecurityList();
 			end.SecurityReqID = new SecurityReqID(reqId);
 			end.SecurityResponseID = new SecurityResponseID(responseId);
-			end.SecurityRequestResult = new SecurityRequestResult(0);
+			end.SecurityRequestResult = new SecurityRequestResult(SecurityRequestResult.VALID_REQUEST);
 			end.TotNoRelatedSym = new TotNoRelatedSym(_instruments.Count);
 			Send(end, sessionID);
 		}
