@@ -14,13 +14,13 @@ using StockSharp.Plaza;
 static class ErrorMessages
 {
 	/// <summary>
-	/// The key is the category taken from bits 12-15 of the error code. The position of a string in
+	/// The key is the category taken from bits 12-16 of the error code. The position of a string in
 	/// its list is the detail code from bits 0-11. Order inside each list is the mapping itself:
 	/// inserting or removing an entry shifts the message of every later detail code in that
 	/// category. Gaps between keys are allowed, and codes whose category is not a key get the
 	/// generic text instead.
 	/// </summary>
-	private static readonly Dictionary<int, List<string>> _res = new()
+	private static readonly Dictionary<int, List<string>> _messagesByCategory = new()
 	{
 		{
 			0,
@@ -458,24 +458,24 @@ static class ErrorMessages
 
 		// ErrorCode is a signed HRESULT, so failure codes are negative here.
 		var code = ex.ErrorCode;
-		// Only the low 16 bits count, so the sign and facility bits of the HRESULT are dropped.
-		// Example: 0x80041003 & 0xFFFF = 0x1003, which gives category 1 and detail 3.
-		var category = (code & 0xFFFF) >> 12;
+		// Only the low 17 bits count, so the sign and upper facility bits of the HRESULT are dropped.
+		// Example: 0x80041003 & 0x1FFFF = 0x1003, which gives category 1 and detail 3.
+		var category = (code & 0x1FFFF) >> 12;
 		// Detail is masked to 12 bits, so it is never negative. Only the upper bound needs
 		// checking below.
 		var detail = code & 0xFFF;
 
 		// A category missing from the table is handled by the fallback after this block.
-		if (_res.ContainsKey(category))
+		if (_messagesByCategory.ContainsKey(category))
 		{
-			var dic = _res[category];
+			var messages = _messagesByCategory[category];
 
 			// A detail beyond the known list for a known category uses its own fallback text
 			// rather than indexing out of range.
-			if (detail >= dic.Count)
+			if (detail >= messages.Count)
 				return StringDecoder.DecodeString(-1919215531).Put(code);
 
-			return dic[detail];
+			return messages[detail];
 		}
 
 		// This fallback covers categories with no list at all. Both fallbacks embed the numeric
@@ -514,10 +514,7 @@ sealed class ConnectionFactory : Disposable, ITransactionConnector
 	IStreamSession ITransactionConnector.CreateSession(IConnectionSettings settings)
 	{
 		if (_isX86)
-		{
-			IStreamSession session = new PlazaConnection(settings);
-			return session;
-		}
+			return new PlazaConnection(settings);
 		else
 			return new P2ClientConnection(settings);
 	}

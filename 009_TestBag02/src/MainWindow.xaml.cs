@@ -69,7 +69,7 @@ namespace TestBag02
 
         private void InitDemoConnect()
         {
-            _connector = new RealTimeEmulationTrader<IMessageAdapter>(new QuikTrader { LuaFixServerAddress = "127.0.0.1:5001".To<System.Net.EndPoint>(), LuaLogin = "quik", LuaPassword = "quik".To<System.Security.SecureString>() }.MarketDataAdapter, new Portfolio { Name = "Симулятор", BeginValue = 100000 }, true);
+            _connector = new RealTimeEmulationTrader<IMessageAdapter>(new QuikTrader { LuaFixServerAddress = QuikTrader.DefaultLuaAddress, LuaLogin = "quik", LuaPassword = "quik".To<System.Security.SecureString>() }.MarketDataAdapter, new Portfolio { Name = "Симулятор", BeginValue = 100000 }, true);
         }
 
         private void _connector_NewSecurities(IEnumerable<Security> securities)
@@ -94,10 +94,15 @@ namespace TestBag02
 
         private void btStartStrategy_Click(object sender, RoutedEventArgs e)
         {
+            if (_portfolio == null || _security == null)
+            {
+                Console.WriteLine("Портфель или инструмент ещё не получены");
+                return;
+            }
             try
             {
-                // Portfolio and Security are whatever has arrived so far and may still be null if
-                // the button is pressed too early.
+                // Portfolio and Security are whatever has arrived so far; both are known to be set
+                // at this point.
                 _strategy = new Strategy03
                 {
                     Connector = _connector,

@@ -49,7 +49,7 @@ namespace StockSharp.Plaza
 
 		public const string DemoCGateKey = "11111111";
 
-		private EndPoint _address = new IPEndPoint(IPAddress.Loopback, 4001);
+		private EndPoint _address = new IPEndPoint(IPAddress.Loopback, PlazaAddresses.DefaultPlaza2Port);
 		private string _appName = "STOCKSHARP";
 		private string _cgateKey = DemoCGateKey;
 		private TimeSpan _pollTimeOut = TimeSpan.FromMilliseconds(10);
@@ -507,11 +507,11 @@ namespace StockSharp.Plaza
 
 				case MessageTypes.Time:
 				{
-					var transaction = (TimeMessage)message;
+					var timeMessage = (TimeMessage)message;
 
 					// The id is converted to int; a bare Transaction carrying only this id is
 					// sent, with no message attached.
-					_transactionManager.SendTransaction(new Transaction(transaction.TransactionId.To<int>()));
+					_transactionManager.SendTransaction(new Transaction(timeMessage.TransactionId.To<int>()));
 					break;
 				}
 
@@ -702,14 +702,15 @@ namespace StockSharp.Plaza
 				_createTradesFromOrdersLog = value;
 
 				// Enabling adds the anonymous orders log and drops both trade tables. Disabling
-				// removes only the orders log and does not restore the trade tables.
+				// removes only the orders log, unless depth building still uses it, and does not
+				// restore the trade tables.
 				if (value)
 				{
 					Tables.Add(TableRegistry.AnonymousOrdersLog);
 					Tables.Remove(TableRegistry.TradeFuture);
 					Tables.Remove(TableRegistry.TradeOption);
 				}
-				else
+				else if (!_createDepthFromOrdersLog)
 				{
 					Tables.Remove(TableRegistry.AnonymousOrdersLog);
 				}
@@ -741,7 +742,7 @@ namespace StockSharp.Plaza
 					DefaultFutureDepthTable = null;
 					DefaultOptionDepthTable = null;
 				}
-				else
+				else if (!_createTradesFromOrdersLog)
 				{
 					Tables.Remove(TableRegistry.AnonymousOrdersLog);
 				}
@@ -2105,9 +2106,7 @@ namespace StockSharp.Plaza
 
 		private void ProcessOrderGroupCancelMessage(OrderGroupCancelMessage message)
 		{
-			var transaction = ProcessGroupCancelOrderMessage(message, 0);
-
-			_transactionManager.SendTransaction(transaction);
+			_transactionManager.SendTransaction(ProcessGroupCancelOrderMessage(message, 0));
 		}
 
 		private void ProcessCancelOrderMessage(OrderCancelMessage message)
@@ -2124,9 +2123,7 @@ namespace StockSharp.Plaza
 					PortfolioName = message.PortfolioName,
 				};
 
-				var transaction = ProcessGroupCancelOrderMessage(groupMessage, message.OrderTransactionId);
-
-				_transactionManager.SendTransaction(transaction);
+				_transactionManager.SendTransaction(ProcessGroupCancelOrderMessage(groupMessage, message.OrderTransactionId));
 				return;
 			}
 
@@ -2226,7 +2223,7 @@ namespace StockSharp.Plaza
 			_transactionManager.SendTransaction(transaction);
 		}
 
-		private Transaction ProcessGroupCancelOrderMessage(OrderGroupCancelMessage message, long newTransactionId)
+		private Transaction ProcessGroupCancelOrderMessage(OrderGroupCancelMessage message, long orderTransactionId)
 		{
 			var transaction = _transactionManager.Factory.CreateCancelGroup(message);
 
@@ -2238,8 +2235,8 @@ namespace StockSharp.Plaza
 				message.Side),
 			null);
 
-			if (newTransactionId != 0)
-				TransactionHelper.SetExternalId(transaction, newTransactionId);
+			if (orderTransactionId != 0)
+				TransactionHelper.SetExternalId(transaction, orderTransactionId);
 
 			if (message.PortfolioName != null)
 				TransactionHelper.SetClientCode(transaction, message.PortfolioName);
