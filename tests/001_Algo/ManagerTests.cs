@@ -52,6 +52,30 @@ namespace Tests.EraA
 			Assert.Equal(TimeSpan.FromSeconds(2), latency.Latency);
 		}
 
+		// The PnL of a portfolio and of a position, initialised as any PnL manager is, follows its source.
+		[Fact]
+		public void PortfolioAndPositionPnLInitAndFollowTheirSource()
+		{
+			var security = Market.NewSecurity();
+			security.LastTrade = new Trade { Security = security, Price = 100, Volume = 1 };
+			var portfolio = new Portfolio { Name = "test", BeginAmount = (Currency)1000.0 };
+			var position = new Position { Portfolio = portfolio, Security = security };
+			using var portfolioPnL = new PortfolioPnLManager(portfolio);
+			using var positionPnL = new PositionPnLManager(position);
+			var changes = 0;
+			portfolioPnL.PnLChanged += () => changes++;
+			positionPnL.PnLChanged += () => changes++;
+
+			portfolioPnL.Init();
+			positionPnL.Init();
+			portfolio.CurrentAmount = (Currency)1010.0;
+			position.CurrentValue = 2;
+
+			Assert.Equal(10, portfolioPnL.PnL);
+			Assert.Equal(200, positionPnL.PnL);
+			Assert.Equal(4, changes);
+		}
+
 		// Time-frame candles built from the trader's ticks, for each of two series of the security.
 		[Fact]
 		public void CandlesFromTicks()

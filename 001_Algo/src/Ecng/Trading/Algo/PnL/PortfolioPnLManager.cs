@@ -52,9 +52,17 @@ namespace Ecng.Trading.Algo.PnL
 		/// </summary>
 		public override IPositionManager PositionManager
 		{
-			// This class has no position manager, so the inherited Init fails when it reaches this
-			// property.
+			// This class has no position manager; its Init does not reach this property.
 			get { throw new NotSupportedException(); }
+		}
+
+		/// <summary>
+		/// Обработать события.
+		/// </summary>
+		public override void Init()
+		{
+			// PnL is read from the portfolio, so there is no position manager to initialize.
+			OnNewMyTrades(Trades);
 		}
 
 		/// <summary>

@@ -51,9 +51,17 @@ namespace Ecng.Trading.Algo.PnL
 		/// </summary>
 		public override IPositionManager PositionManager
 		{
-			// No position manager exists here, so the inherited Init throws once it reaches this
-			// property.
+			// This class has no position manager; its Init does not reach this property.
 			get { throw new NotSupportedException(); }
+		}
+
+		/// <summary>
+		/// Обработать события.
+		/// </summary>
+		public override void Init()
+		{
+			// PnL is read from the position, so there is no position manager to initialize.
+			OnNewMyTrades(Trades);
 		}
 
 		/// <summary>
