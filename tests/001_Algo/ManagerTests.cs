@@ -4,6 +4,7 @@ namespace Tests.EraA
 	using System.Linq;
 	using System.Threading;
 
+	using Ecng.ComponentModel;
 	using Ecng.Trading.Algo;
 	using Ecng.Trading.Algo.Candles;
 	using Ecng.Trading.Algo.Latency;
@@ -100,6 +101,11 @@ namespace Tests.EraA
 			Assert.Equal(10, candles.GetTrades(all[1]).Count());
 			Assert.Same(all[2], candles.GetTimeFrameCandle(security, TimeSpan.FromSeconds(10), Market.Start.AddSeconds(20)));
 			Assert.Equal(new[] { 19, 16 }, candles.GetCandles<TimeFrameCandle, TimeSpan>(security, TimeSpan.FromSeconds(20), 10).Select(c => c.TotalVolume));
+
+			// The candles of a period are those at the call, not those of a later enumeration.
+			var period = candles.GetCandles<TimeFrameCandle, TimeSpan>(security, TimeSpan.FromSeconds(10), new Range<DateTime>(Market.Start, Market.Start.AddMinutes(1)));
+			trader.Goto(Market.Start.AddSeconds(45));
+			Assert.Equal(all, period);
 		}
 
 		private sealed class FlakyTrader : EmulationTestTrader

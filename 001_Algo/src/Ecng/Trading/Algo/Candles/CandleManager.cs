@@ -193,7 +193,7 @@ namespace Ecng.Trading.Algo.Candles
 				throw new ArgumentNullException("timeRange");
 
 			return GetCandles<TCandle, TArg>(security, arg, candles =>
-				candles.Where(p => timeRange.Contains(p.Key)).SelectMany(p => p.Value).OrderBy(c => c.Time));
+				candles.Where(p => timeRange.Contains(p.Key)).SelectMany(p => p.Value).OrderBy(c => c.Time).ToArray());
 		}
 
 		/// <summary>
