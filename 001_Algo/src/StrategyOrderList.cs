@@ -23,10 +23,9 @@ sealed class StrategyOrderList : OrderList
 
 	protected override SerializationItemCollection GetOverridedAddSource(Order item)
 	{
-		// The "Order" field takes the Guid stored in the order's "Security" extension entry; a
-		// missing entry or a non-Guid value throws.
+		// The link record holds the strategy's id and the order's id.
 		return new SerializationItemCollection(new SerializationItem<System.Guid>(new VoidField<System.Guid>("Strategy"), _strategy.Id),
-	        new SerializationItem<System.Guid>(new VoidField<System.Guid>("Order"), (System.Guid)item.ExtensionInfo["Security"]));
+	        new SerializationItem<long>(new VoidField<long>("Order"), item.Id));
 	}
 
 	protected override SerializationItemCollection GetOverridedRemoveSource(Order item)

@@ -59,6 +59,27 @@ namespace Tests.EraA
 			Assert.All(storage.LoadMarketDepths(security, Market.Start, Market.Start.AddSeconds(120)).SelectMany(d => d), q => Assert.Equal(100, q.Volume));
 		}
 
+		// The storage monitors keep each new order and own trade, the trader's and its strategy's, in the storage.
+		[Fact]
+		public void MonitorsStoreNewOrdersAndTrades()
+		{
+			var trader = Market.History(out var security, out var portfolio, i => 100);
+			var storage = new TradingStorage(new MemoryStorage());
+			using var traderMonitor = new TraderStorageMonitor(storage) { Filter = TraderStorageFilters.NewOrder | TraderStorageFilters.OrderChanged | TraderStorageFilters.NewMyTrade };
+			traderMonitor.Traders.Add(trader);
+			var strategy = new MarketQuotingStrategy(Market.NewOrder(security, portfolio, OrderDirections.Buy, 5), new Unit(), new Unit()) { PriceType = MarketPriceTypes.Opposite };
+			using var strategyMonitor = new StrategyStorageMonitor(storage);
+			strategyMonitor.Strategies.Add(strategy);
+
+			Market.Run(trader, 10, (strategy, portfolio, security));
+
+			var info = storage.Strategies.LoadByStrategyId(strategy.Id);
+			Assert.Equal(strategy.Orders, storage.Orders.Distinct());
+			Assert.Equal(strategy.Orders, info.Orders);
+			Assert.Equal(strategy.MyTrades, info.MyTrades);
+			Assert.NotEmpty(storage.MyTrades);
+		}
+
 		// Ticks and books in the file storage, and a back-test over it, stop at the hidden file names; a back-test step reports it.
 		[Fact]
 		public void FileStorageStopsAtHiddenStrings()

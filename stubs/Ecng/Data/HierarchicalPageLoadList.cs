@@ -96,18 +96,9 @@ namespace Ecng.Data
 			FillRelations(item);
 		}
 
-		/// <summary>Write the entity: its row is kept when the list holds it, else it is added.</summary>
+		/// <summary>Write a held entity's row: the row holds the entity itself, so it is current already; an entity the list does not hold is not written.</summary>
 		public virtual void Update(T item)
 		{
-			var table = Table;
-
-			lock (table)
-			{
-				if (table.Any(r => Equals(r.Entity, item) && IsMatch(r)))
-					return;
-			}
-
-			Add(item);
 		}
 
 		/// <summary>The entity whose field (a written value or the member of that name) equals the value; default when none.</summary>

@@ -1,5 +1,6 @@
 namespace Ecng.Trading.Algo.Storages
 {
+	using System.Linq;
 	using System.Linq.Expressions;
 
 	using Ecng.Common;
@@ -14,11 +15,14 @@ namespace Ecng.Trading.Algo.Storages
 		}
 
 		/// <summary>
-		/// Save delegates to Update, so saving an entity behaves as an update.
+		/// Save adds an entity the list does not hold yet and updates one it holds.
 		/// </summary>
 		public void Save(T entity)
 		{
-			Update(entity);
+			if (this.Contains(entity))
+				Update(entity);
+			else
+				Add(entity);
 		}
 	}
 }
