@@ -328,9 +328,8 @@ namespace Ecng.Trading.Algo.Strategies
 					{
 						Register(pair.Value, portfolio, security);
 						strategies.Add(pair.Value);
+						sp.Remove(pair);
 					}
-
-					sp.Remove(pair);
 				}
 
 				if (strategies.Count > 0)
