@@ -104,7 +104,7 @@ namespace Tests.EraA
 
 			var files = new Dictionary<string, byte[]>
 			{
-				["instruments_f.dbf"] = Dbf("INSTRID:C SHORTNAME:C LOWERLIMIT:N MINSTEP:N LOTSIZE:N", new object[] { "RIH4", "RTS-3.24", 10, 10, 1 }),
+				["instruments_f.dbf"] = Dbf("INSTRID:C SHORTNAME:C LOWERLIMIT:N MINSTEP:N STEPPRICE:N LOTSIZE:N", new object[] { "RIH4", "RTS-3.24", 140000, 10, 14.5, 1 }),
 				["deals_f.dbf"] = Dbf(dealColumns, deals),
 				["deals_M_f.dbf"] = Dbf(dealColumns, Deal("UNKNOWN", 9, 1, "10:00:09")),
 			};
@@ -135,7 +135,7 @@ namespace Tests.EraA
 			var trades = source.GetTrades(_day);
 
 			var security = Assert.Single(trades.Keys);
-			Assert.Equal(("RTS-3.24@RTS", "RTS-3.24", "RIH4", 1), (security.Id, security.Code, security.Name, security.MinLotSize));
+			Assert.Equal(("RTS-3.24@RTS", "RTS-3.24", "RIH4", 1, 10.0, 14.5), (security.Id, security.Code, security.Name, security.MinLotSize, security.MinStepSize, security.MinStepPrice));
 			Assert.Same(Exchange.Rts, security.Exchange);
 			Assert.Same(security, _storage.LoadById("RTS-3.24@RTS"));
 			Assert.Equal(new[] { (1L, 150000.0, _day.AddHours(10).AddSeconds(1)), (3L, 150010.0, _day.AddHours(10).AddSeconds(3)) },

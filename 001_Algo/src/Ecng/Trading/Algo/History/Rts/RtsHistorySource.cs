@@ -184,8 +184,8 @@ namespace Ecng.Trading.Algo.History.Rts
 						// First throws if a file lacks any of these columns.
 						var colInstrId = reader.Fields.IndexOf(reader.Fields.First(f => f.Name == "INSTRID"));
 						var colShortName = reader.Fields.IndexOf(reader.Fields.First(f => f.Name == "SHORTNAME"));
-						var colMinStep = reader.Fields.IndexOf(reader.Fields.First(f => f.Name == "LOWERLIMIT"));
-						var colStepPrice = reader.Fields.IndexOf(reader.Fields.First(f => f.Name == "MINSTEP"));
+						var colMinStep = reader.Fields.IndexOf(reader.Fields.First(f => f.Name == "MINSTEP"));
+						var colStepPrice = reader.Fields.IndexOf(reader.Fields.First(f => f.Name == "STEPPRICE"));
 					
 						var colMinLot = isFirstType
 							? reader.Fields.IndexOf(reader.Fields.First(f => f.Name == "LOTSIZE"))
@@ -195,7 +195,7 @@ namespace Ecng.Trading.Algo.History.Rts
 						{
 							var record = reader.NextRecord();
 
-							// Rows with no LOWERLIMIT value are skipped, so no instrument is
+							// Rows with no MINSTEP value are skipped, so no instrument is
 							// created from them.
 							if (record[colMinStep] == null) continue;
 
