@@ -21,7 +21,7 @@ namespace Ecng.Trading.Algo.Strategies
 		/// </summary>
 		/// <param name="trader">Шлюз к торговой системе.</param>
 		public RealTimeStrategyManager(ITrader trader)
-			: this(trader, Environment.ProcessorCount * 2)
+			: this(trader, Math.Min(Environment.ProcessorCount * 2, 20))
 		{
 			Interval = TimeSpan.FromSeconds(1);
 		}
@@ -39,7 +39,7 @@ namespace Ecng.Trading.Algo.Strategies
 			if (trader == null)
 				throw new ArgumentNullException("trader");
 
-			// Accepts 1 to 20 threads; the default constructor passes twice the processor count.
+			// Accepts 1 to 20 threads; the default constructor passes twice the processor count, at most 20.
 			if (maxThreadCount < 1 || maxThreadCount > 20)
 				throw new ArgumentOutOfRangeException("maxThreadCount");
 
