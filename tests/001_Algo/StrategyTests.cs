@@ -8,6 +8,7 @@ namespace Tests.EraA
 	using Ecng.Common;
 	using Ecng.Serialization;
 	using Ecng.Trading.Algo;
+	using Ecng.Trading.Algo.Candles;
 	using Ecng.Trading.Algo.Strategies;
 	using Ecng.Trading.Algo.Testing;
 	using Ecng.Trading.BusinessEntities;
@@ -85,6 +86,27 @@ namespace Tests.EraA
 			inner.Goto(Market.Start.AddSeconds(3));
 
 			Assert.All(newTrades, n => Assert.True(n()));
+		}
+
+		// The current candle's close conditions hold once its close has moved by the offset from the first close polled.
+		[Fact]
+		public void CurrentCandleCloseConditionsFollowTheClose()
+		{
+			var trader = Market.History(out var security, out _, i => i < 30 ? 100 + i / 10 : 97);
+			var token = new CandleManager(trader).RegisterCandles<TimeFrameCandle, TimeSpan>(security, TimeSpan.FromSeconds(10));
+			var more = token.CurrentCandleClosePriceMore((Unit)1.0);
+			var less = token.CurrentCandleClosePriceLess((Unit)1.0);
+			trader.Reset(Market.Start);
+
+			var polls = new List<(bool, bool)>();
+
+			foreach (var second in new[] { 1, 25, 35 })
+			{
+				trader.Goto(Market.Start.AddSeconds(second));
+				polls.Add((more(), less()));
+			}
+
+			Assert.Equal(new[] { (false, false), (true, false), (false, true) }, polls);
 		}
 
 		// A quoting order bigger than the book, with Volume as large, ends at its own volume on either side.

@@ -381,16 +381,22 @@ namespace Ecng.Trading.Algo.Strategies
 			if (token == null)
 				throw new ArgumentNullException("token");
 
+			Candle candle = null;
+			Func<bool> isLess = null;
+
 			return () =>
 			{
 				// The current candle may be null, for example before the first candle of the time
 				// frame exists. In that case the condition reads as false.
-				var candle = token.GetCurrentTimeFrameCandle();
+				candle = token.GetCurrentTimeFrameCandle();
 
-				// The price check is rebuilt on every poll from the candle current at that moment,
-				// so its limit is taken from that candle's close at this call. An offset that is
-				// zero or negative throws here, during polling.
-				return candle != null && candle.Security.CheckPriceIsOk(price, () => candle.ClosePrice, true)();
+				// The limit is taken once, from the close of the first current candle polled; each
+				// poll then compares the close of the candle current at that moment. An offset that
+				// is zero or negative throws at that first poll.
+				if (candle != null && isLess == null)
+					isLess = candle.Security.CheckPriceIsOk(price, () => candle.ClosePrice, true);
+
+				return candle != null && isLess();
 			};
 		}
 
@@ -405,11 +411,17 @@ namespace Ecng.Trading.Algo.Strategies
 			if (token == null)
 				throw new ArgumentNullException("token");
 
+			Candle candle = null;
+			Func<bool> isMore = null;
+
 			return () =>
 			{
-				var candle = token.GetCurrentTimeFrameCandle();
+				candle = token.GetCurrentTimeFrameCandle();
 
-				return candle != null && candle.Security.CheckPriceIsOk(price, () => candle.ClosePrice, false)();
+				if (candle != null && isMore == null)
+					isMore = candle.Security.CheckPriceIsOk(price, () => candle.ClosePrice, false);
+
+				return candle != null && isMore();
 			};
 		}
 
