@@ -99,13 +99,11 @@ namespace Tests.Algo
 		{
 			var all = _source.GetNewSecurities().OrderBy(s => s.Id).ToArray();
 
-			Assert.Equal(new[] { "ESM13@CME", "GRLD@NYSE", "IBM@NYSE", "MSFT@NYSE" }, all.Select(s => s.Id));
-			var ibm = all[2];
+			Assert.Equal(new[] { "GRLD@NYSE", "IBM@NYSE", "MSFT@NYSE", "SPX.XO@CME" }, all.Select(s => s.Id));
+			var ibm = all[1];
 			Assert.Equal("International Business Machines", ibm.Name);
-			Assert.Equal(SecurityTypes.Stock, ibm.Type);
 			Assert.Equal("New York Stock Exchange", ibm.Board.Exchange.EngName);
-			Assert.Equal(SecurityTypes.Future, all[0].Type);
-			Assert.Equal(SecurityTypes.Bond, all[1].Type);
+			Assert.Equal(new SecurityTypes?[] { SecurityTypes.Stock, SecurityTypes.Stock, SecurityTypes.Stock, SecurityTypes.Index }, all.Select(s => s.Type));
 			Assert.Equal(new[] { "NYSE", "CME" }, _storage.Boards.Select(b => b.Code).Distinct());
 			Assert.Equal(4, _storage.Securities.Count);
 

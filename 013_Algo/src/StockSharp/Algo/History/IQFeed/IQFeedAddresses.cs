@@ -13,7 +13,7 @@ namespace StockSharp.Algo.History.IQFeed
 		/// <summary>
 		/// Default IP-address of administrative window.
 		/// </summary>
-		public static readonly IPEndPoint DefaultAdminAddress = new IPEndPoint(IPAddress.Loopback, 9200);
+		public static readonly IPEndPoint DefaultAdminAddress = new IPEndPoint(IPAddress.Loopback, 9300);
 
 		/// <summary>
 		/// Default IP-address of lookup window.
@@ -23,7 +23,7 @@ namespace StockSharp.Algo.History.IQFeed
 		/// <summary>
 		/// Default IP-address of Level2-feed window.
 		/// </summary>
-		public static readonly IPEndPoint DefaultLevel2Address = new IPEndPoint(IPAddress.Loopback, DefaultAdminAddress.Port);
+		public static readonly IPEndPoint DefaultLevel2Address = new IPEndPoint(IPAddress.Loopback, 9200);
 
 		/// <summary>
 		/// Default IP-address of Level1-feed window.

@@ -205,21 +205,21 @@ ExchangeBoard GetBoard(string code, string engName)
 				case "FOREX":
 				case "CMDTY":
 				case "METALS":
-					return SecurityTypes.Stock;
+					return SecurityTypes.Currency;
 				case "INDEXCBOE":
 				case "INDEXCME":
 				case "INDEXGENERIC":
-                    return SecurityTypes.Future;
+                    return SecurityTypes.Index;
 				case "OPTIONS":
-					return SecurityTypes.Forward;
+					return SecurityTypes.Option;
 				case "INDEXCBOT":
 				case "INDEXSP":
-					return SecurityTypes.Option;
+					return SecurityTypes.Index;
 				case "PINK":
 				case "OTCBB":
-					return SecurityTypes.Bond;
+					return SecurityTypes.Stock;
 				case "BULLETIN":
-					return SecurityTypes.Index;
+					return SecurityTypes.Stock;
 				default:
 					throw new ArgumentException("Unknown security type: {0}".Put(marketType));
 			}
