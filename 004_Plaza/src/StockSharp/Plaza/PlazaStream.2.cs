@@ -178,7 +178,7 @@ namespace StockSharp.Plaza
                 GetConnection().RemoveRowHandler(OnSysEvent);
                 GetConnection().RemoveErrorHandler(OnLifeNumChanged);
 
-                // A session that is not yet disconnected is given one more processing pass before
+                // A session that is not yet disconnected is closed (Open2 closes the stream) before
                 // it is released.
                 if (GetConnection().GetStreamState() != StreamState.Disconnected)
                     GetConnection().Open2();

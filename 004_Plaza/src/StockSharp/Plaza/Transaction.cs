@@ -561,9 +561,7 @@ namespace StockSharp.Plaza
 		/// <returns>Код ответа.</returns>
 		public int GetReplyCode()
 		{
-			// This reads the client code field, the same field that SetClientCode writes for the
-			// non-register types.
-			return (int)(GetField(PlazaInfo.ClientCodeFieldName));
+			return (int)(GetField(PlazaInfo.ReplyCodeFieldName));
 		}
 
 		/// <summary>

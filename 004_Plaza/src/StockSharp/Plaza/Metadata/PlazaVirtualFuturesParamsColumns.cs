@@ -83,9 +83,9 @@ namespace StockSharp.Plaza.Metadata
 		public readonly PlazaColumn UseNullVolat;
 
 		/// <summary>
-		/// This class is bound to the FORTS_POS_REPL table name, unlike its class name.
+		/// Columns of the virtual_futures_params table.
 		/// </summary>
-		internal PlazaVirtualFuturesParamsColumns() : base("FORTS_POS_REPL")
+		internal PlazaVirtualFuturesParamsColumns() : base("virtual_futures_params")
 		{
 			Isin				= new PlazaColumn(GetTableName(), "ISIN",								"c25",				true);
 			IsinBase			= new PlazaColumn(GetTableName(), "ISIN_BASE",						"c25",				true);
