@@ -59,7 +59,7 @@ var secIds = new Dictionary<SecurityId, PreviewItem>();
 foreach (var item in parser.Parse(fileName, null))
 {
 if (item is SecurityMappingMessage mapping)
-secIds.SafeAdd(mapping.Mapping.StockSharpId, key => new()).GetMappings()[mapping.StorageName] = mapping.Mapping;
+secIds.SafeAdd(mapping.Mapping.StockSharpId, key => new()).Mappings[mapping.StorageName] = mapping.Mapping;
 else
 {
 if (item is SecurityMessage secMsg)
@@ -120,7 +120,7 @@ column.FieldName = name;
 column.Binding = new System.Windows.Data.Binding
 {
 Path = new(
-"Message" + (isSec ? ".Mappings" : string.Empty),
+isSec ? "Mappings" : "Message",
 Array.Empty<object>()
 ),
 Converter = new DictionaryConverter(),
@@ -140,7 +140,7 @@ var adapterStorageName = adapter.StorageName;
 
 column.Binding = new System.Windows.Data.Binding
 {
-Path = new("Message.Mappings", Array.Empty<object>()),
+Path = new("Mappings", Array.Empty<object>()),
 Converter = new SecurityCodeConverter(adapterStorageName, f.Name.Contains(nameof(SecurityId.SecurityCode))),
 };
 
@@ -198,6 +198,6 @@ private readonly IDictionary<string, SecurityIdMapping> _mappings = new Dictiona
 
 public SecurityMessage Message { get; set; }
 
-public IDictionary<string, SecurityIdMapping> GetMappings() => this._mappings;
+public IDictionary<string, SecurityIdMapping> Mappings => this._mappings;
 }
 }
