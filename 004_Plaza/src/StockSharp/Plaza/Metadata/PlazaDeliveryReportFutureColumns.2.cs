@@ -48,9 +48,7 @@ namespace StockSharp.Plaza.Metadata
 			: base(PlazaTable.DeliveryReportFuture)
 		{
 			Date = new PlazaColumn(GetTableName(), "date", typeof(System.DateTime), true);
-			// client_code uses the Decimal20_6 type here, as it does in the diler and expiration
-			// tables.
-			ClientCode = new PlazaColumn(GetTableName(), "client_code", PlazaDecimalTypes.Decimal20_6, true);
+			ClientCode = new PlazaColumn(GetTableName(), "client_code", typeof(string), true);
 			Type = new PlazaColumn(GetTableName(), "code_vcb", PlazaStringTypes.CodeVcb, true);
 			IsinId = new PlazaColumn(GetTableName(), "isin_id", typeof(int), true);
 			Position = new PlazaColumn(GetTableName(), "sess_pos", typeof(int), true);

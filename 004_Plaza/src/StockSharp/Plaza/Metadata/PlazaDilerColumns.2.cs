@@ -21,7 +21,7 @@ namespace StockSharp.Plaza.Metadata
 		internal PlazaDilerColumns()
 			: base(PlazaTable.Diler)
 		{
-			ClientCode = new PlazaColumn(this.GetTableName(), "client_code", PlazaDecimalTypes.Decimal20_6, true);
+			ClientCode = new PlazaColumn(this.GetTableName(), "client_code", typeof(string), true);
 			Name = new PlazaColumn(this.GetTableName(), "name", PlazaStringTypes.Full, true);
 			// RtsCode maps to the short_name column.
 			RtsCode = new PlazaColumn(this.GetTableName(), "short_name", PlazaStringTypes.Short, true);

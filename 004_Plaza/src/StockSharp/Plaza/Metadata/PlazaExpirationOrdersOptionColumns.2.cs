@@ -29,7 +29,7 @@ namespace StockSharp.Plaza.Metadata
 			// are independent of the column indexes, which a column list assigns only when a
 			// column is added.
 			OrderId = new PlazaColumn(this.GetTableName(), "order_id", typeof(long), true);
-			ClientCode = new PlazaColumn(this.GetTableName(), "client_code", PlazaDecimalTypes.Decimal20_6, true);
+			ClientCode = new PlazaColumn(this.GetTableName(), "client_code", typeof(string), true);
 			IsinId = new PlazaColumn(this.GetTableName(), "isin_id", typeof(int), true);
 			Amount = new PlazaColumn(this.GetTableName(), "amount", typeof(int), true);
 			SessionId = new PlazaColumn(this.GetTableName(), "sess_id", typeof(int), true);

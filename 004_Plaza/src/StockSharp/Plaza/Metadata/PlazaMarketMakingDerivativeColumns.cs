@@ -140,7 +140,7 @@ namespace StockSharp.Plaza.Metadata
 			PriceEdgeBuy = new PlazaColumn(Name, "ask", typeof(decimal), true);
 			AmountBuys = new PlazaColumn(Name, "ask_qty", typeof(int), true);
 			MarketMakingSpread = new PlazaColumn(Name, "maxspread", typeof(decimal), true);
-			MarketMakingAmount = new PlazaColumn(Name, "maxqty", typeof(int), true);
+			MarketMakingAmount = new PlazaColumn(Name, "qty", typeof(int), true);
 			// Both sign columns are typed as the MarketMakingSignModes enum rather than int.
 			SpreadSign = new PlazaColumn(Name, "maxqty_sign", typeof(MarketMakingSignModes), true);
 			AmountSign = new PlazaColumn(Name, "qty_sign", typeof(MarketMakingSignModes), true);
