@@ -150,7 +150,7 @@ else
 {
 column.Binding = new System.Windows.Data.Binding
 {
-Path = new("Message" + (isSec ? ".CustomFields" : string.Empty) + name, Array.Empty<object>()),
+Path = new((isSec ? "Message." : string.Empty) + name, Array.Empty<object>()),
 };
 }
 }
